@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+using UnityEngine.UI;
+    
+/// <summary>
+/// Empty component, so attaching it adds no behaviour.
+/// </summary>
+public class PartsListScrollControl : MonoBehaviour
+{
+}

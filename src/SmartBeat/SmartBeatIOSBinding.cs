@@ -1,0 +1,12 @@
+using AOT;
+using UnityEngine;
+
+namespace SmartBeat
+{
+    /// <summary>
+    /// Empty type with no members; nothing calls into it here.
+    /// </summary>
+    public class SmartBeatIOSBinding
+    {
+    }
+}

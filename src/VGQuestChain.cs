@@ -1,0 +1,35 @@
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+
+public class VGQuestChain : MonoBehaviour
+{
+    public VGQuestEnemyGenerator _enemy_mgr;
+    public Text _chain_text;
+    
+    private IntReactiveProperty _chain;
+    
+    /// <summary>
+    /// The text stays empty until the first nonzero chain value, and a drop back to zero leaves the
+    /// last number showing.
+    /// </summary>
+    void Start()
+    {
+        _chain_text.text = string.Empty;
+        
+        _enemy_mgr._chain.Where(x => x != 0).Subscribe(x =>
+        {
+            _chain_text.text = string.Empty + x;
+        });
+    }
+
+    /// <summary>
+    /// _chain is never assigned here; the displayed value comes from _enemy_mgr._chain.
+    /// </summary>
+    public int GetChain()
+    {
+        return _chain.Value;
+    }
+}
