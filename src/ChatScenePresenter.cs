@@ -12,8 +12,6 @@ using UniRx.Triggers;
 using Firebase;
 using Firebase.Database;
 
-using CallbackDefs;
-
 public class ChatScenePresenter : SceneBehaviour, IEnhancedScrollerDelegate
 {
 	public static ChatScenePresenter i;

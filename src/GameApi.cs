@@ -6,7 +6,6 @@ using UnityEngine;
 using System.Linq;
 using Util;
 using DB.Master;
-using DB.Assets;
 
 public partial class GameApi : GameApiBase
 {

@@ -1,4 +1,3 @@
-using BestHTTP;
 using DG.Tweening;
 using Spine.Unity;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DB;
-using SmartLocalization;
 using DB.Master;
 
 using System.Collections.Generic;

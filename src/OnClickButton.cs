@@ -186,7 +186,7 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 		}
 
 		// The sound plays before the handlers, and only when it is not NON.
-		if (SingletonBehaviour<SoundMan>.i != null && _Sound != SoundMan.SeType.NON)
+		if (SingletonBehaviour<SoundMan>.i != null && _Sound != SoundMan.SeType.None)
 		{
 			SingletonBehaviour<SoundMan>.i.PlaySe(_Sound, false);
 		}

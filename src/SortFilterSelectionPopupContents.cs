@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Enum = GameEnums;
 /// <summary>
 /// Builds the sort and filter tabs: one cell per SortFilterInfo, with one button per option in the
 /// cell's grid.

@@ -1,4 +1,5 @@
 using DB.Master;
+using Master = DB.Master;
 using System.Collections.Generic;
 using System;
 using DB;

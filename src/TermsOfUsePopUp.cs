@@ -1,4 +1,3 @@
-using Opbg1604;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

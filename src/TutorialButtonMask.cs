@@ -458,7 +458,7 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
 
             #region finger_0.Create
             //fingerPosが指定されている場合
-            if (fingerPos != TutorialFinger.Direction.NONE)
+            if (fingerPos != TutorialFinger.Direction.None)
             {
                 m_fingerCls = TutorialFinger.ShowFinger(rect.transform, fingerPos, fingerOffset);
 
@@ -486,7 +486,7 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
             }
 
             //fukidashiPosが指定されている場合
-            if (fukidashiPos != TutorialFinger.Direction.NONE)
+            if (fukidashiPos != TutorialFinger.Direction.None)
             {
                 m_fukidashiCls = TutorialFukidashi.ShowFukidashi();
                 m_fukidashiCls.SetFukidashi(fukidashiPos, fukidashiText, m_isNotButton, isButtonInactive);

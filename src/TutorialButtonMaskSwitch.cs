@@ -63,7 +63,7 @@ public class TutorialButtonMaskSwitch : MonoBehaviour
 		this.rect_transform_ = base.gameObject.GetComponent<RectTransform>();
 		// Checked every frame, but passes only while the GearFactory scene is active and the
 		// Garage individual tutorial is running.
-		base.UpdateAsObservable().Where<UniRx.Unit>(delegate(UniRx.Unit _)
+		this.UpdateAsObservable().Where<UniRx.Unit>(delegate(UniRx.Unit _)
 		{
 			return SceneManager.GetActiveScene().name == "GearFactory" && TutorialMan._runningIndividualTutorialType == TutorialMan.IndividualTutorialType.Garage;
 		}).Subscribe(delegate(UniRx.Unit _)
@@ -107,7 +107,7 @@ public class TutorialButtonMaskSwitch : MonoBehaviour
 		});
 	}
 
-	public void MaskOn(Action callback, bool isCloseOnPush = true)
+	public void MaskOn(Action callback, bool clearMask = true)
 	{
 		this.m_callback = callback;
 		// The Button is disabled first. In overlay mode it is enabled again only when the bubble's
@@ -122,7 +122,7 @@ public class TutorialButtonMaskSwitch : MonoBehaviour
 			if (component != null)
 			{
 				component.TutorialMask_On(fingerPos, fukidashiPos,
-					m_fingerPosOffset, fukidashiText, callback, isCloseOnPush,
+					m_fingerPosOffset, fukidashiText, callback, clearMask,
 					m_isButtonInactive, !m_isBlackPanel);
 			}
 			else
@@ -131,7 +131,7 @@ public class TutorialButtonMaskSwitch : MonoBehaviour
 				if (rect != null)
 				{
 					TutorialButtonMask.Mask_On(rect, fingerPos, fukidashiPos,
-						m_fingerPosOffset, fukidashiText, callback, isCloseOnPush,
+						m_fingerPosOffset, fukidashiText, callback, clearMask,
 						m_isButtonInactive, !m_isBlackPanel);
 				}
 			}

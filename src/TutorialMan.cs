@@ -2,11 +2,9 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using DB;
-using Firebase.Database;
+using DB.Master;
 using Newtonsoft.Json;
-using Rewards;
 using UnityEngine.SceneManagement;
-using UnityStandardAssets.CrossPlatformInput;
 using UnityEngine.UI;
 using com.adjust.sdk;
 
@@ -690,7 +688,7 @@ public class TutorialMan
 	/// </summary>
 	/// <typeparam name="PresenterClass">どのボタンを無効に</typeparam>
 	/// <param name="enableButton">どのボタンを有効に</param>
-	public static List<Button> DisableSceneButton<PresenterClass>(GameObject enableButton) where PresenterClass :  Component
+	public static List<Button> DisableSceneButton<PresenterClass>(GameObject enableButton = null) where PresenterClass :  Component
 	{
 		// Returns only the buttons this call disabled, so a caller can re-enable exactly those.
 		// The given button is enabled only if it sits under the presenter, and it is never listed.

@@ -394,6 +394,20 @@ namespace Def
             }
         }
 
+        /// <summary>
+        /// m_achievement.badge_target_type: the town facility whose badge an open achievement
+        /// lights. GVG and LABO share the numbers of ACHEVEMENT_CONDITION_TYPE_GVG and
+        /// ACHEVEMENT_CONDITION_TYPE_GEAR_FACTORY (the factory is the town's labo).
+        /// </summary>
+        public enum AchievementTargetType
+        {
+            BUDDY = 1,
+            GEAR = 4,
+            LABO = 5,
+            ITEM_BUY = 6,
+            GVG = 10,
+        }
+
         //GVG
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DB.Master;
-using SmartLocalization;
 
 namespace DB.Master
 {

@@ -1,0 +1,64 @@
+// The start: does the Unity host's part for the game. It starts the game server stand-in (unless
+// GAME_SERVER_URL names one), fills the table of scene roots, loads the managers' scene and the
+// first scene, and hands over to the typed console. No game logic lives here.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Start
+{
+    /// <summary>
+    /// Scene name to the component types on that scene's root object.
+    /// </summary>
+    public static void FillScenes()
+    {
+        Host.Scenes["Manager"] = new[]
+        {
+            typeof(ManagerPresenter), typeof(SceneMan), typeof(PopUpMan), typeof(ResourceMan), typeof(SoundMan),
+            typeof(AssetBundleMan), typeof(LoadingMan), typeof(FadeMan), typeof(CameraMan), typeof(MasterMan),
+            typeof(ConfigInfo), typeof(FrameMan), typeof(Fps), typeof(ARInputMan), typeof(SystemNoticeManager),
+            typeof(FireBaseMan), typeof(PrivateChatMan),
+        };
+        Host.Scenes["Title"] = new[] { typeof(TitleScenePresenter) };
+        Host.Scenes["Chat"] = new[] { typeof(ChatScenePresenter) };
+        Host.Scenes["HomeNew"] = new[] { typeof(Home) };
+        Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
+        Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+    }
+
+    /// <summary>
+    /// Starts the server stand-in when no server is set, fills the scenes, and loads the managers
+    /// and the first scene (PLAY_SCENE, else "Title"). Returns the server it started, or null.
+    /// </summary>
+    public static GameServerStandIn.GameServer Boot()
+    {
+        GameServerStandIn.GameServer server = null;
+        if (string.IsNullOrEmpty(Host.ServerUrl))
+        {
+            server = GameServerStandIn.GameServer.Start(0);
+            Host.ServerUrl = server.BaseUrl;
+        }
+        FillScenes();
+        Host.Commands["push"] = rest =>
+        {
+            string[] words = rest.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length > 0)
+            {
+                SceneMan.Push(words[0], words.Length > 1 ? words[1] : null);
+            }
+        };
+        SceneManager.LoadScene("Manager");
+        SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
+        return server;
+    }
+
+    public static void Main()
+    {
+        GameServerStandIn.GameServer server = Boot();
+        Host.Console();
+        if (server != null)
+        {
+            server.Stop();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace DB.Master
+{
+    /// <summary>
+    /// Key/value settings of the game (value as text). The factor statics turn a raw part
+    /// stat into its shown value and back into SPEC, one factor per stat.
+    /// </summary>
+    public class m_system_config : MasterBase<m_system_config>
+    {
+        public int id;
+        public string key;
+        public string value;
+
+        public static int _hpFactor { get { return Factor("param_factor.hp"); } }
+        public static int _attackFactor { get { return Factor("param_factor.attack"); } }
+        public static int _defenseFactor { get { return Factor("param_factor.defense"); } }
+        public static int _luckFactor { get { return Factor("param_factor.luck"); } }
+        public static int _mobilityFactor { get { return Factor("param_factor.mobility"); } }
+        public static int _conversionFactor { get { return Factor("param_factor.conversion"); } }
+
+        private static int Factor(string aKey)
+        {
+            return int.Parse(Find(a => a.key == aKey).value);
+        }
+    }
+}

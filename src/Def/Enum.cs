@@ -1,0 +1,151 @@
+namespace Def.Enum
+{
+    /// <summary>
+    /// A stat of a character, part or gear.
+    /// </summary>
+    public enum ParamType
+    {
+        None,
+        hp,
+        attack,
+        defense,
+        luck,
+        mobility,
+        conversion,
+        coolingTime,
+        avoidance,
+        allstate,
+    }
+
+    /// <summary>
+    /// A part's slot on its gear (m_gear_parts.gear_parts_type).
+    /// </summary>
+    public enum PartsType
+    {
+        Front = 0,
+        Rear = 1,
+        Right = 2,
+        Left = 3,
+        Top = 4,
+        Engine = 5,
+        Wheel = 6,
+    }
+
+    /// <summary>
+    /// A guild member's role: the m_guild_user_role id the server sends (0: none).
+    /// </summary>
+    public enum GuildRole
+    {
+        None = 0,
+        Master = 1,
+        SubMaster = 2,
+        Member = 3,
+    }
+
+    /// <summary>
+    /// A guild's policy, as the number the server sends (0: not set; no caller names others yet).
+    /// </summary>
+    public enum GuildPolicy
+    {
+        None = 0,
+    }
+
+    /// <summary>
+    /// A guild's member level range, as the number the server sends (0: not set; no caller names
+    /// others yet).
+    /// </summary>
+    public enum GuildLVRange
+    {
+        None = 0,
+    }
+
+    /// <summary>
+    /// An asset-bundle category: its folder name on the asset host and on this device.
+    /// </summary>
+    public enum ABCategory
+    {
+        Enemy,
+        Gear,
+        QuestMap,
+        BaseTown,
+        Effect,
+        Bg,
+        Tutorial,
+        VgQuest,
+        Voice,
+        Bgm,
+        Se,
+        Icon,
+        OpFukidashi,
+        OpBg,
+        BattleEnvironment,
+        Comic,
+        Anime,
+        Performance,
+        CharaIcon,
+        GearIcon,
+        GearAtlas,
+        Sprite,
+        Material,
+        Chara,
+        Banner,
+        Prefab,
+        TitleImage,
+        BossBanner,
+        BackGround,
+        UI,
+    }
+
+    /// <summary>
+    /// A character voice line; its name is part of the voice asset's name.
+    /// </summary>
+    public enum VoiceType
+    {
+        standby,
+        hit,
+        skill,
+        skillname,
+        ultimateskill,
+        ultimateskillname,
+        levelup,
+        win,
+        lose,
+    }
+
+    /// <summary>
+    /// A town facility (m_facility.type). Button i of the town is type i + 1.
+    /// </summary>
+    public enum FacilityType
+    {
+        none,
+        Garage,
+        Factory,
+        CustomLabo,
+        CrewStorage,
+        TrainingCenter,
+        ChatCafe,
+        Shop,
+        Gacha,
+        GuildHouse,
+        GearBazaar,
+        QuestGate,
+        GvgGate,
+        EventBoard,
+        DataBase,
+        ExpeditionControlOffice,
+        Guild,
+        ExchangeStore,
+        max,
+        BAZAAR = GearBazaar,
+    }
+
+    /// <summary>
+    /// The currency of a price (m_facility_development.mny_type).
+    /// </summary>
+    public enum MnyType
+    {
+        None,
+        Coin,
+        Stone,
+    }
+}

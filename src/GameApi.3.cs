@@ -1,0 +1,483 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DB.Master;
+using UnityEngine;
+
+/// <summary>
+/// Login, the home badges, and the answer parsers the other parts of GameApi share.
+/// </summary>
+public partial class GameApi : GameApiBase
+{
+    /// <summary>
+    /// A guild as the server describes it.
+    /// </summary>
+    public class TGuildDetail
+    {
+        public ulong uid;
+        public string name = string.Empty;
+        public int lv;
+        public List<TGuildUser> member_list = new List<TGuildUser>();
+        public List<TGuildUser> request_list = new List<TGuildUser>();
+        public string comment = string.Empty;
+        public bool is_recruiting;
+        public Def.Enum.GuildPolicy policy;
+        public Def.Enum.GuildLVRange lv_zone;
+        public ulong donated_coin;
+        public ulong coin;
+        public bool approval;
+        public int maxconsecutivewins;
+        public int unionBattleWinRate;
+        public int point_rank;
+        public int total_guild_point;
+        public int last_greeting_at;
+        public int league;
+        public GuildPossessionInfo[] possession_Infos = new GuildPossessionInfo[0];
+    }
+
+    /// <summary>
+    /// A guild member (or one asking to join): the user, role (m_guild_user_role id, 0 none),
+    /// coins donated.
+    /// </summary>
+    public class TGuildUser
+    {
+        public TUser user_detail;
+        public int role;
+        public ulong donated_coin;
+        public int greeting_at;
+    }
+
+    /// <summary>
+    /// The badge counts of the home screen.
+    /// </summary>
+    public class THomeInfo
+    {
+        public int present_value;
+        public int notice_value;
+        public int friend_friend_request;
+        public int guild_join_request;
+        public int achievement_not_received;
+        public int expedition_value;
+    }
+
+    /// <summary>
+    /// Day of the login bonus the last login granted (1-based); 0 when none was due.
+    /// </summary>
+    public static int LoginBonusDay;
+    public static string LoginBonusDate = string.Empty;
+
+    /// <summary>
+    /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
+    /// Player.Instance from the answer and takes the master's name, version and address.
+    /// </summary>
+    public static void Login(Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        ulong saved = RegisterUserId;
+        param["user_id"] = saved == 0 ? null : (object)saved;
+
+        RequestWWWAtPost("/api/user/login", param, res =>
+        {
+            RegisterUserId = res["user_id"].ToULong();
+            SocketLoginToken = res.ContainsKey("socket_token") && res["socket_token"] != null ? res["socket_token"].ToString() : string.Empty;
+
+            var player = Player.Instance;
+            player.Clear();
+            ParseUserDetail(player, (Dictionary<string, object>)res["user_detail"]);
+
+            foreach (var x in (List<object>)res["user_character"])
+            {
+                player.Charas.Add(TChara.FromUserCharacter(user_character.Parce(x), player));
+            }
+            foreach (var x in (List<object>)res["user_parts"])
+            {
+                player.Parts.Add(ParsePart((Dictionary<string, object>)x, player));
+            }
+            foreach (var x in (List<object>)res["user_gear"])
+            {
+                player.Gears.Add(ParseGear((Dictionary<string, object>)x, player));
+            }
+            if (res.ContainsKey("main_gear") && res["main_gear"] != null)
+            {
+                player.main_gear.uId = GetValue(res, "main_gear", "uid").ToULong();
+                player.main_gear.Id = GetValue(res, "main_gear", "id").ToInt();
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_item"])
+            {
+                player.Items.Add(new TItem { Id = x["id"].ToInt(), Count = x["count"].ToInt() });
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_material"])
+            {
+                player.Materials.Add(new TMaterial { Id = x["id"].ToInt(), Count = x["count"].ToInt() });
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_facility"])
+            {
+                player.Facilitys.Add(new TFacility { type = x["type"].ToInt(), lv = x["lv"].ToInt() });
+            }
+            if (res.ContainsKey("guild_detail") && res["guild_detail"] != null)
+            {
+                player.Guild = ToGuildDetail(res["guild_detail"]);
+                player.guild_uid = player.Guild.uid;
+            }
+            LoadFriend(res);
+
+            LoginBonusDay = 0;
+            LoginBonusDate = string.Empty;
+            if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
+            {
+                LoginBonusDay = GetValue(res, "login_bonus", "day").ToInt();
+                LoginBonusDate = GetValue(res, "login_bonus", "date").ToString();
+            }
+
+            GameMaster.SqliteRemoteName = GetValue(res, "master", "name").ToString();
+            GameMaster.SqliteRemoteVersion = GetValue(res, "master", "version").ToInt();
+            MasterSqliteUrl = GetValue(res, "master", "url").ToString();
+
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Reads the badge counts and sets HomeNotice from them.
+    /// </summary>
+    public static void HomeInfo(Action<THomeInfo> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/user/home_info", new Dictionary<string, object>(), res =>
+        {
+            var info = new THomeInfo();
+            info.present_value = res["present_value"].ToInt();
+            info.notice_value = res["notice_value"].ToInt();
+            info.friend_friend_request = res["friend_friend_request"].ToInt();
+            info.guild_join_request = res["guild_join_request"].ToInt();
+            info.achievement_not_received = res["achievement_not_received"].ToInt();
+            if (res.ContainsKey("expedition_value"))
+            {
+                info.expedition_value = res["expedition_value"].ToInt();
+            }
+
+            HomeNotice.present.Value = info.present_value;
+            HomeNotice.notice.Value = info.notice_value;
+            HomeNotice.friendRequest.Value = info.friend_friend_request;
+            HomeNotice.guildInvite.Value = info.guild_join_request;
+            HomeNotice.achievementNotReceived.Value = info.achievement_not_received;
+            HomeNotice.expedition.Value = info.expedition_value;
+
+            if (on_ok != null)
+                on_ok(info);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Fills a user from a user detail: the base record through `user.Parce` (which needs all its
+    /// keys), then the guild and ranking fields when present.
+    /// </summary>
+    public static void ParseUserDetail(TUser aUser, Dictionary<string, object> aDic)
+    {
+        aUser.Set(user.Parce(aDic));
+        aUser._charaCapcity = Opt(aDic, "max_chara_count").ToInt();
+        aUser.lastlogin = Opt(aDic, "last_login").ToLong();
+        aUser.guild_uid = Opt(aDic, "guild_id").ToULong();
+        aUser.guild_point = Opt(aDic, "guild_point").ToInt();
+        aUser.user_guild_point = Opt(aDic, "user_guild_point").ToInt();
+        aUser.user_rank = Opt(aDic, "user_rank").ToInt();
+        aUser.EmblemId = Opt(aDic, "emblem_id").ToInt();
+        aUser.MaxGvGConsecutiveWins = Opt(aDic, "max_gvg_consecutive_wins").ToInt();
+        aUser.GvGSimRating = Opt(aDic, "gvg_sim_rating").ToInt();
+        aUser.GvGSimRateRanking = Opt(aDic, "gvg_sim_rate_ranking").ToInt();
+    }
+
+    static object Opt(Dictionary<string, object> aDic, string aKey)
+    {
+        return aDic.ContainsKey(aKey) ? aDic[aKey] : null;
+    }
+
+    /// <summary>
+    /// Applies "update_status" (each field's after value) to the player, and the new counts in
+    /// "update_item" and "update_material".
+    /// </summary>
+    public static void UpdateStatus(Dictionary<string, object> obj)
+    {
+        var player = Player.Instance;
+        if (obj.ContainsKey("update_status") && obj["update_status"] != null)
+        {
+            var status = (Dictionary<string, object>)obj["update_status"];
+            if (status.ContainsKey("mny_coin"))
+                player.Coin.Value = GetValue(status, "mny_coin", "after").ToULong();
+            if (status.ContainsKey("mny_aura_stone"))
+                player.Stone.Value = GetValue(status, "mny_aura_stone", "after").ToULong();
+            if (status.ContainsKey("stamina"))
+                player.Stamina.Value = GetValue(status, "stamina", "after").ToInt();
+            if (status.ContainsKey("max_stamina"))
+                player.MaxStamina = GetValue(status, "max_stamina", "after").ToInt();
+            if (status.ContainsKey("lv"))
+                player.Lv.Value = GetValue(status, "lv", "after").ToInt();
+            if (status.ContainsKey("exp"))
+                player.Exp = GetValue(status, "exp", "after").ToInt();
+        }
+        if (obj.ContainsKey("update_item") && obj["update_item"] != null)
+        {
+            foreach (Dictionary<string, object> x in (List<object>)obj["update_item"])
+            {
+                SetCount(player.Items, x["id"].ToInt(), x["count"].ToInt());
+            }
+        }
+        if (obj.ContainsKey("update_material") && obj["update_material"] != null)
+        {
+            foreach (Dictionary<string, object> x in (List<object>)obj["update_material"])
+            {
+                SetCount(player.Materials, x["id"].ToInt(), x["count"].ToInt());
+            }
+        }
+    }
+
+    // A count of 0 removes the entry.
+    static void SetCount<T>(List<T> list, int id, int count) where T : BaseData, new()
+    {
+        var have = list.Find(a => a.Id == id);
+        if (count <= 0)
+        {
+            list.Remove(have);
+        }
+        else if (have != null)
+        {
+            have.Count = count;
+        }
+        else
+        {
+            list.Add(new T { Id = id, Count = count });
+        }
+    }
+
+    /// <summary>
+    /// Adds the parts of "add_parts" to the player; each is also put in aAdded when given.
+    /// </summary>
+    public static void AddPart(Dictionary<string, object> obj, List<TParts> aAdded)
+    {
+        if (!obj.ContainsKey("add_parts") || obj["add_parts"] == null)
+        {
+            return;
+        }
+        foreach (var x in (List<object>)obj["add_parts"])
+        {
+            var part = ParsePart((Dictionary<string, object>)x, Player.Instance);
+            Player.Instance.Parts.Add(part);
+            if (aAdded != null)
+                aAdded.Add(part);
+        }
+    }
+
+    /// <summary>
+    /// Adds the new gear of "add_gear" to the player and returns it (null without one).
+    /// </summary>
+    public static TGear AddGear(Dictionary<string, object> obj)
+    {
+        if (!obj.ContainsKey("add_gear") || obj["add_gear"] == null)
+        {
+            return null;
+        }
+        var gear = ParseGear((Dictionary<string, object>)obj["add_gear"], Player.Instance);
+        Player.Instance.Gears.Add(gear);
+        return gear;
+    }
+
+    /// <summary>
+    /// Applies "update_gear" to the player's gear of that uid: parts, riders, main and expedition.
+    /// </summary>
+    public static void UpdateGear(Dictionary<string, object> obj)
+    {
+        if (!obj.ContainsKey("update_gear") || obj["update_gear"] == null)
+        {
+            return;
+        }
+        var dic = (Dictionary<string, object>)obj["update_gear"];
+        var gear = Player.Instance.Gears.Find(g => g.uId == dic["uid"].ToULong());
+        if (gear != null)
+        {
+            ApplyGear(gear, dic);
+        }
+    }
+
+    /// <summary>
+    /// A part: uid, id, lv (Spec) of max_lv (MaxSpec), exp, hq, and its stats with the HQ bonus.
+    /// </summary>
+    static TParts ParsePart(Dictionary<string, object> dic, TUser owner)
+    {
+        var part = new TParts(owner);
+        part.uId = dic["uid"].ToULong();
+        part.Id = dic["id"].ToInt();
+        part.Spec = Opt(dic, "lv").ToInt();
+        part.MaxSpec = Opt(dic, "max_lv").ToInt();
+        part.Exp = Opt(dic, "exp").ToInt();
+        part.HQ = Opt(dic, "hq").ToInt();
+        part.HpIncludeHqBonus = Opt(dic, "hp").ToInt();
+        part.AttackIncludeHqBonus = Opt(dic, "attack").ToInt();
+        part.DefenseIncludeHqBonus = Opt(dic, "defense").ToInt();
+        part.LuckIncludeHqBonus = Opt(dic, "luck").ToInt();
+        part.MobilityIncludeHqBonus = Opt(dic, "mobility").ToInt();
+        part.ConversionIncludeHqBonus = Opt(dic, "conversion").ToInt();
+        return part;
+    }
+
+    /// <summary>
+    /// A gear: uid, id, its parts by slot (taken from the owner's parts) and its five riders.
+    /// </summary>
+    static TGear ParseGear(Dictionary<string, object> dic, TUser owner)
+    {
+        var gear = new TGear(owner);
+        gear.uId = dic["uid"].ToULong();
+        gear.Id = dic["id"].ToInt();
+        ApplyGear(gear, dic);
+        return gear;
+    }
+
+    static void ApplyGear(TGear gear, Dictionary<string, object> dic)
+    {
+        gear.is_expedition = Opt(dic, "is_expedition") != null && Convert.ToBoolean(dic["is_expedition"]);
+        foreach (Dictionary<string, object> x in (List<object>)dic["parts"])
+        {
+            ulong uid = x["uid"].ToULong();
+            gear.AttachPartsEx[x["type"].ToInt()] = gear.OwnerUserDetail.Parts.Find(p => p.uId == uid);
+        }
+        if (Opt(dic, "chara") != null)
+        {
+            GetAttachChara(gear, (List<object>)dic["chara"]);
+        }
+        if (Opt(dic, "is_main") != null && Convert.ToBoolean(dic["is_main"]))
+        {
+            gear.OwnerUserDetail.main_gear.uId = gear.uId;
+            gear.OwnerUserDetail.main_gear.Id = gear.Id;
+        }
+    }
+
+    /// <summary>
+    /// The player's facilities (type and level); they also replace Player.Instance.Facilitys.
+    /// </summary>
+    public static void FacilityInfo(Action<List<TFacility>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/facility/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<TFacility>();
+            foreach (Dictionary<string, object> x in (List<object>)res["user_facility"])
+            {
+                list.Add(new TFacility { type = x["type"].ToInt(), lv = x["lv"].ToInt() });
+            }
+            Player.Instance.Facilitys = list;
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Raises a facility one level; the server takes the price, and the answer's update_status
+    /// is applied (the header's coin follows). on_ok gets the facility at its new level.
+    /// </summary>
+    public static void FacilityInvestment(int type, Action<TFacility> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["type"] = type;
+        RequestWWWAtPost("/api/facility/investment", param, res =>
+        {
+            UpdateStatus(res);
+            var facility = new TFacility { type = GetValue(res, "user_facility", "type").ToInt(), lv = GetValue(res, "user_facility", "lv").ToInt() };
+            var have = Player.Instance.Facilitys.Find(a => a.type == facility.type);
+            if (have != null)
+            {
+                have.lv = facility.lv;
+            }
+            else
+            {
+                Player.Instance.Facilitys.Add(new TFacility { type = facility.type, lv = facility.lv });
+            }
+            if (on_ok != null)
+                on_ok(facility);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// The player's achievements: progress, done and received.
+    /// </summary>
+    public static void AchievementInfo(Action<List<AchievementInfoData>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/achievement/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<AchievementInfoData>();
+            foreach (Dictionary<string, object> x in (List<object>)res["achievement"])
+            {
+                list.Add(new AchievementInfoData
+                {
+                    id = x["id"].ToInt(),
+                    count = x["count"].ToInt(),
+                    max_count = x["max_count"].ToInt(),
+                    is_done = Convert.ToBoolean(x["is_done"]),
+                    is_receive = Convert.ToBoolean(x["is_receive"]),
+                });
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Saves the step the first-play tutorial has reached.
+    /// </summary>
+    public static void SaveFirstTutorialStep(TutorialMan.FirstTutorialStep step, Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["step"] = (int)step;
+        RequestWWWAtPost("/api/tutorial/save_first_step", param, res =>
+        {
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Saves a feature-unlock tutorial as finished.
+    /// </summary>
+    public static void SaveFinishedIndividualTutorial(TutorialMan.IndividualTutorialType type, Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["type"] = (int)type;
+        RequestWWWAtPost("/api/tutorial/save_finished_individual", param, res =>
+        {
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}

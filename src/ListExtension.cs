@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+public static class ListExtension
+{
+    /// <summary>
+    /// Removes and returns the first item; default when the list is empty.
+    /// </summary>
+    public static T Dequeue<T>(this List<T> aList)
+    {
+        if (aList.Count == 0)
+        {
+            return default(T);
+        }
+        T lFirst = aList[0];
+        aList.RemoveAt(0);
+        return lFirst;
+    }
+
+    /// <summary>
+    /// Removes and returns the last item; default when the list is empty.
+    /// </summary>
+    public static T Pop<T>(this List<T> aList)
+    {
+        if (aList.Count == 0)
+        {
+            return default(T);
+        }
+        T lLast = aList[aList.Count - 1];
+        aList.RemoveAt(aList.Count - 1);
+        return lLast;
+    }
+}

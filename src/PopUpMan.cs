@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opens the game's popups from their prefabs under this manager, keeps the open ones in
+/// _popUpList (the last one on top), and closes them.
+/// </summary>
+public class PopUpMan : SingletonBehaviour<PopUpMan>
+{
+    public enum ConfirmationPopupSize
+    {
+        SMALL,
+        MEDIUM,
+    }
+
+    const string SMALL_POPUP_PATH = "PopUp/CommonPopUpSmall";
+    const string MEDIUM_POPUP_PATH = "PopUp/CommonPopUpMedium";
+
+    /// <summary>
+    /// One-shot callbacks run by the next popup that finishes opening or closing.
+    /// </summary>
+    public static Action gOnOpenDoneOnce;
+    public static Action gOnCloseDoneOnce;
+
+    public List<PopUpBase> _popUpList = new List<PopUpBase>();
+
+    bool _MaintenancePopUpFlag;
+
+    /// <summary>
+    /// The state of the top popup that has started opening; none when there is none, so a new
+    /// popup waits only while the one under it is still opening or closing.
+    /// </summary>
+    public PopUpBase.Stat _lastPopupStat
+    {
+        get
+        {
+            for (int i = _popUpList.Count - 1; i >= 0; i--)
+            {
+                if (_popUpList[i] && _popUpList[i]._Stat != PopUpBase.Stat.none)
+                {
+                    return _popUpList[i]._Stat;
+                }
+            }
+            return PopUpBase.Stat.none;
+        }
+    }
+
+    /// <summary>
+    /// True while the maintenance popup is shown: no other popup opens then.
+    /// </summary>
+    public bool getMaintenancepopUpFlag()
+    {
+        return _MaintenancePopUpFlag;
+    }
+
+    /// <summary>
+    /// Instantiates a popup prefab under this manager, puts it on top of the list and opens it.
+    /// </summary>
+    public GameObject InstantiatePopUp(GameObject aPrefab)
+    {
+        return Register(Instantiate(aPrefab, transform, false).GetComponent<PopUpBase>()).gameObject;
+    }
+
+    T InstantiatePopUp<T>(string aPath) where T : PopUpBase
+    {
+        GameObject lIns = Instantiate(Resources.Load<GameObject>(aPath), transform, false);
+        T lPop = lIns.GetComponent<T>();
+        if (lPop == null)
+        {
+            lPop = lIns.AddComponent<T>();
+        }
+        Register(lPop);
+        return lPop;
+    }
+
+    PopUpBase Register(PopUpBase aPop)
+    {
+        _popUpList.Add(aPop);
+        if (SingletonBehaviour<CameraMan>.i && SingletonBehaviour<CameraMan>.i._PopupCam)
+        {
+            SingletonBehaviour<CameraMan>.i._PopupCam.gameObject.SetActive(true);
+        }
+        aPop.Open();
+        return aPop;
+    }
+
+    /// <summary>
+    /// Opens an empty small popup; the caller fills title, body, content and buttons. aFront draws
+    /// it over every other canvas.
+    /// </summary>
+    public CommonPopUp ShowSmallPopUp(bool aFront = false)
+    {
+        return ShowCommonPopUp(SMALL_POPUP_PATH, PopUpBase.PopupSize.small, aFront);
+    }
+
+    public CommonPopUp ShowMediumPopUp()
+    {
+        return ShowCommonPopUp(MEDIUM_POPUP_PATH, PopUpBase.PopupSize.medium, false);
+    }
+
+    CommonPopUp ShowCommonPopUp(string aPath, PopUpBase.PopupSize aSize, bool aFront)
+    {
+        var lPop = InstantiatePopUp<CommonPopUp>(aPath);
+        lPop._PopupSize = aSize;
+        if (aFront && lPop._Canvas)
+        {
+            lPop._Canvas.overrideSorting = true;
+            lPop._Canvas.sortingOrder = 1000 + _popUpList.Count;
+        }
+        return lPop;
+    }
+
+    CommonPopUp ShowPopUp(ConfirmationPopupSize aSize)
+    {
+        return aSize == ConfirmationPopupSize.MEDIUM ? ShowMediumPopUp() : ShowSmallPopUp();
+    }
+
+    /// <summary>
+    /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
+    /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
+    /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
+    /// window's background sprite.
+    /// </summary>
+    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    {
+        var lPop = ShowPopUp(aSize);
+        lPop.SetTitle(aTitle);
+        lPop.SetBody(aMsg);
+        if (aBg != 0)
+        {
+            lPop.SetBG(aBg);
+        }
+        if (aNoLabel != null || aOnNo != null)
+        {
+            lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
+        }
+        lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        return lPop;
+    }
+
+    static void CloseOrRun(PopUpBase aPop, Action<PopUpBase> aOnClick)
+    {
+        if (aOnClick != null)
+        {
+            aOnClick(aPop);
+        }
+        else
+        {
+            aPop.Close(0.2f);
+        }
+    }
+
+    /// <summary>
+    /// A message with one close button; aOnClose runs once the popup has closed. is500 marks a
+    /// server error.
+    /// </summary>
+    public CommonPopUp ShowInfomationPopUp(ConfirmationPopupSize aSize, string aMsg, Action aOnClose = null, bool is500 = false)
+    {
+        var lPop = ShowPopUp(aSize);
+        lPop.SetTitle(is500 ? "エラー" : "インフォメーション");
+        lPop.SetBody(aMsg);
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () =>
+        {
+            lPop.Close(0.2f)._OnCloseDone = aOnClose;
+        }, null, false);
+        return lPop;
+    }
+
+    /// <summary>
+    /// No connection: one retry button whose callback gets the popup.
+    /// </summary>
+    public CommonPopUp ShowInternetNotAvirable(Action<PopUpBase> aOnRetry)
+    {
+        return ShowConfirmationPopup("確認", "通信に失敗しました。\n通信環境の良い所で再度お試しください。", "リトライ", aOnRetry);
+    }
+
+    /// <summary>
+    /// One button per choice (the current one as the positive button); a tap closes the popup
+    /// and hands the chosen index on.
+    /// </summary>
+    public CommonPopUp ShowSingleSelection(string aTitle, string[] aSelectionArr, Action<int> aOnSelect, int aSelected)
+    {
+        var lPop = ShowSmallPopUp();
+        lPop.SetTitle(aTitle);
+        lPop.SetBody(string.Empty);
+        for (int i = 0; i < aSelectionArr.Length; i++)
+        {
+            int lIdx = i;
+            var lType = i == aSelected ? PopUpBase.PopUpButtonType.Yes : PopUpBase.PopUpButtonType.No;
+            lPop.AddButton(lType, () =>
+            {
+                lPop.Close(0.2f);
+                aOnSelect(lIdx);
+            }, aSelectionArr[i], false);
+        }
+        return lPop;
+    }
+
+    /// <summary>
+    /// The maintenance notice: while it is shown no other popup opens.
+    /// </summary>
+    public CommonPopUp ShowMaintenancePopUp(string aMessage)
+    {
+        var lPop = ShowMediumPopUp();
+        _MaintenancePopUpFlag = true;
+        lPop.SetTitle("メンテナンス");
+        lPop.SetContent<MaintenanceContent>("PopUp/MaintenanceContent").SetMessage(aMessage);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent.
+    /// </summary>
+    public PopUpBase ShowExchangeStore()
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/ExchangeStorePopUp");
+        lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// A user's profile; aOnClose runs when it has closed.
+    /// </summary>
+    public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/UserProfilePopUp");
+        lPop.gameObject.GetOrAddComponent<UserProfilePopUp>();
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
+    /// The stamina recovery popup.
+    /// </summary>
+    public PopUpBase UseRecovery()
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/StaminaRecoveryPopUp");
+    }
+
+    /// <summary>
+    /// The gear garage popup opened on the gear at aGearIndex.
+    /// </summary>
+    public PopUpBase GearGaragePop(int aGearIndex)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+    }
+
+    /// <summary>
+    /// The chat icon selection popup (its content is ChatIconSelect).
+    /// </summary>
+    public PopUpBase ShowChatIconSelect()
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/ChatIconSelectPopUp");
+        lPop.gameObject.GetOrAddComponent<ChatIconSelect>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// Closes the top popup unless it is already closing.
+    /// </summary>
+    public static void CloseLast()
+    {
+        var lList = SingletonBehaviour<PopUpMan>.i._popUpList;
+        if (lList.Count > 0 && lList[lList.Count - 1]._Stat != PopUpBase.Stat.closing)
+        {
+            lList[lList.Count - 1].Close(0.2f);
+        }
+    }
+
+    /// <summary>
+    /// Closes every popup that is not closing yet, top first.
+    /// </summary>
+    public static void CloseAll()
+    {
+        var lList = new List<PopUpBase>(SingletonBehaviour<PopUpMan>.i._popUpList);
+        for (int i = lList.Count - 1; i >= 0; i--)
+        {
+            if (lList[i] && lList[i]._Stat != PopUpBase.Stat.closing)
+            {
+                lList[i].Close(0.2f);
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Gets sprites, icons, character models and sounds by the game's asset names from Resources.
+/// </summary>
+public class ResourceMan : SingletonBehaviour<ResourceMan>
+{
+    private readonly Dictionary<string, AudioClip> _ResidentBgm = new Dictionary<string, AudioClip>();
+
+    /// <summary>
+    /// The character models handed out, by model name; each removes itself when destroyed
+    /// (RemoveSpineOnDestroy).
+    /// </summary>
+    public Dictionary<string, List<GameObject>> _SpineDic = new Dictionary<string, List<GameObject>>();
+
+    public Sprite GetBgSprite(int aId)
+    {
+        return Resources.Load<Sprite>("Sprite/Bg/bg_" + aId);
+    }
+
+    public Sprite GetCoinSprite()
+    {
+        return Resources.Load<Sprite>("Sprite/Icon/icon_coin");
+    }
+
+    public Sprite GetStoneSprite(int aType)
+    {
+        return Resources.Load<Sprite>("Sprite/Icon/icon_stone_" + aType);
+    }
+
+    public void GetFacilitySprite(Def.Enum.FacilityType aType, int aLv, Action<Sprite> aOnDone)
+    {
+        aOnDone(Resources.Load<Sprite>("Sprite/Facility/" + aType + "_" + aLv));
+    }
+
+    public void SetCharaIcon(int aCharaId, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/CharaIcon/chara_icon_" + aCharaId.ToString("D5"));
+    }
+
+    /// <summary>
+    /// The icon with three display flags. The only built caller (ChatCellView) sets none of them,
+    /// which is the plain icon above; what each flag changes is left to the callers that set one.
+    /// </summary>
+    public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2, bool aFlag3)
+    {
+        SetCharaIcon(aCharaId, aImage);
+    }
+
+    /// <summary>
+    /// A new instance of the character's Spine model under the named sorting layer; aOnLoaded
+    /// gets it too.
+    /// </summary>
+    public GameObject GetCharaSpine(int aCharaId, int aScaleType, int aOrder, string aLayer, Action<GameObject> aOnLoaded)
+    {
+        string key = "chara_" + aCharaId.ToString("D5");
+        GameObject go = Instantiate(Resources.Load<GameObject>("Chara/" + key));
+        go.AddComponent<RemoveSpineOnDestroy>()._Key = key;
+        if (!_SpineDic.ContainsKey(key))
+        {
+            _SpineDic[key] = new List<GameObject>();
+        }
+        _SpineDic[key].Add(go);
+        foreach (Renderer r in go.GetComponentsInChildren<Renderer>(true))
+        {
+            r.sortingLayerName = aLayer;
+            r.sortingOrder = aOrder;
+        }
+        if (aOnLoaded != null)
+        {
+            aOnLoaded(go);
+        }
+        return go;
+    }
+
+    /// <summary>
+    /// Moves a character model so that its face is at its origin.
+    /// </summary>
+    public void SpineCharaFaceCentering(GameObject aSpine)
+    {
+        Transform face = aSpine.transform.Find("face");
+        if (face != null)
+        {
+            aSpine.transform.localPosition -= face.localPosition;
+        }
+    }
+
+    /// <summary>
+    /// Skill-name voices have no variant in their name.
+    /// </summary>
+    public AudioClip GetCharaVoice(int aCharaId, Def.Enum.VoiceType aVoiceType, int aVariant)
+    {
+        string name = "voice_" + aCharaId.ToString("D5") + "_" + aVoiceType;
+        if (aVoiceType != Def.Enum.VoiceType.skillname && aVoiceType != Def.Enum.VoiceType.ultimateskillname)
+        {
+            name += "_" + aVariant;
+        }
+        return Resources.Load<AudioClip>("Sound/Voice/" + name);
+    }
+
+    public AudioClip GetSe(string aSeName)
+    {
+        return Resources.Load<AudioClip>("Sound/Se/" + aSeName);
+    }
+
+    /// <summary>
+    /// With aResident the clip is kept for the next call.
+    /// </summary>
+    public AudioClip GetBgm(string aBgmName, bool aResident)
+    {
+        AudioClip clip;
+        if (_ResidentBgm.TryGetValue(aBgmName, out clip) && clip)
+        {
+            return clip;
+        }
+        clip = Resources.Load<AudioClip>("Sound/Bgm/" + aBgmName);
+        if (aResident)
+        {
+            _ResidentBgm[aBgmName] = clip;
+        }
+        return clip;
+    }
+}

@@ -1,0 +1,85 @@
+using DB.Master;
+
+/// <summary>
+/// A crew the player (or another user) owns. _mChara is its m_character row; its stats are that
+/// row's at its level. The gear it rides is kept by TGear.SetAttachedChara.
+/// </summary>
+public class TChara
+{
+    public ulong uId;
+    public int Id;
+    public int Rank;
+    public int Lv;
+    public int Exp;
+    public TUser OwnerUserDetail;
+    /// <summary>
+    /// The gear this crew rides; null when it rides none.
+    /// </summary>
+    public TGear _AttachedGear;
+
+    public TChara(TUser owner = null)
+    {
+        OwnerUserDetail = owner != null ? owner : Player.Instance;
+    }
+
+    /// <summary>
+    /// A crew from the older `user_character` form (id is the crew's uid, character_id its master
+    /// id).
+    /// </summary>
+    public static TChara FromUserCharacter(user_character aChara, TUser owner = null)
+    {
+        var c = new TChara(owner);
+        c.uId = aChara.id;
+        c.Id = (int)aChara.character_id;
+        c.Rank = aChara.rank;
+        c.Lv = aChara.lv;
+        c.Exp = aChara.exp;
+        return c;
+    }
+
+    public ulong _attachedGearUid
+    {
+        get { return _AttachedGear != null ? _AttachedGear.uId : 0; }
+    }
+
+    m_character _MChara;
+    /// <summary>
+    /// Looked up on first use and kept once found; an id with no row gives null.
+    /// </summary>
+    public m_character _mChara
+    {
+        get
+        {
+            if (_MChara == null || _MChara.id != Id)
+            {
+                _MChara = m_character.FindIgnoreNull(a => a.id == Id);
+            }
+            return _MChara;
+        }
+    }
+
+    public int _totalHp { get { return _mChara.GetHp(Lv); } }
+    public int _totalAttack { get { return _mChara.GetAttack(Lv); } }
+    public int _totalDefense { get { return _mChara.GetDefense(Lv); } }
+    public int _totalLuck { get { return _mChara.GetLuck(Lv); } }
+    public int _totalMobility { get { return _mChara.GetMobility(Lv); } }
+    public int _totalConversion { get { return _mChara.GetConversion(Lv); } }
+
+    /// <summary>
+    /// The stats in SPEC units, each divided by its factor as a part's _specIncludeHq is.
+    /// </summary>
+    public float _spec
+    {
+        get
+        {
+            float ret = 0;
+            ret += (float)_totalHp / m_system_config._hpFactor;
+            ret += (float)_totalAttack / m_system_config._attackFactor;
+            ret += (float)_totalDefense / m_system_config._defenseFactor;
+            ret += (float)_totalLuck / m_system_config._luckFactor;
+            ret += (float)_totalMobility / m_system_config._mobilityFactor;
+            ret += (float)_totalConversion / m_system_config._conversionFactor;
+            return ret;
+        }
+    }
+}

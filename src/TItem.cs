@@ -1,0 +1,6 @@
+/// <summary>
+/// An item the player holds: m_item id and count.
+/// </summary>
+public class TItem : BaseData
+{
+}

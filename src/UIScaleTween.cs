@@ -1,0 +1,34 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Grows this object from nothing back to the scale it had at Awake: on each enable when
+/// _OnEnable is set, and on ToScaleOriginal.
+/// </summary>
+public class UIScaleTween : MonoBehaviour
+{
+    public bool _OnEnable;
+    public float _Duration = 0.2f;
+
+    Vector3 _OriginalScale = Vector3.one;
+
+    void Awake()
+    {
+        _OriginalScale = transform.localScale;
+    }
+
+    void OnEnable()
+    {
+        if (_OnEnable)
+        {
+            ToScaleOriginal();
+        }
+    }
+
+    public void ToScaleOriginal()
+    {
+        transform.DOKill();
+        transform.localScale = Vector3.zero;
+        transform.DOScale(_OriginalScale, _Duration);
+    }
+}

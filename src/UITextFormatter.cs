@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Gives the Text on this object the game's font.
+/// </summary>
+public class UITextFormatter : MonoBehaviour
+{
+    const string FONT_PATH = "Font/GameFont";
+
+    public void Apply()
+    {
+        GetComponent<Text>().font = Resources.Load<Font>(FONT_PATH);
+    }
+}

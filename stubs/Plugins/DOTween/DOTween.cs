@@ -1,0 +1,197 @@
+// Stand-in for DOTween (DG.Tweening.DOTween), written from the game's callers.
+// Tweens advance from a hook in UnityEngine.Host.FrameHooks (registered on the first tween);
+// Host.OnReset kills them all.
+using System;
+using System.Collections.Generic;
+using DG.Tweening.Core;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        static readonly List<Tween> tweens = new List<Tween>();
+        static readonly Action hook = Update;
+        static bool resetHooked;
+
+        internal static T Add<T>(T t) where T : Tween
+        {
+            if (!Host.FrameHooks.Contains(hook))
+            {
+                Host.FrameHooks.Add(hook);
+            }
+            if (!resetHooked)
+            {
+                resetHooked = true;
+                Host.OnReset += () =>
+                {
+                    foreach (Tween t in tweens)
+                    {
+                        t.active = false;
+                    }
+                    tweens.Clear();
+                };
+            }
+            tweens.Add(t);
+            return t;
+        }
+
+        static void Update()
+        {
+            float dt = Time.deltaTime;
+            float unscaled = Time.unscaledDeltaTime;
+            Tween[] now = tweens.ToArray();
+            foreach (Tween t in now)
+            {
+                if (t.isSequenced || !t.active)
+                {
+                    continue;
+                }
+                try
+                {
+                    t.Update(t.ignoreTimeScale ? unscaled : dt);
+                }
+                catch (Exception e)
+                {
+                    // As DOTween's safe mode: a tween whose target fails is killed and reported.
+                    Debug.LogWarning("DOTween: tween killed after an error in its target or callback: " + e);
+                    t.DoKill();
+                }
+            }
+            tweens.RemoveAll(t => !t.active || t.isSequenced);
+        }
+
+        internal static Tweener Make<T>(Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> lerp, Func<T, T, T> add, object target)
+        {
+            var tw = new Tweener(duration) { target = target };
+            T start = default, to = default;
+            tw.startup = () =>
+            {
+                start = get();
+                to = tw.isRelative && add != null ? add(start, end) : end;
+            };
+            tw.setter = (t, loop) => set(lerp(start, to, loop + t));
+            return Add(tw);
+        }
+
+        internal static Tweener Custom(float duration, object target, Action startup, Action<float, int> setter)
+        {
+            return Add(new Tweener(duration) { target = target, startup = startup, setter = setter });
+        }
+
+        internal static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
+        internal static float Add(float a, float b) { return a + b; }
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, Lerp, Add, null);
+        }
+
+        public static Tweener To(DOGetter<double> getter, DOSetter<double> setter, double endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b, null);
+        }
+
+        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t), (a, b) => a + b, null);
+        }
+
+        public static Tweener To(DOGetter<long> getter, DOSetter<long> setter, long endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => (long)Math.Round(a + (b - a) * (double)t), (a, b) => a + b, null);
+        }
+
+        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, Vector2.LerpUnclamped, (a, b) => a + b, null);
+        }
+
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, Vector3.LerpUnclamped, (a, b) => a + b, null);
+        }
+
+        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
+        {
+            return Make(() => getter(), v => setter(v), endValue, duration, Color.LerpUnclamped, (a, b) => a + b, null);
+        }
+
+        /// <summary>A virtual tween: calls setter with a float going from startValue to endValue.</summary>
+        public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
+        {
+            return Make(() => startValue, v => setter(v), endValue, duration, Lerp, Add, null);
+        }
+
+        /// <summary>Tweens only the alpha of a Color value.</summary>
+        public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
+        {
+            Color start = default;
+            Tweener tw = null;
+            tw = Custom(duration, null,
+                () => start = getter(),
+                (t, loop) =>
+                {
+                    float to = tw.isRelative ? start.a + endValue : endValue;
+                    Color c = getter();
+                    c.a = Lerp(start.a, to, loop + t);
+                    setter(c);
+                });
+            return tw;
+        }
+
+        public static Sequence Sequence()
+        {
+            return Add(new Sequence());
+        }
+
+        static bool Matches(Tween t, object targetOrId)
+        {
+            return t.active && !t.isSequenced && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
+        }
+
+        /// <summary>Kills the tweens with this target or id; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int n = 0;
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (Matches(t, targetOrId))
+                {
+                    t.Kill(complete);
+                    n++;
+                }
+            }
+            return n;
+        }
+
+        public static int KillAll(bool complete = false)
+        {
+            int n = 0;
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (t.active && !t.isSequenced)
+                {
+                    t.Kill(complete);
+                    n++;
+                }
+            }
+            tweens.Clear();
+            return n;
+        }
+
+        public static int Complete(object targetOrId, bool withCallbacks = false)
+        {
+            int n = 0;
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (Matches(t, targetOrId))
+                {
+                    t.DoComplete(withCallbacks);
+                    n++;
+                }
+            }
+            return n;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for Spine (Spine.Skeleton, Spine.Unity.SkeletonAnimation, SkeletonExtensions), written from the game's callers.
+using System;
+using UnityEngine;
+
+namespace Spine
+{
+    /// <summary>A skeleton's tint: the color every attachment is multiplied by.</summary>
+    public class Skeleton
+    {
+        public float r = 1, g = 1, b = 1, a = 1;
+
+        public float R { get { return r; } set { r = value; } }
+        public float G { get { return g; } set { g = value; } }
+        public float B { get { return b; } set { b = value; } }
+        public float A { get { return a; } set { a = value; } }
+    }
+}
+
+namespace Spine.Unity
+{
+    /// <summary>A skeleton shown in the world.</summary>
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        [NonSerialized]
+        public Skeleton skeleton = new Skeleton();
+
+        public Skeleton Skeleton { get { return skeleton; } }
+    }
+
+    public static class SkeletonExtensions
+    {
+        public static Color GetColor(this Skeleton s)
+        {
+            return new Color(s.r, s.g, s.b, s.a);
+        }
+
+        public static void SetColor(this Skeleton s, Color color)
+        {
+            s.r = color.r;
+            s.g = color.g;
+            s.b = color.b;
+            s.a = color.a;
+        }
+    }
+}

@@ -1,0 +1,239 @@
+// Stand-in for touch input and the Unity player's window (Unity engine): the stand-in-only console of Host
+// (Find, Tree, Click, Type, Settle, Console). Paths name objects from a loaded scene root down by name, taking the
+// first active match at each level.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        public static GameObject Find(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            string[] parts = path.Trim('/').Split('/');
+            foreach (GameObject root in Engine.LiveRoots())
+            {
+                if (root.name != parts[0] || !root.activeInHierarchy) continue;
+                Transform t = root.transform;
+                for (int i = 1; i < parts.Length && t != null; i++)
+                {
+                    Transform next = null;
+                    foreach (Transform c in t.m_Children)
+                        if (c.gameObject.name == parts[i] && c.gameObject.activeSelf && !c.gameObject.m_Destroyed) { next = c; break; }
+                    t = next;
+                }
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        public static string Tree(string path = null)
+        {
+            var sb = new StringBuilder();
+            if (!string.IsNullOrEmpty(path))
+            {
+                GameObject go = Find(path);
+                if (go == null) return "not found: " + path;
+                Write(sb, go.transform, 0);
+            }
+            else
+            {
+                foreach (GameObject root in Engine.LiveRoots())
+                    if (root.activeSelf) Write(sb, root.transform, 0);
+            }
+            return sb.ToString().TrimEnd('\n');
+        }
+
+        static string Quote(string s) { return "\"" + (s ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "") + "\""; }
+
+        static void Write(StringBuilder sb, Transform t, int depth)
+        {
+            GameObject go = t.gameObject;
+            if (!go.activeSelf || go.m_Destroyed) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            foreach (Component c in go.m_Components)
+            {
+                if (c.m_Destroyed || (c is Behaviour b && !b.enabled)) continue;
+                switch (c)
+                {
+                    case Text text: sb.Append(' ').Append(Quote(text.text)); break;
+                    case Button button: sb.Append(button.IsInteractable() ? " [button]" : " [button] (disabled)"); break;
+                    case Toggle toggle: sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]"); break;
+                    case InputField input: sb.Append(" [input ").Append(Quote(input.text)).Append(']'); break;
+                    case Image image: if (image.sprite != null) sb.Append(" [image ").Append(image.sprite.name).Append(']'); break;
+                }
+            }
+            sb.Append('\n');
+            foreach (Transform c in t.m_Children.ToArray()) Write(sb, c, depth + 1);
+        }
+
+        public static void Click(GameObject go)
+        {
+            if (go == null) return;
+            if (!go.activeInHierarchy)
+            {
+                Debug.LogWarning("Click: '" + go.name + "' is not active");
+                return;
+            }
+            if (!CanvasGroup.Allows(go, g => g.blocksRaycasts))
+            {
+                Debug.LogWarning("Click: '" + go.name + "' does not receive pointer events (a CanvasGroup blocks raycasts)");
+                return;
+            }
+            var data = new PointerEventData(EventSystem.current)
+            {
+                button = PointerEventData.InputButton.Left,
+                pointerId = -1,
+                clickCount = 1,
+                clickTime = Time.unscaledTime,
+                eligibleForClick = true,
+                pointerCurrentRaycast = new RaycastResult { gameObject = go },
+                pointerPressRaycast = new RaycastResult { gameObject = go },
+            };
+            data.pointerEnter = go;
+            data.rawPointerPress = go;
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            GameObject clicked = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            data.pointerClick = clicked;
+            data.eligibleForClick = false;
+            data.pointerPress = null;
+            data.rawPointerPress = null;
+        }
+
+        public static void Type(GameObject go, string text)
+        {
+            if (go == null) return;
+            InputField field = null;
+            foreach (Component c in go.m_Components) if (c is InputField f && !f.m_Destroyed) field = f;
+            if (field == null) field = go.GetComponentInChildren<InputField>();
+            if (field == null)
+            {
+                Debug.LogWarning("Type: '" + go.name + "' has no InputField");
+                return;
+            }
+            if (!field.IsActive() || !field.IsInteractable() || field.readOnly)
+            {
+                Debug.LogWarning("Type: the InputField on '" + go.name + "' is not interactable");
+                return;
+            }
+            field.TypeText(text ?? "");
+        }
+
+        public static void Settle()
+        {
+            float quiet = 0f, elapsed = 0f;
+            while (elapsed < 60f && quiet < 1f - 1E-04f)
+            {
+                Step();
+                elapsed += FrameTime;
+                if (PendingRequests == 0) quiet += FrameTime;
+                else quiet = 0f;
+            }
+        }
+
+        public static void Console(TextReader input = null, TextWriter output = null)
+        {
+            input = input ?? System.Console.In;
+            output = output ?? System.Console.Out;
+            Settle();
+            while (!QuitRequested)
+            {
+                output.Write("> ");
+                output.Flush();
+                string line = input.ReadLine();
+                if (line == null) break;
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                int sp = line.IndexOf(' ');
+                string cmd = sp < 0 ? line : line.Substring(0, sp);
+                string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+                try
+                {
+                    if (!RunCommand(cmd, rest, output)) break;
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+                output.Flush();
+                Settle();
+            }
+        }
+
+        // False when the console should end.
+        static bool RunCommand(string cmd, string rest, TextWriter output)
+        {
+            switch (cmd)
+            {
+                case "tree":
+                    output.WriteLine(Tree(rest.Length == 0 ? null : Unquote(rest)));
+                    return true;
+                case "click":
+                {
+                    string path = Unquote(rest);
+                    GameObject go = Find(path);
+                    if (go == null) output.WriteLine("not found: " + path);
+                    else Click(go);
+                    return true;
+                }
+                case "type":
+                {
+                    string path = NextToken(ref rest);
+                    GameObject go = Find(path);
+                    if (go == null) output.WriteLine("not found: " + path);
+                    else Type(go, Unquote(rest));
+                    return true;
+                }
+                case "wait":
+                    if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s)) RunFor(s);
+                    else output.WriteLine("wait <seconds>");
+                    return true;
+                case "quit":
+                    Quit();
+                    return false;
+            }
+            if (Commands.TryGetValue(cmd, out Action<string> handler))
+            {
+                handler(rest);
+                return true;
+            }
+            var names = new List<string>(Commands.Keys);
+            output.WriteLine("commands: tree [path] | click <path> | type <path> <text> | wait <seconds> | quit" + (names.Count > 0 ? " | " + string.Join(" | ", names) : ""));
+            return true;
+        }
+
+        static string Unquote(string s)
+        {
+            s = s.Trim();
+            return s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"' ? s.Substring(1, s.Length - 2) : s;
+        }
+
+        static string NextToken(ref string rest)
+        {
+            rest = rest.TrimStart();
+            string token;
+            if (rest.StartsWith("\""))
+            {
+                int end = rest.IndexOf('"', 1);
+                if (end < 0) end = rest.Length;
+                token = rest.Substring(1, Math.Max(0, end - 1));
+                rest = end + 1 < rest.Length ? rest.Substring(end + 1) : "";
+            }
+            else
+            {
+                int sp = rest.IndexOf(' ');
+                token = sp < 0 ? rest : rest.Substring(0, sp);
+                rest = sp < 0 ? "" : rest.Substring(sp + 1);
+            }
+            rest = rest.Trim();
+            return token;
+        }
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in for UnityEngine.Coroutine, the yield instructions and AsyncOperation (Unity engine), written from
+// their callers. The scheduler that runs them is Engine (Core/Engine.cs), on frame time.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal enum Wait
+        {
+            NextFrame,
+            Seconds,
+            EndOfFrame,
+            Routine,
+            Operation
+        }
+
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Root;
+        internal string m_MethodName;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal bool m_Done;
+        internal Wait m_Wait;
+        internal double m_Until;
+        internal int m_Frame;
+        internal object m_WaitOn;
+
+        internal Coroutine() { }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    // A CustomYieldInstruction is an IEnumerator: the scheduler runs it as a nested routine that yields
+    // null (waits a frame) while keepWaiting.
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        double m_Until = -1;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_Until < 0) m_Until = Time.s_Unscaled + waitTime;
+                if (Time.s_Unscaled + 1E-06 < m_Until) return true;
+                m_Until = -1;
+                return false;
+            }
+        }
+        public override void Reset() { m_Until = -1; }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return m_Predicate(); } }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        bool m_IsDone;
+        float m_Progress;
+        Action<AsyncOperation> m_Completed;
+
+        public bool isDone { get { return m_IsDone; } }
+        public virtual float progress { get { return m_IsDone ? 1f : m_Progress; } }
+        public int priority { get; set; }
+        public bool allowSceneActivation { get; set; } = true;
+
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (m_IsDone) Engine.Guard(() => value(this));
+                else m_Completed += value;
+            }
+            remove { m_Completed -= value; }
+        }
+
+        internal void SetProgress(float p) { m_Progress = p; }
+        internal void SetDone()
+        {
+            if (m_IsDone) return;
+            m_IsDone = true;
+            m_Progress = 1f;
+            Action<AsyncOperation> c = m_Completed;
+            m_Completed = null;
+            if (c != null) Engine.Guard(() => c(this));
+        }
+    }
+}

@@ -1,0 +1,274 @@
+// Stand-in for UnityEngine.GameObject, Component and Behaviour (Unity engine), written from their callers.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal bool m_ActiveSelf = true;
+        internal bool m_IsAsset;        // a prefab or asset: not in any scene, no lifecycle, not found by Find
+        internal bool m_Placeholder;    // blank stand-in content: GetComponent<T>() adds a T when there is none
+        internal Scene m_Scene;         // meaningful on roots
+        string m_Tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, new Type[0]) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            bool rect = false;
+            foreach (Type t in components) if (typeof(RectTransform).IsAssignableFrom(t)) rect = true;
+            Engine.AttachTransform(this, rect ? new RectTransform() : new Transform());
+            Engine.Register(this, false, Engine.ActiveSceneForNew());
+            foreach (Type t in components)
+            {
+                if (t == typeof(Transform) || t == typeof(RectTransform)) continue;
+                AddComponent(t);
+            }
+        }
+
+        // An object created by the engine itself (copies, assets): no transform yet, not registered.
+        internal GameObject(string name, bool bare) { this.name = name; }
+
+        public GameObject gameObject { get { return this; } }
+        public Transform transform { get { return (Transform)m_Components[0]; } }
+        public int layer { get; set; }
+        public string tag
+        {
+            get { return m_Tag; }
+            set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
+        }
+        public bool CompareTag(string tag) { return m_Tag == tag; }
+        public bool activeSelf { get { return m_ActiveSelf; } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.m_Parent)
+                    if (!t.gameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+        public bool isStatic { get; set; }
+        public Scene scene { get { return transform.root.gameObject.m_Scene; } }
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value) return;
+            bool before = activeInHierarchy;
+            m_ActiveSelf = value;
+            if (before != activeInHierarchy) Engine.RefreshTree(this);
+        }
+        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
+        // ---- components ----
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, 0, null); }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            if (m_Placeholder && !m_Destroyed && Engine.CanAutoAdd(type))
+                return AddComponent(type);
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && c.GetType().Name == type) return c;
+            return null;
+        }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
+        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
+
+        public T[] GetComponents<T>() { var l = new List<T>(); Engine.Collect(this, typeof(T), l, false, true, false); return l.ToArray(); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); Engine.Collect(this, typeof(T), results, false, true, false); }
+        public Component[] GetComponents(Type type) { var l = new List<Component>(); Engine.Collect(this, type, l, false, true, false); return l.ToArray(); }
+
+        public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            var l = new List<Component>();
+            Engine.Collect(this, type, l, true, includeInactive, true);
+            if (l.Count > 0) return l[0];
+            if (m_Placeholder && !m_Destroyed && (includeInactive || activeInHierarchy) && Engine.CanAutoAdd(type)) return AddComponent(type);
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Engine.Collect(this, typeof(T), l, true, includeInactive, false); return l.ToArray(); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Engine.Collect(this, typeof(T), results, true, includeInactive, false); }
+        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Engine.Collect(this, type, l, true, includeInactive, false); return l.ToArray(); }
+
+        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T), false); }
+        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
+        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
+        public Component GetComponentInParent(Type type, bool includeInactive)
+        {
+            for (Transform t = transform; t != null; t = t.m_Parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                foreach (Component c in t.gameObject.m_Components)
+                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            var l = new List<T>();
+            for (Transform t = transform; t != null; t = t.m_Parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                Engine.Collect(t.gameObject, typeof(T), l, false, true, false);
+            }
+            return l.ToArray();
+        }
+
+        // ---- messages ----
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool any = false;
+            for (Transform t = transform; t != null; t = t.m_Parent) any |= Engine.SendMessage(t.gameObject, methodName, value);
+            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool any = false;
+            foreach (GameObject go in Engine.Subtree(this)) if (go.activeInHierarchy) any |= Engine.SendMessage(go, methodName, parameter);
+            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+
+        // ---- find ----
+
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                string first = path.Split('/')[0];
+                foreach (GameObject root in Engine.LiveRoots())
+                {
+                    if (root.name != first || !root.activeInHierarchy) continue;
+                    if (path == first) return root;
+                    Transform t = root.transform.Find(path.Substring(first.Length + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                return null;
+            }
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.m_Tag == tag && go.activeInHierarchy) return go;
+            return null;
+        }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var l = new List<GameObject>();
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.m_Tag == tag && go.activeInHierarchy) l.Add(go);
+            return l.ToArray();
+        }
+    }
+
+    public enum PrimitiveType
+    {
+        Sphere,
+        Capsule,
+        Cylinder,
+        Cube,
+        Plane,
+        Quad
+    }
+
+    public class Component : Object
+    {
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject { get { return m_GameObject; } }
+        public Transform transform { get { return m_GameObject?.transform; } }
+        public override string name
+        {
+            get { return m_GameObject != null ? m_GameObject.name : base.name; }
+            set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
+        }
+        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
+
+        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
+        public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
+        public bool TryGetComponent(Type type, out Component component) { return m_GameObject.TryGetComponent(type, out component); }
+        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
+        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
+        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_GameObject.GetComponentsInChildren(includeInactive, result); }
+        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
+        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
+        public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
+        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
+
+        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
+        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (this is MonoBehaviour mb) Engine.Refresh(mb);
+            }
+        }
+        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for the Unity player (Unity engine): the stand-in-only class that runs frames, resets the world for tests
+// and raises the application events. The console part (Find/Tree/Click/Type/Settle/Console) is in Console.cs.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        public const float FrameTime = 1f / 30f;
+
+        public static event Action OnReset;
+        public static readonly List<Action> FrameHooks = new List<Action>();
+        public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
+        public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
+        public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+
+        // Stand-in only: the last URL given to Application.OpenURL, and whether Application.Quit/Host.Quit ran.
+        public static string LastOpenedUrl;
+        public static bool QuitRequested { get; private set; }
+
+        public static void Step() { Engine.Step(); }
+
+        public static void RunFor(float seconds)
+        {
+            double end = Time.s_Unscaled + seconds - 1E-06;
+            while (Time.s_Unscaled < end) Engine.Step();
+        }
+
+        public static bool RunUntil(Func<bool> cond, float maxSeconds)
+        {
+            double end = Time.s_Unscaled + maxSeconds - 1E-06;
+            while (true)
+            {
+                if (cond()) return true;
+                if (Time.s_Unscaled >= end) return false;
+                Engine.Step();
+            }
+        }
+
+        public static void Reset()
+        {
+            Engine.Reset();
+            ResetNetworking();
+            PlayerPrefs.DropCache();
+            QuitRequested = false;
+            LastOpenedUrl = null;
+            Action r = OnReset;
+            if (r != null) r();
+        }
+
+        // Stand-in only: the platform's focus, pause and quit notifications.
+        public static void SetFocus(bool focus)
+        {
+            Application.isFocused = focus;
+            Application.RaiseFocus(focus);
+            Engine.SendApplicationMessage("focus", focus);
+        }
+
+        public static void SetPause(bool pause) { Engine.SendApplicationMessage("pause", pause); }
+
+        public static void Quit()
+        {
+            if (QuitRequested) return;
+            QuitRequested = true;
+            Application.RaiseQuitting();
+            Engine.SendApplicationMessage("quit", null);
+            PlayerPrefs.Save();
+        }
+
+        static partial void ResetNetworking();
+    }
+}

@@ -1,0 +1,145 @@
+// Stand-in for UnityEngine.Object (Unity engine), written from its callers: fake-null, Destroy at the end of
+// the frame, DestroyImmediate, Instantiate (deep copy with references remapped), DontDestroyOnLoad, FindObjectOfType.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+
+    public class Object
+    {
+        static int s_NextId;
+
+        internal bool m_Destroyed;
+        string m_Name = "";
+        readonly int m_InstanceID;
+
+        public Object()
+        {
+            m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId);
+        }
+
+        public virtual string name
+        {
+            get { return m_Name; }
+            set { m_Name = value ?? ""; }
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return m_InstanceID; }
+
+        internal bool IsAlive { get { return !m_Destroyed; } }
+
+        static bool CompareBaseObjects(Object lhs, Object rhs)
+        {
+            bool lNull = (object)lhs == null || lhs.m_Destroyed;
+            bool rNull = (object)rhs == null || rhs.m_Destroyed;
+            if (lNull && rNull) return true;
+            if (lNull || rNull) return false;
+            return ReferenceEquals(lhs, rhs);
+        }
+
+        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
+        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
+        public static implicit operator bool(Object exists) { return (object)exists != null && !exists.m_Destroyed; }
+
+        public override bool Equals(object other)
+        {
+            if (other != null && !(other is Object)) return false;
+            return CompareBaseObjects(this, other as Object);
+        }
+        public override int GetHashCode() { return m_InstanceID; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        // ---- Destroy ----
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if ((object)obj == null || obj.m_Destroyed) return;
+            Engine.ScheduleDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go == null) return;
+            GameObject root = go.transform.root.gameObject;
+            if (go.transform.parent != null)
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else
+                Engine.MoveToScene(root, Engine.DontDestroyScene);
+        }
+
+        // ---- Instantiate ----
+
+        public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent, false, null, null); }
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, false, position, rotation); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Instantiate(original, parent, false, position, rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Instantiate(original, parent, worldPositionStays, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Instantiate(original, null, false, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, position, rotation); }
+
+        // A copy of a non-scene object (an asset such as a Material or a ScriptableObject).
+        internal virtual Object CloneAsset()
+        {
+            var copy = (Object)Activator.CreateInstance(GetType(), true);
+            Serializer.CopyFields(this, copy, new Dictionary<Object, Object>());
+            copy.name = name + "(Clone)";
+            return copy;
+        }
+
+        // ---- Find ----
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
+        public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object o in Engine.FindObjects(type, includeInactive)) return o;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            var list = new List<T>();
+            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
+            return list.ToArray();
+        }
+        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type, false)).ToArray(); }
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return new List<Object>(Engine.FindObjects(type, includeInactive)).ToArray(); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serializer.FillDefaults(so, null, 0, null);
+            so.name = "";
+            return so;
+        }
+    }
+}

@@ -1,0 +1,320 @@
+// Stand-in for UnityEngine.Transform and RectTransform (Unity engine), written from their callers: the hierarchy
+// and plain TRS composition (no matrices kept), RectTransform anchors/pivot/size as plain math.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+        internal Vector3 m_LocalPosition;
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        internal Vector3 m_LocalScale = Vector3.one;
+
+        internal Transform() { }
+
+        internal virtual Vector3 GetLocalPosition() { return m_LocalPosition; }
+        internal virtual void SetLocalPosition(Vector3 v) { m_LocalPosition = v; }
+        internal virtual void CopyFrom(Transform src)
+        {
+            m_LocalPosition = src.m_LocalPosition;
+            m_LocalRotation = src.m_LocalRotation;
+            m_LocalScale = src.m_LocalScale;
+        }
+
+        public bool hasChanged { get; set; }
+
+        // ---- local ----
+
+        public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); hasChanged = true; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; hasChanged = true; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        // ---- world ----
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
+            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = localPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent == null ? v : m_Parent.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 v = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+            v = Quaternion.Inverse(m_LocalRotation) * (v - localPosition);
+            return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+        }
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 r = Quaternion.Inverse(rotation) * v, s = lossyScale;
+            return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z));
+        }
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Translate(Vector3 translation, Transform relativeTo) { position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation; }
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
+            else rotation = q * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
+
+        // ---- hierarchy ----
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+        public Transform root
+        {
+            get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; }
+        }
+        public int childCount { get { return m_Children.Count; } }
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
+            return m_Children[index];
+        }
+        public void SetParent(Transform parent) { SetParent(parent, true); }
+        public void SetParent(Transform p, bool worldPositionStays) { Engine.SetParent(this, p, worldPositionStays); }
+
+        public Transform Find(string n)
+        {
+            if (n == null) return null;
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (Transform c in t.m_Children)
+                    if (c.gameObject.name == part) { next = c; break; }
+                // Blank placeholder content has every child asked for.
+                if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed)
+                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _).transform;
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+        [Obsolete] public Transform FindChild(string n) { return Find(n); }
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true;
+            return false;
+        }
+        public int GetSiblingIndex()
+        {
+            if (m_Parent != null) return m_Parent.m_Children.IndexOf(this);
+            return Engine.RootIndex(this);
+        }
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) { Engine.SetRootIndex(this, index); return; }
+            List<Transform> list = m_Parent.m_Children;
+            list.Remove(this);
+            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void DetachChildren()
+        {
+            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < m_Children.Count; i++) yield return m_Children[i];
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Edge
+        {
+            Left,
+            Right,
+            Top,
+            Bottom
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+
+        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_AnchoredPosition;
+        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public RectTransform() { }
+
+        internal override void CopyFrom(Transform src)
+        {
+            base.CopyFrom(src);
+            if (src is RectTransform r)
+            {
+                m_AnchorMin = r.m_AnchorMin; m_AnchorMax = r.m_AnchorMax; m_AnchoredPosition = r.m_AnchoredPosition;
+                m_SizeDelta = r.m_SizeDelta; m_Pivot = r.m_Pivot;
+            }
+            else
+            {
+                m_AnchoredPosition = new Vector2(src.m_LocalPosition.x, src.m_LocalPosition.y);
+            }
+        }
+
+        Rect ParentRect()
+        {
+            if (m_Parent is RectTransform p) return p.rect;
+            return new Rect(0f, 0f, 0f, 0f);
+        }
+        Vector2 AnchorReference()
+        {
+            Rect pr = ParentRect();
+            Vector2 a = new Vector2(Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x), Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+            return pr.position + Vector2.Scale(pr.size, a);
+        }
+        internal override Vector3 GetLocalPosition()
+        {
+            Vector2 p = AnchorReference() + m_AnchoredPosition;
+            return new Vector3(p.x, p.y, m_LocalPosition.z);
+        }
+        internal override void SetLocalPosition(Vector3 v)
+        {
+            m_AnchoredPosition = new Vector2(v.x, v.y) - AnchorReference();
+            m_LocalPosition = new Vector3(v.x, v.y, v.z);
+        }
+
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
+        public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
+        public Vector3 anchoredPosition3D
+        {
+            get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z); }
+            set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
+        }
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+        public Vector2 offsetMin
+        {
+            get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMin;
+                m_SizeDelta -= d;
+                m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
+            }
+        }
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMax;
+                m_SizeDelta += d;
+                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
+            }
+        }
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size;
+                if (!(m_Parent is RectTransform) && Engine.IsScreenCanvas(gameObject))
+                    size = new Vector2(Screen.width, Screen.height);
+                else
+                    size = Vector2.Scale(ParentRect().size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
+                return new Rect(-Vector2.Scale(m_Pivot, size), size);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            Vector2 sd = m_SizeDelta;
+            sd[i] = size - ParentRect().size[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+            m_SizeDelta = sd;
+        }
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float anchor = end ? 1f : 0f;
+            Vector2 min = m_AnchorMin, max = m_AnchorMax, sd = m_SizeDelta, ap = m_AnchoredPosition;
+            min[i] = anchor; max[i] = anchor; sd[i] = size;
+            ap[i] = end ? -inset - size * (1f - m_Pivot[i]) : inset + size * m_Pivot[i];
+            m_AnchorMin = min; m_AnchorMax = max; m_SizeDelta = sd; m_AnchoredPosition = ap;
+        }
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+        }
+        public void ForceUpdateRectTransforms() { }
+    }
+}

@@ -1,0 +1,182 @@
+// Stand-in for UnityEngine.SceneManagement (Unity engine), written from its callers. A scene is the root object
+// named after it, carrying the component types Host.Scenes lists. LoadScene applies at once; LoadSceneAsync and
+// UnloadSceneAsync at the start of the next frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public enum UnloadSceneOptions
+    {
+        None,
+        UnloadAllEmbeddedSceneObjects
+    }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        readonly int m_Handle;
+
+        internal Scene(int handle) { m_Handle = handle; }
+
+        public int handle { get { return m_Handle; } }
+        public string name { get { return Engine.SceneInfo(m_Handle)?.name; } }
+        public string path { get { return Engine.SceneInfo(m_Handle)?.path; } }
+        public int buildIndex { get { return Engine.SceneInfo(m_Handle)?.buildIndex ?? -1; } }
+        public bool isLoaded { get { return Engine.SceneInfo(m_Handle)?.isLoaded ?? false; } }
+        public bool isDirty { get { return false; } }
+        public int rootCount { get { return GetRootGameObjects().Length; } }
+        public bool IsValid() { return Engine.SceneInfo(m_Handle) != null; }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            var list = new List<GameObject>();
+            foreach (GameObject g in Engine.LiveRoots()) if (g.m_Scene.m_Handle == m_Handle) list.Add(g);
+            return list.ToArray();
+        }
+        public void GetRootGameObjects(List<GameObject> rootGameObjects)
+        {
+            rootGameObjects.Clear();
+            rootGameObjects.AddRange(GetRootGameObjects());
+        }
+
+        public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
+        public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
+        public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
+        public override bool Equals(object other) { return other is Scene s && Equals(s); }
+        public override int GetHashCode() { return m_Handle; }
+    }
+
+    public static class SceneManager
+    {
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCount { get { return Engine.scenes.Count; } }
+        public static int sceneCountInBuildSettings { get { return Host.Scenes.Count; } }
+
+        public static Scene GetActiveScene() { return Engine.ActiveSceneForNew(); }
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.IsValid() || !scene.isLoaded) return false;
+            Scene old = Engine.activeScene;
+            Engine.activeScene = scene;
+            if (old != scene) { Action<Scene, Scene> h = activeSceneChanged; if (h != null) Engine.Guard(() => h(old, scene)); }
+            return true;
+        }
+        public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index].handle); }
+        public static Scene GetSceneByName(string name)
+        {
+            foreach (Engine.SceneData d in Engine.scenes) if (d.name == name || d.path == name) return new Scene(d.handle);
+            return default(Scene);
+        }
+        public static Scene GetSceneByBuildIndex(int buildIndex)
+        {
+            foreach (Engine.SceneData d in Engine.scenes) if (d.buildIndex == buildIndex) return new Scene(d.handle);
+            return default(Scene);
+        }
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go.transform.parent == null && scene.IsValid()) Engine.MoveToScene(go, scene);
+        }
+        public static Scene CreateScene(string sceneName) { return Engine.NewScene(sceneName, true); }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            Action work = null;
+            work = () =>
+            {
+                if (!op.allowSceneActivation) { op.SetProgress(0.9f); return; }
+                Engine.BeginFrame.Remove(work);
+                Load(sceneName, mode);
+                op.SetDone();
+            };
+            Engine.BeginFrame.Add(work);
+            return op;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
+        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options = UnloadSceneOptions.None)
+        {
+            if (!scene.IsValid() || !scene.isLoaded) return null;
+            var op = new AsyncOperation();
+            Action work = null;
+            work = () =>
+            {
+                Engine.BeginFrame.Remove(work);
+                Unload(scene);
+                op.SetDone();
+            };
+            Engine.BeginFrame.Add(work);
+            return op;
+        }
+        [Obsolete] public static bool UnloadScene(string sceneName) { Scene s = GetSceneByName(sceneName); if (!s.IsValid()) return false; Unload(s); return true; }
+
+        static string NameOf(int buildIndex)
+        {
+            int i = 0;
+            foreach (string key in Host.Scenes.Keys)
+            {
+                if (i == buildIndex) return key;
+                i++;
+            }
+            return "Scene" + buildIndex;
+        }
+
+        internal static void Unload(Scene scene)
+        {
+            Engine.SceneData d = Engine.SceneInfo(scene.handle);
+            if (d == null || !d.isLoaded) return;
+            foreach (GameObject g in scene.GetRootGameObjects()) Engine.DestroyNow(g);
+            d.isLoaded = false;
+            Engine.scenes.Remove(d);
+            if (Engine.activeScene == scene)
+            {
+                Engine.activeScene = default(Scene);
+                if (Engine.scenes.Count > 0) SetActiveScene(new Scene(Engine.scenes[0].handle));
+            }
+            Action<Scene> h = sceneUnloaded;
+            if (h != null) Engine.Guard(() => h(scene));
+        }
+
+        static void Load(string sceneName, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (Engine.SceneData d in Engine.scenes.ToArray()) Unload(new Scene(d.handle));
+            }
+            Scene scene = Engine.NewScene(sceneName, true);
+            if (mode == LoadSceneMode.Single) SetActiveScene(scene);
+            Type[] types;
+            if (!Host.Scenes.TryGetValue(sceneName, out types))
+            {
+                Debug.Log("Scene '" + sceneName + "' is not in Host.Scenes; loaded empty");
+                types = new Type[0];
+            }
+            Time.s_LevelLoad = Time.s_Time;
+            Scene keep = Engine.activeScene;
+            Engine.activeScene = scene;
+            var root = new GameObject(sceneName);
+            if (keep.IsValid() && keep.isLoaded) Engine.activeScene = keep;
+            foreach (Type t in types) root.AddComponent(t);
+            Action<Scene, LoadSceneMode> h = sceneLoaded;
+            if (h != null) Engine.Guard(() => h(scene, mode));
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in, the server clock and the game's statics are process-wide: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A fresh world for one test: the game server stand-in in-process on a free loopback port
+    /// (Host.ServerUrl points every request there), a new persistentDataPath, Host reset.
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        public const float MaxSeconds = 15f;
+
+        public readonly GameServer Server;
+        public readonly string DataPath;
+
+        public GameFixture()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            Application.persistentDataPath = DataPath;
+            Host.Reset();
+            Server = GameServer.Start(0);
+            Host.ServerUrl = Server.BaseUrl;
+        }
+
+        /// <summary>
+        /// Starts a call whose callbacks invoke done, then steps frames until done ran.
+        /// </summary>
+        public void Await(Action<Action> call, float maxSeconds = MaxSeconds)
+        {
+            bool ran = false;
+            call(() => ran = true);
+            Assert.True(Host.RunUntil(() => ran, maxSeconds), "the call's callback did not run");
+        }
+
+        /// <summary>
+        /// Logs in through GameApi.Login and fails the test when it fails.
+        /// </summary>
+        public void Login()
+        {
+            string error = null;
+            Await(done => GameApi.Login(done, e => { error = e; done(); }));
+            Assert.Null(error);
+        }
+
+        public void Dispose()
+        {
+            // A tap blocks every button for 0.3 s on a countdown that Reset would drop.
+            Host.RunFor(0.5f);
+            Host.Reset();
+            Host.ServerUrl = null;
+            Server.Stop();
+            try
+            {
+                Directory.Delete(DataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
