@@ -23,6 +23,8 @@ public static class Start
         Host.Scenes["Chat"] = new[] { typeof(ChatScenePresenter) };
         Host.Scenes["HomeNew"] = new[] { typeof(Home) };
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
+        // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
+        Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
     }
 

@@ -37,9 +37,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new player of that level and coin goes from the start to home, then to the town. Its
-        /// facility buttons (_BtnArr: one per FacilityType from 1, as the scene holds them) are put
-        /// in before the town's load ends, since the engine stand-in leaves serialized arrays empty.
+        /// A new player of that level and coin goes from the start to home, then to the town.
         /// </summary>
         void OpenTown(int aLv, ulong aCoin)
         {
@@ -54,17 +52,7 @@ namespace Game.Tests
             SceneMan.Push("BaseTown");
             Assert.True(Host.RunUntil(() => BaseTownScenePresenter.Instance != null, 10f));
             town = BaseTownScenePresenter.Instance;
-            facilities = new Button[(int)FacilityType.max - 1];
-            for (int i = 0; i < facilities.Length; i++)
-            {
-                var go = new GameObject(((FacilityType)(i + 1)).ToString(), typeof(Image), typeof(Button));
-                go.transform.SetParent(town.transform, false);
-                new GameObject("Header", typeof(TownFacilityHeader)).transform.SetParent(go.transform, false);
-                new GameObject("Name", typeof(NameScroll)).transform.SetParent(go.transform, false);
-                facilities[i] = go.GetComponent<Button>();
-            }
-            typeof(BaseTownScenePresenter).GetField("_BtnArr", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(town, facilities);
-
+            facilities = Field<Button[]>("_BtnArr");
             Assert.True(Host.RunUntil(() => Facility(FacilityType.Shop).GetComponent<OnClickButton>() != null, 15f), "the town did not load");
             Host.Settle();
         }
@@ -113,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void TooFewCoins_ShowsThePriceRed_AndSpendsNothing()
         {
-            OpenTown(10, 3000);
+            OpenTown(9, 3000);
             ulong coin = Player.Instance.Coin.Value;
             Assert.True(coin < 4000);
 

@@ -13,6 +13,9 @@ namespace UnityEngine
         public static readonly List<Action> FrameHooks = new List<Action>();
         public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
         public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
+        // Scene content the start knows the size of: "Type.field" of a serialized array of GameObjects or components
+        // -> how many blank placeholder elements it gets (other arrays start empty).
+        public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Application.Quit/Host.Quit ran.

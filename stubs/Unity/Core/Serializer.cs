@@ -93,6 +93,21 @@ namespace UnityEngine
 
         // ---- defaults of a freshly added component: as Unity deserializes a blank one ----
 
+        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field, each a child named "field[i]".
+        static Array PlaceholderArray(FieldInfo f, GameObject owner, int depth, HashSet<Type> chain)
+        {
+            Type e = f.FieldType.GetElementType();
+            Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
+            if (owner == null || !(e == typeof(GameObject) || Engine.CanAutoAdd(e))) n = 0;
+            Array a = Array.CreateInstance(e, n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject child = Engine.CreatePlaceholderChild(owner, f.Name + "[" + i + "]", e == typeof(GameObject) ? null : e, depth + 1, chain, out Component c);
+                a.SetValue(e == typeof(GameObject) ? (object)child : c, i);
+            }
+            return a;
+        }
+
         internal static void FillDefaults(object target, GameObject owner, int depth, HashSet<Type> chain)
         {
             FillDefaults(target, owner, depth, chain, 0);
@@ -105,7 +120,7 @@ namespace UnityEngine
                 if (f.GetValue(target) != null) continue;
                 Type t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(target, "");
-                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, owner, depth, chain));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
                 else if (t == typeof(GameObject) || Engine.CanAutoAdd(t) || t == typeof(Transform))
                 {
@@ -126,9 +141,9 @@ namespace UnityEngine
         }
     }
 
-    // A reference that the component's own code sets (a lazily created object, say) is runtime state, not scene
+    // A reference that the component's own code makes (a lazily created object, say) is runtime state, not scene
     // content: placeholders leave it null. Found by reading the IL of the declaring class and its nested classes
-    // (lambdas) for a store to the field of anything but null, constructors aside.
+    // (lambdas) for a store to the field of what a call or constructor returned.
     internal static class OwnAssignments
     {
         static readonly Dictionary<FieldInfo, bool> cache = new Dictionary<FieldInfo, bool>();
@@ -174,7 +189,8 @@ namespace UnityEngine
                 short value = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
                 i += il[i] == 0xFE ? 2 : 1;
                 if (!opcodes.TryGetValue(value, out var op)) return false;
-                if (op == System.Reflection.Emit.OpCodes.Stfld && previous != System.Reflection.Emit.OpCodes.Ldnull.Value)
+                if (op == System.Reflection.Emit.OpCodes.Stfld && (previous == System.Reflection.Emit.OpCodes.Call.Value
+                    || previous == System.Reflection.Emit.OpCodes.Callvirt.Value || previous == System.Reflection.Emit.OpCodes.Newobj.Value))
                 {
                     try
                     {
