@@ -351,7 +351,7 @@ public partial class GameApi : GameApiBase {
 			
 			// The result holds one entry keyed by the page number the server echoes back. The cast
 			// needs that value to arrive as a boxed int.
-			dic.Add((int)data["page_no"], users);
+			dic.Add(data["page_no"].ToInt(), users);
 			onDone(dic);
 		}, (e) =>
 		{
@@ -392,6 +392,7 @@ public partial class GameApi : GameApiBase {
 			for (int i = 0; i < inviteGuildInfoAry.Length; i++)
 			{
 				dictionary = (Dictionary<string, object>)ary[i];
+                temp = new InviteGuildInfo();
                 temp.guild = GameApi.ToGuildDetail(dictionary);
 				// The message is copied only when the key exists and is non-null.
 				if (dictionary.ContainsKey("message") && dictionary["message"] != null)

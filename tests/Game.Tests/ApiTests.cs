@@ -84,6 +84,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GuildInvites_ComeOnePerGuild_AndSearchPagesAreKeyedByPage()
+        {
+            fx.Login();
+            fx.Await(done => GameApi.GuildLeave(Player.Instance.Guild.uid, done, done));
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Invites.Add(new GameServerStandIn.Invite { guild_id = 1, user_id = Player.Instance.uid, message = "来て" });
+                fx.Server.State.Invites.Add(new GameServerStandIn.Invite { guild_id = 2, user_id = Player.Instance.uid });
+            }
+            InviteGuildInfo[] invites = null;
+            fx.Await(done => GameApi.GuildInviteInfo(list => { invites = list; done(); }, done));
+            Assert.Equal(new[] { "鉄の旅団", "風の連合" }, invites.Select(x => x.guild.name));
+            Assert.Equal("来て", invites[0].message);
+
+            Dictionary<int, List<TUser>> pages = null;
+            fx.Await(done => GameApi.GuildInviteSearch("", 0, 0, 0, 0, 1, 10, result => { pages = result; done(); }, done));
+            Assert.Equal(new[] { "はぐれ者", "見習い" }, pages[1].Select(x => x.Name).OrderBy(x => x));
+        }
+
+        [Fact]
         public void NoticeRead_LowersTheBadge_AndMarksTheNoticeRead()
         {
             fx.Login();

@@ -5,6 +5,7 @@ using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -133,6 +134,44 @@ namespace Game.Tests
 
             Host.SetFocus(true);
             Assert.Empty(NotificationManager.Pending);
+        }
+
+        [Fact]
+        public void LoadingTips_ShowATipFromTheMaster_AndGoAwayWhenHidden()
+        {
+            fx.Login();
+            fx.Await(done => MasterMan.i.DownLoadMasterSqlite(done));
+
+            LoadingMan.i.ShowShortLoadingTips();
+            Host.RunFor(1f);
+            Assert.True(LoadingTips.i != null);
+            Text title = LoadingTips.i.GetComponentsInChildren<Text>().Single(t => t.name == "_TipsTitle");
+            Assert.Contains(title.text, DB.Master.m_tips.GetAll().Select(t => t.title));
+
+            LoadingMan.i.HideLoadingTips();
+            Host.RunFor(1f);
+            Assert.True(LoadingTips.i == null);
+            Assert.Equal(0f, FadeMan.i._fade);
+        }
+
+        [Fact]
+        public void ScreenHelpers_LetterboxTheCamera_AndCountFrames()
+        {
+            Screen.width = 1440;
+            Screen.height = 1920;
+            try
+            {
+                Camera camera = new GameObject("Camera", typeof(Camera), typeof(CameraAspectratioSetter)).GetComponent<Camera>();
+                Assert.Equal(4.8f, camera.orthographicSize, 3);
+                Assert.Equal(new Rect(0.125f, 0f, 0.75f, 1f), camera.rect);
+            }
+            finally
+            {
+                Screen.width = 540;
+                Screen.height = 960;
+            }
+            Host.RunFor(1f);
+            Assert.Equal("Fps:30", Fps.i.GetComponentsInChildren<Text>().Single(t => t.name == "txtFps").text);
         }
     }
 }

@@ -22,10 +22,7 @@ namespace UnityEngine
                 Transform t = root.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
                 {
-                    Transform next = null;
-                    foreach (Transform c in t.m_Children)
-                        if (c.gameObject.name == parts[i] && c.gameObject.activeSelf && !c.gameObject.m_Destroyed) { next = c; break; }
-                    t = next;
+                    t = t.Child(parts[i], true);
                 }
                 if (t != null) return t.gameObject;
             }
@@ -55,6 +52,11 @@ namespace UnityEngine
         {
             GameObject go = t.gameObject;
             if (!go.activeSelf || go.m_Destroyed) return;
+            if (go.m_Holder)
+            {
+                foreach (Transform c in t.m_Children.ToArray()) Write(sb, c, depth);
+                return;
+            }
             sb.Append(' ', depth * 2).Append(go.name);
             foreach (Component c in go.m_Components)
             {

@@ -398,9 +398,22 @@ namespace UnityEngine
         }
 
         // A blank child standing for scene content a serialized field refers to.
-        internal static GameObject CreatePlaceholderChild(GameObject parent, string name, Type type, int depth, HashSet<Type> chain, out Component component)
+        // A field's placeholder sits in a blank holder object of the same name (as an element sits in its frame in a real
+        // prefab), so code that reaches for its parent gets that frame; Find and the console see through holders.
+        internal static GameObject CreatePlaceholderChild(GameObject parent, string name, Type type, int depth, HashSet<Type> chain, out Component component, bool holder = true)
         {
             bool rect = parent.transform is RectTransform || type == typeof(RectTransform) || (type != null && NeedsRect(type));
+            if (holder)
+            {
+                var h = new GameObject(name, true);
+                AttachTransform(h, rect ? new RectTransform() : new Transform());
+                h.m_IsAsset = parent.m_IsAsset;
+                h.m_Holder = true;
+                h.layer = parent.layer;
+                h.transform.m_Parent = parent.transform;
+                parent.transform.m_Children.Add(h.transform);
+                parent = h;
+            }
             var g = new GameObject(name, true);
             AttachTransform(g, rect ? new RectTransform() : new Transform());
             g.m_IsAsset = parent.m_IsAsset;
@@ -571,6 +584,7 @@ namespace UnityEngine
             g.tag = src.tag;
             g.layer = src.layer;
             g.m_Placeholder = src.m_Placeholder;
+            g.m_Holder = src.m_Holder;
             map[src] = g;
             foreach (Component c in src.m_Components)
             {

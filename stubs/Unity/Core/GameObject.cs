@@ -16,6 +16,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;        // a prefab or asset: not in any scene, no lifecycle, not found by Find
+        internal bool m_Holder;         // the blank frame a field's placeholder sits in (see Engine.CreatePlaceholderChild)
         internal bool m_Placeholder;    // blank stand-in content: GetComponent<T>() adds a T when there is none
         internal Scene m_Scene;         // meaningful on roots
         string m_Tag = "Untagged";

@@ -140,18 +140,31 @@ namespace UnityEngine
             foreach (string part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform c in t.m_Children)
-                    if (c.gameObject.name == part) { next = c; break; }
+                Transform next = t.Child(part, false);
                 // Blank placeholder content has every child asked for.
                 if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed)
-                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _).transform;
+                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _, false).transform;
                 if (next == null) return null;
                 t = next;
             }
             return t;
         }
         [Obsolete] public Transform FindChild(string n) { return Find(n); }
+        // The child of that name, looking through placeholder holders.
+        internal Transform Child(string n, bool activeOnly)
+        {
+            foreach (Transform c in m_Children)
+            {
+                if (c.gameObject.m_Destroyed || (activeOnly && !c.gameObject.activeSelf)) continue;
+                if (c.gameObject.m_Holder)
+                {
+                    Transform inner = c.Child(n, activeOnly);
+                    if (inner != null) return inner;
+                }
+                else if (c.gameObject.name == n) return c;
+            }
+            return null;
+        }
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true;
