@@ -198,18 +198,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The maintenance notice: while it is shown no other popup opens.
-    /// </summary>
-    public CommonPopUp ShowMaintenancePopUp(string aMessage)
-    {
-        var lPop = ShowMediumPopUp();
-        _MaintenancePopUpFlag = true;
-        lPop.SetTitle("メンテナンス");
-        lPop.SetContent<MaintenanceContent>("PopUp/MaintenanceContent").SetMessage(aMessage);
-        return lPop;
-    }
-
-    /// <summary>
     /// The exchange (stone) store: the popup whose content is ItemShopPopupContent.
     /// </summary>
     public PopUpBase ShowExchangeStore()

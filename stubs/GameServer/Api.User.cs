@@ -69,6 +69,19 @@ namespace GameServerStandIn
         /// <summary>
         /// Counts for the home screen's badges.
         /// </summary>
+        /// <summary>
+        /// Another user's details.
+        /// </summary>
+        Dictionary<string, object> UserDetailOf(User u, JObject body)
+        {
+            var target = State.FindUser(ULong(body["target_user_id"]));
+            if (target == null)
+            {
+                throw new ApiError(1004, "ユーザーが見つかりません");
+            }
+            return new Dictionary<string, object> { { "user_detail", UserDetail(target) } };
+        }
+
         Dictionary<string, object> HomeInfo(User u, JObject body)
         {
             var guild = State.FindGuild(u.guild_id);

@@ -52,6 +52,7 @@ namespace GameServerStandIn
             _routes = new Dictionary<string, Func<User, JObject, Dictionary<string, object>>>
             {
                 { "/api/user/home_info", HomeInfo },
+                { "/api/user/detail", UserDetailOf },
                 { "/api/notice/info", NoticeInfo },
                 { "/api/notice/read", NoticeRead },
                 { "/api/notice/read_all", NoticeReadAll },

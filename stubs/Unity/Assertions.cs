@@ -58,10 +58,5 @@ namespace UnityEngine.Assertions
             if (Math.Abs(expected - actual) > tolerance)
                 Fail("Assertion failure. Values are not close enough.\nExpected: " + expected + " == " + actual, message);
         }
-        public static void AreNotApproximatelyEqual(float expected, float actual, float tolerance = 1E-05f, string message = null)
-        {
-            if (Math.Abs(expected - actual) <= tolerance)
-                Fail("Assertion failure. Values are too close.\nExpected: " + expected + " != " + actual, message);
-        }
     }
 }

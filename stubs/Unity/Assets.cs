@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Resources, AssetBundle and the asset types (Sprite, Texture, Texture2D, RenderTexture,
-// Material, Shader, TextAsset, Font) (Unity engine), written from their callers. No asset content exists here:
+// Stand-in for UnityEngine.Resources, AssetBundle and the asset types (Sprite, Texture, Texture2D, Material,
+// Shader, TextAsset, Font) (Unity engine), written from their callers. No asset content exists here:
 // every load answers a blank placeholder named after the asset (a prefab is a GameObject outside every scene,
 // carrying the MonoBehaviour whose type has the prefab's name, if one exists).
 using System;
@@ -118,25 +118,18 @@ namespace UnityEngine
             Engine.BeginFrame.Add(work);
             return req;
         }
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (KeyValuePair<string, Object> kv in new List<KeyValuePair<string, Object>>(cache))
-                if (ReferenceEquals(kv.Value, assetToUnload)) cache.Remove(kv.Key);
-        }
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.SetDone();
             return op;
         }
-        public static T GetBuiltinResource<T>(string path) where T : Object { return Load<T>(path); }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object[] m_All = new Object[0];
         public Object asset { get { return m_All.Length > 0 ? m_All[0] : null; } }
-        public Object[] allAssets { get { return m_All; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -149,14 +142,11 @@ namespace UnityEngine
     {
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
-        readonly List<string> m_Names = new List<string>();
         string m_Source;
 
         static AssetBundle() { Host.OnReset += () => loaded.Clear(); }
 
         AssetBundle() { }
-
-        public bool isStreamedSceneAssetBundle { get { return false; } }
 
         static AssetBundle Open(string source, string bundleName)
         {
@@ -207,15 +197,6 @@ namespace UnityEngine
             Later(() => { req.m_Bundle = LoadFromMemory(binary, crc); req.SetDone(); });
             return req;
         }
-        public static AssetBundle[] GetAllLoadedAssetBundles()
-        {
-            loaded.RemoveAll(b => !b);
-            return loaded.ToArray();
-        }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in loaded.ToArray()) b.Unload(unloadAllObjects);
-        }
 
         static void Later(Action a)
         {
@@ -225,8 +206,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string name) { return this; }
-        public string[] GetAllAssetNames() { return m_Names.ToArray(); }
-        public string[] GetAllScenePaths() { return new string[0]; }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
@@ -242,7 +221,6 @@ namespace UnityEngine
             if (m_Assets.TryGetValue(key, out Object o) && o) return o;
             o = Placeholders.Make(Placeholders.NameOf(name), type);
             m_Assets[key] = o;
-            if (!m_Names.Contains(name.ToLowerInvariant())) m_Names.Add(name.ToLowerInvariant());
             return o;
         }
         public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
@@ -297,21 +275,6 @@ namespace UnityEngine
 
     // ---------------- asset types (data) ----------------
 
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
-    }
-
     public enum TextureFormat
     {
         Alpha8 = 1,
@@ -334,11 +297,6 @@ namespace UnityEngine
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public int mipmapCount { get { return 1; } }
-        public Vector2 texelSize { get { return new Vector2(m_Width == 0 ? 0f : 1f / m_Width, m_Height == 0 ? 0f : 1f / m_Height); } }
     }
 
     public class Texture2D : Texture
@@ -388,26 +346,12 @@ namespace UnityEngine
         static int BigEndian(byte[] d, int at) { return (d[at] << 24) | (d[at + 1] << 16) | (d[at + 2] << 8) | d[at + 3]; }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
-        public int depth { get; set; }
-        public void Release() { }
-    }
-
-    public enum SpriteMeshType
-    {
-        FullRect,
-        Tight
-    }
-
     public sealed class Sprite : Object
     {
         [SerializeField] Texture2D m_Texture;
         [SerializeField] Rect m_Rect;
         [SerializeField] Vector2 m_Pivot;
         [SerializeField] float m_PixelsPerUnit = 100f;
-        [SerializeField] Vector4 m_Border;
 
         Sprite() { }
 
@@ -417,61 +361,30 @@ namespace UnityEngine
             return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = Vector2.Scale(pivot, rect.size), m_PixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
         }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-        {
-            Sprite s = Create(texture, rect, pivot, pixelsPerUnit);
-            s.m_Border = border;
-            return s;
-        }
 
         public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
         public Vector2 pivot { get { return m_Pivot; } }
         public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-        public Vector4 border { get { return m_Border; } }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f)); } }
-        public bool packed { get { return false; } }
     }
 
     public class Shader : Object
     {
-        static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-
         Shader() { }
 
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name)
-        {
-            lock (ids)
-            {
-                if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
-                return id;
-            }
-        }
-        internal static string NameOfID(int id)
-        {
-            lock (ids) foreach (KeyValuePair<string, int> kv in ids) if (kv.Value == id) return kv.Key;
-            return "#" + id;
-        }
-        public bool isSupported { get { return true; } }
         public int renderQueue { get { return 2000; } }
-        public static void SetGlobalFloat(string name, float value) { }
-        public static void SetGlobalColor(string name, Color value) { }
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        readonly HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             shader = source.shader;
             foreach (KeyValuePair<string, object> kv in source.m_Props) m_Props[kv.Key] = kv.Value;
-            m_Keywords.UnionWith(source.m_Keywords);
             renderQueue = source.renderQueue;
             name = source.name;
         }
@@ -480,44 +393,18 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords.Clear(); if (value != null) m_Keywords.UnionWith(value); } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string name, T fallback) { return m_Props.TryGetValue(name, out object v) && v is T t ? t : fallback; }
-        public bool HasProperty(string name) { return m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.NameOfID(nameID)); }
         public void SetFloat(string name, float value) { m_Props[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.NameOfID(nameID), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
-        public float GetFloat(int nameID) { return GetFloat(Shader.NameOfID(nameID)); }
         public void SetInt(string name, int value) { m_Props[name] = (float)value; }
-        public void SetInt(int nameID, int value) { SetInt(Shader.NameOfID(nameID), value); }
         public int GetInt(string name) { return (int)Get(name, 0f); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.NameOfID(nameID), value); }
         public Color GetColor(string name) { return Get(name, Color.white); }
-        public Color GetColor(int nameID) { return GetColor(Shader.NameOfID(nameID)); }
-        public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.NameOfID(nameID), value); }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.NameOfID(nameID), value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.NameOfID(nameID)); }
-        public void SetTextureOffset(string name, Vector2 value) { m_Props[name + "_ST_offset"] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
-        public void SetTextureScale(string name, Vector2 value) { m_Props[name + "_ST_scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (KeyValuePair<string, object> kv in mat.m_Props) m_Props[kv.Key] = kv.Value;
-        }
     }
 
     public class TextAsset : Object
@@ -532,30 +419,11 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    public enum FontStyle
-    {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
-    }
-
     public sealed class Font : Object
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font(fontname); }
-        public static string[] GetOSInstalledFontNames() { return new string[0]; }
         public Material material { get; set; }
-        public bool dynamic { get { return true; } }
         public int fontSize { get { return 14; } }
-        public int lineHeight { get { return 16; } }
-        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
-        public bool HasCharacter(char c) { return true; }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 }

@@ -18,43 +18,6 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute
-    {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class TooltipAttribute : PropertyAttribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MinAttribute : PropertyAttribute
-    {
-        public readonly float min;
-        public MinAttribute(float min) { this.min = min; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute
-    {
-        public readonly float height;
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public class TextAreaAttribute : PropertyAttribute
     {
@@ -62,14 +25,6 @@ namespace UnityEngine
         public readonly int maxLines;
         public TextAreaAttribute() { minLines = 3; maxLines = 3; }
         public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -83,81 +38,8 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public readonly string menuItem;
-        public ContextMenu(string itemName) { menuItem = itemName; }
-        public ContextMenu(string itemName, bool isValidateFunction) { menuItem = itemName; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name;
-        public readonly string function;
-        public ContextMenuItemAttribute(string name, string function) { this.name = name; this.function = function; }
-    }
-
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class SelectionBaseAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DefaultExecutionOrder : Attribute
-    {
-        public int order { get; private set; }
-        public DefaultExecutionOrder(int order) { this.order = order; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public readonly string componentMenu;
-        public readonly int componentOrder;
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute
-    {
-        public HelpURLAttribute(string url) { URL = url; }
-        public string URL { get; private set; }
-    }
-
-    public enum RuntimeInitializeLoadType
-    {
-        AfterSceneLoad,
-        BeforeSceneLoad,
-        AfterAssembliesLoaded,
-        BeforeSplashScreen,
-        SubsystemRegistration
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
-    {
-        public RuntimeInitializeLoadType loadType { get; set; }
-        public RuntimeInitializeOnLoadMethodAttribute() { loadType = RuntimeInitializeLoadType.AfterSceneLoad; }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { this.loadType = loadType; }
-    }
 }
 
 namespace UnityEngine.Serialization
@@ -168,10 +50,4 @@ namespace UnityEngine.Serialization
         public string oldName { get; private set; }
         public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
-}
-
-namespace UnityEngine.Scripting
-{
-    [AttributeUsage(AttributeTargets.All)]
-    public class PreserveAttribute : Attribute { }
 }

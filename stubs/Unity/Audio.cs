@@ -1,38 +1,15 @@
-// Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener (Unity engine), written from
+// Stand-in for UnityEngine.AudioSource and AudioClip (Unity engine), written from
 // their callers: nothing is heard; a source is playing until its clip's length has passed in frame time.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState
-    {
-        Unloaded,
-        Loading,
-        Loaded,
-        Failed
-    }
-
-    public enum AudioClipLoadType
-    {
-        DecompressOnLoad,
-        CompressedInMemory,
-        Streaming
-    }
-
-    public enum AudioRolloffMode
-    {
-        Logarithmic,
-        Linear,
-        Custom
-    }
-
     public sealed class AudioClip : Object
     {
         int m_Samples;
         int m_Channels;
         int m_Frequency;
-        AudioDataLoadState m_State = AudioDataLoadState.Loaded;
 
         AudioClip() { }
 
@@ -42,15 +19,8 @@ namespace UnityEngine
         }
 
         public float length { get { return m_Frequency == 0 ? 0f : (float)m_Samples / m_Frequency; } }
-        public int samples { get { return m_Samples; } }
         public int channels { get { return m_Channels; } }
         public int frequency { get { return m_Frequency; } }
-        public AudioDataLoadState loadState { get { return m_State; } }
-        public AudioClipLoadType loadType { get { return AudioClipLoadType.DecompressOnLoad; } }
-        public bool preloadAudioData { get { return true; } }
-        public bool loadInBackground { get { return false; } }
-        public bool LoadAudioData() { m_State = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { m_State = AudioDataLoadState.Unloaded; return true; }
         public bool GetData(float[] data, int offsetSamples) { Array.Clear(data, 0, data.Length); return true; }
         public bool SetData(float[] data, int offsetSamples) { return true; }
     }
@@ -59,12 +29,9 @@ namespace UnityEngine
     {
         [SerializeField] AudioClip m_Clip;
         [SerializeField] float m_Volume = 1f;
-        [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] int m_Priority = 128;
-        [SerializeField] float m_SpatialBlend;
 
         bool m_Playing;
         bool m_Paused;
@@ -74,23 +41,12 @@ namespace UnityEngine
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public int priority { get { return m_Priority; } set { m_Priority = value; } }
-        public float spatialBlend { get { return m_SpatialBlend; } set { m_SpatialBlend = value; } }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-        public float panStereo { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; }
 
         static double Now { get { return Time.s_Unscaled; } }
-        float ClipSeconds { get { return m_Clip == null ? 0f : m_Clip.length / Math.Max(0.01f, Math.Abs(m_Pitch)); } }
+        float ClipSeconds { get { return m_Clip == null ? 0f : m_Clip.length; } }
         double Elapsed { get { return (m_Paused ? m_PausedAt : Now) - m_Start; } }
 
         public bool isPlaying
@@ -103,22 +59,16 @@ namespace UnityEngine
                 return m_Loop || Elapsed < ClipSeconds;
             }
         }
-        public bool isVirtual { get { return false; } }
         public float time
         {
             get
             {
                 if (!m_Playing || m_Clip == null) return 0f;
-                double e = Math.Max(0, Elapsed) * Math.Abs(m_Pitch);
+                double e = Math.Max(0, Elapsed);
                 if (m_Loop && m_Clip.length > 0f) e %= m_Clip.length;
                 return (float)Math.Min(e, m_Clip.length);
             }
-            set { m_Start = (m_Paused ? m_PausedAt : Now) - value / Math.Max(0.01f, Math.Abs(m_Pitch)); }
-        }
-        public int timeSamples
-        {
-            get { return m_Clip == null ? 0 : (int)(time * m_Clip.frequency); }
-            set { if (m_Clip != null && m_Clip.frequency > 0) time = (float)value / m_Clip.frequency; }
+            set { m_Start = (m_Paused ? m_PausedAt : Now) - value; }
         }
 
         public void Play() { PlayDelayed(0f); }
@@ -134,12 +84,11 @@ namespace UnityEngine
             m_Paused = false;
             m_Start = Now + delay;
         }
-        public void PlayScheduled(double time) { PlayDelayed(0f); }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) return;
-            m_OneShotUntil = Math.Max(m_OneShotUntil, Now + clip.length / Math.Max(0.01f, Math.Abs(m_Pitch)));
+            m_OneShotUntil = Math.Max(m_OneShotUntil, Now + clip.length);
         }
         public void Stop()
         {
@@ -153,12 +102,6 @@ namespace UnityEngine
             m_Paused = true;
             m_PausedAt = Now;
         }
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Start += Now - m_PausedAt;
-            m_Paused = false;
-        }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
@@ -171,11 +114,5 @@ namespace UnityEngine
             s.Play();
             Destroy(go, clip.length);
         }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

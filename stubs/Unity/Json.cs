@@ -107,13 +107,5 @@ namespace UnityEngine
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
             }
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            try { JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
-            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
-        }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Networking (UnityWebRequest, its handlers, UnityWebRequestAsyncOperation), WWW and
-// WWWForm (Unity engine), written from their callers. Requests are real HTTP (HttpClient) on a worker task; the
+// Stand-in for UnityEngine.Networking (UnityWebRequest, its handlers, UnityWebRequestAsyncOperation) and WWW
+// (Unity engine), written from their callers. Requests are real HTTP (HttpClient) on a worker task; the
 // outcome is applied on the frame loop at the start of a Host.Step, so callers only see a request complete between
 // frames: a request sent in one frame is complete at the start of the next (Step waits for it). Host.ServerUrl, when set, replaces the scheme, host and port of every http(s) URL.
 using System;
@@ -184,110 +184,12 @@ namespace UnityEngine
         static partial void ResetNetworking() { WebRequests.Clear(); }
     }
 
-    public class WWWForm
-    {
-        readonly List<byte[]> m_Data = new List<byte[]>();
-        readonly List<string> m_Names = new List<string>();
-        readonly List<string> m_FileNames = new List<string>();
-        readonly List<string> m_Types = new List<string>();
-        readonly string m_Boundary;
-        bool m_ContainsFiles;
-
-        public WWWForm()
-        {
-            const string chars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
-            var rng = new System.Random();
-            var b = new StringBuilder();
-            for (int i = 0; i < 40; i++) b.Append(chars[rng.Next(chars.Length)]);
-            m_Boundary = b.ToString();
-        }
-
-        public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-        public void AddField(string fieldName, string value, Encoding e)
-        {
-            m_Names.Add(fieldName);
-            m_FileNames.Add(null);
-            m_Data.Add(e.GetBytes(value ?? ""));
-            m_Types.Add("text/plain; charset=\"" + e.WebName + "\"");
-        }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            m_ContainsFiles = true;
-            m_Names.Add(fieldName);
-            m_FileNames.Add(fileName ?? fieldName + ".dat");
-            m_Data.Add(contents ?? new byte[0]);
-            m_Types.Add(mimeType ?? "application/octet-stream");
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                return new Dictionary<string, string>
-                {
-                    { "Content-Type", m_ContainsFiles ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded" }
-                };
-            }
-        }
-
-        public byte[] data
-        {
-            get
-            {
-                var ms = new MemoryStream();
-                void Write(string s) { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
-                if (m_ContainsFiles)
-                {
-                    for (int i = 0; i < m_Names.Count; i++)
-                    {
-                        Write("--" + m_Boundary + "\r\n");
-                        Write("Content-Type: " + m_Types[i] + "\r\n");
-                        Write("Content-disposition: form-data; name=\"" + m_Names[i] + "\"");
-                        if (m_FileNames[i] != null) Write("; filename=\"" + m_FileNames[i] + "\"");
-                        Write("\r\n\r\n");
-                        ms.Write(m_Data[i], 0, m_Data[i].Length);
-                        Write("\r\n");
-                    }
-                    Write("--" + m_Boundary + "--\r\n");
-                }
-                else
-                {
-                    for (int i = 0; i < m_Names.Count; i++)
-                    {
-                        if (i > 0) Write("&");
-                        Write(WebUtility.UrlEncode(m_Names[i]) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(m_Data[i])));
-                    }
-                }
-                return ms.ToArray();
-            }
-        }
-    }
-
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest m_Request;
         AssetBundle m_AssetBundle;
 
         public WWW(string url) { m_Request = UnityWebRequest.Get(url); m_Request.SendWebRequest(); }
-        public WWW(string url, WWWForm form)
-        {
-            m_Request = form == null ? UnityWebRequest.Get(url) : UnityWebRequest.Post(url, form);
-            m_Request.chunkedTransfer = false;
-            m_Request.SendWebRequest();
-        }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            m_Request = new UnityWebRequest(url, postData == null ? UnityWebRequest.kHttpVerbGET : UnityWebRequest.kHttpVerbPOST);
-            m_Request.chunkedTransfer = false;
-            if (postData != null) m_Request.uploadHandler = new UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" };
-            if (headers != null) foreach (KeyValuePair<string, string> h in headers) m_Request.SetRequestHeader(h.Key, h.Value);
-            m_Request.downloadHandler = new DownloadHandlerBuffer();
-            m_Request.SendWebRequest();
-        }
 
         public static string EscapeURL(string s) { return UnityWebRequest.EscapeURL(s); }
         public static string EscapeURL(string s, Encoding e) { return UnityWebRequest.EscapeURL(s, e); }
@@ -299,8 +201,6 @@ namespace UnityEngine
         public string url { get { return m_Request.url; } }
         public float progress { get { float p = m_Request.downloadProgress; return p < 0f ? 0f : p; } }
         public float uploadProgress { get { float p = m_Request.uploadProgress; return p < 0f ? 0f : p; } }
-        public int bytesDownloaded { get { return (int)m_Request.downloadedBytes; } }
-        public ThreadPriority threadPriority { get; set; }
         public string error
         {
             get
@@ -310,10 +210,6 @@ namespace UnityEngine
                 if (m_Request.responseCode >= 400) return m_Request.responseCode + " " + (m_Request.ReasonPhrase ?? "");
                 return null;
             }
-        }
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return m_Request.isDone ? (m_Request.GetResponseHeaders() ?? new Dictionary<string, string>()) : new Dictionary<string, string>(); }
         }
         public byte[] bytes
         {
@@ -401,7 +297,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) { return www.downloadHandler?.text; }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -422,10 +317,8 @@ namespace UnityEngine.Networking
         }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         readonly List<KeyValuePair<string, string>> m_RequestHeaders = new List<KeyValuePair<string, string>>();
@@ -464,23 +357,16 @@ namespace UnityEngine.Networking
         public Uri uri { get { return new Uri(m_Url); } set { url = value.AbsoluteUri; } }
         public string method { get { return m_Method; } set { CheckModifiable(); m_Method = string.IsNullOrEmpty(value) ? kHttpVerbGET : value.ToUpperInvariant(); } }
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public bool isModifiable { get { return !m_Sent; } }
         public bool isDone { get { return m_Done; } }
         public Result result { get { return m_Result; } }
         public bool isNetworkError { get { return m_Result == Result.ConnectionError || m_Result == Result.DataProcessingError; } }
-        public bool isHttpError { get { return m_Result == Result.ProtocolError; } }
         public string error { get { return m_Error; } }
         public long responseCode { get { return m_ResponseCode; } }
         internal string ReasonPhrase { get; private set; }
-        public ulong downloadedBytes { get { return m_Downloaded; } }
-        public ulong uploadedBytes { get { return m_Done && uploadHandler?.data != null ? (ulong)uploadHandler.data.Length : 0ul; } }
         public float downloadProgress { get { return downloadHandler == null ? -1f : m_Done ? 1f : 0f; } }
         public float uploadProgress { get { return uploadHandler == null ? -1f : m_Done ? 1f : 0f; } }
 
@@ -497,12 +383,6 @@ namespace UnityEngine.Networking
                 if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
             return null;
         }
-        public string GetResponseHeader(string name)
-        {
-            if (m_ResponseHeaders == null || name == null) return null;
-            return m_ResponseHeaders.TryGetValue(name, out string v) ? v : null;
-        }
-        public Dictionary<string, string> GetResponseHeaders() { return m_ResponseHeaders == null ? null : new Dictionary<string, string>(m_ResponseHeaders); }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -574,7 +454,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
         public static UnityWebRequest Get(Uri uri) { return Get(uri.AbsoluteUri); }
         public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
         public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
         public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? "")); }
 
@@ -588,21 +467,6 @@ namespace UnityEngine.Networking
         {
             byte[] payload = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(postData);
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(payload) { contentType = contentType });
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-            if (formData != null)
-            {
-                byte[] data = formData.data;
-                r.uploadHandler = new UploadHandlerRaw(data.Length == 0 ? null : data);
-                foreach (KeyValuePair<string, string> h in formData.headers)
-                {
-                    if (h.Key == "Content-Type") r.uploadHandler.contentType = h.Value;
-                    else r.SetRequestHeader(h.Key, h.Value);
-                }
-            }
-            return r;
         }
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
         {

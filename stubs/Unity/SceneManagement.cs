@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine), written from its callers. A scene is the root object
-// named after it, carrying the component types Host.Scenes lists. LoadScene applies at once; LoadSceneAsync and
-// UnloadSceneAsync at the start of the next frame.
+// named after it, carrying the component types Host.Scenes lists. LoadScene applies at once; LoadSceneAsync at the
+// start of the next frame.
 using System;
 using System.Collections.Generic;
 
@@ -10,12 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         Single,
         Additive
-    }
-
-    public enum UnloadSceneOptions
-    {
-        None,
-        UnloadAllEmbeddedSceneObjects
     }
 
     public struct Scene : IEquatable<Scene>
@@ -29,8 +23,6 @@ namespace UnityEngine.SceneManagement
         public string path { get { return Engine.SceneInfo(m_Handle)?.path; } }
         public int buildIndex { get { return Engine.SceneInfo(m_Handle)?.buildIndex ?? -1; } }
         public bool isLoaded { get { return Engine.SceneInfo(m_Handle)?.isLoaded ?? false; } }
-        public bool isDirty { get { return false; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return Engine.SceneInfo(m_Handle) != null; }
 
         public GameObject[] GetRootGameObjects()
@@ -58,9 +50,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return Engine.scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return Host.Scenes.Count; } }
-
         public static Scene GetActiveScene() { return Engine.ActiveSceneForNew(); }
         public static bool SetActiveScene(Scene scene)
         {
@@ -70,22 +59,6 @@ namespace UnityEngine.SceneManagement
             if (old != scene) { Action<Scene, Scene> h = activeSceneChanged; if (h != null) Engine.Guard(() => h(old, scene)); }
             return true;
         }
-        public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index].handle); }
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (Engine.SceneData d in Engine.scenes) if (d.name == name || d.path == name) return new Scene(d.handle);
-            return default(Scene);
-        }
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (Engine.SceneData d in Engine.scenes) if (d.buildIndex == buildIndex) return new Scene(d.handle);
-            return default(Scene);
-        }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent == null && scene.IsValid()) Engine.MoveToScene(go, scene);
-        }
-        public static Scene CreateScene(string sceneName) { return Engine.NewScene(sceneName, true); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
@@ -109,24 +82,6 @@ namespace UnityEngine.SceneManagement
             Engine.BeginFrame.Add(work);
             return op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options = UnloadSceneOptions.None)
-        {
-            if (!scene.IsValid() || !scene.isLoaded) return null;
-            var op = new AsyncOperation();
-            Action work = null;
-            work = () =>
-            {
-                Engine.BeginFrame.Remove(work);
-                Unload(scene);
-                op.SetDone();
-            };
-            Engine.BeginFrame.Add(work);
-            return op;
-        }
-        [Obsolete] public static bool UnloadScene(string sceneName) { Scene s = GetSceneByName(sceneName); if (!s.IsValid()) return false; Unload(s); return true; }
 
         static string NameOf(int buildIndex)
         {
@@ -169,7 +124,6 @@ namespace UnityEngine.SceneManagement
                 Debug.Log("Scene '" + sceneName + "' is not in Host.Scenes; loaded empty");
                 types = new Type[0];
             }
-            Time.s_LevelLoad = Time.s_Time;
             Scene keep = Engine.activeScene;
             Engine.activeScene = scene;
             var root = new GameObject(sceneName);

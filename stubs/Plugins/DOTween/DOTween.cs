@@ -140,11 +140,6 @@ namespace DG.Tweening
             return tw;
         }
 
-        public static Sequence Sequence()
-        {
-            return Add(new Sequence());
-        }
-
         static bool Matches(Tween t, object targetOrId)
         {
             return t.active && !t.isSequenced && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
@@ -159,35 +154,6 @@ namespace DG.Tweening
                 if (Matches(t, targetOrId))
                 {
                     t.Kill(complete);
-                    n++;
-                }
-            }
-            return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.ToArray())
-            {
-                if (t.active && !t.isSequenced)
-                {
-                    t.Kill(complete);
-                    n++;
-                }
-            }
-            tweens.Clear();
-            return n;
-        }
-
-        public static int Complete(object targetOrId, bool withCallbacks = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.ToArray())
-            {
-                if (Matches(t, targetOrId))
-                {
-                    t.DoComplete(withCallbacks);
                     n++;
                 }
             }

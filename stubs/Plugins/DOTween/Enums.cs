@@ -2,7 +2,6 @@
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public enum Ease
     {
@@ -13,16 +12,6 @@ namespace DG.Tweening
     }
 
     public enum LoopType { Restart, Yoyo, Incremental }
-
-    public enum UpdateType { Normal, Late, Fixed, Manual }
-
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-
-    public enum PathType { Linear, CatmullRom, CubicBezier }
-
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-
-    public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
 }
 
 namespace DG.Tweening.Core

@@ -50,113 +50,17 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
-        {
-            if (!t.startupDone)
-            {
-                t.isRelative = isRelative;
-            }
-            return t;
-        }
-
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.ignoreTimeScale = isIndependentUpdate;
-            return t;
-        }
-
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
-        {
-            t.ignoreTimeScale = isIndependentUpdate;
-            return t;
-        }
-
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            t.id = id;
-            return t;
-        }
-
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             t.target = target;
             return t;
         }
 
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
-        /// <summary>Kills the tween when this GameObject is destroyed.</summary>
-        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween
-        {
-            t.linkedTo = gameObject;
-            return t;
-        }
-
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { t.onPlay = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
-
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            s.Insert(s.duration, t);
-            return s;
-        }
-
-        /// <summary>Inserts at the position of the tween added last.</summary>
-        public static Sequence Join(this Sequence s, Tween t)
-        {
-            s.Insert(s.lastInsertAt, t);
-            return s;
-        }
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            s.Insert(atPosition, t);
-            return s;
-        }
-
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (t == null || t.isSequenced || !t.active)
-            {
-                return s;
-            }
-            float length = t.delay + (t.loops < 0 ? t.duration : t.FullDuration);
-            s.Shift(length);
-            s.Insert(0, t);
-            return s;
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            s.duration += Math.Max(0, interval);
-            return s;
-        }
-
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            s.Shift(Math.Max(0, interval));
-            return s;
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            s.InsertCallback(s.duration, callback);
-            return s;
-        }
-
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
-        {
-            s.InsertCallback(atPosition, callback);
-            return s;
-        }
     }
 
     public static class TweenExtensions
@@ -224,31 +128,9 @@ namespace DG.Tweening
             t.Play();
         }
 
-        /// <summary>Back to the start (values too) and paused.</summary>
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.isSequenced)
-            {
-                return;
-            }
-            t.DoRewind(includeDelay);
-            t.isPlaying = false;
-        }
-
         public static bool IsActive(this Tween t)
         {
             return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t != null && t.active && t.isPlaying && !t.isComplete;
-        }
-
-        /// <summary>Yieldable in a coroutine: waits until the tween completes or is killed.</summary>
-        public static CustomYieldInstruction WaitForCompletion(this Tween t)
-        {
-            return new WaitUntil(() => t == null || !t.active || t.isComplete);
         }
     }
 }

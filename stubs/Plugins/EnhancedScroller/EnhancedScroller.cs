@@ -14,8 +14,6 @@ namespace EnhancedUI.EnhancedScroller
     {
         public enum ScrollDirectionEnum { Vertical, Horizontal }
 
-        public enum CellViewPositionEnum { Before, After }
-
         public enum LoopJumpDirectionEnum { Closest, Up, Down }
 
         public enum TweenType
@@ -116,11 +114,6 @@ namespace EnhancedUI.EnhancedScroller
         public float NormalizedScrollPosition { get { return ScrollSize > 0 ? _scrollPosition / ScrollSize : 0; } }
 
         public int NumberOfCells { get { return _delegate != null ? _delegate.GetNumberOfCells(this) : 0; } }
-
-        public int StartCellViewIndex { get { return _startIndex; } }
-        public int EndCellViewIndex { get { return _endIndex; } }
-        public int StartDataIndex { get { return _startIndex; } }
-        public int EndDataIndex { get { return _endIndex; } }
 
         public bool IsTweening { get; private set; }
 
@@ -258,15 +251,6 @@ namespace EnhancedUI.EnhancedScroller
             RefreshVisible(true);
         }
 
-        /// <summary>Calls RefreshCellView on each visible cell view.</summary>
-        public void RefreshActiveCellViews()
-        {
-            foreach (EnhancedScrollerCellView view in _active.ToArray())
-            {
-                view.RefreshCellView();
-            }
-        }
-
         /// <summary>Removes every cell view, visible and recycled.</summary>
         public void ClearAll()
         {
@@ -330,28 +314,6 @@ namespace EnhancedUI.EnhancedScroller
                 return view.cellIdentifier == prefab.cellIdentifier;
             }
             return view.sourcePrefab == prefab;
-        }
-
-        public EnhancedScrollerCellView GetCellViewAtDataIndex(int dataIndex)
-        {
-            return _active.Find(v => v.dataIndex == dataIndex);
-        }
-
-        /// <summary>The index of the cell at this scroll position.</summary>
-        public int GetCellViewIndexAtPosition(float position)
-        {
-            if (_offsets.Count == 0)
-            {
-                return 0;
-            }
-            for (int i = 0; i < _offsets.Count; i++)
-            {
-                if (position < _offsets[i] + _sizes[i] + spacing)
-                {
-                    return i;
-                }
-            }
-            return _offsets.Count - 1;
         }
 
         /// <summary>

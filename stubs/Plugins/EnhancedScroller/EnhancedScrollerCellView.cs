@@ -22,8 +22,6 @@ namespace EnhancedUI.EnhancedScroller
         // The prefab this view was made from, to recycle views of unnamed prefabs apart.
         [NonSerialized]
         internal EnhancedScrollerCellView sourcePrefab;
-
-        public virtual void RefreshCellView() { }
     }
 
     public interface IEnhancedScrollerDelegate

@@ -72,21 +72,6 @@ namespace Assets.SimpleAndroidNotifications
             });
         }
 
-        public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
-        {
-            return SendCustom(new NotificationParams
-            {
-                Id = UnityEngine.Random.Range(0, int.MaxValue),
-                Delay = delay,
-                Title = title,
-                Message = message,
-                Ticker = message,
-                SmallIcon = smallIcon,
-                SmallIconColor = smallIconColor,
-                LargeIcon = "app_icon",
-            });
-        }
-
         public static void Cancel(int id)
         {
             Pending.RemoveAll(p => p.Id == id);

@@ -1,4 +1,4 @@
-// Stand-in for UniRx (UniRx: Unit, Pair, disposables, Subject), written from the game's callers.
+// Stand-in for UniRx (UniRx: Unit, disposables, Subject), written from the game's callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,22 +15,6 @@ namespace UniRx
         public override string ToString() { return "()"; }
         public static bool operator ==(Unit a, Unit b) { return true; }
         public static bool operator !=(Unit a, Unit b) { return false; }
-    }
-
-    /// <summary>Two consecutive values, as Pairwise gives them.</summary>
-    public struct Pair<T>
-    {
-        public T Previous { get; }
-        public T Current { get; }
-        public Pair(T previous, T current) { Previous = previous; Current = current; }
-        public override string ToString() { return "(" + Previous + ", " + Current + ")"; }
-    }
-
-    public enum FrameCountType
-    {
-        Update,
-        FixedUpdate,
-        EndOfFrame,
     }
 
     public interface ICancelable : IDisposable
@@ -78,11 +62,6 @@ namespace UniRx
         bool disposed;
 
         public CompositeDisposable() { }
-
-        public CompositeDisposable(params IDisposable[] disposables)
-        {
-            items.AddRange(disposables);
-        }
 
         public CompositeDisposable(IEnumerable<IDisposable> disposables)
         {
@@ -179,43 +158,6 @@ namespace UniRx
         }
     }
 
-    /// <summary>Holds one disposable; setting a new one disposes the previous.</summary>
-    public sealed class SerialDisposable : ICancelable
-    {
-        IDisposable current;
-        bool disposed;
-
-        public bool IsDisposed { get { return disposed; } }
-
-        public IDisposable Disposable
-        {
-            get { return current; }
-            set
-            {
-                if (disposed)
-                {
-                    value?.Dispose();
-                    return;
-                }
-                IDisposable old = current;
-                current = value;
-                old?.Dispose();
-            }
-        }
-
-        public void Dispose()
-        {
-            if (disposed)
-            {
-                return;
-            }
-            disposed = true;
-            IDisposable old = current;
-            current = null;
-            old?.Dispose();
-        }
-    }
-
     public interface ISubject<TSource, TResult> : IObserver<TSource>, IObservable<TResult>
     {
     }
@@ -231,8 +173,6 @@ namespace UniRx
         bool stopped;
         bool disposed;
         Exception error;
-
-        public bool HasObservers { get { return observers.Count > 0 && !stopped && !disposed; } }
 
         void CheckDisposed()
         {

@@ -128,26 +128,11 @@ namespace UniRx
 
     public static class Observable
     {
-        static bool IsDestroyed(object o)
-        {
-            return o is UnityEngine.Object uo && uo == null;
-        }
-
         // Factories
-
-        public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe)
-        {
-            return Rx.Create<T>(o => subscribe(o) ?? Disposable.Empty);
-        }
 
         public static IObservable<T> Return<T>(T value)
         {
             return Rx.Return(value);
-        }
-
-        public static IObservable<Unit> ReturnUnit()
-        {
-            return Rx.Return(Unit.Default);
         }
 
         public static IObservable<T> Empty<T>()
@@ -180,75 +165,6 @@ namespace UniRx
         public static IObservable<long> Interval(TimeSpan period)
         {
             return Rx.Defer(() => Rx.Interval(period, FrameLoop.Scheduler));
-        }
-
-        /// <summary>Emits 0 after so many frames, then completes.</summary>
-        public static IObservable<long> TimerFrame(int dueTimeFrameCount, FrameCountType frameCountType = FrameCountType.Update)
-        {
-            return Rx.Create<long>(o => FrameLoop.EveryFrame(Counter(dueTimeFrameCount, 0, o)));
-        }
-
-        public static IObservable<long> TimerFrame(int dueTimeFrameCount, int periodFrameCount, FrameCountType frameCountType = FrameCountType.Update)
-        {
-            return Rx.Create<long>(o => FrameLoop.EveryFrame(Counter(dueTimeFrameCount, Math.Max(1, periodFrameCount), o)));
-        }
-
-        public static IObservable<long> IntervalFrame(int intervalFrameCount, FrameCountType frameCountType = FrameCountType.Update)
-        {
-            return TimerFrame(intervalFrameCount, intervalFrameCount, frameCountType);
-        }
-
-        /// <summary>Emits on the next frame, then completes.</summary>
-        public static IObservable<Unit> NextFrame(FrameCountType frameCountType = FrameCountType.Update)
-        {
-            return Rx.Select(TimerFrame(1, frameCountType), _ => Unit.Default);
-        }
-
-        /// <summary>Emits 0, 1, 2, ... once every frame, from the frame after subscribing.</summary>
-        public static IObservable<long> EveryUpdate()
-        {
-            return Rx.Create<long>(o =>
-            {
-                int from = Time.frameCount;
-                long n = 0;
-                return FrameLoop.EveryFrame(() =>
-                {
-                    if (Time.frameCount > from)
-                    {
-                        o.OnNext(n++);
-                    }
-                });
-            });
-        }
-
-        public static IObservable<long> EveryLateUpdate()
-        {
-            return EveryUpdate();
-        }
-
-        // Counts frames with Time.frameCount: due frames after subscribing, then every period (0: once).
-        static Action Counter(int due, int period, IObserver<long> o)
-        {
-            int next = Time.frameCount + Math.Max(0, due);
-            long n = 0;
-            bool done = false;
-            return () =>
-            {
-                if (done || Time.frameCount < next)
-                {
-                    return;
-                }
-                o.OnNext(n++);
-                if (period <= 0)
-                {
-                    done = true;
-                    o.OnCompleted();
-                }
-                else
-                {
-                    next = Time.frameCount + period;
-                }
-            };
         }
 
         /// <summary>Runs the coroutine on a hidden object; emits once when it ends, then completes.</summary>
@@ -405,94 +321,9 @@ namespace UniRx
             return Rx.TakeUntil(source, target.OnDestroyAsObservable());
         }
 
-        /// <summary>Subscribes again each time the source completes, until the object is destroyed.</summary>
-        public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, GameObject target)
-        {
-            return RepeatUntil(source, target);
-        }
-
-        public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, Component target)
-        {
-            return RepeatUntil(source, target);
-        }
-
-        static IObservable<T> RepeatUntil<T>(IObservable<T> source, object target)
-        {
-            return Rx.Create<T>(o =>
-            {
-                var serial = new SerialDisposable();
-                var wait = new SerialDisposable();
-                bool disposed = false;
-                Action subscribe = null;
-                subscribe = () =>
-                {
-                    if (disposed)
-                    {
-                        return;
-                    }
-                    if (IsDestroyed(target))
-                    {
-                        o.OnCompleted();
-                        return;
-                    }
-                    bool inSubscribe = true;
-                    bool completedSync = false;
-                    serial.Disposable = source.Subscribe(new Observer<T>(o.OnNext, o.OnError, () =>
-                    {
-                        if (inSubscribe)
-                        {
-                            completedSync = true;
-                        }
-                        else
-                        {
-                            subscribe();
-                        }
-                    }));
-                    inSubscribe = false;
-                    if (completedSync)
-                    {
-                        // A source that completes at once is subscribed again on the next frame.
-                        wait.Disposable = NextFrame().Subscribe(new Observer<Unit>(_ => { }, o.OnError, () => subscribe()));
-                    }
-                };
-                subscribe();
-                return Disposable.Create(() =>
-                {
-                    disposed = true;
-                    serial.Dispose();
-                    wait.Dispose();
-                });
-            });
-        }
-
         public static IObservable<T> First<T>(this IObservable<T> source)
         {
             return Rx.FirstAsync(source);
-        }
-
-        /// <summary>Passes a value, then ignores values until dueTime of frame time has passed.</summary>
-        public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
-        {
-            return Rx.Create<T>(o =>
-            {
-                bool open = true;
-                var gate = new SerialDisposable();
-                IDisposable sub = source.Subscribe(new Observer<T>(v =>
-                {
-                    if (!open)
-                    {
-                        return;
-                    }
-                    open = false;
-                    o.OnNext(v);
-                    gate.Disposable = FrameLoop.Scheduler.Schedule(Unit.Default, dueTime, (s, _) =>
-                    {
-                        open = true;
-                        return Disposable.Empty;
-                    });
-                }, o.OnError, o.OnCompleted));
-                return new CompositeDisposable(sub, gate);
-            });
         }
 
         public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime)
@@ -503,31 +334,6 @@ namespace UniRx
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime)
         {
             return Rx.Defer(() => Rx.Delay(source, dueTime, FrameLoop.Scheduler));
-        }
-
-        /// <summary>Passes each value and the completion on after so many frames.</summary>
-        public static IObservable<T> DelayFrame<T>(this IObservable<T> source, int frameCount, FrameCountType frameCountType = FrameCountType.Update)
-        {
-            return Rx.Create<T>(o =>
-            {
-                var pending = new CompositeDisposable();
-                Action<Action> later = a =>
-                {
-                    int due = Time.frameCount + Math.Max(0, frameCount);
-                    IDisposable d = null;
-                    d = FrameLoop.EveryFrame(() =>
-                    {
-                        if (Time.frameCount >= due)
-                        {
-                            pending.Remove(d);
-                            a();
-                        }
-                    });
-                    pending.Add(d);
-                };
-                IDisposable sub = source.Subscribe(new Observer<T>(v => later(() => o.OnNext(v)), o.OnError, () => later(o.OnCompleted)));
-                return new CompositeDisposable(sub, pending);
-            });
         }
 
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source)
@@ -545,25 +351,6 @@ namespace UniRx
             return Rx.Defer(() => Rx.Buffer(source, timeSpan, FrameLoop.Scheduler));
         }
 
-        /// <summary>Each value with the one before it (from the second value on).</summary>
-        public static IObservable<Pair<T>> Pairwise<T>(this IObservable<T> source)
-        {
-            return Rx.Create<Pair<T>>(o =>
-            {
-                bool has = false;
-                T prev = default;
-                return source.Subscribe(new Observer<T>(v =>
-                {
-                    if (has)
-                    {
-                        o.OnNext(new Pair<T>(prev, v));
-                    }
-                    prev = v;
-                    has = true;
-                }, o.OnError, o.OnCompleted));
-            });
-        }
-
         public static IObservable<T> StartWith<T>(this IObservable<T> source, T value)
         {
             return Rx.StartWith(source, value);
@@ -577,79 +364,6 @@ namespace UniRx
         public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator)
         {
             return Rx.Scan(source, accumulator);
-        }
-
-        public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source)
-        {
-            return Rx.Select(source, _ => Unit.Default);
-        }
-
-        /// <summary>Everything already runs on the frame loop's thread: the source as it is.</summary>
-        public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source)
-        {
-            return source;
-        }
-
-        public static IObservable<T> SubscribeOnMainThread<T>(this IObservable<T> source)
-        {
-            return source;
-        }
-
-        /// <summary>One subscription to the source shared by every observer while any is subscribed.</summary>
-        public static IObservable<T> Share<T>(this IObservable<T> source)
-        {
-            return Rx.RefCount(Rx.Publish(source));
-        }
-
-        /// <summary>
-        /// The property's current value at once, then each change, checked once a frame; completes
-        /// when the source (a Unity object) is destroyed.
-        /// </summary>
-        public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector, FrameCountType frameCountType = FrameCountType.Update, bool fastDestroyCheck = false)
-            where TSource : class
-        {
-            return Rx.Create<TProperty>(o =>
-            {
-                if (source == null || IsDestroyed(source))
-                {
-                    o.OnCompleted();
-                    return Disposable.Empty;
-                }
-                EqualityComparer<TProperty> comparer = EqualityComparer<TProperty>.Default;
-                TProperty current = propertySelector(source);
-                o.OnNext(current);
-                var tick = new SingleAssignmentDisposable();
-                tick.Disposable = FrameLoop.EveryFrame(() =>
-                {
-                    if (tick.IsDisposed)
-                    {
-                        return;
-                    }
-                    if (IsDestroyed(source))
-                    {
-                        tick.Dispose();
-                        o.OnCompleted();
-                        return;
-                    }
-                    TProperty v;
-                    try
-                    {
-                        v = propertySelector(source);
-                    }
-                    catch (Exception e)
-                    {
-                        tick.Dispose();
-                        o.OnError(e);
-                        return;
-                    }
-                    if (!comparer.Equals(current, v))
-                    {
-                        current = v;
-                        o.OnNext(v);
-                    }
-                });
-                return tick;
-            });
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UniRx (UniRx.ReactiveProperty and its typed forms), written from the game's callers.
+// Stand-in for UniRx (UniRx.ReactiveProperty and its interfaces), written from the game's callers.
 // Subscribing sends the current value; setting Value notifies only when it changes.
 using System;
 using System.Collections.Generic;
@@ -104,40 +104,5 @@ namespace UniRx
         {
             return value == null ? "(null)" : value.ToString();
         }
-    }
-
-    [Serializable]
-    public class IntReactiveProperty : ReactiveProperty<int>
-    {
-        public IntReactiveProperty() { }
-        public IntReactiveProperty(int initialValue) : base(initialValue) { }
-    }
-
-    [Serializable]
-    public class LongReactiveProperty : ReactiveProperty<long>
-    {
-        public LongReactiveProperty() { }
-        public LongReactiveProperty(long initialValue) : base(initialValue) { }
-    }
-
-    [Serializable]
-    public class FloatReactiveProperty : ReactiveProperty<float>
-    {
-        public FloatReactiveProperty() { }
-        public FloatReactiveProperty(float initialValue) : base(initialValue) { }
-    }
-
-    [Serializable]
-    public class BoolReactiveProperty : ReactiveProperty<bool>
-    {
-        public BoolReactiveProperty() { }
-        public BoolReactiveProperty(bool initialValue) : base(initialValue) { }
-    }
-
-    [Serializable]
-    public class StringReactiveProperty : ReactiveProperty<string>
-    {
-        public StringReactiveProperty() { }
-        public StringReactiveProperty(string initialValue) : base(initialValue) { }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application, Screen, SystemInfo and PlayerPrefs (Unity engine), written from their callers.
-// The paths are folders under persistentDataPath; PlayerPrefs persist as JSON in <persistentDataPath>/PlayerPrefs.json.
+// persistentDataPath is a setting (see below); PlayerPrefs persist as JSON in <persistentDataPath>/PlayerPrefs.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,41 +7,11 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
-    }
-
     public enum NetworkReachability
     {
         NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
-    }
-
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish,
-        Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-        Hungarian = 18
-    }
-
-    public enum ThreadPriority
-    {
-        Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
-        High = 4
     }
 
     public class UnityException : Exception
@@ -94,33 +64,12 @@ namespace UnityEngine
                 PlayerPrefs.DropCache();
             }
         }
-        public static string temporaryCachePath { get { return Folder("Cache"); } }
-        public static string dataPath { get { return Folder("Data"); } }
-        public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
-        static string Folder(string name)
-        {
-            string p = Path.Combine(persistentDataPath, name);
-            Directory.CreateDirectory(p);
-            return p;
-        }
-
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get { return true; } }
         public static bool isFocused { get; internal set; } = true;
         public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "com.example.game";
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "Company";
-        public static string unityVersion { get { return "2019.4.0f1"; } }
-        public static string cloudProjectId { get { return ""; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 
         public static void OpenURL(string url)
         {
@@ -131,55 +80,13 @@ namespace UnityEngine
         public static void Quit(int exitCode) { Host.Quit(); }
     }
 
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-    }
-
     public static class Screen
     {
         public static int width { get; set; } = 540;
         public static int height { get; set; } = 960;
-        public static float dpi { get; set; } = 320f;
         public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static int sleepTimeout { get; set; } = -2;
-        public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
         public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate) { SetResolution(w, h, fullscreen); }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
-    public enum DeviceType
-    {
-        Unknown,
-        Handheld,
-        Console,
-        Desktop
     }
 
     public static class SystemInfo
@@ -204,15 +111,6 @@ namespace UnityEngine
         }
         internal static void DropCache() { s_DeviceId = null; }
         public static string deviceModel { get { return "Headless"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "None"; } }
-        public static bool supportsVibration { get { return false; } }
-        public static int maxTextureSize { get { return 4096; } }
     }
 
     public static class PlayerPrefs
@@ -259,7 +157,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { lock (gate) return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static bool HasKey(string key) { lock (gate) return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (gate) Remove(key); }
-        public static void DeleteAll() { lock (gate) s_Store = new Store(); }
         public static void Save()
         {
             lock (gate)

@@ -44,10 +44,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     // A CustomYieldInstruction is an IEnumerator: the scheduler runs it as a nested routine that yields
     // null (waits a frame) while keepWaiting.
     public abstract class CustomYieldInstruction : IEnumerator
@@ -58,36 +54,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.s_Unscaled + waitTime;
-                if (Time.s_Unscaled + 1E-06 < m_Until) return true;
-                m_Until = -1;
-                return false;
-            }
-        }
-        public override void Reset() { m_Until = -1; }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction

@@ -103,20 +103,6 @@ namespace UnityEngine
             return Call(b, m, m.GetParameters().Length == 1 ? new[] { arg } : new object[0]);
         }
 
-        internal static bool SendMessage(GameObject go, string name, object value)
-        {
-            bool any = false;
-            foreach (Component c in go.m_Components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb) || c.m_Destroyed) continue;
-                MethodInfo m = (value == null ? FindMethod(c.GetType(), name, 0) : null) ?? FindMethod(c.GetType(), name, 1);
-                if (m == null) continue;
-                any = true;
-                Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
-            }
-            return any;
-        }
-
         // ---------------- registry ----------------
 
         internal static void AttachTransform(GameObject go, Transform t)

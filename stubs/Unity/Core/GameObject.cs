@@ -5,12 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -59,7 +53,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
         public Scene scene { get { return transform.root.gameObject.m_Scene; } }
 
         public void SetActive(bool value)
@@ -140,29 +133,6 @@ namespace UnityEngine
             return l.ToArray();
         }
 
-        // ---- messages ----
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = transform; t != null; t = t.m_Parent) any |= Engine.SendMessage(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (GameObject go in Engine.Subtree(this)) if (go.activeInHierarchy) any |= Engine.SendMessage(go, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
         // ---- find ----
 
         public static GameObject Find(string name)
@@ -185,30 +155,6 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) l.Add(go);
-            return l.ToArray();
-        }
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
     }
 
     public class Component : Object
@@ -247,13 +193,6 @@ namespace UnityEngine
         public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
         public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component

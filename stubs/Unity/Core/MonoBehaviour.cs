@@ -10,9 +10,6 @@ namespace UnityEngine
         internal bool m_Started;
         internal bool m_IsOn;
 
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
@@ -28,12 +25,9 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
         public bool IsInvoking() { return Engine.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -18,13 +18,8 @@ namespace UnityEngine
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return gray; } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public float this[int index]
@@ -32,35 +27,9 @@ namespace UnityEngine
             get { return index == 0 ? r : index == 1 ? g : index == 2 ? b : index == 3 ? a : throw new IndexOutOfRangeException(); }
             set { if (index == 0) r = value; else if (index == 1) g = value; else if (index == 2) b = value; else if (index == 3) a = value; else throw new IndexOutOfRangeException(); }
         }
-        public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
 
         public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return LerpUnclamped(x, y, t); }
         public static Color LerpUnclamped(Color x, Color y, float t) { return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
-        public static Color HSVToRGB(float H, float S, float V)
-        {
-            if (S == 0f) return new Color(V, V, V);
-            float h = (H - Mathf.Floor(H)) * 6f; int i = (int)h; float f = h - i;
-            float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-            switch (i)
-            {
-                case 0: return new Color(V, t, p);
-                case 1: return new Color(q, V, p);
-                case 2: return new Color(p, V, t);
-                case 3: return new Color(p, q, V);
-                case 4: return new Color(t, p, V);
-                default: return new Color(V, p, q);
-            }
-        }
-        public static void RGBToHSV(Color c, out float H, out float S, out float V)
-        {
-            float max = Math.Max(c.r, Math.Max(c.g, c.b)), min = Math.Min(c.r, Math.Min(c.g, c.b)), d = max - min;
-            V = max; S = max > 0f ? d / max : 0f;
-            if (d == 0f) { H = 0f; return; }
-            if (max == c.r) H = (c.g - c.b) / d + (c.g < c.b ? 6f : 0f);
-            else if (max == c.g) H = (c.b - c.r) / d + 2f;
-            else H = (c.r - c.g) / d + 4f;
-            H /= 6f;
-        }
 
         public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
         public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
@@ -126,11 +95,6 @@ namespace UnityEngine
         public float height { get { return m_Height; } set { m_Height = value; } }
         public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
         public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
-        public Vector2 center
-        {
-            get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
         public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
         public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
         public float xMin { get { return m_XMin; } set { float m = xMax; m_XMin = value; m_Width = m - m_XMin; } }
@@ -140,7 +104,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
         public bool Contains(Vector3 point) { return Contains((Vector2)point); }
-        public bool Overlaps(Rect other) { return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax; }
 
         public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
         public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Canvas, CanvasGroup, CanvasRenderer and UnityEngine.UI's
-// CanvasScaler, GraphicRaycaster, Mask, RectMask2D, Shadow and Outline (Unity engine), written from their callers:
-// data only, nothing is drawn.
+// CanvasScaler, GraphicRaycaster and Mask (Unity engine), written from their callers: data only, nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -14,63 +13,28 @@ namespace UnityEngine
         WorldSpace
     }
 
-    [Flags]
-    public enum AdditionalCanvasShaderChannels
-    {
-        None = 0,
-        TexCoord1 = 1,
-        TexCoord2 = 2,
-        TexCoord3 = 4,
-        Normal = 8,
-        Tangent = 16
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         [SerializeField] RenderMode m_RenderMode;
         [SerializeField] [NoPlaceholder] Camera m_Camera;
         [SerializeField] float m_PlaneDistance = 100f;
-        [SerializeField] bool m_PixelPerfect;
         [SerializeField] bool m_OverrideSorting;
         [SerializeField] int m_SortingOrder;
         [SerializeField] string m_SortingLayerName = "Default";
         [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] float m_ReferencePixelsPerUnit = 100f;
 
-        public static event Action willRenderCanvases;
-        public static void ForceUpdateCanvases() { Action w = willRenderCanvases; if (w != null) w(); }
-
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
-        public bool pixelPerfect { get { return m_PixelPerfect; } set { m_PixelPerfect = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
         public int sortingLayerID { get; set; }
         public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
-        public int targetDisplay { get; set; }
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
-        public bool overridePixelPerfect { get; set; }
-        public int renderOrder { get { return m_SortingOrder; } }
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
-            }
-        }
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
-        public float normalizedSortingGridSize { get; set; } = 0.1f;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -108,33 +72,12 @@ namespace UnityEngine
     {
         Color m_Color = Color.white;
         float m_Alpha = 1f;
-
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-        public bool hasMoved { get { return false; } }
-        public int absoluteDepth { get { return transform.GetSiblingIndex(); } }
-        public int materialCount { get; set; }
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
         public void SetAlpha(float alpha) { m_Alpha = alpha; }
-        public float GetAlpha() { return m_Alpha; }
-        public float GetInheritedAlpha()
-        {
-            float a = m_Alpha;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup g = t.gameObject.GetComponent<CanvasGroup>();
-                if (g != null && g.enabled) a *= g.alpha;
-            }
-            return a;
-        }
         public void Clear() { }
-        public void SetMaterial(Material material, int index) { }
         public void SetTexture(Texture texture) { }
-        public void EnableRectClipping(Rect rect) { }
-        public void DisableRectClipping() { }
     }
-
 }
 
 namespace UnityEngine.UI
@@ -156,15 +99,6 @@ namespace UnityEngine.UI
             Shrink
         }
 
-        public enum Unit
-        {
-            Centimeters,
-            Millimeters,
-            Inches,
-            Points,
-            Picas
-        }
-
         [SerializeField] ScaleMode m_UiScaleMode;
         [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
@@ -178,25 +112,11 @@ namespace UnityEngine.UI
         public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
         public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
-        public Unit physicalUnit { get; set; } = Unit.Points;
-        public float fallbackScreenDPI { get; set; } = 96f;
-        public float defaultSpriteDPI { get; set; } = 96f;
-        public float dynamicPixelsPerUnit { get; set; } = 1f;
     }
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects
-        {
-            None,
-            TwoD,
-            ThreeD,
-            All
-        }
-
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
         public override Camera eventCamera
         {
             get
@@ -211,42 +131,8 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour
     {
-        [SerializeField] bool m_ShowMaskGraphic = true;
-        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Graphic graphic { get { return GetComponent<Graphic>(); } }
-        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return true; }
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class RectMask2D : UIBehaviour
-    {
-        public Vector4 padding { get; set; }
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Rect canvasRect { get { return rectTransform.rect; } }
-        public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return true; }
-        public void PerformClipping() { }
-    }
-
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        protected Graphic graphic { get { return GetComponent<Graphic>(); } }
-    }
-
-    public class Shadow : BaseMeshEffect
-    {
-        [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] bool m_UseGraphicAlpha = true;
-
-        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
-        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
-        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; } }
-    }
-
-    public class Outline : Shadow
-    {
     }
 }
