@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using Def.Enum;
-using UnityEngine.Rendering;
 
 public class AssetBundleMan : SingletonBehaviour<AssetBundleMan>
 {

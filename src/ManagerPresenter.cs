@@ -5,7 +5,6 @@ using DB.Master;
 
 using System.Collections.Generic;
 
-using UnityEngine.Rendering;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using System;

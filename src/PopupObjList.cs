@@ -5,7 +5,6 @@ using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 

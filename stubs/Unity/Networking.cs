@@ -187,20 +187,12 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest m_Request;
-        AssetBundle m_AssetBundle;
 
         public WWW(string url) { m_Request = UnityWebRequest.Get(url); m_Request.SendWebRequest(); }
 
-        public static string EscapeURL(string s) { return UnityWebRequest.EscapeURL(s); }
-        public static string EscapeURL(string s, Encoding e) { return UnityWebRequest.EscapeURL(s, e); }
-        public static string UnEscapeURL(string s) { return UnityWebRequest.UnEscapeURL(s); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnityWebRequest.UnEscapeURL(s, e); }
-
         public override bool keepWaiting { get { return !m_Request.isDone; } }
         public bool isDone { get { return m_Request.isDone; } }
-        public string url { get { return m_Request.url; } }
         public float progress { get { float p = m_Request.downloadProgress; return p < 0f ? 0f : p; } }
-        public float uploadProgress { get { float p = m_Request.uploadProgress; return p < 0f ? 0f : p; } }
         public string error
         {
             get
@@ -227,14 +219,6 @@ namespace UnityEngine
                 return m_Request.downloadHandler?.text ?? "";
             }
         }
-        public AssetBundle assetBundle
-        {
-            get
-            {
-                if (m_AssetBundle == null && m_Request.isDone && !m_Request.isNetworkError) m_AssetBundle = AssetBundle.LoadFromMemory(bytes);
-                return m_AssetBundle;
-            }
-        }
         public void Dispose() { m_Request.Dispose(); }
     }
 }
@@ -246,7 +230,6 @@ namespace UnityEngine.Networking
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
         public virtual void Dispose() { }
     }
 
@@ -258,12 +241,7 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data;
-        internal bool m_Done;
-        internal string m_Error;
         internal string m_ContentType;
-
-        public bool isDone { get { return m_Done; } }
-        public string error { get { return m_Error; } }
         public byte[] data { get { return GetData(); } }
         public string text { get { return GetText(); } }
         protected virtual byte[] GetData() { return m_Data; }
@@ -283,15 +261,11 @@ namespace UnityEngine.Networking
             }
             return e.GetString(d);
         }
-        protected virtual float GetProgress() { return m_Done ? 1f : 0f; }
-        internal float Progress { get { return GetProgress(); } }
         internal virtual void Complete(UnityWebRequest request, byte[] received, string contentType)
         {
             m_Data = received ?? new byte[0];
             m_ContentType = contentType;
-            m_Done = true;
         }
-        protected virtual void CompleteContent() { }
         public virtual void Dispose() { }
     }
 
@@ -317,12 +291,8 @@ namespace UnityEngine.Networking
         }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbDELETE = "DELETE";
 
         readonly List<KeyValuePair<string, string>> m_RequestHeaders = new List<KeyValuePair<string, string>>();
-        Dictionary<string, string> m_ResponseHeaders;
         string m_Url;
         string m_Method = kHttpVerbGET;
         bool m_Sent;
@@ -331,15 +301,11 @@ namespace UnityEngine.Networking
         long m_ResponseCode;
         string m_Error;
         Result m_Result = Result.InProgress;
-        ulong m_Downloaded;
         WebRequests.Job m_Job;
         UnityWebRequestAsyncOperation m_Op;
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { url = uri.AbsoluteUri; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(Uri uri, string method) : this(uri.AbsoluteUri, method) { }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url;
@@ -354,7 +320,6 @@ namespace UnityEngine.Networking
         }
 
         public string url { get { return m_Url; } set { CheckModifiable(); m_Url = value; } }
-        public Uri uri { get { return new Uri(m_Url); } set { url = value.AbsoluteUri; } }
         public string method { get { return m_Method; } set { CheckModifiable(); m_Method = string.IsNullOrEmpty(value) ? kHttpVerbGET : value.ToUpperInvariant(); } }
         public int timeout { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
@@ -362,13 +327,11 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool isDone { get { return m_Done; } }
-        public Result result { get { return m_Result; } }
         public bool isNetworkError { get { return m_Result == Result.ConnectionError || m_Result == Result.DataProcessingError; } }
         public string error { get { return m_Error; } }
         public long responseCode { get { return m_ResponseCode; } }
         internal string ReasonPhrase { get; private set; }
         public float downloadProgress { get { return downloadHandler == null ? -1f : m_Done ? 1f : 0f; } }
-        public float uploadProgress { get { return uploadHandler == null ? -1f : m_Done ? 1f : 0f; } }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -406,18 +369,14 @@ namespace UnityEngine.Networking
             WebRequests.Start(m_Job);
             return m_Op;
         }
-        [Obsolete] public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
         void Apply(WebRequests.Job j)
         {
             if (m_Done) return;
             m_ResponseCode = j.code;
             ReasonPhrase = j.reason;
-            m_ResponseHeaders = j.responseHeaders;
             m_Error = j.error;
             m_Result = j.result;
-            m_Downloaded = j.data == null ? 0ul : (ulong)j.data.Length;
-            if (uploadHandler != null) uploadHandler.progress = 1f;
             m_Done = true;
             if (downloadHandler != null)
             {
@@ -452,66 +411,5 @@ namespace UnityEngine.Networking
         // ---- factory methods ----
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Get(Uri uri) { return Get(uri.AbsoluteUri); }
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? "")); }
-
-        // As Unity documents: the string is URL-encoded and sent as application/x-www-form-urlencoded.
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] payload = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(WebUtility.UrlEncode(postData));
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(payload) { contentType = "application/x-www-form-urlencoded" });
-        }
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            byte[] payload = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(postData);
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(payload) { contentType = contentType });
-        }
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            byte[] data = SerializeSimpleForm(formFields);
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(data.Length == 0 ? null : data) { contentType = "application/x-www-form-urlencoded" });
-        }
-
-        public static byte[] SerializeSimpleForm(Dictionary<string, string> formFields)
-        {
-            var parts = new List<string>();
-            if (formFields != null)
-                foreach (KeyValuePair<string, string> kv in formFields) parts.Add(WebUtility.UrlEncode(kv.Key) + "=" + WebUtility.UrlEncode(kv.Value ?? ""));
-            return Encoding.UTF8.GetBytes(string.Join("&", parts));
-        }
-        public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
-        public static string EscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            if (s.Length == 0) return "";
-            var b = new StringBuilder();
-            foreach (byte c in e.GetBytes(s))
-            {
-                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*') b.Append((char)c);
-                else if (c == ' ') b.Append('+');
-                else b.Append('%').Append(c.ToString("x2"));
-            }
-            return b.ToString();
-        }
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-        public static string UnEscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            var bytes = new List<byte>();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '+') bytes.Add((byte)' ');
-                else if (c == '%' && i + 2 < s.Length && Uri.IsHexDigit(s[i + 1]) && Uri.IsHexDigit(s[i + 2]))
-                {
-                    bytes.Add(Convert.ToByte(s.Substring(i + 1, 2), 16));
-                    i += 2;
-                }
-                else bytes.AddRange(e.GetBytes(c.ToString()));
-            }
-            return e.GetString(bytes.ToArray());
-        }
     }
 }

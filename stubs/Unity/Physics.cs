@@ -1,18 +1,11 @@
 // Stand-in for UnityEngine.LayerMask (Unity engine), written from its callers: the built-in layer names only.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     [Serializable]
     public struct LayerMask
     {
-        [SerializeField] int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-
         static readonly string[] builtin = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
         public static int NameToLayer(string layerName)

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine), written from its callers. A scene is the root object
-// named after it, carrying the component types Host.Scenes lists. LoadScene applies at once; LoadSceneAsync at the
-// start of the next frame.
+// named after it, carrying the component types Host.Scenes lists. LoadScene applies at once.
 using System;
 using System.Collections.Generic;
 
@@ -20,8 +19,6 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get { return m_Handle; } }
         public string name { get { return Engine.SceneInfo(m_Handle)?.name; } }
-        public string path { get { return Engine.SceneInfo(m_Handle)?.path; } }
-        public int buildIndex { get { return Engine.SceneInfo(m_Handle)?.buildIndex ?? -1; } }
         public bool isLoaded { get { return Engine.SceneInfo(m_Handle)?.isLoaded ?? false; } }
         public bool IsValid() { return Engine.SceneInfo(m_Handle) != null; }
 
@@ -30,11 +27,6 @@ namespace UnityEngine.SceneManagement
             var list = new List<GameObject>();
             foreach (GameObject g in Engine.LiveRoots()) if (g.m_Scene.m_Handle == m_Handle) list.Add(g);
             return list.ToArray();
-        }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
@@ -61,38 +53,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            var op = new AsyncOperation();
-            Action work = null;
-            work = () =>
-            {
-                if (!op.allowSceneActivation) { op.SetProgress(0.9f); return; }
-                Engine.BeginFrame.Remove(work);
-                Load(sceneName, mode);
-                op.SetDone();
-            };
-            Engine.BeginFrame.Add(work);
-            return op;
-        }
-
-        static string NameOf(int buildIndex)
-        {
-            int i = 0;
-            foreach (string key in Host.Scenes.Keys)
-            {
-                if (i == buildIndex) return key;
-                i++;
-            }
-            return "Scene" + buildIndex;
-        }
 
         internal static void Unload(Scene scene)
         {

@@ -104,6 +104,12 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => done1, 10f));
             Assert.Equal(1f, AssetBundleMan.i._downloadProgress);
             Assert.True(File.Exists(anime));
+            // Loaded by category and name, from the saved file; its assets are blank placeholders.
+            Sprite frame = null;
+            AssetBundleMan.i.LoadAssetBundleAsync(Def.Enum.ABCategory.Anime, "anime_op",
+                ab => AssetBundleMan.i.LoadSingleAssetAsync<Sprite>(ab, "op_frame", s => frame = s, () => { }));
+            Assert.True(Host.RunUntil(() => frame != null, 5f));
+            Assert.Equal("op_frame", frame.name);
 
             // With two bundles queued, a cancel lets the one in flight finish and drops the rest.
             File.Delete(anime);

@@ -87,36 +87,6 @@ namespace DG.Tweening
             return Make(() => getter(), v => setter(v), endValue, duration, Lerp, Add, null);
         }
 
-        public static Tweener To(DOGetter<double> getter, DOSetter<double> setter, double endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b, null);
-        }
-
-        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t), (a, b) => a + b, null);
-        }
-
-        public static Tweener To(DOGetter<long> getter, DOSetter<long> setter, long endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => (long)Math.Round(a + (b - a) * (double)t), (a, b) => a + b, null);
-        }
-
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, Vector2.LerpUnclamped, (a, b) => a + b, null);
-        }
-
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, Vector3.LerpUnclamped, (a, b) => a + b, null);
-        }
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return Make(() => getter(), v => setter(v), endValue, duration, Color.LerpUnclamped, (a, b) => a + b, null);
-        }
-
         /// <summary>A virtual tween: calls setter with a float going from startValue to endValue.</summary>
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {

@@ -7,9 +7,10 @@ namespace DG.Tweening
     {
         const float HalfPi = (float)(Math.PI / 2);
         const float Pi = (float)Math.PI;
+        const float Overshoot = 1.70158f; // DOTween's default overshoot of the Back curves
 
-        /// <summary>Eased value of t (0..1); overshoot is the Back curves' overshoot, the Elastic curves' amplitude.</summary>
-        internal static float Evaluate(Ease ease, float t, float overshoot, float period)
+        /// <summary>Eased value of t (0..1).</summary>
+        internal static float Evaluate(Ease ease, float t)
         {
             switch (ease)
             {
@@ -40,19 +41,19 @@ namespace DG.Tweening
                     return t < 0.5f
                         ? (1 - (float)Math.Sqrt(Math.Max(0, 1 - 4 * t * t))) / 2
                         : ((float)Math.Sqrt(Math.Max(0, 1 - Pow(-2 * t + 2, 2))) + 1) / 2;
-                case Ease.InBack: return (overshoot + 1) * t * t * t - overshoot * t * t;
+                case Ease.InBack: return (Overshoot + 1) * t * t * t - Overshoot * t * t;
                 case Ease.OutBack:
                     float u = t - 1;
-                    return 1 + (overshoot + 1) * u * u * u + overshoot * u * u;
+                    return 1 + (Overshoot + 1) * u * u * u + Overshoot * u * u;
                 case Ease.InOutBack:
-                    float c2 = overshoot * 1.525f;
+                    float c2 = Overshoot * 1.525f;
                     return t < 0.5f
                         ? (Pow(2 * t, 2) * ((c2 + 1) * 2 * t - c2)) / 2
                         : (Pow(2 * t - 2, 2) * ((c2 + 1) * (t * 2 - 2) + c2) + 2) / 2;
-                case Ease.InElastic: return 1 - OutElastic(1 - t, period);
-                case Ease.OutElastic: return OutElastic(t, period);
+                case Ease.InElastic: return 1 - OutElastic(1 - t);
+                case Ease.OutElastic: return OutElastic(t);
                 case Ease.InOutElastic:
-                    return t < 0.5f ? (1 - OutElastic(1 - 2 * t, period)) / 2 : (1 + OutElastic(2 * t - 1, period)) / 2;
+                    return t < 0.5f ? (1 - OutElastic(1 - 2 * t)) / 2 : (1 + OutElastic(2 * t - 1)) / 2;
                 case Ease.InBounce: return 1 - OutBounce(1 - t);
                 case Ease.OutBounce: return OutBounce(t);
                 case Ease.InOutBounce: return t < 0.5f ? (1 - OutBounce(1 - 2 * t)) / 2 : (1 + OutBounce(2 * t - 1)) / 2;
@@ -74,11 +75,11 @@ namespace DG.Tweening
             return t < 0.5f ? (float)Math.Pow(2, n - 1) * Pow(t, n) : 1 - Pow(-2 * t + 2, n) / 2;
         }
 
-        static float OutElastic(float t, float period)
+        static float OutElastic(float t)
         {
             if (t <= 0) return 0;
             if (t >= 1) return 1;
-            float p = period > 0 ? period : 0.3f;
+            const float p = 0.3f;
             return (float)(Math.Pow(2, -10 * t) * Math.Sin((t - p / 4) * (2 * Math.PI) / p)) + 1;
         }
 

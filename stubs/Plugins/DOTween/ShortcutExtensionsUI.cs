@@ -1,6 +1,5 @@
-// Stand-in for DOTween (DG.Tweening, the UI module's DO... shortcuts on RectTransform, Graphic and CanvasGroup),
+// Stand-in for DOTween (DG.Tweening, the UI module's DO... shortcuts on RectTransform and Graphic),
 // written from the game's callers.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,11 +26,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return ShortcutExtensions.Fade(() => target.color, c => target.color = c, endValue, duration, target);
-        }
-
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-        {
-            return ShortcutExtensions.Float(() => target.alpha, v => target.alpha = v, endValue, duration, target);
         }
     }
 }

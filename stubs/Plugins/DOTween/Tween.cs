@@ -1,8 +1,7 @@
 // Stand-in for DOTween (DG.Tweening.Tween, Tweener), written from the game's callers.
 // A tween runs on frame time: after its delay it moves its position by Time.deltaTime each frame,
-// applies its eased value (per loop, Restart/Yoyo/Incremental) and fires its callbacks in order.
+// applies its eased value (per loop, Restart/Yoyo/Incremental) and fires OnComplete at the end.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -18,8 +17,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease easeType = Ease.OutQuad;
-        internal float easeOvershoot = 1.70158f;
-        internal float easePeriod;
         internal bool isRelative;
         internal bool autoKill = true;
         internal bool ignoreTimeScale;
@@ -27,14 +24,13 @@ namespace DG.Tweening
         internal bool active = true;
         internal bool isPlaying = true;
         internal bool startupDone;
-        internal bool playedOnce;
         internal bool isComplete;
         internal bool delayComplete;
         internal float elapsedDelay;
         internal float fullPosition;
         internal int completedLoops;
         internal GameObject linkedTo;
-        internal TweenCallback onStart, onPlay, onUpdate, onStepComplete, onComplete, onKill;
+        internal TweenCallback onComplete;
 
         internal float FullDuration
         {
@@ -50,7 +46,7 @@ namespace DG.Tweening
         /// <summary>Called when a new loop begins.</summary>
         internal virtual void NewLoop() { }
 
-        internal void EnsureStartup(bool callbacks)
+        internal void EnsureStartup()
         {
             if (startupDone)
             {
@@ -58,21 +54,17 @@ namespace DG.Tweening
             }
             startupDone = true;
             Startup();
-            if (callbacks)
-            {
-                onStart?.Invoke();
-            }
         }
 
         /// <summary>
         /// Moves to a position counted after the delay over all loops. Moving forward applies each
-        /// loop crossed and fires OnUpdate, OnStepComplete per loop and OnComplete; moving back
-        /// only applies the state. inner says whether a sequence fires the callbacks inside it.
+        /// loop crossed and fires OnComplete; moving back only applies the state. inner says whether
+        /// a sequence fires the callbacks inside it.
         /// </summary>
         internal void Goto(float to, bool callbacks, bool inner = true)
         {
             inner = inner && callbacks;
-            EnsureStartup(callbacks);
+            EnsureStartup();
             if (!active)
             {
                 return;
@@ -102,7 +94,6 @@ namespace DG.Tweening
             {
                 return;
             }
-            int crossed = 0;
             bool completedNow = false;
             while (active)
             {
@@ -117,7 +108,6 @@ namespace DG.Tweening
                 Apply(duration, inner);
                 fullPosition = loopEnd;
                 completedLoops++;
-                crossed++;
                 if (loops >= 0 && completedLoops >= loops)
                 {
                     isComplete = true;
@@ -130,19 +120,7 @@ namespace DG.Tweening
                     break;
                 }
             }
-            if (!callbacks)
-            {
-                return;
-            }
-            if (active)
-            {
-                onUpdate?.Invoke();
-            }
-            for (int i = 0; i < crossed && active; i++)
-            {
-                onStepComplete?.Invoke();
-            }
-            if (completedNow && active)
+            if (callbacks && completedNow && active)
             {
                 onComplete?.Invoke();
             }
@@ -156,7 +134,7 @@ namespace DG.Tweening
             {
                 t = 1 - t;
             }
-            return EaseCurves.Evaluate(easeType, t, easeOvershoot, easePeriod);
+            return EaseCurves.Evaluate(easeType, t);
         }
 
         internal bool TargetGone()
@@ -191,12 +169,7 @@ namespace DG.Tweening
                 dt = elapsedDelay - delay;
                 delayComplete = true;
             }
-            EnsureStartup(true);
-            if (!playedOnce && active)
-            {
-                playedOnce = true;
-                onPlay?.Invoke();
-            }
+            EnsureStartup();
             if (!active)
             {
                 return;
@@ -230,27 +203,7 @@ namespace DG.Tweening
             }
             active = false;
             isPlaying = false;
-            onKill?.Invoke();
         }
-
-        internal void DoRewind(bool includeDelay)
-        {
-            if (startupDone && fullPosition > 0)
-            {
-                Goto(0, false);
-            }
-            fullPosition = 0;
-            completedLoops = 0;
-            isComplete = false;
-            Rewound();
-            if (includeDelay)
-            {
-                elapsedDelay = 0;
-                delayComplete = delay <= 0;
-            }
-        }
-
-        internal virtual void Rewound() { }
     }
 
     /// <summary>A tween of one value: start captured at startup, then set from the eased fraction.</summary>

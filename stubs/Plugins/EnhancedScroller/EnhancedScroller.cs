@@ -115,8 +115,6 @@ namespace EnhancedUI.EnhancedScroller
 
         public int NumberOfCells { get { return _delegate != null ? _delegate.GetNumberOfCells(this) : 0; } }
 
-        public bool IsTweening { get; private set; }
-
         protected virtual void Awake()
         {
             Init();
@@ -343,18 +341,14 @@ namespace EnhancedUI.EnhancedScroller
             if (tweenType == TweenType.immediate || tweenTime <= 0)
             {
                 ScrollPosition = target;
-                IsTweening = false;
                 jumpComplete?.Invoke();
                 return;
             }
-            IsTweening = true;
             _jumpTween = DOTween.To(() => ScrollPosition, v => ScrollPosition = v, target, tweenTime)
                 .SetEase(ToEase(tweenType))
                 .SetTarget(this)
-                .OnKill(() => IsTweening = false)
                 .OnComplete(() =>
                 {
-                    IsTweening = false;
                     _jumpTween = null;
                     jumpComplete?.Invoke();
                 });
@@ -396,7 +390,6 @@ namespace EnhancedUI.EnhancedScroller
                 return;
             }
             cellViewWillRecycle?.Invoke(view);
-            view.active = false;
             view.transform.SetParent(_recycled, false);
             _recycledViews.Add(view);
             cellViewVisibilityChanged?.Invoke(view);
@@ -460,8 +453,6 @@ namespace EnhancedUI.EnhancedScroller
                     view.transform.SetParent(_container, false);
                 }
                 view.cellIndex = i;
-                view.dataIndex = i;
-                view.active = true;
                 Place(view, i);
                 _active.Add(view);
                 cellViewVisibilityChanged?.Invoke(view);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
 {
-    /// <summary>Base of a cell view: the scroller sets its indexes and active state.</summary>
+    /// <summary>Base of a cell view: the scroller sets its cell index.</summary>
     public class EnhancedScrollerCellView : MonoBehaviour
     {
         /// <summary>Cell views with the same identifier are recycled for each other.</summary>
@@ -12,12 +12,6 @@ namespace EnhancedUI.EnhancedScroller
 
         [NonSerialized]
         public int cellIndex;
-
-        [NonSerialized]
-        public int dataIndex;
-
-        [NonSerialized]
-        public bool active;
 
         // The prefab this view was made from, to recycle views of unnamed prefabs apart.
         [NonSerialized]

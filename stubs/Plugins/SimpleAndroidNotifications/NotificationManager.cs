@@ -57,27 +57,6 @@ namespace Assets.SimpleAndroidNotifications
             return notificationParams.Id;
         }
 
-        public static int Send(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
-        {
-            return SendCustom(new NotificationParams
-            {
-                Id = UnityEngine.Random.Range(0, int.MaxValue),
-                Delay = delay,
-                Title = title,
-                Message = message,
-                Ticker = message,
-                SmallIcon = smallIcon,
-                SmallIconColor = smallIconColor,
-                LargeIcon = "",
-            });
-        }
-
-        public static void Cancel(int id)
-        {
-            Pending.RemoveAll(p => p.Id == id);
-            Debug.Log("Notification " + id + " cancelled");
-        }
-
         public static void CancelAll()
         {
             Pending.Clear();

@@ -18,8 +18,6 @@ namespace Spine.Unity
     {
         [NonSerialized]
         public Skeleton skeleton = new Skeleton();
-
-        public Skeleton Skeleton { get { return skeleton; } }
     }
 
     public static class SkeletonExtensions

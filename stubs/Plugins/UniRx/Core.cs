@@ -13,13 +13,6 @@ namespace UniRx
         public override bool Equals(object obj) { return obj is Unit; }
         public override int GetHashCode() { return 0; }
         public override string ToString() { return "()"; }
-        public static bool operator ==(Unit a, Unit b) { return true; }
-        public static bool operator !=(Unit a, Unit b) { return false; }
-    }
-
-    public interface ICancelable : IDisposable
-    {
-        bool IsDisposed { get; }
     }
 
     public static class Disposable
@@ -36,10 +29,9 @@ namespace UniRx
             public void Dispose() { }
         }
 
-        sealed class AnonymousDisposable : ICancelable
+        sealed class AnonymousDisposable : IDisposable
         {
             Action action;
-            public bool IsDisposed { get { return action == null; } }
 
             public AnonymousDisposable(Action action)
             {
@@ -56,21 +48,15 @@ namespace UniRx
     }
 
     /// <summary>A group of disposables disposed together; adding to a disposed group disposes at once.</summary>
-    public sealed class CompositeDisposable : ICollection<IDisposable>, ICancelable
+    public sealed class CompositeDisposable : ICollection<IDisposable>, IDisposable
     {
         readonly List<IDisposable> items = new List<IDisposable>();
         bool disposed;
 
         public CompositeDisposable() { }
 
-        public CompositeDisposable(IEnumerable<IDisposable> disposables)
-        {
-            items.AddRange(disposables);
-        }
-
         public int Count { get { return items.Count; } }
         public bool IsReadOnly { get { return false; } }
-        public bool IsDisposed { get { return disposed; } }
 
         public void Add(IDisposable item)
         {
@@ -121,41 +107,6 @@ namespace UniRx
         public void CopyTo(IDisposable[] array, int arrayIndex) { items.CopyTo(array, arrayIndex); }
         public IEnumerator<IDisposable> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-    }
-
-    public sealed class SingleAssignmentDisposable : ICancelable
-    {
-        IDisposable current;
-        bool disposed;
-
-        public bool IsDisposed { get { return disposed; } }
-
-        public IDisposable Disposable
-        {
-            get { return current; }
-            set
-            {
-                if (current != null)
-                {
-                    throw new InvalidOperationException("Disposable is already set");
-                }
-                current = value;
-                if (disposed)
-                {
-                    value?.Dispose();
-                }
-            }
-        }
-
-        public void Dispose()
-        {
-            if (disposed)
-            {
-                return;
-            }
-            disposed = true;
-            current?.Dispose();
-        }
     }
 
     public interface ISubject<TSource, TResult> : IObserver<TSource>, IObservable<TResult>

@@ -1,23 +1,12 @@
-// Stand-in for UniRx (UniRx.ReactiveProperty and its interfaces), written from the game's callers.
+// Stand-in for UniRx (UniRx.ReactiveProperty), written from the game's callers.
 // Subscribing sends the current value; setting Value notifies only when it changes.
 using System;
 using System.Collections.Generic;
 
 namespace UniRx
 {
-    public interface IReadOnlyReactiveProperty<T> : IObservable<T>
-    {
-        T Value { get; }
-        bool HasValue { get; }
-    }
-
-    public interface IReactiveProperty<T> : IReadOnlyReactiveProperty<T>
-    {
-        new T Value { get; set; }
-    }
-
     [Serializable]
-    public class ReactiveProperty<T> : IReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IObservable<T>, IDisposable
     {
         static readonly IEqualityComparer<T> comparer = EqualityComparer<T>.Default;
 
@@ -39,8 +28,6 @@ namespace UniRx
 
         protected virtual IEqualityComparer<T> EqualityComparer { get { return comparer; } }
 
-        public bool HasValue { get { return true; } }
-
         public T Value
         {
             get { return value; }
@@ -61,12 +48,6 @@ namespace UniRx
             {
                 publisher?.OnNext(value);
             }
-        }
-
-        /// <summary>Sets the value without notifying.</summary>
-        public void SetValue(T value)
-        {
-            this.value = value;
         }
 
         public IDisposable Subscribe(IObserver<T> observer)

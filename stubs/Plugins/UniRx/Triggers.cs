@@ -2,16 +2,14 @@
 // written from the game's callers. Each trigger is a MonoBehaviour added on demand to the object.
 using System;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace UniRx.Triggers
 {
-    /// <summary>Sends OnDestroy, and disposes what AddTo gave it when its object is destroyed.</summary>
+    /// <summary>Disposes what AddTo gave it when its object is destroyed.</summary>
     public class ObservableDestroyTrigger : MonoBehaviour
     {
         [NonSerialized] bool calledDestroy;
         [NonSerialized] bool watching;
-        [NonSerialized] Subject<Unit> onDestroy;
         [NonSerialized] CompositeDisposable disposablesOnDestroy;
 
         public bool IsActivated { get; private set; }
@@ -34,18 +32,6 @@ namespace UniRx.Triggers
             }
             calledDestroy = true;
             disposablesOnDestroy?.Dispose();
-            onDestroy?.OnNext(Unit.Default);
-            onDestroy?.OnCompleted();
-        }
-
-        public IObservable<Unit> OnDestroyAsObservable()
-        {
-            if (this == null || calledDestroy)
-            {
-                return Observable.Return(Unit.Default);
-            }
-            WatchWhileInactive();
-            return onDestroy ?? (onDestroy = new Subject<Unit>());
         }
 
         public void AddDisposableOnDestroy(IDisposable disposable)
@@ -134,21 +120,6 @@ namespace UniRx.Triggers
         public static IObservable<Unit> UpdateAsObservable(this Component component)
         {
             return Gone(component) ? Observable.Empty<Unit>() : GetOrAdd<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
-        }
-
-        public static IObservable<Unit> UpdateAsObservable(this GameObject gameObject)
-        {
-            return gameObject == null ? Observable.Empty<Unit>() : GetOrAdd<ObservableUpdateTrigger>(gameObject).UpdateAsObservable();
-        }
-
-        public static IObservable<Unit> OnDestroyAsObservable(this Component component)
-        {
-            return Gone(component) ? Observable.Return(Unit.Default) : component.gameObject.OnDestroyAsObservable();
-        }
-
-        public static IObservable<Unit> OnDestroyAsObservable(this GameObject gameObject)
-        {
-            return gameObject == null ? Observable.Return(Unit.Default) : GetOrAdd<ObservableDestroyTrigger>(gameObject).OnDestroyAsObservable();
         }
     }
 }

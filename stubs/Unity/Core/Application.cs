@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public static class Application
@@ -43,7 +42,6 @@ namespace UnityEngine
         }
         internal static void RaiseQuitting() { Action q = quitting; if (q != null) Engine.Guard(q); }
         internal static void RaiseFocus(bool focus) { Action<bool> f = focusChanged; if (f != null) Engine.Guard(() => f(focus)); }
-        internal static void RaiseLowMemory() { LowMemoryCallback l = lowMemory; if (l != null) Engine.Guard(() => l()); }
 
         // Stand-in setting: defaults to the env var PERSISTENT_DATA_PATH, else ./PersistentData.
         public static string persistentDataPath
@@ -65,9 +63,6 @@ namespace UnityEngine
             }
         }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get; internal set; } = true;
-        public static string version { get; set; } = "1.0.0";
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -76,17 +71,12 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
             Host.LastOpenedUrl = url;
         }
-        public static void Quit() { Host.Quit(); }
-        public static void Quit(int exitCode) { Host.Quit(); }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 540;
         public static int height { get; set; } = 960;
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-        public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate) { SetResolution(w, h, fullscreen); }
     }
 
     public static class SystemInfo
@@ -150,7 +140,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { lock (gate) return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetFloat(string key, float value) { lock (gate) { Remove(key); Data.floats[key] = value; } }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { lock (gate) return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static void SetString(string key, string value) { lock (gate) { Remove(key); Data.strings[key] = value ?? ""; } }
         public static string GetString(string key) { return GetString(key, ""); }

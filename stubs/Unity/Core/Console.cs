@@ -87,26 +87,10 @@ namespace UnityEngine
                 Debug.LogWarning("Click: '" + go.name + "' does not receive pointer events (a CanvasGroup blocks raycasts)");
                 return;
             }
-            var data = new PointerEventData(EventSystem.current)
-            {
-                button = PointerEventData.InputButton.Left,
-                pointerId = -1,
-                clickCount = 1,
-                clickTime = Time.unscaledTime,
-                eligibleForClick = true,
-                pointerCurrentRaycast = new RaycastResult { gameObject = go },
-                pointerPressRaycast = new RaycastResult { gameObject = go },
-            };
-            data.pointerEnter = go;
-            data.rawPointerPress = go;
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-            GameObject clicked = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
-            data.pointerClick = clicked;
-            data.eligibleForClick = false;
-            data.pointerPress = null;
-            data.rawPointerPress = null;
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
         }
 
         public static void Type(GameObject go, string text)

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Wait m_Wait;
@@ -64,33 +63,9 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;
-        float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone { get { return m_IsDone; } }
-        public virtual float progress { get { return m_IsDone ? 1f : m_Progress; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (m_IsDone) Engine.Guard(() => value(this));
-                else m_Completed += value;
-            }
-            remove { m_Completed -= value; }
-        }
-
-        internal void SetProgress(float p) { m_Progress = p; }
-        internal void SetDone()
-        {
-            if (m_IsDone) return;
-            m_IsDone = true;
-            m_Progress = 1f;
-            Action<AsyncOperation> c = m_Completed;
-            m_Completed = null;
-            if (c != null) Engine.Guard(() => c(this));
-        }
+        public virtual float progress { get { return m_IsDone ? 1f : 0f; } }
+        internal void SetDone() { m_IsDone = true; }
     }
 }

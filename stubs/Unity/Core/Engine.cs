@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
 
-        // Work a stand-in wants done at the start of each frame (finished web requests, async scene loads).
+        // Work a stand-in wants done at the start of each frame (async asset loads).
         internal static readonly List<Action> BeginFrame = new List<Action>();
 
         sealed class InvokeEntry
@@ -27,7 +27,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public double time;
-            public float rate;
             public bool cancelled;
         }
 
@@ -91,16 +90,15 @@ namespace UnityEngine
             return null;
         }
 
-        internal static object CallByName(MonoBehaviour b, string name, object arg, bool logMissing)
+        internal static void CallByName(MonoBehaviour b, string name)
         {
-            MethodInfo m = arg == null ? FindMethod(b.GetType(), name, 0) : null;
-            if (m == null) m = FindMethod(b.GetType(), name, 1);
+            MethodInfo m = FindMethod(b.GetType(), name, 0) ?? FindMethod(b.GetType(), name, 1);
             if (m == null)
             {
-                if (logMissing) Debug.LogError("Trying to call method " + b.GetType().Name + "." + name + " but it does not exist.");
-                return null;
+                Debug.LogError("Trying to call method " + b.GetType().Name + "." + name + " but it does not exist.");
+                return;
             }
-            return Call(b, m, m.GetParameters().Length == 1 ? new[] { arg } : new object[0]);
+            Call(b, m, m.GetParameters().Length == 1 ? new object[] { null } : new object[0]);
         }
 
         // ---------------- registry ----------------
@@ -207,8 +205,6 @@ namespace UnityEngine
         {
             public int handle;
             public string name;
-            public string path;
-            public int buildIndex;
             public bool isLoaded;
         }
 
@@ -226,13 +222,7 @@ namespace UnityEngine
 
         internal static Scene NewScene(string name, bool listed)
         {
-            var d = new SceneData { handle = ++nextSceneHandle, name = name, path = "Assets/Scenes/" + name + ".unity", isLoaded = true, buildIndex = -1 };
-            int i = 0;
-            foreach (string key in Host.Scenes.Keys)
-            {
-                if (key == name) d.buildIndex = i;
-                i++;
-            }
+            var d = new SceneData { handle = ++nextSceneHandle, name = name, isLoaded = true };
             sceneByHandle[d.handle] = d;
             if (listed) scenes.Add(d);
             return new Scene(d.handle);
@@ -321,7 +311,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), false))
-                    if (rc.m_Type0 == typeof(RectTransform) || rc.m_Type1 == typeof(RectTransform) || rc.m_Type2 == typeof(RectTransform)) return true;
+                    if (rc.m_Type0 == typeof(RectTransform)) return true;
             return false;
         }
 
@@ -362,13 +352,13 @@ namespace UnityEngine
             if (NeedsRect(type)) EnsureRect(go);
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), false))
-                    foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    {
-                        if (req == null || req == typeof(Transform) || req == typeof(RectTransform) || req.IsAbstract) continue;
-                        bool has = false;
-                        foreach (Component existing in go.m_Components) if (!existing.m_Destroyed && req.IsInstanceOfType(existing)) has = true;
-                        if (!has) AddComponent(go, req, depth, chain);
-                    }
+                {
+                    Type req = rc.m_Type0;
+                    if (req == null || req == typeof(Transform) || req == typeof(RectTransform) || req.IsAbstract) continue;
+                    bool has = false;
+                    foreach (Component existing in go.m_Components) if (!existing.m_Destroyed && req.IsInstanceOfType(existing)) has = true;
+                    if (!has) AddComponent(go, req, depth, chain);
+                }
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
             go.m_Components.Add(c);
@@ -487,7 +477,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && !mb.m_Destroyed)
                     {
                         StopCoroutines(mb, x => true);
-                        CancelInvokes(mb, null);
+                        CancelInvokes(mb);
                         if (mb.m_Awoken) Call(mb, MessagesOf(mb.GetType()).OnDestroy);
                     }
             foreach (GameObject g in all)
@@ -510,7 +500,7 @@ namespace UnityEngine
                     Call(mb, MessagesOf(mb.GetType()).OnDisable);
                 }
                 StopCoroutines(mb, x => true);
-                CancelInvokes(mb, null);
+                CancelInvokes(mb);
                 if (mb.m_Awoken) Call(mb, MessagesOf(mb.GetType()).OnDestroy);
             }
             c.m_Destroyed = true;
@@ -519,7 +509,7 @@ namespace UnityEngine
 
         // ---------------- instantiate ----------------
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original, Transform parent, bool worldStays)
         {
             if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -536,7 +526,7 @@ namespace UnityEngine
             {
                 t.m_Parent = parent;
                 parent.m_Children.Add(t);
-                if (worldStays && !pos.HasValue)
+                if (worldStays)
                 {
                     Transform s = src.transform;
                     t.position = s.position;
@@ -548,8 +538,6 @@ namespace UnityEngine
                 roots.Add(copy);
                 copy.m_Scene = ActiveSceneForNew();
             }
-            if (pos.HasValue) t.position = pos.Value;
-            if (rot.HasValue) t.rotation = rot.Value;
             var added = new List<MonoBehaviour>();
             foreach (GameObject g in Subtree(copy))
                 foreach (Component c in g.m_Components)
@@ -599,7 +587,7 @@ namespace UnityEngine
 
         // ---------------- coroutines ----------------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.m_Destroyed || !IsLive(owner.gameObject) || !owner.gameObject.activeInHierarchy)
@@ -607,7 +595,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner, m_Root = routine };
             c.m_Stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -708,20 +696,14 @@ namespace UnityEngine
 
         // ---------------- invoke ----------------
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.s_Time + Math.Max(0f, time), rate = rate });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.s_Time + Math.Max(0f, time) });
         }
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
             foreach (InvokeEntry e in invokes)
-                if (e.owner == (object)owner && (method == null || e.method == method)) e.cancelled = true;
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in invokes)
-                if (!e.cancelled && e.owner == (object)owner && (method == null || e.method == method)) return true;
-            return false;
+                if (e.owner == (object)owner) e.cancelled = true;
         }
         static void RunInvokes()
         {
@@ -730,9 +712,8 @@ namespace UnityEngine
                 if (e.cancelled) continue;
                 if (e.owner.m_Destroyed) { e.cancelled = true; continue; }
                 if (Time.s_Time + Eps < e.time) continue;
-                if (e.rate > 0f) e.time += e.rate;
-                else e.cancelled = true;
-                CallByName(e.owner, e.method, null, true);
+                e.cancelled = true;
+                CallByName(e.owner, e.method);
             }
             invokes.RemoveAll(e => e.cancelled);
         }
@@ -751,7 +732,7 @@ namespace UnityEngine
                 if (b.m_Destroyed || !b.m_IsOn || b.m_Started) continue;
                 b.m_Started = true;
                 object r = Call(b, MessagesOf(b.GetType()).Start);
-                if (r is IEnumerator e && !b.m_Destroyed) StartCoroutine(b, e, "Start");
+                if (r is IEnumerator e && !b.m_Destroyed) StartCoroutine(b, e);
             }
             int n = behaviours.Count;
             for (int i = 0; i < n; i++)

@@ -42,7 +42,6 @@ namespace UnityEngine
             get { return m_Tag; }
             set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -62,7 +61,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             if (before != activeInHierarchy) Engine.RefreshTree(this);
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         // ---- components ----
 
@@ -78,22 +76,11 @@ namespace UnityEngine
                 return AddComponent(type);
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
 
         public T[] GetComponents<T>() { var l = new List<T>(); Engine.Collect(this, typeof(T), l, false, true, false); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); Engine.Collect(this, typeof(T), results, false, true, false); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); Engine.Collect(this, type, l, false, true, false); return l.ToArray(); }
 
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = new List<Component>();
@@ -104,13 +91,8 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Engine.Collect(this, typeof(T), l, true, includeInactive, false); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Engine.Collect(this, typeof(T), results, true, includeInactive, false); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Engine.Collect(this, type, l, true, includeInactive, false); return l.ToArray(); }
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T), false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = transform; t != null; t = t.m_Parent)
@@ -120,17 +102,6 @@ namespace UnityEngine
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var l = new List<T>();
-            for (Transform t = transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Engine.Collect(t.gameObject, typeof(T), l, false, true, false);
-            }
-            return l.ToArray();
         }
 
         // ---- find ----
@@ -168,31 +139,14 @@ namespace UnityEngine
             get { return m_GameObject != null ? m_GameObject.name : base.name; }
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
-        public bool TryGetComponent(Type type, out Component component) { return m_GameObject.TryGetComponent(type, out component); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_GameObject.GetComponentsInChildren(includeInactive, result); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
     }
 
     public class Behaviour : Component

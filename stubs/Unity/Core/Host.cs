@@ -18,7 +18,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
-        // Stand-in only: the last URL given to Application.OpenURL, and whether Application.Quit/Host.Quit ran.
+        // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.
         public static string LastOpenedUrl;
         public static bool QuitRequested { get; private set; }
 
@@ -55,7 +55,6 @@ namespace UnityEngine
         // Stand-in only: the platform's focus, pause and quit notifications.
         public static void SetFocus(bool focus)
         {
-            Application.isFocused = focus;
             Application.RaiseFocus(focus);
             Engine.SendApplicationMessage("focus", focus);
         }

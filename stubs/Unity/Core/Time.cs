@@ -7,30 +7,22 @@ namespace UnityEngine
         internal static double s_Unscaled;
         internal static int s_FrameCount;
         static float s_DeltaTime;
-        static float s_TimeScale = 1f;
 
         internal static void Advance()
         {
             s_FrameCount++;
-            s_DeltaTime = Host.FrameTime * s_TimeScale;
+            s_DeltaTime = Host.FrameTime;
             s_Time += s_DeltaTime;
             s_Unscaled += Host.FrameTime;
         }
 
         internal static void ResetState()
         {
-            s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f; s_TimeScale = 1f;
+            s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f;
         }
 
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_FrameCount == 0 ? 0f : Host.FrameTime; } }
-        public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static float timeScale
-        {
-            get { return s_TimeScale; }
-            set { s_TimeScale = value < 0f ? 0f : value; }
-        }
     }
 }

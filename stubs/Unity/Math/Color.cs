@@ -16,27 +16,13 @@ namespace UnityEngine
         public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-        public float this[int index]
-        {
-            get { return index == 0 ? r : index == 1 ? g : index == 2 ? b : index == 3 ? a : throw new IndexOutOfRangeException(); }
-            set { if (index == 0) r = value; else if (index == 1) g = value; else if (index == 2) b = value; else if (index == 3) a = value; else throw new IndexOutOfRangeException(); }
-        }
-
-        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return LerpUnclamped(x, y, t); }
         public static Color LerpUnclamped(Color x, Color y, float t) { return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 
         public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
-        public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-        public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-        public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-        public static Color operator *(float d, Color x) { return x * d; }
-        public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
         public static bool operator ==(Color x, Color y) { return ((Vector4)x - (Vector4)y).sqrMagnitude < 9.9999994E-11f; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
@@ -59,16 +45,6 @@ namespace UnityEngine
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-        static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-        public static Color32 Lerp(Color32 x, Color32 y, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32((byte)(x.r + (y.r - x.r) * t), (byte)(x.g + (y.g - x.g) * t), (byte)(x.b + (y.b - x.b) * t), (byte)(x.a + (y.a - x.a) * t));
-        }
         public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
         public override bool Equals(object other) { return other is Color32 c && Equals(c); }
         public override int GetHashCode() { return (r << 24) | (g << 16) | (b << 8) | a; }
@@ -86,7 +62,6 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 
         public float x { get { return m_XMin; } set { m_XMin = value; } }
@@ -101,12 +76,6 @@ namespace UnityEngine
         public float yMin { get { return m_YMin; } set { float m = yMax; m_YMin = value; m_Height = m - m_YMin; } }
         public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
         public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
-
-        public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-        public bool Contains(Vector3 point) { return Contains((Vector2)point); }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
         public bool Equals(Rect other) { return m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height; }
         public override bool Equals(object other) { return other is Rect r && Equals(r); }
         public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Canvas, CanvasGroup, CanvasRenderer and UnityEngine.UI's
 // CanvasScaler, GraphicRaycaster and Mask (Unity engine), written from their callers: data only, nothing is drawn.
 using System;
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -21,20 +20,12 @@ namespace UnityEngine
         [SerializeField] float m_PlaneDistance = 100f;
         [SerializeField] bool m_OverrideSorting;
         [SerializeField] int m_SortingOrder;
-        [SerializeField] string m_SortingLayerName = "Default";
-        [SerializeField] float m_ScaleFactor = 1f;
-        [SerializeField] float m_ReferencePixelsPerUnit = 100f;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
-        public int sortingLayerID { get; set; }
-        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; } }
-        public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
-        public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -48,7 +39,6 @@ namespace UnityEngine
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
         public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
-        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
 
         // Whether every enabled group from go up (until one ignores its parents) allows it.
         internal static bool Allows(GameObject go, Func<CanvasGroup, bool> allows)
@@ -70,13 +60,8 @@ namespace UnityEngine
 
     public sealed class CanvasRenderer : Component
     {
-        Color m_Color = Color.white;
-        float m_Alpha = 1f;
-        public void SetColor(Color color) { m_Color = color; }
-        public Color GetColor() { return m_Color; }
-        public void SetAlpha(float alpha) { m_Alpha = alpha; }
-        public void Clear() { }
-        public void SetTexture(Texture texture) { }
+        // The alpha only matters to rendering, which is not done here.
+        public void SetAlpha(float alpha) { }
     }
 }
 
@@ -100,39 +85,23 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] ScaleMode m_UiScaleMode;
-        [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
         [SerializeField] ScreenMatchMode m_ScreenMatchMode;
         [SerializeField] float m_MatchWidthOrHeight;
-        [SerializeField] float m_ReferencePixelsPerUnit = 100f;
 
         public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
         public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
         public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
         public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
-        public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
     }
 
     [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : UIBehaviour
     {
-        public override Camera eventCamera
-        {
-            get
-            {
-                Canvas c = GetComponent<Canvas>();
-                return c == null || c.renderMode == RenderMode.ScreenSpaceOverlay ? null : c.worldCamera;
-            }
-        }
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour
     {
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return true; }
-        public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
     }
 }

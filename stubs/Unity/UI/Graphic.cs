@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image and Text (Unity engine), written from their
-// callers: data only (colors, sprites, texts); cross-fades apply at once; preferred sizes are estimates.
+// callers: data only (colors, sprites, texts); preferred sizes are estimates.
 using System;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -44,56 +43,29 @@ namespace UnityEngine.UI
         public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public virtual Texture mainTexture { get { return null; } }
-        public int depth { get { return transform.GetSiblingIndex(); } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
         public virtual void SetNativeSize() { }
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
-
-        // Unity fades the CanvasRenderer's color over time; here it is set at once.
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true); }
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            Color c = canvasRenderer.GetColor();
-            if (useRGB) { c.r = targetColor.r; c.g = targetColor.g; c.b = targetColor.b; }
-            if (useAlpha) c.a = targetColor.a;
-            canvasRenderer.SetColor(c);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
     }
 
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        [NonSerialized] Sprite m_OverrideSprite;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public float pixelsPerUnit { get { return overrideSprite != null ? overrideSprite.pixelsPerUnit / 100f : 1f; } }
-        public override Texture mainTexture { get { return overrideSprite != null ? overrideSprite.texture : null; } }
-        public virtual float preferredWidth { get { return overrideSprite != null ? overrideSprite.rect.width / pixelsPerUnit : 0f; } }
-        public virtual float preferredHeight { get { return overrideSprite != null ? overrideSprite.rect.height / pixelsPerUnit : 0f; } }
-        public virtual float minWidth { get { return 0f; } }
-        public virtual float minHeight { get { return 0f; } }
-        public virtual float flexibleWidth { get { return -1f; } }
-        public virtual float flexibleHeight { get { return -1f; } }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
     }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
-        [SerializeField] float m_LineSpacing = 1f;
         [SerializeField] bool m_RichText = true;
         [SerializeField] TextAnchor m_Alignment;
         [SerializeField] HorizontalWrapMode m_HorizontalOverflow;
@@ -106,12 +78,9 @@ namespace UnityEngine.UI
         }
         public Font font { get { return m_Font; } set { m_Font = value; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-        public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
         public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-        public float pixelsPerUnit { get { return 1f; } }
-        public override Texture mainTexture { get { return null; } }
 
-        // Estimates: a half-width character is 0.5 em, a full-width (CJK) one 1 em; a line is 1.15 em times lineSpacing.
+        // Estimates: a half-width character is 0.5 em, a full-width (CJK) one 1 em; a line is 1.15 em.
         string Plain()
         {
             if (!m_RichText) return m_Text;
@@ -148,14 +117,8 @@ namespace UnityEngine.UI
                         lines += Math.Max(1, (int)Math.Ceiling(w * m_FontSize / rectTransform.rect.width));
                     }
                 }
-                return lines * m_FontSize * 1.15f * m_LineSpacing;
+                return lines * m_FontSize * 1.15f;
             }
         }
-        public virtual float minWidth { get { return 0f; } }
-        public virtual float minHeight { get { return 0f; } }
-        public virtual float flexibleWidth { get { return -1f; } }
-        public virtual float flexibleHeight { get { return -1f; } }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
     }
 }

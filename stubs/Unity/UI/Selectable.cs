@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, ToggleGroup, Scrollbar and InputField
+// Stand-in for UnityEngine.UI.Selectable, Button, Toggle and InputField
 // (Unity engine), written from their callers: values and events; Button/Toggle react to pointer clicks (Host.Click)
 // only when active, enabled and interactable (CanvasGroups included).
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -29,61 +28,35 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        protected static readonly List<Selectable> s_Selectables = new List<Selectable>();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
-        bool m_Pressed;
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-        public Animator animator { get { return GetComponent<Animator>(); } }
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
         public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Allows(gameObject, g => g.interactable); }
-        protected bool IsPressed() { return m_Pressed && IsActive(); }
 
         protected override void Awake()
         {
             if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
         }
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (!s_Selectables.Contains(this)) s_Selectables.Add(this);
-        }
-        protected override void OnDisable()
-        {
-            s_Selectables.Remove(this);
-            m_Pressed = false;
-            base.OnDisable();
-        }
 
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
-        }
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
             if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            m_Pressed = true;
         }
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            m_Pressed = false;
-        }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -102,65 +75,26 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             Press();
         }
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
         public Graphic graphic;
-        [SerializeField] [NoPlaceholder] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
 
-        public ToggleGroup group
+        public bool isOn
         {
-            get { return m_Group; }
+            get { return m_IsOn; }
             set
             {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
+                onValueChanged.Invoke(m_IsOn);
             }
-        }
-
-        public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
-        void Set(bool value, bool sendCallback)
-        {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
-            {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
-                }
-            }
-            if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (m_Group != null)
-            {
-                m_Group.RegisterToggle(this);
-                if (m_IsOn) m_Group.NotifyToggleOn(this, false);
-            }
-        }
-        protected override void OnDisable()
-        {
-            if (m_Group != null) m_Group.UnregisterToggle(this);
-            base.OnDisable();
         }
 
         void InternalToggle()
@@ -173,78 +107,9 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             InternalToggle();
         }
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
-    [DisallowMultipleComponent]
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField] bool m_AllowSwitchOff;
-        readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
-
-        public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
-        public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-        public void NotifyToggleOn(Toggle toggle) { NotifyToggleOn(toggle, true); }
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback)
-        {
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (t == toggle) continue;
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-        }
-        public bool AnyTogglesOn() { return m_Toggles.Exists(t => t != null && t.isOn); }
-        public void SetAllTogglesOff() { SetAllTogglesOff(true); }
-        public void SetAllTogglesOff(bool sendCallback)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
-    }
-
-    public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-        [SerializeField] float m_Value;
-        [SerializeField] float m_Size = 0.2f;
-        [SerializeField] int m_NumberOfSteps;
-        [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float value
-        {
-            get
-            {
-                float v = m_Value;
-                if (m_NumberOfSteps > 1) v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                return v;
-            }
-            set { Set(value, true); }
-        }
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-        void Set(float input, bool sendCallback)
-        {
-            float v = Mathf.Clamp01(input);
-            if (m_Value == v) return;
-            m_Value = v;
-            if (sendCallback) m_OnValueChanged.Invoke(value);
-        }
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnDrag(PointerEventData eventData) { }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { eventData.useDragThreshold = false; }
-    }
-
-    public class InputField : Selectable, IUpdateSelectedHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler, ISubmitHandler
+    public class InputField : Selectable, IPointerClickHandler
     {
         public enum InputType
         {
@@ -279,7 +144,6 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected Text m_TextComponent;
-        [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] InputType m_InputType;
         [SerializeField] char m_AsteriskChar = '*';
         [SerializeField] LineType m_LineType;
@@ -291,11 +155,9 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = "";
         [SerializeField] bool m_ReadOnly;
         bool m_Focused;
-        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
         public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public bool isFocused { get { return m_Focused; } }
-        public int caretPosition { get; set; }
 
         public string text
         {
@@ -320,7 +182,6 @@ namespace UnityEngine.UI
                 value = filtered;
             }
             m_Text = m_CharacterLimit > 0 && value.Length > m_CharacterLimit ? value.Substring(0, m_CharacterLimit) : value;
-            caretPosition = m_Text.Length;
             UpdateLabel();
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
@@ -352,7 +213,6 @@ namespace UnityEngine.UI
         {
             if (m_TextComponent != null)
                 m_TextComponent.text = m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text;
-            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
         protected override void OnEnable() { base.OnEnable(); UpdateLabel(); }
@@ -365,15 +225,9 @@ namespace UnityEngine.UI
             m_Focused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
-        public override void Select() { base.Select(); ActivateInputField(); }
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
-        public virtual void OnSubmit(BaseEventData eventData) { ActivateInputField(); }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { }
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnDrag(PointerEventData eventData) { }
-        public virtual void OnEndDrag(PointerEventData eventData) { }
 
         // Stand-in only: what Host.Type does, as typing then leaving the field would.
         internal void TypeText(string value)
