@@ -67,9 +67,6 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Counts for the home screen's badges.
-        /// </summary>
-        /// <summary>
         /// Another user's details.
         /// </summary>
         Dictionary<string, object> UserDetailOf(User u, JObject body)
@@ -82,6 +79,9 @@ namespace GameServerStandIn
             return new Dictionary<string, object> { { "user_detail", UserDetail(target) } };
         }
 
+        /// <summary>
+        /// Counts for the home screen's badges.
+        /// </summary>
         Dictionary<string, object> HomeInfo(User u, JObject body)
         {
             var guild = State.FindGuild(u.guild_id);

@@ -381,26 +381,26 @@ namespace UnityEngine
             bool rect = parent.transform is RectTransform || type == typeof(RectTransform) || (type != null && NeedsRect(type));
             if (holder)
             {
-                var h = new GameObject(name, true);
-                AttachTransform(h, rect ? new RectTransform() : new Transform());
-                h.m_IsAsset = parent.m_IsAsset;
-                h.m_Holder = true;
-                h.layer = parent.layer;
-                h.transform.m_Parent = parent.transform;
-                parent.transform.m_Children.Add(h.transform);
-                parent = h;
+                parent = BlankChild(parent, name, rect);
+                parent.m_Holder = true;
             }
-            var g = new GameObject(name, true);
-            AttachTransform(g, rect ? new RectTransform() : new Transform());
-            g.m_IsAsset = parent.m_IsAsset;
+            GameObject g = BlankChild(parent, name, rect);
             g.m_Placeholder = true;
-            g.layer = parent.layer;
-            g.transform.m_Parent = parent.transform;
-            parent.transform.m_Children.Add(g.transform);
             component = null;
             if (type == null) return g;
             if (typeof(Transform).IsAssignableFrom(type)) component = g.transform;
             else component = AddComponent(g, type, depth, chain);
+            return g;
+        }
+
+        static GameObject BlankChild(GameObject parent, string name, bool rect)
+        {
+            var g = new GameObject(name, true);
+            AttachTransform(g, rect ? new RectTransform() : new Transform());
+            g.m_IsAsset = parent.m_IsAsset;
+            g.layer = parent.layer;
+            g.transform.m_Parent = parent.transform;
+            parent.transform.m_Children.Add(g.transform);
             return g;
         }
 
