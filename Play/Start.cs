@@ -21,6 +21,9 @@ public static class Start
         };
         Host.Scenes["Title"] = new[] { typeof(TitleScenePresenter) };
         Host.Scenes["Chat"] = new[] { typeof(ChatScenePresenter) };
+        Host.PlaceholderTypes["ChatScenePresenter._ChatCell"] = typeof(ChatCellView);
+        Host.PlaceholderTypes["ChatScenePresenter._GroupChatRoomCell"] = typeof(GroupChatRoomCellView);
+        Host.PlaceholderTypes["ChatScenePresenter._PrivateChatRoomCell"] = typeof(PrivateChatRoomCellView);
         Host.Scenes["HomeNew"] = new[] { typeof(Home) };
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.

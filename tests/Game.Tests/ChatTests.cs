@@ -51,6 +51,8 @@ namespace Game.Tests
             Assert.Equal(Player.Instance.uid, post._FromUserId);
             Assert.Equal(Player.Instance.Name, post._FromUserName);
             Assert.Equal(1, chat.GetNumberOfCells(null));
+            Host.RunFor(0.5f);
+            Assert.Contains("こんにちは", Host.Tree("Chat"));
             Assert.Equal(string.Empty, chat._InputField.text);
         }
 

@@ -16,6 +16,9 @@ namespace UnityEngine
         // Scene content the start knows the size of: "Type.field" of a serialized array of GameObjects or components
         // -> how many blank placeholder elements it gets (other arrays start empty).
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
+        // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
+        // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
+        public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

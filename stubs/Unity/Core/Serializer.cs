@@ -98,14 +98,23 @@ namespace UnityEngine
         {
             Type e = f.FieldType.GetElementType();
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
-            if (owner == null || !(e == typeof(GameObject) || Engine.CanAutoAdd(e))) n = 0;
+            Type carried = Carried(f, e);
+            if (owner == null || !(e == typeof(GameObject) || carried != null)) n = 0;
             Array a = Array.CreateInstance(e, n);
             for (int i = 0; i < n; i++)
             {
-                GameObject child = Engine.CreatePlaceholderChild(owner, f.Name + "[" + i + "]", e == typeof(GameObject) ? null : e, depth + 1, chain, out Component c);
+                GameObject child = Engine.CreatePlaceholderChild(owner, f.Name + "[" + i + "]", carried, depth + 1, chain, out Component c);
                 a.SetValue(e == typeof(GameObject) ? (object)child : c, i);
             }
             return a;
+        }
+
+        // The component a placeholder for field f (of type or element type t) carries: the one Host.PlaceholderTypes
+        // gives "Type.field", else t itself where it can be added; null for a bare GameObject.
+        static Type Carried(FieldInfo f, Type t)
+        {
+            if (Host.PlaceholderTypes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Type given)) return given;
+            return Engine.CanAutoAdd(t) ? t : null;
         }
 
         internal static void FillDefaults(object target, GameObject owner, int depth, HashSet<Type> chain)
@@ -122,11 +131,11 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, owner, depth, chain));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-                else if (t == typeof(GameObject) || Engine.CanAutoAdd(t) || t == typeof(Transform))
+                else if (t == typeof(GameObject) || Carried(f, t) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(GameObject) ? null : t, depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c);
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
