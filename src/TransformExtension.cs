@@ -36,13 +36,19 @@ public static class TransformExtension
     /// </summary>
     public static Transform FindChildRecursively(this Transform aTransform, string aName)
     {
+        // Blank placeholder content has every child asked for: Transform.Find makes it.
+        return FindInChildren(aTransform, aName) ?? aTransform.Find(aName);
+    }
+
+    static Transform FindInChildren(Transform aTransform, string aName)
+    {
         foreach (Transform lChild in aTransform)
         {
             if (lChild.name == aName)
             {
                 return lChild;
             }
-            Transform lFound = lChild.FindChildRecursively(aName);
+            Transform lFound = FindInChildren(lChild, aName);
             if (lFound != null)
             {
                 return lFound;

@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.Equal(Player.Instance.Name, post._FromUserName);
             Assert.Equal(1, chat.GetNumberOfCells(null));
             Host.RunFor(0.5f);
-            Assert.Contains("こんにちは", Host.Tree("Chat"));
+            Assert.Contains("こんにちは", Host.Tree("Chat/_Scroller"));
             Assert.Equal(string.Empty, chat._InputField.text);
         }
 
