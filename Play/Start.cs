@@ -28,6 +28,16 @@ public static class Start
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
+        Host.Scenes["Shop"] = new[] { typeof(ShopScenePresenter) };
+        Host.PlaceholderTypes["ShopScenePresenter._itemCellView"] = typeof(ShopCellView);
+        Host.PlaceholderTypes["BuyPopUp._itemCellView"] = typeof(GetItemCellView);
+        Host.PlaceholderValues["ShopScenePresenter._scrollerSize"] = 40;
+        Host.PlaceholderValues["BuyPopUp._scrollerSize"] = 40;
+        // Two tabs: shop_type 0 and 1 of m_shop_item.
+        foreach (string lArr in new[] { "_btnTab", "_canvasGroup", "_imgOn", "_imgOff", "_imgLine" })
+        {
+            Host.PlaceholderArrays["ShopScenePresenter." + lArr] = 2;
+        }
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
     }
 

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System;
 using UniRx;
 using System.Text;
+using DB.Master;
 
 /// <summary>
 /// Purchase popup. The slider picks a count, the cost is _Quaty times the count, and buying is

@@ -502,3 +502,51 @@ public partial class GameApi : GameApiBase
         });
     }
 }
+
+public partial class GameApi
+{
+    /// <summary>
+    /// How many of each shop item the player has bought (every item of the shop is listed).
+    /// </summary>
+    public static void ShopInfo(Action<List<ShopHistory>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/shop/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<ShopHistory>();
+            foreach (Dictionary<string, object> x in (List<object>)res["shop_history"])
+            {
+                list.Add(new ShopHistory { id = x["id"].ToInt(), count = x["count"].ToInt() });
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Buys count of a shop item: the server takes the price and sends the goods to the present
+    /// box; the answer's update_status is applied.
+    /// </summary>
+    public static void ShopBuy(int shop_item_id, int count, Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["shop_item_id"] = shop_item_id;
+        param["count"] = count;
+        RequestWWWAtPost("/api/shop/buy", param, res =>
+        {
+            UpdateStatus(res);
+            HomeNotice.present.Value = res["present_value"].ToInt();
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}

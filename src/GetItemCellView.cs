@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 using System.Text;
+using DB.Master;
 
 /// <summary>
 /// Row for one reward, with its icon, name and quantity chosen by possession_type.

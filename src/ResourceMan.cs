@@ -123,4 +123,37 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         return clip;
     }
+
+    /// <summary>
+    /// A goods icon by the name the master gives (m_shop_item.icon_url).
+    /// </summary>
+    public Sprite GetIconSprite(string aName)
+    {
+        return Resources.Load<Sprite>("Sprite/Icon/" + aName);
+    }
+
+    public Sprite GetItemSprite(int aItemId)
+    {
+        return Resources.Load<Sprite>("Sprite/Item/item_" + aItemId);
+    }
+
+    public Sprite GetMaerialCategorySprite(int aCategory)
+    {
+        return Resources.Load<Sprite>("Sprite/Material/material_category_" + aCategory);
+    }
+
+    public void SetSmallCharaIcon(int aCharaId, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/CharaIconSmall/chara_icon_s_" + aCharaId.ToString("D5"));
+    }
+
+    public void SetGearIcon(DB.Master.m_gear aGear, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGear.assetbundle_id);
+    }
+
+    public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DB.Master;
-using UnityEngine.Purchasing.Security;
 using System.Security.Cryptography.X509Certificates;
 
 public class ShopHistory

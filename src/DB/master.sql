@@ -269,11 +269,11 @@ INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_s
 INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (2, 1, 1, '砂の谷', 'Sand valley', 2, 6, 120, 12, 120, 2, 3, 1, 2, 3, 900);
 INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (3, 1, 1, '錆びた砦', 'Rusty fort', 3, 8, 150, 15, 150, 3, 0, 1, 2, 3, 1200);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (1, 1, 1, 1, 0, 100);
-INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (2, 1, 2, 4, 901001, 2);
+INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (2, 1, 2, 3, 901001, 2);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (3, 1, 3, 1, 0, 300);
-INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (4, 1, 4, 4, 901001, 4);
+INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (4, 1, 4, 3, 901001, 4);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (5, 1, 5, 1, 0, 500);
-INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (6, 1, 6, 4, 901001, 6);
+INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (6, 1, 6, 3, 901001, 6);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (7, 1, 7, 1, 0, 700);
 INSERT INTO m_level_user (user_level, user_next_exp, open_menu) VALUES (1, 100, 0);
 INSERT INTO m_level_user (user_level, user_next_exp, open_menu) VALUES (2, 400, 0);
@@ -307,3 +307,12 @@ INSERT INTO m_tips (id, title, description) VALUES (3, '遠征', '遠征に出�
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (1, 'クエストを3回クリアする', 1, 9, 1, 9, 3);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (2, 'ガチャを1回引く', 1, 2, 2, 2, 1);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (3, 'クルーを1回強化する', 1, 1, 3, 1, 1);
+CREATE TABLE m_shop_item (id INTEGER, shop_type INTEGER, limit_reset_type INTEGER, limit_count INTEGER, disp_order INTEGER, icon_url TEXT, name TEXT, description TEXT, quantity INTEGER, possession_type INTEGER, possession_id INTEGER, enabled_from TEXT, enabled_to TEXT);
+CREATE TABLE m_shop_item_detail (id INTEGER, shop_item_id INTEGER, possession_type INTEGER, possession_id INTEGER, quantity INTEGER, enabled_from TEXT, enabled_to TEXT);
+INSERT INTO m_shop_item (id, shop_type, limit_reset_type, limit_count, disp_order, icon_url, name, description, quantity, possession_type, possession_id, enabled_from, enabled_to) VALUES (1, 0, 0, 0, 2, 'shop_tp', 'TP回復薬', 'TPを10回復します', 500, 1, 0, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_shop_item (id, shop_type, limit_reset_type, limit_count, disp_order, icon_url, name, description, quantity, possession_type, possession_id, enabled_from, enabled_to) VALUES (2, 0, 4, 3, 1, 'shop_material', '鉄板パック', '鉄板5枚と100ゴールド', 1000, 1, 0, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_shop_item (id, shop_type, limit_reset_type, limit_count, disp_order, icon_url, name, description, quantity, possession_type, possession_id, enabled_from, enabled_to) VALUES (3, 1, 0, 0, 1, 'shop_en', 'EN回復薬', '鉄板2枚と交換', 2, 3, 901001, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_shop_item_detail (id, shop_item_id, possession_type, possession_id, quantity) VALUES (1, 1, 2, 80100006, 1);
+INSERT INTO m_shop_item_detail (id, shop_item_id, possession_type, possession_id, quantity) VALUES (2, 2, 3, 901001, 5);
+INSERT INTO m_shop_item_detail (id, shop_item_id, possession_type, possession_id, quantity) VALUES (3, 2, 1, 0, 100);
+INSERT INTO m_shop_item_detail (id, shop_item_id, possession_type, possession_id, quantity) VALUES (4, 3, 2, 80102009, 1);

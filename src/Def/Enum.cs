@@ -148,4 +148,20 @@ namespace Def.Enum
         Coin,
         Stone,
     }
+
+    /// <summary>
+    /// What a reward or a price is (possession_type of the master rows). Money with
+    /// possession_id 0 is gold, any other id the aura stone.
+    /// </summary>
+    public enum PossessionType
+    {
+        None,
+        Money,
+        Item,
+        Material,
+        Gear,
+        GearParts,
+        Character,
+        EventPoint,
+    }
 }

@@ -98,8 +98,8 @@ namespace GameServerStandIn
                 }
                 u.mny_coin += p.mny_coin;
                 u.mny_aura_stone += p.mny_aura_stone;
-                p.item.ForEach(r => { Grant(u, 3, r.id, r.value); items.Add(r.id); });
-                p.material.ForEach(r => { Grant(u, 4, r.id, r.value); materials.Add(r.id); });
+                p.item.ForEach(r => { Grant(u, 2, r.id, r.value); items.Add(r.id); });
+                p.material.ForEach(r => { Grant(u, 3, r.id, r.value); materials.Add(r.id); });
                 foreach (var r in p.parts)
                 {
                     for (int n = 0; n < r.value; n++) addParts.Add(PartView(State.AddPart(u, r.id)));

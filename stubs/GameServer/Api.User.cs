@@ -98,16 +98,16 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Gives a possession: type 1 coin, 2 aura stone, 3 item, 4 material, 5 part, 6 crew.
+        /// Gives a possession (Def.Enum.PossessionType): 1 money (id 0 coin, else aura stone),
+        /// 2 item, 3 material, 5 part, 6 crew.
         /// </summary>
         void Grant(User u, int type, int id, int quantity)
         {
             switch (type)
             {
-                case 1: u.mny_coin += (ulong)quantity; break;
-                case 2: u.mny_aura_stone += (ulong)quantity; break;
-                case 3: u.items[id] = (u.items.TryGetValue(id, out var i) ? i : 0) + quantity; break;
-                case 4: u.materials[id] = (u.materials.TryGetValue(id, out var m) ? m : 0) + quantity; break;
+                case 1: if (id == 0) u.mny_coin += (ulong)quantity; else u.mny_aura_stone += (ulong)quantity; break;
+                case 2: u.items[id] = (u.items.TryGetValue(id, out var i) ? i : 0) + quantity; break;
+                case 3: u.materials[id] = (u.materials.TryGetValue(id, out var m) ? m : 0) + quantity; break;
                 case 5: for (int n = 0; n < quantity; n++) State.AddPart(u, id); break;
                 case 6: for (int n = 0; n < quantity; n++) State.AddChara(u, id); break;
             }

@@ -130,6 +130,8 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        // Shop item id to the count bought.
+        public Dictionary<int, int> shop_history = new Dictionary<int, int>();
     }
 
     public class Guild

@@ -19,6 +19,8 @@ namespace UnityEngine
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
+        public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

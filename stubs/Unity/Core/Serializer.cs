@@ -126,6 +126,11 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
+                if (Host.PlaceholderValues.TryGetValue(f.DeclaringType.Name + "." + f.Name, out object given))
+                {
+                    f.SetValue(target, given);
+                    continue;
+                }
                 if (f.GetValue(target) != null) continue;
                 Type t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(target, "");

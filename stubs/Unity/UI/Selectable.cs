@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable, Button, Toggle and InputField
+// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, Slider and InputField
 // (Unity engine), written from their callers: values and events; Button/Toggle react to pointer clicks (Host.Click)
 // only when active, enabled and interactable (CanvasGroups included).
 using System;
@@ -107,6 +107,17 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             InternalToggle();
         }
+    }
+
+    public class Slider : Selectable
+    {
+        [SerializeField] float m_MinValue;
+        [SerializeField] float m_MaxValue = 1f;
+        [SerializeField] float m_Value;
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
+        // Kept between minValue and maxValue.
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
     }
 
     public class InputField : Selectable, IPointerClickHandler
