@@ -38,6 +38,9 @@ public static class Start
         {
             Host.PlaceholderArrays["ShopScenePresenter." + lArr] = 2;
         }
+        // The login bonus's seven day cells.
+        Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
+        Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
     }
 

@@ -56,6 +56,11 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, true, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);
     }
 
+    public static void SetOnClickNoTweenOnce(this Button aButton, object obj, Action<object> onClick, bool isAdd = false)
+    {
+        GetClick(aButton).InitClick(aButton, onClick, obj, false, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);
+    }
+
     /// <summary>
     /// The handlers run in the opposite order from now on.
     /// </summary>

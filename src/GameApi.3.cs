@@ -61,10 +61,9 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// Day of the login bonus the last login granted (1-based); 0 when none was due.
+    /// The login bonus the last login granted (its date and 1-based day); null when none was due.
     /// </summary>
-    public static int LoginBonusDay;
-    public static string LoginBonusDate = string.Empty;
+    public static LoginBonusInfo LoginBonus;
 
     /// <summary>
     /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
@@ -121,12 +120,10 @@ public partial class GameApi : GameApiBase
             }
             LoadFriend(res);
 
-            LoginBonusDay = 0;
-            LoginBonusDate = string.Empty;
+            LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
             {
-                LoginBonusDay = GetValue(res, "login_bonus", "day").ToInt();
-                LoginBonusDate = GetValue(res, "login_bonus", "date").ToString();
+                LoginBonus = new LoginBonusInfo(GetValue(res, "login_bonus", "date").ToString(), GetValue(res, "login_bonus", "day").ToInt());
             }
 
             GameMaster.SqliteRemoteName = GetValue(res, "master", "name").ToString();

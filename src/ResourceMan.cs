@@ -156,4 +156,9 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
     }
+
+    public Sprite GetMaerialRaritySprite(int aRarity)
+    {
+        return Resources.Load<Sprite>("Sprite/Material/material_rarity_" + aRarity);
+    }
 }

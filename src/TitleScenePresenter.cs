@@ -1,5 +1,6 @@
 using System;
 using DB.Master;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -46,11 +47,25 @@ public class TitleScenePresenter : SceneBehaviour
     }
 
     /// <summary>
-    /// Opens the home. The login bonus screen (LoginBonus) is not built yet, so a due bonus also
-    /// goes home.
+    /// Opens the home, or first the login bonus screen when the login granted one: its days from
+    /// m_login_bonus, today's marked; a tap on it goes on to the home. The bonus is shown once.
     /// </summary>
     public static void GoHomeOrLoginBonus()
     {
-        SceneMan.Push("HomeNew");
+        LoginBonusInfo lInfo = GameApi.LoginBonus;
+        if (lInfo == null)
+        {
+            SceneMan.Push("HomeNew");
+            return;
+        }
+        GameApi.LoginBonus = null;
+        LoginBonus lBonus = Instantiate(Resources.Load<GameObject>("Prefab/LoginBonus")).GetComponent<LoginBonus>();
+        lBonus.Initalize(MasterBase<m_login_bonus>.GetAll());
+        lBonus.SetEvent(lInfo.day);
+        lBonus.OnEnd.Take(1).Subscribe(_ =>
+        {
+            Destroy(lBonus.gameObject);
+            SceneMan.Push("HomeNew");
+        });
     }
 }

@@ -46,8 +46,7 @@ namespace Game.Tests
                 fx.Server.State.Template.user.lv = aLv;
                 fx.Server.State.Template.user.mny_coin = aCoin;
             }
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
 
             SceneMan.Push("BaseTown");
             Assert.True(Host.RunUntil(() => BaseTownScenePresenter.Instance != null, 10f));

@@ -50,6 +50,23 @@ namespace Game.Tests
             Assert.Null(error);
         }
 
+        /// <summary>
+        /// Starts as Play does and goes on to the home, tapping through the login bonus screen
+        /// when the login granted one.
+        /// </summary>
+        public static void StartToHome()
+        {
+            Start.Boot();
+            Assert.True(Host.RunUntil(() => (LoginBonus)UnityEngine.Object.FindObjectOfType(typeof(LoginBonus)) != null || (Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew"), 60f), "the start did not reach the login bonus or HomeNew");
+            LoginBonus bonus = (LoginBonus)UnityEngine.Object.FindObjectOfType(typeof(LoginBonus));
+            if (bonus != null)
+            {
+                Host.RunFor(0.5f);
+                Host.Click(bonus.transform.Find("btnBg").gameObject);
+            }
+            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+        }
+
         public void Dispose()
         {
             // A tap blocks every button for 0.3 s on a countdown that Reset would drop.

@@ -28,8 +28,7 @@ namespace Game.Tests
             {
                 fx.Server.State.Template.user.mny_coin = aCoin;
             }
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             SceneMan.Push("Shop");
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Shop" && Host.Find("Shop/_scroller/Container/_itemCellView(Clone)") != null, GameFixture.MaxSeconds));
             Host.RunFor(1f);

@@ -20,8 +20,7 @@ namespace Game.Tests
 
         static void StartAndReachHome()
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
         }
 
         [Fact]

@@ -61,6 +61,31 @@ namespace DG.Tweening
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.x, x => target.localScale = new Vector3(x, target.localScale.y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.y, y => target.localScale = new Vector3(target.localScale.x, y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        /// <summary>
+        /// Shakes the scale around its start by up to strength, vibrato times, dying out (fadeOut)
+        /// and ending at the start scale.
+        /// </summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target, () => start = target.localScale, (t, loop) =>
+            {
+                float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
+                float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
+                target.localScale = new Vector3(start.x + d, start.y + d, start.z + d);
+            });
+        }
+
         // Kill the tweens of a target
 
         public static int DOKill(this Component target, bool complete = false)

@@ -14,7 +14,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
         public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
         // Scene content the start knows the size of: "Type.field" of a serialized array of GameObjects or components
-        // -> how many blank placeholder elements it gets (other arrays start empty).
+        // -> how many blank placeholder elements it gets (other arrays start empty); for a GameObject field, how many
+        // children carrying its Host.PlaceholderTypes component it holds.
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).

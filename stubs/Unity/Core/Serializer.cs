@@ -140,7 +140,15 @@ namespace UnityEngine
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c);
+                    // A GameObject that Host.PlaceholderArrays sizes holds that many children "field[i]", each
+                    // carrying what Host.PlaceholderTypes gives (the login bonus's day cells under their parent).
+                    int n = 0;
+                    bool holder = t == typeof(GameObject) && Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder ? null : Carried(f, t), depth + 1, chain, out Component c);
+                    for (int i = 0; holder && i < n; i++)
+                    {
+                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t), depth + 2, chain, out _);
+                    }
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
