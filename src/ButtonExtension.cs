@@ -25,9 +25,9 @@ public static class ButtonExtension
     /// <summary>
     /// Replaces the button's tap handlers with onClick.
     /// </summary>
-    public static void SetOnClick(this Button aButton, object obj, Action<object> onClick, bool isTween = true, bool isIgnoreBlock = false)
+    public static void SetOnClick(this Button aButton, object obj = null, Action<object> onClick = null, bool isTween = true, bool isIgnoreBlock = false, bool isSoundPlay = true)
     {
-        GetClick(aButton).InitClick(aButton, onClick, obj, isTween, SoundMan.SeType.UICommon_ButtonPositive, false, false, false, 0.3f, isIgnoreBlock);
+        GetClick(aButton).InitClick(aButton, onClick, obj, isTween, isSoundPlay ? SoundMan.SeType.UICommon_ButtonPositive : SoundMan.SeType.None, false, false, false, 0.3f, isIgnoreBlock);
     }
 
     public static void SetOnClickNoTween(this Button aButton, object obj, Action<object> onClick, bool isIgnoreBlock = false)
@@ -35,7 +35,7 @@ public static class ButtonExtension
         aButton.SetOnClick(obj, onClick, false, isIgnoreBlock);
     }
 
-    public static void SetOnClickNoSound(this Button aButton, object obj, Action<object> onClick, bool isTween = true)
+    public static void SetOnClickNoSound(this Button aButton, object obj = null, Action<object> onClick = null, bool isTween = true)
     {
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, SoundMan.SeType.None);
     }

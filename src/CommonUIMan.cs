@@ -81,6 +81,11 @@ public class CommonUIMan : SingletonBehaviour<CommonUIMan>
         }
     }
 
+    public bool IsBackButtonHide
+    {
+        get { return !_BackButton.gameObject.activeSelf; }
+    }
+
     public void ShowBackButton(bool aTween = true)
     {
         _BackButton.gameObject.SetActive(true);

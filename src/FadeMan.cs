@@ -16,20 +16,41 @@ public class FadeMan : SingletonBehaviour<FadeMan>
 
     public float _fade;
 
+    public enum FadeMode
+    {
+        FADEIN,
+        FADEOUT
+    }
+
+    public enum FadeState
+    {
+        FADING,
+        DONE
+    }
+
+    /// <summary>
+    /// The last fade started, and whether it has finished.
+    /// </summary>
+    public FadeMode _fadeMode = FadeMode.FADEIN;
+    public FadeState _fadeState = FadeState.DONE;
+
     public void StartFadeOut(Action aOnDone = null)
     {
         StopAllCoroutines();
+        _fadeMode = FadeMode.FADEOUT;
         StartCoroutine(Fade(1f, aOnDone));
     }
 
     public void StartFadeIn(Action aOnDone = null)
     {
         StopAllCoroutines();
+        _fadeMode = FadeMode.FADEIN;
         StartCoroutine(Fade(0f, aOnDone));
     }
 
     private IEnumerator Fade(float aTo, Action aOnDone)
     {
+        _fadeState = FadeState.FADING;
         float from = _fade;
         for (float t = 0f; t < _FadeTime; t += Time.deltaTime)
         {
@@ -37,6 +58,7 @@ public class FadeMan : SingletonBehaviour<FadeMan>
             yield return null;
         }
         SetFade(aTo);
+        _fadeState = FadeState.DONE;
         if (aOnDone != null)
         {
             aOnDone();

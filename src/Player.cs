@@ -31,6 +31,17 @@ public class Player : TUser
     public List<TUser> FriendApplying = new List<TUser>();
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
+    public List<QuestInfo> QuestsInfos = new List<QuestInfo>();
+
+    /// <summary>
+    /// What the quest screens chose for the next battle.
+    /// </summary>
+    public class BattleInfo
+    {
+        public QuestInfo SelectQuestInfo = new QuestInfo();
+    }
+
+    public BattleInfo Battle = new BattleInfo();
 
     /// <summary>
     /// Forgets everything the last login gave; the reactive values keep their subscribers.

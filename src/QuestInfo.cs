@@ -1,6 +1,9 @@
 /// <summary>
-/// A quest's state as the server reports it. The screens built so far only hold lists of it.
+/// A quest's state as the server reports it.
 /// </summary>
 public class QuestInfo
 {
+    public int id;
+    public bool is_cleared;
+    public RaidQuest.RaidData raidData;
 }

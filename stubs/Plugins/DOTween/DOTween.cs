@@ -79,6 +79,11 @@ namespace DG.Tweening
             return Add(new Tweener(duration) { target = target, startup = startup, setter = setter });
         }
 
+        public static Sequence Sequence()
+        {
+            return Add(new Sequence());
+        }
+
         internal static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
         internal static float Add(float a, float b) { return a + b; }
 

@@ -12,6 +12,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_Root == routine); }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }

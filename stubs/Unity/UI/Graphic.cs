@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image and Text (Unity engine), written from their
+// Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image, RawImage and Text (Unity engine), written from their
 // callers: data only (colors, sprites, texts); preferred sizes are estimates.
 using System;
 using UnityEngine.EventSystems;
@@ -60,6 +60,10 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
     }
 
     public class Text : MaskableGraphic
