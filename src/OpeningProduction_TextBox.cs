@@ -534,7 +534,6 @@ public class OpeningProduction_TextBox : ProductionBase
                 m_textBoxImage.gameObject.SetActive(true);
 
                 //新しく生成されてくるときの演出
-                m_seq = DOTween.Sequence();
                 m_seq.Append(m_textBoxImage.DOScale(textBoxFirstSize, m_textBoxDuration)
 
                 //新しく生成されてくるときのEasy

@@ -75,6 +75,8 @@ public class Player : TUser
         FriendApplying = new List<TUser>();
         RequestingGuildList = new List<GameApi.TGuildDetail>();
         ExpeditionInfos = new List<ExpeditionInfo>();
+        QuestsInfos = new List<QuestInfo>();
+        Battle = new BattleInfo();
     }
 
     public bool _isGuildMaster
