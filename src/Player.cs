@@ -31,6 +31,7 @@ public class Player : TUser
     public List<TUser> FriendApplying = new List<TUser>();
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
+    public BattleInfo Battle = new BattleInfo();
 
     /// <summary>
     /// Forgets everything the last login gave; the reactive values keep their subscribers.
