@@ -32,15 +32,6 @@ public class Player : TUser
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
     public List<QuestInfo> QuestsInfos = new List<QuestInfo>();
-
-    /// <summary>
-    /// What the quest screens chose for the next battle.
-    /// </summary>
-    public class BattleInfo
-    {
-        public QuestInfo SelectQuestInfo = new QuestInfo();
-    }
-
     public BattleInfo Battle = new BattleInfo();
 
     /// <summary>
