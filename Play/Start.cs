@@ -29,6 +29,12 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
+        Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
+        Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
+        // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
+        Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
+        Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
     }
 
     /// <summary>

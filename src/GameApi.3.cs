@@ -501,4 +501,108 @@ public partial class GameApi : GameApiBase
             }
         });
     }
+
+    /// <summary>
+    /// A world-map area in the area battle: its owner, the guilds that invested in it, the auction state.
+    /// </summary>
+    public class TAreaPossession
+    {
+        public int area_id;
+        public TGuildDetail possession_guild;
+        public TGuildDetail[] investment_guilds;
+        public GVGAuctionType AuctionType;
+    }
+
+    /// <summary>
+    /// The player's quests (cleared, missions, best time) and open areas; kept on the Player.
+    /// </summary>
+    public static void QuestClearlist(Action<List<QuestInfo>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/quest/clear_list", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<QuestInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["quest_info"])
+            {
+                var info = new QuestInfo { id = x["id"].ToInt(), is_cleared = (bool)x["is_cleared"], current_clear_time = x["clear_time"].ToInt() };
+                var missions = (List<object>)x["mission_clear"];
+                for (int i = 0; i < missions.Count && i < info.mission_clear.Length; i++)
+                {
+                    info.mission_clear[i] = (bool)missions[i];
+                }
+                list.Add(info);
+            }
+            Player.Instance.QuestsInfos = list;
+            Player.Instance.ClearQuests = list.Where(a => a.is_cleared).Select(a => a.id).ToList();
+            Player.Instance.OpenArea = ((List<object>)res["open_area"]).Select(a => a.ToInt()).ToList();
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    public static void AreaPossession(Action<List<TAreaPossession>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg/area_possession", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<TAreaPossession>();
+            foreach (Dictionary<string, object> x in (List<object>)res["area_possession"])
+            {
+                var area = new TAreaPossession { area_id = x["area_id"].ToInt(), AuctionType = (GVGAuctionType)x["auction_type"].ToInt() };
+                if (x["possession_guild"] != null)
+                    area.possession_guild = ToGuildDetail(x["possession_guild"]);
+                if (x["investment_guilds"] != null)
+                    area.investment_guilds = ((List<object>)x["investment_guilds"]).Select(a => ToGuildDetail(a)).ToArray();
+                list.Add(area);
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// The area battle's phase; UnionTimeManager keeps it with the time lobby entry opens.
+    /// </summary>
+    public static void GetGvGCycle(Action<Def.Enum.UnionCycleType> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg/cycle", new Dictionary<string, object>(), res =>
+        {
+            UnionTimeManager._cycleType = (Def.Enum.UnionCycleType)res["cycle_type"].ToInt();
+            UnionTimeManager._readyTime = Util.UnixTime.FromUnixTime(long.Parse(res["ready_time"].ToString()));
+            if (on_ok != null)
+                on_ok(UnionTimeManager._cycleType);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// The last area battle's result of an area (0: the player's guild's last battle).
+    /// </summary>
+    public static void UnionResult(int area_id, Action<Dictionary<string, object>> on_ok, Action on_ng)
+    {
+        var param = new Dictionary<string, object>();
+        param["area_id"] = area_id;
+        RequestWWWAtPost("/api/gvg/union_result", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public class PinchRx
 {

@@ -31,6 +31,11 @@ public class Player : TUser
     public List<TUser> FriendApplying = new List<TUser>();
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
+    public TBattle Battle = new TBattle();
+    // Quests and areas as GameApi.QuestClearlist last gave them.
+    public List<QuestInfo> QuestsInfos = new List<QuestInfo>();
+    public List<int> ClearQuests = new List<int>();
+    public List<int> OpenArea = new List<int>();
 
     /// <summary>
     /// Forgets everything the last login gave; the reactive values keep their subscribers.
@@ -64,6 +69,10 @@ public class Player : TUser
         FriendApplying = new List<TUser>();
         RequestingGuildList = new List<GameApi.TGuildDetail>();
         ExpeditionInfos = new List<ExpeditionInfo>();
+        Battle = new TBattle();
+        QuestsInfos = new List<QuestInfo>();
+        ClearQuests = new List<int>();
+        OpenArea = new List<int>();
     }
 
     public bool _isGuildMaster

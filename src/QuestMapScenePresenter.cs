@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UniRx;
 using System.Collections;
 using DG.Tweening;
-using RuleUtility;
 
 /// <summary>
 /// Drives the quest map scene; NowMapState picks Normal, Hard, GvG or GvGResult behaviour. Map cell

@@ -123,4 +123,12 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         return clip;
     }
+
+    /// <summary>
+    /// An area battle result animation prefab (UnionMap/ under Resources).
+    /// </summary>
+    public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
+    {
+        aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
+    }
 }

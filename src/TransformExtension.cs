@@ -26,6 +26,13 @@ public static class TransformExtension
         aTransform.localPosition = lPos;
     }
 
+    public static void AddLocalPositionZ(this Transform aTransform, float aZ)
+    {
+        var lPos = aTransform.localPosition;
+        lPos.z += aZ;
+        aTransform.localPosition = lPos;
+    }
+
     public static void SetLocalScale(this Transform aTransform, Vector3 aScale)
     {
         aTransform.localScale = aScale;

@@ -262,12 +262,15 @@ INSERT INTO m_facility_development (id, type, lv, facility_visual, cap_lv, mny_t
 INSERT INTO m_facility_development (id, type, lv, facility_visual, cap_lv, mny_type, price, effect_value1, effect_value2, effect_value3, description) VALUES (84, 17, 4, 4, 15, 1, 16000, 20, 0, 0, '効果Lv4: 20%');
 INSERT INTO m_facility_development (id, type, lv, facility_visual, cap_lv, mny_type, price, effect_value1, effect_value2, effect_value3, description) VALUES (85, 17, 5, 5, 20, 1, 25000, 25, 0, 0, '効果Lv5: 25%');
 INSERT INTO m_area (id, name) VALUES (1, 'はじまりの荒野');
+INSERT INTO m_area (id, name) VALUES (2, '港町の跡');
 INSERT INTO m_quest_mission (id) VALUES (1);
 INSERT INTO m_quest_mission (id) VALUES (2);
 INSERT INTO m_quest_mission (id) VALUES (3);
 INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (1, 1, 1, '荒野の入口', 'The way in', 1, 5, 100, 10, 100, 1, 2, 1, 2, 3, 600);
 INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (2, 1, 1, '砂の谷', 'Sand valley', 2, 6, 120, 12, 120, 2, 3, 1, 2, 3, 900);
-INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (3, 1, 1, '錆びた砦', 'Rusty fort', 3, 8, 150, 15, 150, 3, 0, 1, 2, 3, 1200);
+INSERT INTO m_quest (id, type, area_id, symbol_id, is_boss, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (3, 1, 1, 1, 1, '錆びた砦', 'Rusty fort', 3, 8, 150, 15, 150, 3, 4, 1, 2, 3, 1200);
+INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (4, 1, 2, '港の廃墟', 'Harbour ruins', 4, 10, 180, 18, 180, 1, 5, 1, 2, 3, 1800);
+INSERT INTO m_quest (id, type, area_id, symbol_id, is_boss, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time) VALUES (5, 1, 2, 1, 1, '沈んだ灯台', 'Sunken lighthouse', 5, 12, 220, 22, 220, 3, 0, 1, 2, 3, 2400);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (1, 1, 1, 1, 0, 100);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (2, 1, 2, 4, 901001, 2);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (3, 1, 3, 1, 0, 300);

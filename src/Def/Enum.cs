@@ -148,4 +148,16 @@ namespace Def.Enum
         Coin,
         Stone,
     }
+
+    /// <summary>
+    /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
+    /// </summary>
+    public enum UnionCycleType
+    {
+        None,
+        InAuction,
+        InAuctionAfter,
+        InLobby,
+        InBattle,
+    }
 }

@@ -87,6 +87,10 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/quest/clear_list", QuestClearList },
+                { "/api/gvg/area_possession", AreaPossession },
+                { "/api/gvg/cycle", GvGCycle },
+                { "/api/gvg/union_result", UnionResult },
             };
         }
 

@@ -130,6 +130,7 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        public List<QuestClear> quests = new List<QuestClear>();
     }
 
     public class Guild
@@ -182,6 +183,7 @@ namespace GameServerStandIn
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        public GvG gvg = new GvG();
     }
 
     /// <summary>
@@ -193,6 +195,7 @@ namespace GameServerStandIn
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
+        public GvG GvG = new GvG();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
@@ -205,6 +208,7 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            GvG = seed.gvg;
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;

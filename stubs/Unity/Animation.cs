@@ -14,8 +14,19 @@ namespace UnityEngine
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
 
+    /// <summary>A legacy animation: Play starts its clip; nothing is animated here.</summary>
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() { isPlaying = true; return true; }
+    }
+
     public class Animator : Behaviour
     {
+        /// <summary>Stand-in only: the triggers set so far, in order.</summary>
+        public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
+        public void SetTrigger(string name) { Triggers.Add(name); }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { m_Name = "", m_NormalizedTime = (float)Time.s_Time };

@@ -251,6 +251,13 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
+
+        // Texture offsets and scales are kept (code reads them back); nothing draws with them.
+        readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();
+        readonly System.Collections.Generic.Dictionary<string, Vector2> m_Scales = new System.Collections.Generic.Dictionary<string, Vector2>();
+        public Vector2 GetTextureOffset(string name) { return m_Offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
+        public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
+        public void SetTextureScale(string name, Vector2 value) { m_Scales[name] = value; }
     }
 
     public class TextAsset : Object

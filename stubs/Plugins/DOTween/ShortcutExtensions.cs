@@ -49,6 +49,24 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return DOTween.Make(() => target.localPosition.z, z => target.localPosition = new Vector3(target.localPosition.x, target.localPosition.y, snapping ? Mathf.Round(z) : z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(() => target.localRotation, q => target.localRotation = q, Quaternion.Euler(endValue), duration, (a, b, t) =>
+            {
+                if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+                float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+                return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : b;
+            }, (a, b) => a * b, target);
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

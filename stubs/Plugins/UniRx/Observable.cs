@@ -108,6 +108,43 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
+        /// <summary>The frame count, once every frame on the frame loop.</summary>
+        public static IObservable<long> EveryUpdate()
+        {
+            return Rx.Create<long>(o =>
+            {
+                long n = 0;
+                return FrameLoop.EveryFrame(() => o.OnNext(n++));
+            });
+        }
+
+        /// <summary>0, 1, 2, ... first after dueTime, then every period, in frame time.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
+        {
+            return Rx.Create<long>(o =>
+            {
+                long n = 0;
+                double next = dueTime.TotalSeconds, elapsed = 0;
+                IDisposable frame = null;
+                Action tick = () =>
+                {
+                    elapsed += Time.deltaTime;
+                    while (elapsed >= next)
+                    {
+                        o.OnNext(n++);
+                        next += Math.Max(period.TotalSeconds, Time.deltaTime);
+                    }
+                };
+                if (dueTime <= TimeSpan.Zero)
+                {
+                    o.OnNext(n++);
+                    next = period.TotalSeconds;
+                }
+                frame = FrameLoop.EveryFrame(tick);
+                return frame;
+            });
+        }
+
         // Operators
 
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate)

@@ -99,6 +99,13 @@ namespace UnityEngine
             Type e = f.FieldType.GetElementType();
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
             Type carried = Carried(f, e);
+            if (e == typeof(Sprite))
+            {
+                // Art: n blank sprites.
+                Array sprites = Array.CreateInstance(e, n);
+                for (int i = 0; i < n; i++) sprites.SetValue(Placeholders.Make(f.Name + "[" + i + "]", e), i);
+                return sprites;
+            }
             if (owner == null || !(e == typeof(GameObject) || carried != null)) n = 0;
             Array a = Array.CreateInstance(e, n);
             for (int i = 0; i < n; i++)

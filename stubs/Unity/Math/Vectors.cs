@@ -15,6 +15,8 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 left { get { return new Vector2(-1f, 0f); } }
         public static Vector2 right { get { return new Vector2(1f, 0f); } }
+        public static Vector2 up { get { return new Vector2(0f, 1f); } }
+        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
         public float this[int index]
         {
