@@ -310,3 +310,18 @@ INSERT INTO m_tips (id, title, description) VALUES (3, '遠征', '遠征に出�
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (1, 'クエストを3回クリアする', 1, 9, 1, 9, 3);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (2, 'ガチャを1回引く', 1, 2, 2, 2, 1);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (3, 'クルーを1回強化する', 1, 1, 3, 1, 1);
+CREATE TABLE m_quest_stage (id INTEGER, wave_list TEXT, background_id INTEGER);
+INSERT INTO m_quest_stage (id, wave_list, background_id) VALUES (1, '1', 1);
+INSERT INTO m_quest_stage (id, wave_list, background_id) VALUES (2, '1:2', 1);
+INSERT INTO m_quest_stage (id, wave_list, background_id) VALUES (3, '1:2:3', 2);
+CREATE TABLE m_quest_wave (id INTEGER, enemy_id_list TEXT);
+INSERT INTO m_quest_wave (id, enemy_id_list) VALUES (1, '1:1');
+INSERT INTO m_quest_wave (id, enemy_id_list) VALUES (2, '1:2:1');
+INSERT INTO m_quest_wave (id, enemy_id_list) VALUES (3, 'c1');
+CREATE TABLE m_quest_enemy (id INTEGER, name TEXT, assetbundle_id INTEGER, model_scale INTEGER, hp INTEGER, attribute INTEGER, attack INTEGER, defense INTEGER, mobility INTEGER, luck INTEGER, attack_interval INTEGER, attack_delay INTEGER, ai_id INTEGER);
+INSERT INTO m_quest_enemy (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, ai_id) VALUES (1, '錆びた偵察機', 1, 100, 300, 1, 40, 20, 50, 10, 3000, 500, 1);
+INSERT INTO m_quest_enemy (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, ai_id) VALUES (2, '砂の重戦車', 2, 120, 600, 2, 60, 40, 30, 10, 4000, 800, 1);
+CREATE TABLE m_quest_boss (id INTEGER, name TEXT, assetbundle_id INTEGER, model_scale INTEGER, hp INTEGER, attribute INTEGER, attack INTEGER, defense INTEGER, mobility INTEGER, luck INTEGER, attack_interval INTEGER, attack_delay INTEGER, battle_style_weakness INTEGER, ai_id INTEGER);
+INSERT INTO m_quest_boss (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, battle_style_weakness, ai_id) VALUES (1, '砦の守護者', 3, 150, 2000, 3, 80, 50, 40, 20, 5000, 1000, 1, 1);
+CREATE TABLE m_quest_ai_simplified (id INTEGER, ai_id INTEGER, effect_id INTEGER, probability INTEGER);
+INSERT INTO m_quest_ai_simplified (id, ai_id, effect_id, probability) VALUES (1, 1, 0, 100);

@@ -18,6 +18,19 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's, crew's or enemy's element (m_gear.attribute); the values index
+    /// VGQuestAttributeMagnification's table.
+    /// </summary>
+    public enum Attribute
+    {
+        Fire,
+        Water,
+        Wind,
+        Light,
+        Dark,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType

@@ -86,4 +86,15 @@ namespace UniRx
             return value == null ? "(null)" : value.ToString();
         }
     }
+
+    /// <summary>
+    /// ReactiveProperty of int, as a serializable field type.
+    /// </summary>
+    [Serializable]
+    public class IntReactiveProperty : ReactiveProperty<int>
+    {
+        public IntReactiveProperty() { }
+
+        public IntReactiveProperty(int initialValue) : base(initialValue) { }
+    }
 }

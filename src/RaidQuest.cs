@@ -1,0 +1,37 @@
+using System;
+
+/// <summary>
+/// A raid: a boss quest whose HP the players who join share until its time runs out.
+/// </summary>
+public class RaidQuest
+{
+	/// <summary>
+	/// One raid as the server reports it.
+	/// </summary>
+	public class RaidData
+	{
+		public int id;
+		public DateTime time;
+	}
+
+	/// <summary>
+	/// One player who joined a raid, with the damage done.
+	/// </summary>
+	public class Helper
+	{
+		public TUser user;
+		public int damage;
+	}
+
+	/// <summary>
+	/// A raid battle's outcome (BattleResultData.raidresult).
+	/// </summary>
+	public class RaidResultData
+	{
+		public RaidData raidData;
+		public Helper[] helpers;
+		public ulong subscribe_guild_id;
+		public string subscribe_user_name;
+		public string subscribe_guild_name;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// What a battle paid (BattleResultData.Reward).
+/// </summary>
+public class RewardInfo
+{
+}
