@@ -31,7 +31,7 @@ public class Player : TUser
     public List<TUser> FriendApplying = new List<TUser>();
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
-    public TBattle Battle = new TBattle();
+    public BattleInfo Battle = new BattleInfo();
     // Quests and areas as GameApi.QuestClearlist last gave them.
     public List<QuestInfo> QuestsInfos = new List<QuestInfo>();
     public List<int> ClearQuests = new List<int>();
@@ -69,7 +69,7 @@ public class Player : TUser
         FriendApplying = new List<TUser>();
         RequestingGuildList = new List<GameApi.TGuildDetail>();
         ExpeditionInfos = new List<ExpeditionInfo>();
-        Battle = new TBattle();
+        Battle = new BattleInfo();
         QuestsInfos = new List<QuestInfo>();
         ClearQuests = new List<int>();
         OpenArea = new List<int>();
