@@ -161,4 +161,12 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         return Resources.Load<Sprite>("Sprite/Material/material_rarity_" + aRarity);
     }
+
+    /// <summary>
+    /// An area battle result animation prefab (UnionMap/ under Resources).
+    /// </summary>
+    public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
+    {
+        aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
+    }
 }

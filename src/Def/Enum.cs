@@ -18,6 +18,19 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's, crew's or enemy's element (m_gear.attribute); the values index
+    /// VGQuestAttributeMagnification's table.
+    /// </summary>
+    public enum Attribute
+    {
+        Fire,
+        Water,
+        Wind,
+        Light,
+        Dark,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType
@@ -163,5 +176,17 @@ namespace Def.Enum
         GearParts,
         Character,
         EventPoint,
+    }
+
+    /// <summary>
+    /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
+    /// </summary>
+    public enum UnionCycleType
+    {
+        None,
+        InAuction,
+        InAuctionAfter,
+        InLobby,
+        InBattle,
     }
 }

@@ -132,6 +132,7 @@ namespace GameServerStandIn
         public List<int> finished_tutorials = new List<int>();
         // Shop item id to the count bought.
         public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        public List<QuestClear> quests = new List<QuestClear>();
     }
 
     public class Guild
@@ -184,6 +185,7 @@ namespace GameServerStandIn
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        public GvG gvg = new GvG();
     }
 
     /// <summary>
@@ -195,6 +197,7 @@ namespace GameServerStandIn
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
+        public GvG GvG = new GvG();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
@@ -207,6 +210,7 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            GvG = seed.gvg;
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;
