@@ -29,6 +29,19 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // The picture book: two tabs (crews, gears), the type buttons (all, then one per battle style),
+        // sprites by rarity 0-5, five entries a page.
+        Host.Scenes["DataBase"] = new[] { typeof(DataBaseScenePresenter) };
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTabButton"] = 2;
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTypeButton"] = 6;
+        Host.PlaceholderTypes["DataBaseCellView.goPageContentPrefab"] = typeof(DataBaseCellPageContent);
+        Host.PlaceholderArrays["DataBaseCellView.lstSpriteHeader"] = 6;
+        Host.PlaceholderArrays["DataBaseCellView.lstSpritePossesionBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBgComp"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
     }
 
     /// <summary>

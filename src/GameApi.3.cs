@@ -502,3 +502,40 @@ public partial class GameApi : GameApiBase
         });
     }
 }
+
+public partial class GameApi
+{
+    /// <summary>
+    /// What the player has owned, for the picture book: each crew by its highest level and rank,
+    /// each gear by the HQ of its seven parts.
+    /// </summary>
+    public static void DictionaryInfo(Action<DataBaseScenePresenter.LibraryApiInfo> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/dictionary/info", new Dictionary<string, object>(), res =>
+        {
+            var info = new DataBaseScenePresenter.LibraryApiInfo();
+            info.lstCharaInfo = new List<DataBaseScenePresenter.LibraryCharaInfo>();
+            info.lstGearInfo = new List<DataBaseScenePresenter.LibraryGearInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["user_character"])
+            {
+                info.lstCharaInfo.Add(new DataBaseScenePresenter.LibraryCharaInfo(MasterBase<m_character>.Instance.ById(x["id"].ToInt()), x["lv"].ToInt(), x["rank"].ToInt()));
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_gear"])
+            {
+                var hq = new KeyValueList<Def.Enum.PartsType, int>();
+                foreach (Dictionary<string, object> p in (List<object>)x["parts"])
+                {
+                    hq[(Def.Enum.PartsType)p["type"].ToInt()] = p["hq"].ToInt();
+                }
+                info.lstGearInfo.Add(new DataBaseScenePresenter.LibraryGearInfo(MasterBase<m_gear>.Instance.ById(x["id"].ToInt()), hq));
+            }
+            if (on_ok != null)
+                on_ok(info);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}

@@ -17,6 +17,8 @@ public enum SideMenuCategory
 {
     none,
     map,
+    bazzar,
+    database,
 }
 
 /// <summary>

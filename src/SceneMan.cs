@@ -29,8 +29,16 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         base.OnDestroy();
     }
 
-    public static void Push(string name, object argument = null)
+    /// <summary>
+    /// aPushOld false opens the scene in place of the current one. Loading is always done behind the
+    /// fade, so aAsync changes nothing here.
+    /// </summary>
+    public static void Push(string name, object argument = null, bool aPushOld = true, bool aAsync = true)
     {
+        if (!aPushOld && i._Stack.Count > 0)
+        {
+            i._Stack.RemoveAt(i._Stack.Count - 1);
+        }
         i._Stack.Add(new KeyValuePair<string, object>(name, argument));
         i.StartCoroutine(i.Load(name));
     }

@@ -87,6 +87,7 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/dictionary/info", DictionaryInfo },
             };
         }
 

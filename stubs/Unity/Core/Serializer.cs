@@ -93,16 +93,22 @@ namespace UnityEngine
 
         // ---- defaults of a freshly added component: as Unity deserializes a blank one ----
 
-        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field, each a child named "field[i]".
-        static Array PlaceholderArray(FieldInfo f, GameObject owner, int depth, HashSet<Type> chain)
+        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field (an array or a list), each a child
+        // named "field[i]", or a blank asset of that name for an asset element type (a Sprite).
+        static Array PlaceholderArray(FieldInfo f, Type e, GameObject owner, int depth, HashSet<Type> chain)
         {
-            Type e = f.FieldType.GetElementType();
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
             Type carried = Carried(f, e);
-            if (owner == null || !(e == typeof(GameObject) || carried != null)) n = 0;
+            bool asset = typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject);
+            if (owner == null || !(e == typeof(GameObject) || carried != null || asset)) n = 0;
             Array a = Array.CreateInstance(e, n);
             for (int i = 0; i < n; i++)
             {
+                if (asset)
+                {
+                    a.SetValue(Placeholders.Make(f.Name + "[" + i + "]", e), i);
+                    continue;
+                }
                 GameObject child = Engine.CreatePlaceholderChild(owner, f.Name + "[" + i + "]", carried, depth + 1, chain, out Component c);
                 a.SetValue(e == typeof(GameObject) ? (object)child : c, i);
             }
@@ -126,11 +132,19 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (f.GetValue(target) != null) continue;
                 Type t = f.FieldType;
+                object v = f.GetValue(target);
+                bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+                // An empty list made by the field's initializer takes the scene's elements as a null one does.
+                if (v != null && !(list && ((IList)v).Count == 0)) continue;
                 if (t == typeof(string)) f.SetValue(target, "");
-                else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, owner, depth, chain));
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, t.GetElementType(), owner, depth, chain));
+                else if (list)
+                {
+                    var l = (IList)(v ?? Activator.CreateInstance(t));
+                    foreach (object e in PlaceholderArray(f, t.GetGenericArguments()[0], owner, depth, chain)) l.Add(e);
+                    f.SetValue(target, l);
+                }
                 else if (t == typeof(GameObject) || Carried(f, t) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
