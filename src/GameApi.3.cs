@@ -539,3 +539,69 @@ public partial class GameApi
         });
     }
 }
+
+public partial class GameApi
+{
+    /// <summary>
+    /// A page of the market's listings of other players (view_type BazaarViewType), filtered by
+    /// gear (0 all) and part type (-1 all). on_ok gets the listed parts, the page count and the
+    /// number of the player's own listings.
+    /// </summary>
+    public static void BazaarList(int view_type, int page, int count, int gear_id, int parts_type, Action<List<TParts>, int, int> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        param["gear_id"] = gear_id;
+        param["parts_type"] = parts_type;
+        RequestWWWAtPost("/api/bazaar/list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res), res["max_page"].ToInt(), res["my_bazaar_count"].ToInt());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// A page of the player's own listings.
+    /// </summary>
+    public static void BazaarMyList(int view_type, int page, int count, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        RequestWWWAtPost("/api/bazaar/my_list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res));
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    // "bazaar_list": each listed part with its listing (bazaar_uid, price, date, seller).
+    static List<TParts> ParseBazaarParts(Dictionary<string, object> res)
+    {
+        var list = new List<TParts>();
+        foreach (Dictionary<string, object> x in (List<object>)res["bazaar_list"])
+        {
+            var part = ParsePart((Dictionary<string, object>)x["parts"], null);
+            part.BazaarUid = x["bazaar_uid"].ToULong();
+            part.BazaarPrice = x["price"].ToInt();
+            part.BazaarDate = x["date"].ToString();
+            part.BazaarUserUid = x["user_id"].ToULong();
+            part.IsBazaar = true;
+            list.Add(part);
+        }
+        return list;
+    }
+}

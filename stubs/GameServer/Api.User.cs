@@ -42,7 +42,7 @@ namespace GameServerStandIn
             return new Dictionary<string, object>
             {
                 { "user_id", u.uid },
-                { "socket_token", Convert.ToBase64String(Guid.NewGuid().ToByteArray()) },
+                { "socket_token", NewSocketToken(u) },
                 { "user_detail", UserDetail(u) },
                 { "user_character", u.charas.Select(c => (object)new Dictionary<string, object>
                     {

@@ -89,6 +89,7 @@ namespace GameServerStandIn
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
                 { "/api/dictionary/info", DictionaryInfo },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -160,6 +161,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

@@ -193,6 +193,7 @@ namespace GameServerStandIn
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
+        public List<Listing> Bazaar = new List<Listing>();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
