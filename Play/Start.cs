@@ -48,6 +48,19 @@ public static class Start
         // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
         Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
         Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
+        // The picture book: two tabs (crews, gears), the type buttons (all, then one per battle style),
+        // sprites by rarity 0-5, five entries a page.
+        Host.Scenes["DataBase"] = new[] { typeof(DataBaseScenePresenter) };
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTabButton"] = 2;
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTypeButton"] = 6;
+        Host.PlaceholderTypes["DataBaseCellView.goPageContentPrefab"] = typeof(DataBaseCellPageContent);
+        Host.PlaceholderArrays["DataBaseCellView.lstSpriteHeader"] = 6;
+        Host.PlaceholderArrays["DataBaseCellView.lstSpritePossesionBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBgComp"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
     }
 
     /// <summary>

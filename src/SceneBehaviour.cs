@@ -19,6 +19,8 @@ public enum SideMenuCategory
     map,
     shop,
     quest,
+    bazzar,
+    database,
 }
 
 /// <summary>

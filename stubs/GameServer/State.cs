@@ -198,6 +198,7 @@ namespace GameServerStandIn
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
         public GvG GvG = new GvG();
+        public List<Listing> Bazaar = new List<Listing>();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
