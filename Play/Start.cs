@@ -29,6 +29,14 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // Crew storage: the crew list popup's rows of five crews, its seats and presets.
+        Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
+        Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);
+        Host.PlaceholderArrays["CharaCellView._BtnCharas"] = 5;
+        foreach (string lSeats in new[] { "m_charaRootArry", "m_charaRootArry2", "m_charaRootArry3", "m_charaRootArry4", "PR_charaRootArry", "PR_charaRootArry2", "PR_charaRootArry3", "PR_charaRootArry4", "PR_charaRootArry5" })
+        {
+            Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
+        }
     }
 
     /// <summary>

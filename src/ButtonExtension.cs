@@ -57,6 +57,14 @@ public static class ButtonExtension
     }
 
     /// <summary>
+    /// As SetOnClickOnce, without the press tween.
+    /// </summary>
+    public static void SetOnClickNoTweenOnce(this Button aButton, object obj, Action<object> onClick, bool isAdd = false)
+    {
+        GetClick(aButton).InitClick(aButton, onClick, obj, false, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);
+    }
+
+    /// <summary>
     /// The handlers run in the opposite order from now on.
     /// </summary>
     public static void ReverseOnClickList(this Button aButton)

@@ -17,6 +17,18 @@ public static class ListExtension
     }
 
     /// <summary>
+    /// The last item, left in the list; default when the list is empty or null.
+    /// </summary>
+    public static T Peek<T>(this List<T> aList)
+    {
+        if (aList == null || aList.Count == 0)
+        {
+            return default(T);
+        }
+        return aList[aList.Count - 1];
+    }
+
+    /// <summary>
     /// Removes and returns the last item; default when the list is empty.
     /// </summary>
     public static T Pop<T>(this List<T> aList)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameDataEditor;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

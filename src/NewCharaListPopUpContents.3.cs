@@ -119,7 +119,7 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 			// as training and not limit break. The limit-break handler sets the same mode with
 			// true.
 			this._Mode = Mode.select_merge_feed;
-			this.ToClickedLimitBreakButton = false;
+			ToClickedLimitBreakButton = false;
 			// The condition is always true. OpenFeedSelect goes through CoroutineMngr here, while
 			// the limit-break handler calls it directly, so the lines below should not assume it
 			// has already run.
@@ -205,7 +205,7 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 				return;
 			}
 			this._Mode = Mode.select_merge_feed;
-			this.ToClickedLimitBreakButton = true;
+			ToClickedLimitBreakButton = true;
 			this.OpenFeedSelect();
 			if (TutorialMan._runningIndividualTutorialType == TutorialMan.IndividualTutorialType.TrainingCenter) _fingerOne.gameObject.SetActive(false);
 			this.ToSpineScaler(false, true);

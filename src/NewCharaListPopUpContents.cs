@@ -410,6 +410,8 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 		Character,
 		Gear,
 		Query,
-		OP
+		OP,
+		select_merge_target,				// クルーストレージ：強化するクルーを選ぶ
+		select_merge_feed					// クルーストレージ：素材を選ぶ
 	}
 }

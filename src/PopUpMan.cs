@@ -235,6 +235,26 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The crew list (NewCharaListPopUpContents) in aMode, as a medium popup's content.
+    /// </summary>
+    public CommonPopUp ShowCharaList(CharaListPopUpContents.Mode aMode)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetContent<NewCharaListPopUpContents>("PopUp/NewCharaListPopUpContents")._Mode = aMode;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A crew's detail; aOnClose runs when it has closed. aOkButtonFlag shows its OK button.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
     /// The chat icon selection popup (its content is ChatIconSelect).
     /// </summary>
     public PopUpBase ShowChatIconSelect()

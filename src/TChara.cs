@@ -1,4 +1,5 @@
 using DB.Master;
+using UnityEngine;
 
 /// <summary>
 /// A crew the player (or another user) owns. _mChara is its m_character row; its stats are that
@@ -11,6 +12,10 @@ public class TChara
     public int Rank;
     public int Lv;
     public int Exp;
+    /// <summary>
+    /// The level this crew can reach at its rank (raised by a limit break).
+    /// </summary>
+    public int MaxLv;
     public TUser OwnerUserDetail;
     /// <summary>
     /// The gear this crew rides; null when it rides none.
@@ -34,7 +39,44 @@ public class TChara
         c.Rank = aChara.rank;
         c.Lv = aChara.lv;
         c.Exp = aChara.exp;
+        c.MaxLv = aChara.max_lv;
         return c;
+    }
+
+    /// <summary>
+    /// Picked in the crew list (the crew to train, or the one for a seat).
+    /// </summary>
+    public bool _isSelected;
+
+    /// <summary>
+    /// 0 when not picked as a training material, else its place in the picks (1 = first).
+    /// </summary>
+    public int _isSelectedAsMergeFeed;
+
+    /// <summary>
+    /// Picked as a limit-break material.
+    /// </summary>
+    public bool New_isLimitBreakMergeFeed;
+
+    /// <summary>
+    /// A locked crew cannot be used as a material. Kept on this device by crew uid.
+    /// </summary>
+    public bool _isLocked
+    {
+        get { return PlayerPrefs.GetInt("CharaLock_" + uId) == 1; }
+        set
+        {
+            PlayerPrefs.SetInt("CharaLock_" + uId, value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
+    }
+
+    /// <summary>
+    /// Rides one of its owner's gears.
+    /// </summary>
+    public bool _isAttachedOnMyGear
+    {
+        get { return _AttachedGear != null && OwnerUserDetail != null && OwnerUserDetail.Gears.Contains(_AttachedGear); }
     }
 
     public ulong _attachedGearUid

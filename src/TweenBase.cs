@@ -54,6 +54,14 @@ public abstract class TweenBase : MonoBehaviour
         });
     }
 
+    /// <summary>
+    /// Plays forward, or backward when aForward is false.
+    /// </summary>
+    public void Run(bool aForward)
+    {
+        Run(null, !aForward);
+    }
+
     protected virtual void OnDisable()
     {
         gRunning.Remove(this);

@@ -9,6 +9,11 @@ public class TweenPos : TweenBase
     public Vector3 _From;
     public Vector3 _To;
 
+    /// <summary>
+    /// The target position (_To), to change in place.
+    /// </summary>
+    public ref Vector3 _V3Target { get { return ref _To; } }
+
     protected override Tweener Play(bool aPlayBack)
     {
         transform.localPosition = aPlayBack ? _To : _From;

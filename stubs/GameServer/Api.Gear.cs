@@ -9,6 +9,7 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         public const int MergeCoinPerFeed = 100;
+        public const int MaxLvPerRank = 5;
 
         /// <summary>
         /// The assembly price of a gear after the factory's (facility type 2) discount, in 1/10000.
@@ -137,9 +138,11 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Feeds crews to a base crew: the feeds' m_character_exp.add_exp (by their rarity and
-        /// level) goes to the base, whose level follows required_exp; the feeds are removed and
-        /// each costs MergeCoinPerFeed coins. Crews riding a gear cannot be fed.
+        /// Feeds crews to a base crew: a feed of the same crew (id) is a limit break, raising the
+        /// base's rank (up to m_character.max_rank) and its top level by MaxLvPerRank; the other
+        /// feeds' m_character_exp.add_exp (by their rarity and level) goes to the base, whose level
+        /// follows required_exp up to its top level. The feeds are removed and each costs
+        /// MergeCoinPerFeed coins. Crews riding a gear cannot be fed, nor exp given at the top level.
         /// </summary>
         Dictionary<string, object> CharaMerge(User u, JObject body)
         {
@@ -156,29 +159,46 @@ namespace GameServerStandIn
             {
                 throw new ApiError(5002, "ギアに乗っているクルーは素材にできません");
             }
+            var limitBreaks = feeds.Where(f => f.id == baseChara.id).ToList();
+            var expFeeds = feeds.Where(f => f.id != baseChara.id).ToList();
+            int maxRank = MasterData.Int(Master.Row("SELECT max_rank FROM m_character WHERE id = $id", ("$id", baseChara.id)), "max_rank");
+            if (baseChara.rank + limitBreaks.Count > maxRank)
+            {
+                throw new ApiError(5003, "これ以上限界突破できません");
+            }
+            if (expFeeds.Count > 0 && limitBreaks.Count == 0 && baseChara.lv >= baseChara.max_lv)
+            {
+                throw new ApiError(5004, "レベルが最大です");
+            }
             TakeCoin(u, (ulong)(MergeCoinPerFeed * feeds.Count), answer);
 
+            int rankBefore = baseChara.rank, maxLvBefore = baseChara.max_lv;
+            baseChara.rank += limitBreaks.Count;
+            baseChara.max_lv += MaxLvPerRank * limitBreaks.Count;
             int gain = 0;
-            foreach (var f in feeds)
+            foreach (var f in expFeeds)
             {
                 gain += MasterData.Int(Master.Row("SELECT add_exp FROM m_character_exp WHERE rarity = $r AND lv = $lv",
                     ("$r", Rarity(f.id)), ("$lv", f.lv)), "add_exp");
-                u.charas.Remove(f);
             }
+            feeds.ForEach(f => u.charas.Remove(f));
             int lvBefore = baseChara.lv, expBefore = baseChara.exp;
             baseChara.exp += gain;
             var lvRow = Master.Row("SELECT MAX(lv) AS lv FROM m_character_exp WHERE rarity = $r AND required_exp <= $exp",
                 ("$r", Rarity(baseChara.id)), ("$exp", baseChara.exp));
             baseChara.lv = Math.Min(baseChara.max_lv, Math.Max(baseChara.lv, MasterData.Int(lvRow, "lv")));
 
-            answer["update_chara"] = new List<object>
+            var update = new Dictionary<string, object>
             {
-                new Dictionary<string, object>
-                {
-                    { "uid", baseChara.uid }, { "id", baseChara.id },
-                    { "lv", Change(lvBefore, baseChara.lv) }, { "exp", Change(expBefore, baseChara.exp) },
-                },
+                { "uid", baseChara.uid }, { "id", baseChara.id },
+                { "lv", Change(lvBefore, baseChara.lv) }, { "exp", Change(expBefore, baseChara.exp) },
             };
+            if (limitBreaks.Count > 0)
+            {
+                update["rank"] = Change(rankBefore, baseChara.rank);
+                update["max_lv"] = Change(maxLvBefore, baseChara.max_lv);
+            }
+            answer["update_chara"] = new List<object> { update };
             answer["delete_chara"] = feeds.Select(f => (object)new Dictionary<string, object> { { "uid", f.uid } }).ToList();
             answer["success_value"] = 1;
             return answer;

@@ -13,7 +13,8 @@ namespace GameServerStandIn
         public int id;
         public int rank = 1;
         public int lv = 1;
-        public int max_lv = 50;
+        // The top level at its rank: GameServer.MaxLvPerRank a rank.
+        public int max_lv = GameServer.MaxLvPerRank;
         public int exp;
         public ulong gear_uid;
         public int gear_order = -1;
@@ -267,7 +268,7 @@ namespace GameServerStandIn
 
         public Chara AddChara(User u, int id, int lv = 1, int rank = 1, int exp = 0)
         {
-            var c = new Chara { uid = NewUid(), id = id, lv = lv, rank = rank, exp = exp };
+            var c = new Chara { uid = NewUid(), id = id, lv = lv, rank = rank, exp = exp, max_lv = GameServer.MaxLvPerRank * rank };
             u.charas.Add(c);
             return c;
         }

@@ -16,6 +16,9 @@ namespace EnhancedUI.EnhancedScroller
 
         public enum LoopJumpDirectionEnum { Closest, Up, Down }
 
+        /// <summary>Which edge of the cell a jump puts at the top of the viewport.</summary>
+        public enum CellViewPositionEnum { Before, After }
+
         public enum TweenType
         {
             immediate, linear, spring,
@@ -352,6 +355,24 @@ namespace EnhancedUI.EnhancedScroller
                     _jumpTween = null;
                     jumpComplete?.Invoke();
                 });
+        }
+
+        /// <summary>Scrolls at once so that the cell's start (Before) or end (After) is at the top.</summary>
+        public void JumpToDataIndex(int dataIndex, CellViewPositionEnum position, bool useSpacing = true)
+        {
+            JumpToDataIndex(dataIndex, 0, position == CellViewPositionEnum.After ? 1 : 0, useSpacing);
+        }
+
+        /// <summary>Has each visible cell view refresh itself (RefreshCellView).</summary>
+        public void RefreshActiveCellViews()
+        {
+            foreach (EnhancedScrollerCellView view in _active.ToArray())
+            {
+                if (view != null)
+                {
+                    view.RefreshCellView();
+                }
+            }
         }
 
         static Ease ToEase(TweenType t)

@@ -16,6 +16,9 @@ namespace EnhancedUI.EnhancedScroller
         // The prefab this view was made from, to recycle views of unnamed prefabs apart.
         [NonSerialized]
         internal EnhancedScrollerCellView sourcePrefab;
+
+        /// <summary>Called by the scroller's RefreshActiveCellViews; a view shows its data again.</summary>
+        public virtual void RefreshCellView() { }
     }
 
     public interface IEnhancedScrollerDelegate

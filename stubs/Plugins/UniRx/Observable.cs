@@ -108,6 +108,27 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
+        /// <summary>One 0 after dueTime of frame time, then completes.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime)
+        {
+            return Rx.Create<long>(observer =>
+            {
+                float elapsed = 0;
+                IDisposable tick = null;
+                tick = FrameLoop.EveryFrame(() =>
+                {
+                    elapsed += Time.deltaTime;
+                    if (elapsed >= (float)dueTime.TotalSeconds)
+                    {
+                        tick.Dispose();
+                        observer.OnNext(0);
+                        observer.OnCompleted();
+                    }
+                });
+                return tick;
+            });
+        }
+
         // Operators
 
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate)

@@ -75,6 +75,8 @@ namespace UnityEngine
             return m_Children[index];
         }
         public void SetParent(Transform parent) { SetParent(parent, true); }
+        // Moves along this transform's own axes (Space.Self).
+        public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
         public void SetParent(Transform p, bool worldPositionStays) { Engine.SetParent(this, p, worldPositionStays); }
 
         public Transform Find(string n)
