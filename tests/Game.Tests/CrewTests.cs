@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Crews (J25–J27): crew storage (training, limit break, lock and their refusals), a gear's
+    /// seats, the crew detail. Opened from the start as Play does.
+    /// The seed's crews, in the list's ID order: Alto Lv5 (rides the gear), Alto Lv1, Bell Lv3 exp
+    /// 400 (rides the gear), Bell Lv2, Sion Lv1, Mira Lv1; all rank 1 with top level 5.
+    /// </summary>
+    public sealed class CrewTests : IDisposable
+    {
+        readonly GameFixture fx = new GameFixture();
+        NewCharaListPopUpContents list;
+
+        public void Dispose()
+        {
+            fx.Dispose();
+        }
+
+        User ServerUser { get { return fx.Server.State.FindUser(Player.Instance.uid); } }
+
+        Chara ServerChara(ulong aUid)
+        {
+            lock (fx.Server.Lock)
+            {
+                return ServerUser.charas.Find(c => c.uid == aUid);
+            }
+        }
+
+        void OpenStorage()
+        {
+            Start.Boot();
+            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            SceneMan.Push("CharaMerge");
+            Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && Cells().Length > 0, 15f), "the crew list did not open");
+            list = NewCharaListPopUpContents.i;
+            Host.Settle();
+        }
+
+        /// <summary>
+        /// The buttons of the list's first row.
+        /// </summary>
+        Button[] Cells()
+        {
+            var lScroller = NewCharaListPopUpContents.i ? NewCharaListPopUpContents.i._Scroller : null;
+            var lCell = lScroller ? lScroller.GetComponentsInChildren<CharaCellView>().FirstOrDefault() : null;
+            return lCell ? lCell.GetComponentsInChildren<Button>() : new Button[0];
+        }
+
+        string CellText(int aIndex)
+        {
+            return Cells()[aIndex].GetComponentInChildren<Text>().text;
+        }
+
+        T Field<T>(string aName)
+        {
+            return (T)typeof(NewCharaListPopUpContents).GetField(aName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(list);
+        }
+
+        void Tap(Button aButton)
+        {
+            Host.Click(aButton.gameObject);
+            Host.RunFor(1f);
+        }
+
+        void Tap(ButtonInstantiater aButton)
+        {
+            Tap(aButton._button);
+        }
+
+        /// <summary>
+        /// The body of the popup on top, or null when none is open.
+        /// </summary>
+        string TopPopupBody()
+        {
+            var lList = PopUpMan.i._popUpList.FindAll(p => p && p._Stat != PopUpBase.Stat.closing);
+            var lTop = lList.LastOrDefault() as CommonPopUp;
+            if (lTop == null || lTop.GetComponentsInChildren<NewCharaListPopUpContents>(true).Length > 0)
+            {
+                return null;
+            }
+            return ((Text)typeof(CommonPopUp).GetField("txt_body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lTop)).text;
+        }
+
+        void CloseTopPopup()
+        {
+            PopUpMan.CloseLast();
+            Host.RunFor(1f);
+        }
+
+        [Fact]
+        public void Training_TwoMaterials_RaiseTheLevel_AndRemoveThem_OnServerAndScreen()
+        {
+            OpenStorage();
+            Assert.Contains("ベル Lv3/5", CellText(2));
+            TChara lBell = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 3);
+            ulong lCoin = Player.Instance.Coin.Value;
+
+            Tap(Cells()[2]);
+            Tap(list._BtnTraining);
+            // The crew in training leaves the list: Alto Lv5, Alto Lv1, Bell Lv2, Sion Lv1, Mira Lv1.
+            Assert.DoesNotContain("ベル Lv3", CellText(2));
+            TChara lAlto = Player.Instance.Charas.First(c => c.Id == 1001 && c.Lv == 1);
+            TChara lSion = Player.Instance.Charas.First(c => c.Id == 1003);
+            Tap(Cells()[1]);
+            Tap(Cells()[3]);
+            Assert.Equal("2/10", Field<Text>("_TxtFeedCnt").text);
+            // 400 exp and 50 + 150 from the materials: Lv4 (600).
+            Assert.Equal("Lv3 → 4/5", Field<GameObject>("_GoExpBar").transform.Find("_TxtLv").GetComponent<Text>().text);
+
+            Tap(list._BtnOk);
+            Assert.Equal("トレーニングしました\nLv 3 → 4", TopPopupBody());
+            Assert.Equal(4, ServerChara(lBell.uId).lv);
+            Assert.Equal(600, ServerChara(lBell.uId).exp);
+            Assert.Null(ServerChara(lAlto.uId));
+            Assert.Null(ServerChara(lSion.uId));
+            Assert.DoesNotContain(lAlto, Player.Instance.Charas);
+            Assert.Equal(lCoin - 200, Player.Instance.Coin.Value);
+            CloseTopPopup();
+            // Back to picking the crew to train: the list shows all four left, Bell at Lv4.
+            Assert.Contains("ベル Lv4/5 [選択]", CellText(1));
+            Assert.Equal(4, Cells().Length);
+        }
+
+        [Fact]
+        public void Refusals_LockedRidingNoMaterialAndTopLevel_ShowTheirPopup_AndChangeNothing()
+        {
+            OpenStorage();
+            TChara lSion = Player.Instance.Charas.First(c => c.Id == 1003);
+            TChara lMira = Player.Instance.Charas.First(c => c.Id == 1004);
+            TChara lAlto = Player.Instance.Charas.First(c => c.Id == 1001 && c.Lv == 5);
+            ulong lCoin = Player.Instance.Coin.Value;
+
+            Tap(Cells()[4]);
+            Tap(list._BtnCharaLock);
+            Assert.True(lSion._isLocked);
+            Assert.Contains("[ロック]", CellText(4));
+
+            // Alto is at its top level (5 at rank 1).
+            Tap(Cells()[0]);
+            Tap(list._BtnTraining);
+            Tap(list._BtnOk);
+            Assert.Equal("素材となるクルーを\n選択してください", TopPopupBody());
+            CloseTopPopup();
+            Tap(Cells()[3]);
+            Assert.Equal("ロック中のクルーは\n素材にできません", TopPopupBody());
+            CloseTopPopup();
+            Tap(Cells()[1]);
+            Assert.Equal("ギアに搭乗中のクルーは\n素材にできません", TopPopupBody());
+            CloseTopPopup();
+            Assert.Equal(0, lSion._isSelectedAsMergeFeed);
+
+            Tap(Cells()[4]);
+            Assert.Equal(1, lMira._isSelectedAsMergeFeed);
+            Tap(list._BtnOk);
+            Assert.Equal("レベルが最大です\n限界突破でレベルの上限を上げてください", TopPopupBody());
+            CloseTopPopup();
+            Assert.NotNull(ServerChara(lMira.uId));
+            Assert.Equal(5, ServerChara(lAlto.uId).lv);
+            Assert.Equal(lCoin, ServerUser.mny_coin);
+        }
+
+        [Fact]
+        public void LimitBreak_WithTheSameCrew_RaisesRankAndTopLevel_ThenTrainingGoesPastTheOldTop()
+        {
+            OpenStorage();
+            TChara lAlto = Player.Instance.Charas.First(c => c.Id == 1001 && c.Lv == 5);
+            TChara lAlto2 = Player.Instance.Charas.First(c => c.Id == 1001 && c.Lv == 1);
+            TChara lBell2 = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 2);
+
+            Tap(Cells()[0]);
+            Tap(list._BtnLimitBreak);
+            // The list without Alto Lv5: Alto Lv1, Bell Lv3, Bell Lv2, Sion, Mira.
+            Tap(Cells()[2]);
+            Assert.Equal("限界突破の素材には\n同じクルーを選択してください", TopPopupBody());
+            CloseTopPopup();
+            Assert.False(lBell2.New_isLimitBreakMergeFeed);
+            Tap(Cells()[0]);
+            Assert.True(lAlto2.New_isLimitBreakMergeFeed);
+            Tap(list._BtnOk);
+            Assert.Equal("限界突破しました\nランク2　Lv上限 5 → 10", TopPopupBody());
+            CloseTopPopup();
+            Chara lServer = ServerChara(lAlto.uId);
+            Assert.Equal(2, lServer.rank);
+            Assert.Equal(10, lServer.max_lv);
+            Assert.Equal(5, lServer.lv);
+            Assert.Null(ServerChara(lAlto2.uId));
+            Assert.Equal(10, lAlto.MaxLv);
+
+            // Mira (rarity 4, Lv1) gives 200: 400 + 200 = Lv7 on the rarity-1 table.
+            Tap(list._BtnTraining);
+            Tap(Cells()[3]);
+            Tap(list._BtnOk);
+            Assert.Equal("トレーニングしました\nLv 5 → 7", TopPopupBody());
+            Assert.Equal(7, ServerChara(lAlto.uId).lv);
+            Assert.Equal(7, lAlto.Lv);
+        }
+    }
+}
