@@ -2,24 +2,23 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the background sprite _Id (ResourceMan.GetBgSprite) on this object's Image; setting _Id
-/// loads the new one.
+/// Shows the background with id _Id (ResourceMan.GetBgSprite) in the Image on this object; 0 shows none.
 /// </summary>
+[RequireComponent(typeof(Image))]
 public class BGLoader : MonoBehaviour
 {
-    [SerializeField] int m_Id;
+    public int _Id;
 
-    public int _Id
+    public int Id { get { return _Id; } }
+
+    void Start()
     {
-        get { return m_Id; }
-        set
-        {
-            m_Id = value;
-            var lImage = GetComponent<Image>();
-            if (lImage)
-            {
-                lImage.sprite = SingletonBehaviour<ResourceMan>.i.GetBgSprite(m_Id);
-            }
-        }
+        SetBg(_Id);
+    }
+
+    public void SetBg(int aId)
+    {
+        _Id = aId;
+        GetComponent<Image>().sprite = aId == 0 ? null : SingletonBehaviour<ResourceMan>.i.GetBgSprite(aId);
     }
 }
