@@ -36,9 +36,12 @@ public static class ObjectExtension
         return long.Parse(aThis.ToString(), CultureInfo.InvariantCulture);
     }
 
+    /// <summary>
+    /// null and empty text (an unset PlayerPrefs string) give 0.
+    /// </summary>
     public static ulong ToULong(this object aThis)
     {
-        if (aThis == null)
+        if (aThis == null || aThis as string == string.Empty)
         {
             return 0;
         }

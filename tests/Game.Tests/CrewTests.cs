@@ -203,5 +203,43 @@ namespace Game.Tests
             Assert.Equal(7, ServerChara(lAlto.uId).lv);
             Assert.Equal(7, lAlto.Lv);
         }
+
+        /// <summary>
+        /// The list opened for the seats of gear aGearIndex, as the gear garage opens it.
+        /// </summary>
+        void OpenSeats(int aGearIndex)
+        {
+            Start.Boot();
+            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            PlayerPrefs.SetInt("_GarageCharaPop", 1);
+            PlayerPrefs.SetInt("Gearnam", aGearIndex);
+            PopUpMan.i.ShowCharaList(NewCharaListPopUpContents.Mode.Gear);
+            Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && Cells().Length > 0, 15f), "the crew list did not open");
+            list = NewCharaListPopUpContents.i;
+            Host.RunFor(1f);
+        }
+
+        [Fact]
+        public void Seats_ACrewPutInASeat_RidesTheGear_OnServerAndClient()
+        {
+            OpenSeats(0);
+            TGear lGear = Player.Instance.Gears[0];
+            Assert.Equal(lGear, list.GetComponentInChildren<UISysTGearRoot>()._data);
+            TChara lSion = Player.Instance.Charas.First(c => c.Id == 1003);
+            Assert.Null(lSion._AttachedGear);
+
+            // Sion waits, then sits in the third seat.
+            Tap(Cells()[4]);
+            Tap(list.chara3);
+            Assert.Equal(lSion, list.m_charaRootArry[2]._data);
+            Tap(Field<Button>("_BtnEnd"));
+            Assert.True(Host.RunUntil(() => !NewCharaListPopUpContents.i, 5f), "the list did not close");
+
+            Assert.Equal(lSion, lGear.GetAttachedChara(2));
+            Assert.Equal(lGear, lSion._AttachedGear);
+            Chara lServer = ServerChara(lSion.uId);
+            Assert.Equal(lGear.uId, lServer.gear_uid);
+            Assert.Equal(2, lServer.gear_order);
+        }
     }
 }
