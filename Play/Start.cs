@@ -61,6 +61,14 @@ public static class Start
         Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
+        // Crew storage: the crew list popup's rows of five crews, its seats and presets.
+        Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
+        Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);
+        Host.PlaceholderArrays["CharaCellView._BtnCharas"] = 5;
+        foreach (string lSeats in new[] { "m_charaRootArry", "m_charaRootArry2", "m_charaRootArry3", "m_charaRootArry4", "PR_charaRootArry", "PR_charaRootArry2", "PR_charaRootArry3", "PR_charaRootArry4", "PR_charaRootArry5" })
+        {
+            Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
+        }
     }
 
     /// <summary>
