@@ -28,6 +28,7 @@ public static class Start
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
+        Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
     }
 

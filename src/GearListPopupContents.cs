@@ -325,7 +325,7 @@ public class GearListPopupContents : PopupContentsListBase
 				{
 					empty = "生産できるパーツがありません。\r\nパーツから生産では素材となるパーツが必要です。\r\n素材となるパーツは生産するか、\r\nバザーなどで手に入ります";
 				}
-				this._GoNothing.GetComponentInChildren<Text>().text = empty;
+				this._GoNothing.GetComponentInChildren<Text>(true).text = empty;
 				this._GoNothing.SetActive(this._MGearList.Count == 0);
 				break;
 			}
@@ -347,7 +347,7 @@ public class GearListPopupContents : PopupContentsListBase
 						this._TGearList.Add(null);
 					}
 				}
-				this._GoNothing.GetComponentInChildren<Text>().text = "表示できるギアがありません";
+				this._GoNothing.GetComponentInChildren<Text>(true).text = "表示できるギアがありません";
 				this._GoNothing.SetActive(this._TGearList.Count == 0);
 				break;
 			}

@@ -235,6 +235,20 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The gear list in aMode, scrolled to aScrollPos once it has loaded. The list loads when
+    /// its slide-in tween (the prefab's TweenPos) has run.
+    /// </summary>
+    public PopUpBase ShowGearList(GearListPopupContents.Mode aMode, float aScrollPos)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        var lContent = lPop.gameObject.GetOrAddComponent<GearListPopupContents>();
+        lContent.Init(aMode);
+        lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
+        return lPop;
+    }
+
+    /// <summary>
     /// The chat icon selection popup (its content is ChatIconSelect).
     /// </summary>
     public PopUpBase ShowChatIconSelect()

@@ -8,6 +8,16 @@ public class UITextFormatter : MonoBehaviour
 {
     const string FONT_PATH = "Font/GameFont";
 
+    /// <summary>
+    /// The text style a label is given (the font's colour and size set).
+    /// </summary>
+    public enum Format
+    {
+        txt_label_clear_white_ss,
+    }
+
+    public Format _Format;
+
     public void Apply()
     {
         GetComponent<Text>().font = Resources.Load<Font>(FONT_PATH);

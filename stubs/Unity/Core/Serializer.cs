@@ -110,9 +110,11 @@ namespace UnityEngine
         }
 
         // The component a placeholder for field f (of type or element type t) carries: the one Host.PlaceholderTypes
-        // gives "Type.field", else t itself where it can be added; null for a bare GameObject.
-        static Type Carried(FieldInfo f, Type t)
+        // gives "Type.field" (the owner's own type first, then the type declaring the field), else t itself where it
+        // can be added; null for a bare GameObject.
+        static Type Carried(FieldInfo f, Type t, Type owner = null)
         {
+            if (owner != null && Host.PlaceholderTypes.TryGetValue(owner.Name + "." + f.Name, out Type own)) return own;
             if (Host.PlaceholderTypes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Type given)) return given;
             return Engine.CanAutoAdd(t) ? t : null;
         }
@@ -131,11 +133,11 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, owner, depth, chain));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-                else if (t == typeof(GameObject) || Carried(f, t) != null || t == typeof(Transform))
+                else if (t == typeof(GameObject) || Carried(f, t, target.GetType()) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))

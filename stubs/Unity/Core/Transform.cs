@@ -71,6 +71,9 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index)
         {
+            // Blank placeholder content (and its holder frame) has every child asked for, by index as by name.
+            while (index >= m_Children.Count && index < 64 && (gameObject.m_Placeholder || gameObject.m_Holder) && !gameObject.m_Destroyed)
+                Engine.CreatePlaceholderChild(gameObject, "child" + m_Children.Count, null, 0, null, out Component _, false);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }

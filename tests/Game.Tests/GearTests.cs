@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Gears: the gear list with its sort and filter (J29), the gear factory (J30) and the garage
+    /// (J28).
+    /// </summary>
+    public sealed class GearTests : IDisposable
+    {
+        readonly GameFixture fx = new GameFixture();
+
+        public void Dispose()
+        {
+            Host.RunFor(0.5f);
+            fx.Dispose();
+        }
+
+        void StartLoggedIn()
+        {
+            Start.FillScenes();
+            SceneManager.LoadScene("Manager");
+            fx.Login();
+            MasterMan master = SingletonBehaviour<MasterMan>.i;
+            fx.Await(done => master.DownLoadMasterSqlite(done));
+        }
+
+        /// <summary>
+        /// Builds the gear of id from the player's free parts of that gear.
+        /// </summary>
+        void Assemble(int aGearId)
+        {
+            var parts = Enumerable.Range(0, 7).Select(t => Player.Instance.Parts.First(p => p.Id == aGearId * 100 + t && !p._isEquipped).uId).ToList();
+            fx.Await(done => GameApi.GearAssemble(0, aGearId, parts, null, false, _ => done(), _ => done()));
+        }
+
+        /// <summary>
+        /// The names the list's cells show, top first.
+        /// </summary>
+        static List<string> CellNames()
+        {
+            var cells = GearListPopupContents.i._scroller.ScrollRect.content.GetComponentsInChildren<GearCellView>().OrderBy(c => c.cellIndex);
+            return cells.Select(c => c._TGear == null ? "空き" : c._TGear._mGear.name).ToList();
+        }
+
+        /// <summary>
+        /// Taps the button of that label on the top popup once it has opened.
+        /// </summary>
+        static void ClickPopupButton(string aLabel)
+        {
+            Func<Button> find = () => SingletonBehaviour<PopUpMan>.i._popUpList.Last().GetComponentsInChildren<Button>()
+                .FirstOrDefault(b => b.GetComponentInChildren<Text>() != null && b.GetComponentInChildren<Text>().text == aLabel);
+            Assert.True(Host.RunUntil(() => find() != null && SingletonBehaviour<PopUpMan>.i._lastPopupStat == PopUpBase.Stat.opend, GameFixture.MaxSeconds), "no button " + aLabel);
+            Host.RunFor(0.3f);
+            Host.Click(find().gameObject);
+            Host.RunFor(0.5f);
+        }
+
+        [Fact]
+        public void GarageList_SortsByTheChosenKey_AndFilters()
+        {
+            StartLoggedIn();
+            Assemble(105);
+            Assert.Equal(2, Player.Instance.Gears.Count);
+
+            SingletonBehaviour<PopUpMan>.i.ShowGearList(GearListPopupContents.Mode.garage, 0f);
+            // A viewport tall enough for every row.
+            ((RectTransform)GearListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
+            Assert.True(Host.RunUntil(() => GearListPopupContents.i != null && GearListPopupContents.i._scroller.NumberOfCells > 0, GameFixture.MaxSeconds));
+            Host.RunFor(0.5f);
+            // Rank: the higher rarity first; the empty slots up to the garage's 10 follow.
+            Assert.Equal(new[] { "ガーディアン", "ブレイザー", "空き" }, CellNames().Take(3));
+            Assert.Equal(10, GearListPopupContents.i._scroller.NumberOfCells);
+
+            var sortButton = GearListPopupContents.i.GetComponentInChildren<GearSortButton>();
+            Host.Click(sortButton.gameObject);
+            Host.RunFor(0.5f);
+            Assert.Equal("Spec順", sortButton.GetComponentInChildren<Text>().text);
+            Host.Click(sortButton.gameObject);
+            Host.RunFor(0.5f);
+            Assert.Equal("ID順", sortButton.GetComponentInChildren<Text>().text);
+            Assert.Equal(new[] { "ブレイザー", "ガーディアン" }, CellNames().Take(2));
+            Assert.Equal((int)GearSortButton.GearSortTypeTGear.Id, Player.Instance.GetInt("GearSortSaveKeyTGear"));
+
+            // The filter: attribute "水" (attribute 1) keeps the Blazer only.
+            Host.Click(GearListPopupContents.i.GetComponentInChildren<SortFilter2>()._BtnSortFilter.gameObject);
+            ClickPopupButton("属性: 全て");
+            ClickPopupButton("水");
+            Assert.Equal(new[] { "ブレイザー", "空き" }, CellNames().Take(2));
+        }
+    }
+}
