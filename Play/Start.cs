@@ -29,6 +29,10 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
+        Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
+        // The production panel's slot and the gear detail's part icon of each of the 7 part types.
+        Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
     }
 

@@ -1,4 +1,3 @@
-using Cute;
 using DB;
 using DB.Master;
 using UniRx;

@@ -72,6 +72,11 @@ public class GearCellView : EnhancedScrollerCellView
     {
         switch (_Mode)
         {
+            case GearListPopupContents.Mode.factory_gear:
+            case GearListPopupContents.Mode.factory_material:
+            case GearListPopupContents.Mode.factory_parts:
+                GearFactoryScenePresenter.i.SelectGear(_MGear);
+                break;
             case GearListPopupContents.Mode.garage:
                 if (_TGear != null)
                 {

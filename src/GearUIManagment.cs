@@ -1,6 +1,4 @@
 using System;
-using UI;
-using UI.GearFactory;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

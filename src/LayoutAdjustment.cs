@@ -1,7 +1,5 @@
 using UniRx;
 using UniRx.Triggers;
-using UIWidgets;
-using UIWidgetsSamples;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -120,9 +120,9 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
-    /// window's background sprite.
+    /// window's background sprite. closeButtonCallback, when given, adds a close button.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
     {
         var lPop = ShowPopUp(aSize);
         lPop.SetTitle(aTitle);
@@ -136,6 +136,10 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
             lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
         }
         lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        if (closeButtonCallback != null)
+        {
+            lPop.AddButton(PopUpBase.PopUpButtonType.Closed, closeButtonCallback, null, aIsBlock);
+        }
         return lPop;
     }
 
@@ -246,6 +250,14 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
         lContent.Init(aMode);
         lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
         return lPop;
+    }
+
+    /// <summary>
+    /// The parts factory popup on that part (its content is PartsFactoryPopupContents).
+    /// </summary>
+    public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
     }
 
     /// <summary>

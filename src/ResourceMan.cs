@@ -123,4 +123,32 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         return clip;
     }
+
+    public void SetGearIcon(DB.Master.m_gear aGear, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGear.assetbundle_id);
+    }
+
+    public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
+
+    /// <summary>
+    /// The icon of a battle type in an element's colour.
+    /// </summary>
+    public Sprite GetAttributeStyleIconSprite(int aStyle, int aAttribute)
+    {
+        return Resources.Load<Sprite>("Sprite/AttributeStyle/style_" + aStyle + "_" + aAttribute);
+    }
+
+    public Sprite GetAttributeStyleIconSprite(Def.Enum.StyleType aStyle, Def.Enum.Attribute aAttribute)
+    {
+        return GetAttributeStyleIconSprite((int)aStyle, (int)aAttribute);
+    }
+
+    public Sprite GetPartsTypeSprite(Def.Enum.PartsType aType)
+    {
+        return Resources.Load<Sprite>("Sprite/PartsType/parts_type_" + (int)aType);
+    }
 }

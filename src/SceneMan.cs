@@ -29,8 +29,21 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         base.OnDestroy();
     }
 
-    public static void Push(string name, object argument = null)
+    /// <summary>
+    /// Opens the scene on top of the current one. ishome starts the stack again from it (back does
+    /// not return through the scenes before); destroyCurrent drops the current scene from the
+    /// stack. The change always fades; isAnimation and isSupressBGM are the screen's own.
+    /// </summary>
+    public static void Push(string name, object argument = null, bool ishome = false, bool destroyCurrent = false, bool isAnimation = true, bool isSupressBGM = false)
     {
+        if (ishome)
+        {
+            i._Stack.Clear();
+        }
+        else if (destroyCurrent && i._Stack.Count > 0)
+        {
+            i._Stack.RemoveAt(i._Stack.Count - 1);
+        }
         i._Stack.Add(new KeyValuePair<string, object>(name, argument));
         i.StartCoroutine(i.Load(name));
     }

@@ -7,8 +7,15 @@ using Def;
 using UnityEngine.Events;
 using DB;
 using DB.Master;
-using GameStateMission;
 using Enum = Def.Enum;
+
+/// <summary>
+/// A parts widget that shows one stat, chosen by its owner.
+/// </summary>
+public interface IParamParts
+{
+	void SetParamType(Enum.ParamType aParamType);
+}
 
 //　パーツインスペクター　パーツ情報コンポーネント
 public abstract class UISysMPartsBase : UISysBase<m_gear_parts>

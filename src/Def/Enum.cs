@@ -18,6 +18,30 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's, crew's or enemy's element (m_gear.attribute); the values index
+    /// VGQuestAttributeMagnification's table.
+    /// </summary>
+    public enum Attribute
+    {
+        Fire,
+        Water,
+        Wind,
+        Light,
+        Dark,
+    }
+
+    /// <summary>
+    /// A gear's or crew's battle type (m_gear.battle_style), in the gear list filter's order.
+    /// </summary>
+    public enum StyleType
+    {
+        Balance,
+        Attack,
+        Guard,
+        Support,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType

@@ -94,5 +94,76 @@ namespace Game.Tests
             ClickPopupButton("水");
             Assert.Equal(new[] { "ブレイザー", "空き" }, CellNames().Take(2));
         }
+
+        /// <summary>
+        /// The factory as the town's Factory button opens it, with its gear list loaded.
+        /// </summary>
+        void OpenFactory()
+        {
+            StartLoggedIn();
+            SceneMan.Push("GearFactory");
+            Assert.True(Host.RunUntil(() => GearListPopupContents.i != null && GearListPopupContents.i._scroller.NumberOfCells > 0, GameFixture.MaxSeconds));
+            Host.RunFor(1f);
+        }
+
+        /// <summary>
+        /// Chooses the factory list's gear of that name, then taps the detail's production button.
+        /// </summary>
+        void ChooseAndStartProduction(string aName)
+        {
+            ((RectTransform)GearListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
+            GearListPopupContents.i._scroller.ReloadData(0f);
+            var cell = GearListPopupContents.i._scroller.ScrollRect.content.GetComponentsInChildren<GearCellView>().First(c => c._MGear.name == aName);
+            Host.Click(Host.Find("Manager/GearListPopUp(Clone)/Container").transform.GetChild(cell.transform.GetSiblingIndex()).Find("_BtnSelect").gameObject);
+            Host.RunFor(0.5f);
+            Assert.Equal(aName + (aName == "ガーディアン" ? "Mk2" : "Mk1"), Host.Find("GearFactory/_GearUIManagment/gear_name_").GetComponent<Text>().text);
+            Host.Click(Host.Find("GearFactory/_GearUIManagment/button_production_"));
+            Host.RunFor(0.5f);
+        }
+
+        [Fact]
+        public void Factory_ProducesAGearFromItsParts_AndTheServerKeepsIt()
+        {
+            OpenFactory();
+            ulong coin = Player.Instance.Coin.Value;
+            ChooseAndStartProduction("ガーディアン");
+            Host.Click(Host.Find("GearFactory/_BtnAutoPartsSelect/_Prefab(Clone)"));
+            Host.RunFor(0.5f);
+            Assert.Contains("エンジン Lv1", Host.Tree("GearFactory"));
+            Host.Click(Host.Find("GearFactory/_BtnProduction/_Prefab(Clone)"));
+            Assert.True(Host.RunUntil(() => Player.Instance.Gears.Count == 2, GameFixture.MaxSeconds), "no gear was produced");
+
+            TGear made = Player.Instance.Gears[1];
+            Assert.Equal(105, made.Id);
+            Assert.Equal(Enumerable.Range(0, 7).Select(t => 10500 + t), made.AttachPartsEx.Values.Select(p => p.Id));
+            Assert.Equal(coin - 4995, Player.Instance.Coin.Value);
+            Assert.False(m_gear105()._haveAllParts);
+            lock (fx.Server.Lock)
+            {
+                var user = fx.Server.State.FindUser(Player.Instance.uid);
+                Assert.Equal(2, user.gears.Count);
+                Assert.Equal(made.uId, user.gears[1].uid);
+                Assert.Equal(made.AttachPartsEx.Values.Select(p => p.uId), user.gears[1].parts);
+                Assert.Equal(coin - 4995, user.mny_coin);
+            }
+        }
+
+        static DB.Master.m_gear m_gear105()
+        {
+            return DB.Master.m_gear.Instance.ById(105);
+        }
+
+        [Fact]
+        public void Factory_RefusesAGearWhosePartsThePlayerLacks()
+        {
+            OpenFactory();
+            ChooseAndStartProduction("ブレイザー");
+            Assert.Contains("パーツが足りません", Host.Tree("Manager"));
+            Assert.Single(Player.Instance.Gears);
+            lock (fx.Server.Lock)
+            {
+                Assert.Single(fx.Server.State.FindUser(Player.Instance.uid).gears);
+            }
+        }
     }
 }

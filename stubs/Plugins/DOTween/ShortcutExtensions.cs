@@ -49,6 +49,16 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return DOTween.Make(() => target.localPosition.x, x =>
+            {
+                Vector3 p = target.localPosition;
+                p.x = snapping ? Mathf.Round(x) : x;
+                target.localPosition = p;
+            }, endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

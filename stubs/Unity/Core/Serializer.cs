@@ -137,7 +137,11 @@ namespace UnityEngine
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
+                    Type carried = t == typeof(Transform) ? t : Carried(f, t, target.GetType());
+                    // A template the start types is a prefab named after the component it carries (its copies are
+                    // "Type(Clone)"); its holder keeps the field's name.
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, carried, depth + 1, chain, out Component c);
+                    if (carried != null && carried != t && typeof(MonoBehaviour).IsAssignableFrom(carried)) child.name = carried.Name;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect and the layout groups (LayoutGroup, Horizontal/Vertical/Grid)
+// Stand-in for UnityEngine.UI.ScrollRect, the layout groups (LayoutGroup, Horizontal/Vertical/Grid) and LayoutElement
 // (Unity engine), written from their callers.
 // Layouts are data only (no automatic placement); ScrollRect's normalized positions are plain math on the content
 // and viewport rects, and onValueChanged fires in LateUpdate when the content moved.
@@ -23,6 +23,12 @@ namespace UnityEngine.UI
         public int top { get { return m_Top; } set { m_Top = value; } }
         public int bottom { get { return m_Bottom; } set { m_Bottom = value; } }
         public override string ToString() { return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", m_Left, m_Right, m_Top, m_Bottom); }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class LayoutElement : UIBehaviour
+    {
+        public float minHeight { get; set; } = -1f;
     }
 
     [RequireComponent(typeof(RectTransform))]
