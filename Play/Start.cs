@@ -34,6 +34,12 @@ public static class Start
         Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
         Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
+        Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
+        Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
+        // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
+        Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
+        Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
     }
 
     /// <summary>

@@ -151,4 +151,12 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         return Resources.Load<Sprite>("Sprite/PartsType/parts_type_" + (int)aType);
     }
+
+    /// <summary>
+    /// An area battle result animation prefab (UnionMap/ under Resources).
+    /// </summary>
+    public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
+    {
+        aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
+    }
 }
