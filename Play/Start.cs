@@ -33,6 +33,12 @@ public static class Start
         // The production panel's slot and the gear detail's part icon of each of the 7 part types.
         Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
         Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
+        // The garage popup: a slot and its button a part type; the stats view's crew and part icons.
+        Host.PlaceholderArrays["GearGaragePopUpContent._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearGaragePopUpContent._BtnPartsArr"] = 7;
+        Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };

@@ -233,9 +233,12 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// <summary>
     /// The gear garage popup opened on the gear at aGearIndex.
     /// </summary>
-    public PopUpBase GearGaragePop(int aGearIndex)
+    public GearGaragePopUpContent GearGaragePop(int aGearIndex)
     {
-        return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lContent = lPop.gameObject.GetOrAddComponent<GearGaragePopUpContent>();
+        lContent.Init(aGearIndex);
+        return lContent;
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     /// The icon with three display flags. The only built caller (ChatCellView) sets none of them,
     /// which is the plain icon above; what each flag changes is left to the callers that set one.
     /// </summary>
-    public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2, bool aFlag3)
+    public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2 = false, bool aFlag3 = false)
     {
         SetCharaIcon(aCharaId, aImage);
     }
@@ -132,6 +132,14 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
     {
         aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
+
+    /// <summary>
+    /// The icon of a gear's part of that type and variation.
+    /// </summary>
+    public void SetGearPartsIcon(DB.Master.m_gear aGear, int aPartsType, int aVariation, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aGear.assetbundle_id + "_" + aPartsType + "_" + aVariation);
     }
 
     /// <summary>

@@ -165,5 +165,52 @@ namespace Game.Tests
                 Assert.Single(fx.Server.State.FindUser(Player.Instance.uid).gears);
             }
         }
+    
+        [Fact]
+        public void Garage_APartChangedAndSaved_ShowsInTheStats_AndOnTheServer()
+        {
+            StartLoggedIn();
+            ulong free;
+            lock (fx.Server.Lock)
+            {
+                // The player's spare front part of the Blazer is a better one.
+                var user = fx.Server.State.FindUser(Player.Instance.uid);
+                var spare = user.parts.First(p => p.id == 10400 && !user.gears.Any(g => g.parts.Contains(p.uid)));
+                spare.hp += 100;
+                free = spare.uid;
+            }
+            fx.Login();
+            int hp = Player.Instance.Gears[0]._totalHp;
+            int partsHp = Player.Instance.Gears[0]._partsHp;
+
+            TGear changed = null;
+            SingletonBehaviour<PopUpMan>.i.GearGaragePop(0)._onChangeGear = g => changed = g;
+            Assert.True(Host.RunUntil(() => Host.Find("Manager/GearGaragePopUp(Clone)/_BtnPartsArr[0]") != null, GameFixture.MaxSeconds));
+            Host.RunFor(0.5f);
+            Host.Click(Host.Find("Manager/GearGaragePopUp(Clone)/_BtnPartsArr[0]"));
+            ClickPopupButton("フロントアーマー Lv1 HP112 攻撃6");
+            string shown = Host.Find("Manager/GearGaragePopUp(Clone)/_GearStatusView/txtHp").GetComponent<Text>().text;
+            Assert.True(int.Parse(shown.Substring(3)) > hp, shown);
+            // Not saved yet: the gear itself keeps its part.
+            Assert.NotEqual(free, Player.Instance.Gears[0].AttachPartsEx[0].uId);
+
+            Host.Click(Host.Find("Manager/GearGaragePopUp(Clone)/_BtnSave"));
+            Assert.True(Host.RunUntil(() => changed != null, GameFixture.MaxSeconds), "the save did not report the changed gear");
+            Assert.Equal(free, changed.AttachPartsEx[0].uId);
+            Assert.Equal(partsHp + 100, changed._partsHp);
+            Assert.Equal(shown, "Hp:" + changed._totalHp);
+            lock (fx.Server.Lock)
+            {
+                Assert.Equal(free, fx.Server.State.FindUser(Player.Instance.uid).gears[0].parts[0]);
+            }
+
+            // Opened again, the garage shows the saved part.
+            Host.RunFor(0.5f);
+            PopUpMan.CloseAll();
+            Host.RunFor(1f);
+            SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
+            Host.RunFor(1f);
+            Assert.Equal(shown, Host.Find("Manager/GearGaragePopUp(Clone)/_GearStatusView/txtHp").GetComponent<Text>().text);
+        }
     }
 }
