@@ -29,6 +29,22 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // The opening: its group plays the productions on the root in this order; the fade is the
+        // last and ends the group.
+        Host.Scenes["OpeningProduction"] = new[]
+        {
+            typeof(OpeningProductionScenePresenter), typeof(ProductionGroup), typeof(UnityEngine.UI.Image), typeof(OpeningProduction_QuestMapLoader),
+            typeof(OpeningProduction_ObjectActiveChange), typeof(Production_Move), typeof(Production_Rotation), typeof(Production_Scale),
+            typeof(OpeningProduction_TeamIconActivetor), typeof(OpeningProduction_TeamIconMove), typeof(OpeningProduction_TeamIconRotation),
+            typeof(OpeningProduction_Pause), typeof(OpeningProduction_ImageFade),
+        };
+        foreach (string field in new[] { "OpeningProduction_ObjectActiveChange.m_target", "Production_Move.m_content", "Production_Rotation.m_content",
+            "Production_Scale.m_content", "OpeningProduction_TeamIconActivetor.m_icon", "OpeningProduction_TeamIconMove.m_icon",
+            "OpeningProduction_TeamIconRotation.m_icon", "OpeningProduction_ImageFade.m_target" })
+        {
+            Host.PlaceholderArrays[field] = 1;
+        }
+        Host.PlaceholderTypes["OpeningProduction_ImageFade.m_target"] = typeof(UnityEngine.UI.Image);
     }
 
     /// <summary>

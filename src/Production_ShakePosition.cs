@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using UniRx;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins;
 
 /// <summary>
 /// Shakes each content transform around its local position. Strength per axis is m_value, with

@@ -21,6 +21,19 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return Resources.Load<Sprite>("Sprite/Bg/bg_" + aId);
     }
 
+    public GameObject GetEffect(Def.Enum.ETCEffectType aType)
+    {
+        return Resources.Load<GameObject>("Effect/" + aType);
+    }
+
+    /// <summary>
+    /// A copy of the quest map with that id, made under nothing.
+    /// </summary>
+    public GameObject GetQuestMap(int aId)
+    {
+        return Instantiate(Resources.Load<GameObject>("QuestMap/QuestMap_" + aId));
+    }
+
     public Sprite GetCoinSprite()
     {
         return Resources.Load<Sprite>("Sprite/Icon/icon_coin");

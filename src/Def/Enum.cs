@@ -148,4 +148,16 @@ namespace Def.Enum
         Coin,
         Stone,
     }
+
+    /// <summary>
+    /// Effects that are not tied to a crew or a skill (ResourceMan.GetEffect).
+    /// </summary>
+    public enum ETCEffectType
+    {
+        OpeningProduction_Explosion,
+        OpeningProduction_Bullet,
+        OpeningProduction_BeamCharge,
+        OpeningProduction_BeamRipple,
+        OpeningProduction_BulletRipple,
+    }
 }

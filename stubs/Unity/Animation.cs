@@ -16,6 +16,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        public float speed { get; set; } = 1f;
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { m_Name = "", m_NormalizedTime = (float)Time.s_Time };

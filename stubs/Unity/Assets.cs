@@ -249,6 +249,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
+        public Vector2 mainTextureOffset { get; set; }
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
     }

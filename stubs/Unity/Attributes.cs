@@ -22,6 +22,18 @@ namespace UnityEngine
         public TextAreaAttribute(int minLines, int maxLines) { }
     }
 
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : PropertyAttribute
+    {
+        public RangeAttribute(float min, float max) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class SpaceAttribute : PropertyAttribute
+    {
+        public SpaceAttribute() { }
+    }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

@@ -9,6 +9,8 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
+        [SerializeField] Material m_SharedMaterial;
+        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
     }
 
     public sealed class SpriteRenderer : Renderer

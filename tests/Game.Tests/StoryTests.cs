@@ -120,5 +120,29 @@ namespace Game.Tests
             Assert.Equal(new[] { "アルト: " + Player.Instance.Name + "、これからよろしくね。" }, ReadScenario(Find<OpeningProduction_TextBox>()));
             Assert.True(done);
         }
+
+        [Fact]
+        public void Opening_PlaysItsProductionsAndScenario_ThenSavesAndRunsTheNextTutorialStep()
+        {
+            StartLoggedIn();
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.OpeningProduction;
+
+            TutorialMan.TutorialAction();
+            Assert.True(Host.RunUntil(() => OpeningProductionScenePresenter.Instance != null, 10f));
+            var group = OpeningProductionScenePresenter.Instance.GetComponent<ProductionGroup>();
+            Assert.True(Host.RunUntil(() => group.m_CompleteFlg, 10f), "the productions did not reach their end");
+            var fade = OpeningProductionScenePresenter.Instance.GetComponent<OpeningProduction_ImageFade>();
+            Assert.Equal(1f, fade.transform.Find("m_target[0]").GetComponent<Image>().color.a, 3);
+            Assert.True(Host.RunUntil(() => Find<OpeningProduction_TextBox>() != null, 5f));
+            var lines = ReadScenario(Find<OpeningProduction_TextBox>());
+
+            Assert.Equal(new[] { ": 荒野の向こうから、敵のギアが迫ってくる。", "アルト: " + Player.Instance.Name + "、出撃よ！" }, lines);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Comic", 10f), "the next step's comic did not open");
+            Assert.Equal(TutorialMan.FirstTutorialStep.Comic1_1, TutorialMan._firstTutorialStep);
+            lock (fx.Server.Lock)
+            {
+                Assert.Equal((int)TutorialMan.FirstTutorialStep.Comic1_1, fx.Server.State.Users.Find(u => u.uid == Player.Instance.uid).first_tutorial_step);
+            }
+        }
     }
 }

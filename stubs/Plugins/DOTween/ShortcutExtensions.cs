@@ -49,6 +49,96 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
+        }
+
+        // Rotate (Euler angles; without SetRelative each angle takes the short way round)
+
+        static Tweener Rotate(Func<Quaternion> get, Action<Quaternion> set, Vector3 endValue, float duration, object target)
+        {
+            Vector3 start = default, to = default;
+            Tweener tw = null;
+            tw = DOTween.Custom(duration, target,
+                () =>
+                {
+                    start = get().eulerAngles;
+                    to = tw.isRelative ? Add3(start, endValue) : new Vector3(Near(start.x, endValue.x), Near(start.y, endValue.y), Near(start.z, endValue.z));
+                },
+                (t, loop) => set(Quaternion.Euler(Lerp3(start, to, loop + t))));
+            return tw;
+        }
+
+        static float Near(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d < -180f) d += 360f;
+            return from + d;
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
+        }
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return Rotate(() => target.localRotation, q => target.localRotation = q, endValue, duration, target);
+        }
+
+        // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
+
+        static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target,
+                () => start = get(),
+                (t, loop) =>
+                {
+                    float fade = 1f - t;
+                    float a = (float)Math.Sin(t * vibrato * Math.PI);
+                    Vector3 o;
+                    if (shake)
+                    {
+                        // Each axis swings on its own phase, so the offset wanders in every direction.
+                        o = new Vector3(strength.x * a, strength.y * (float)Math.Sin(t * vibrato * Math.PI + 2.1), strength.z * (float)Math.Sin(t * vibrato * Math.PI + 4.2)) * fade;
+                    }
+                    else
+                    {
+                        // Punch: out toward strength, back past the start by elasticity, dying down.
+                        o = strength * (a > 0 ? a : a * elasticity) * fade;
+                    }
+                    set(Add3(start, o));
+                });
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10)
+        {
+            return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato);
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = Snap(v, snapping), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity, false, target);
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

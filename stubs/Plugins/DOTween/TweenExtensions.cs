@@ -40,11 +40,30 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The end value is taken as an offset from the start value.</summary>
+        public static T SetRelative<T>(this T t) where T : Tween
+        {
+            if (!t.startupDone)
+            {
+                t.isRelative = true;
+            }
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
 
     public static class TweenExtensions
     {
+        /// <summary>Jumps to the end, firing OnComplete.</summary>
+        public static void Complete(this Tween t)
+        {
+            if (t != null)
+            {
+                t.DoComplete(true);
+            }
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || !t.active || t.isSequenced)

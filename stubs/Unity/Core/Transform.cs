@@ -28,6 +28,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         // ---- world ----

@@ -23,6 +23,26 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
+        /// <summary>The angles Euler takes back to this rotation, each in 0..360.</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float sx = 2f * (w * x - y * z);
+                sx = sx > 1f ? 1f : sx < -1f ? -1f : sx;
+                float ax = (float)Math.Asin(sx);
+                float ay = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
+                float az = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+                return new Vector3(Deg360(ax), Deg360(ay), Deg360(az));
+            }
+        }
+
+        static float Deg360(float rad)
+        {
+            float d = rad * Mathf.Rad2Deg % 360f;
+            return d < 0f ? d + 360f : d;
+        }
+
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             axis = axis.normalized;
