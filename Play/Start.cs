@@ -45,6 +45,9 @@ public static class Start
             Host.PlaceholderArrays[field] = 1;
         }
         Host.PlaceholderTypes["OpeningProduction_ImageFade.m_target"] = typeof(UnityEngine.UI.Image);
+        Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
+        // A comic prefab's pages.
+        Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
     }
 
     /// <summary>

@@ -152,11 +152,12 @@ public class ComicProduction_Page : MonoBehaviour
     }
 
     /// <summary>
-    /// Skips every panel to closed with no delays, then deactivates the page at once, before the
-    /// skip tweens report back.
+    /// Deactivates the page at once, then skips every panel to closed with no delays; a page with no
+    /// panels calls back at once, so a callback that opens it again finds it closed.
     /// </summary>
     public void CloseAll(System.Action callback = null)
     {
+        gameObject.SetActive(false);
         for (int i = 0; i < m_closeContainer.Length; i++)
         {
             if (i == m_closeContainer.Length - 1)
@@ -182,6 +183,5 @@ public class ComicProduction_Page : MonoBehaviour
                 callback();
             }
         }
-        gameObject.SetActive(false);
     }
 }

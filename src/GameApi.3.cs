@@ -501,4 +501,40 @@ public partial class GameApi : GameApiBase
             }
         });
     }
+
+    /// <summary>
+    /// Renames the player; on_ok gets the new name.
+    /// </summary>
+    public static void ChangeName(string name, Action<string> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["name"] = name;
+        RequestWWWAtPost("/api/user/change_name", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(name);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// A name the server makes up.
+    /// </summary>
+    public static void GetRandomUserName(Action<string> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/user/random_name", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res["name"].ToString());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
 }

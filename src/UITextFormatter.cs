@@ -8,6 +8,13 @@ public class UITextFormatter : MonoBehaviour
 {
     const string FONT_PATH = "Font/GameFont";
 
+    public enum Format
+    {
+        num_white_s
+    }
+
+    public Format _Format;
+
     public void Apply()
     {
         GetComponent<Text>().font = Resources.Load<Font>(FONT_PATH);

@@ -330,3 +330,5 @@ CREATE TABLE m_quest_boss (id INTEGER, name TEXT, assetbundle_id INTEGER, model_
 INSERT INTO m_quest_boss (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, battle_style_weakness, ai_id) VALUES (1, '砦の守護者', 3, 150, 2000, 3, 80, 50, 40, 20, 5000, 1000, 1, 1);
 CREATE TABLE m_quest_ai_simplified (id INTEGER, ai_id INTEGER, effect_id INTEGER, probability INTEGER);
 INSERT INTO m_quest_ai_simplified (id, ai_id, effect_id, probability) VALUES (1, 1, 0, 100);
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (1, '荒野で目を覚ました[UserName]は、ギア乗りの少女に出会う。', '', '出会い', 0, 'Comic1_1');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (2, '名前を教えて。', '', '名前', 2, 'ComicProduction_InputName');

@@ -18,6 +18,9 @@ namespace UnityEngine
     {
         public float speed { get; set; } = 1f;
 
+        // No controller or clips exist here, so a trigger starts nothing.
+        public void SetTrigger(string name) { }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { m_Name = "", m_NormalizedTime = (float)Time.s_Time };

@@ -51,3 +51,15 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    // Stand-in for UnityEngine.Gizmos (Unity engine), written from its callers: scene-view drawing in
+    // the editor, which is not done here.
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+    }
+}

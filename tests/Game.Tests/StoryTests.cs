@@ -144,5 +144,73 @@ namespace Game.Tests
                 Assert.Equal((int)TutorialMan.FirstTutorialStep.Comic1_1, fx.Server.State.Users.Find(u => u.uid == Player.Instance.uid).first_tutorial_step);
             }
         }
+    
+        [Fact]
+        public void Comic_PagesThroughWithItsButtons_AndTheEndRunsTheNextTutorialStep()
+        {
+            StartLoggedIn();
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.Comic_Line16;
+
+            ComicScenePresenter.StartComic(ComicScenePresenter.ComicType.Opening);
+            Assert.True(Host.RunUntil(() => ComicScenePresenter.Instance != null && ComicScenePresenter.Instance._manager != null, 10f));
+            var comic = ComicScenePresenter.Instance;
+            Host.RunFor(1f);
+            var pages = comic._manager.m_pageList;
+            Assert.Equal(3, pages.Length);
+            Assert.Equal(new[] { true, false, false }, Array.ConvertAll(pages, p => p.gameObject.activeSelf));
+            Assert.False(comic._pageBackButton.gameObject.activeSelf);
+
+            Host.Click(comic._pageAdvanceButton.gameObject);
+            Host.RunFor(1f);
+            Assert.Equal(new[] { false, true, false }, Array.ConvertAll(pages, p => p.gameObject.activeSelf));
+            Assert.True(comic._pageBackButton.gameObject.activeSelf);
+            Host.Click(comic._pageBackButton.gameObject);
+            Host.RunFor(1f);
+            Assert.Equal(0, comic._manager.m_currentPageNum);
+            Assert.True(pages[0].gameObject.activeSelf);
+            for (int i = 0; i < 2; i++)
+            {
+                Host.Click(comic._pageAdvanceButton.gameObject);
+                Host.RunFor(1f);
+            }
+            Assert.Equal(new[] { false, false, true }, Array.ConvertAll(pages, p => p.gameObject.activeSelf));
+
+            // Going on from the last page ends the comic: the tutorial's last step, then the home.
+            Host.Click(comic._pageAdvanceButton.gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew", 10f));
+            Assert.Equal(TutorialMan.FirstTutorialStep.Finish, TutorialMan._firstTutorialStep);
+        }
+
+        [Fact]
+        public void NameInput_ChecksTheName_AndSavesAGoodOneOnTheServer()
+        {
+            StartLoggedIn();
+            SceneMan.Push("Comic", ComicScenePresenter.ComicType.InputName);
+            Assert.True(Host.RunUntil(() => Find<UserNameInputCheck>() != null, 10f));
+            Host.RunFor(1f);
+            var check = Find<UserNameInputCheck>();
+            var input = check.m_EditorInputField;
+            var ok = check.m_okButton._button;
+            Assert.Equal(Player.Instance.Name, input.text);
+
+            // Empty, too long, a banned word: the reason on the button's text, nothing sent.
+            foreach (var bad in new[] { "", "あいうえおかきくけこさ", "ばかもの" })
+            {
+                Host.Type(input.gameObject, bad);
+                Host.Click(ok.gameObject);
+                Host.RunFor(0.5f);
+                Assert.NotEqual("OK", check.m_infomationText.text);
+            }
+            Assert.Equal("プレイヤー", Player.Instance.Name);
+
+            Host.Type(input.gameObject, "アルファ");
+            Host.RunFor(0.5f);
+            Host.Click(ok.gameObject);
+            Assert.True(Host.RunUntil(() => Player.Instance.Name == "アルファ", 5f), "the name was not saved");
+            lock (fx.Server.Lock)
+            {
+                Assert.Equal("アルファ", fx.Server.State.FindUser(Player.Instance.uid).name);
+            }
+        }
     }
 }
