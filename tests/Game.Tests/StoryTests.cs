@@ -212,5 +212,46 @@ namespace Game.Tests
                 Assert.Equal("アルファ", fx.Server.State.FindUser(Player.Instance.uid).name);
             }
         }
+    
+        [Fact]
+        public void MaskGroup_ShowsEachStepsBalloonInTurn_AndCallsBackAfterTheLast()
+        {
+            StartInTown();
+            Host.PlaceholderArrays["TutorialButtonMaskGroup.m_maskSwitch"] = 2;
+            TutorialButtonMaskGroup group;
+            try
+            {
+                group = new GameObject("Group").AddComponent<TutorialButtonMaskGroup>();
+            }
+            finally
+            {
+                Host.PlaceholderArrays.Remove("TutorialButtonMaskGroup.m_maskSwitch");
+            }
+            var steps = group.GetComponentsInChildren<TutorialButtonMaskSwitch>();
+            Assert.Equal(2, steps.Length);
+            for (int i = 0; i < steps.Length; i++)
+            {
+                steps[i].m_isOverlay = true;
+                steps[i].m_isNextButton = true;
+                steps[i].fingerPos = TutorialFinger.Direction.None;
+                steps[i].fukidashiPos = TutorialFinger.Direction.Down;
+                steps[i].fukidashiText = "ステップ" + (i + 1);
+            }
+            bool done = false;
+
+            group.TutorialStart(() => done = true);
+            var shown = new List<string>();
+            for (int i = 0; i < 3 && !done; i++)
+            {
+                Host.RunFor(1f);
+                var balloon = Find<TutorialFukidashi>();
+                shown.Add(balloon.m_fukidashiText.text);
+                Host.Click(balloon.m_nextButton.gameObject);
+                Host.RunFor(0.5f);
+            }
+
+            Assert.Equal(new[] { "ステップ1", "ステップ2" }, shown);
+            Assert.True(done);
+        }
     }
 }
