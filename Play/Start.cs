@@ -28,6 +28,19 @@ public static class Start
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
+        Host.Scenes["Shop"] = new[] { typeof(ShopScenePresenter) };
+        Host.PlaceholderTypes["ShopScenePresenter._itemCellView"] = typeof(ShopCellView);
+        Host.PlaceholderTypes["BuyPopUp._itemCellView"] = typeof(GetItemCellView);
+        Host.PlaceholderValues["ShopScenePresenter._scrollerSize"] = 40;
+        Host.PlaceholderValues["BuyPopUp._scrollerSize"] = 40;
+        // Two tabs: shop_type 0 and 1 of m_shop_item.
+        foreach (string lArr in new[] { "_btnTab", "_canvasGroup", "_imgOn", "_imgOff", "_imgLine" })
+        {
+            Host.PlaceholderArrays["ShopScenePresenter." + lArr] = 2;
+        }
+        // The login bonus's seven day cells.
+        Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
+        Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // The opening: its group plays the productions on the root in this order; the fade is the
         // last and ends the group.
@@ -48,6 +61,25 @@ public static class Start
         Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
         // A comic prefab's pages.
         Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
+        Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
+        Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
+        // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
+        Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
+        Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
+        // The picture book: two tabs (crews, gears), the type buttons (all, then one per battle style),
+        // sprites by rarity 0-5, five entries a page.
+        Host.Scenes["DataBase"] = new[] { typeof(DataBaseScenePresenter) };
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTabButton"] = 2;
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTypeButton"] = 6;
+        Host.PlaceholderTypes["DataBaseCellView.goPageContentPrefab"] = typeof(DataBaseCellPageContent);
+        Host.PlaceholderArrays["DataBaseCellView.lstSpriteHeader"] = 6;
+        Host.PlaceholderArrays["DataBaseCellView.lstSpritePossesionBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBgComp"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
     }
 
     /// <summary>

@@ -173,4 +173,32 @@ namespace Def.Enum
         OpeningProduction_BeamRipple,
         OpeningProduction_BulletRipple,
     }
+
+    /// <summary>
+    /// What a reward or a price is (possession_type of the master rows). Money with
+    /// possession_id 0 is gold, any other id the aura stone.
+    /// </summary>
+    public enum PossessionType
+    {
+        None,
+        Money,
+        Item,
+        Material,
+        Gear,
+        GearParts,
+        Character,
+        EventPoint,
+    }
+
+    /// <summary>
+    /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
+    /// </summary>
+    public enum UnionCycleType
+    {
+        None,
+        InAuction,
+        InAuctionAfter,
+        InLobby,
+        InBattle,
+    }
 }

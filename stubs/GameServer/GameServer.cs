@@ -87,9 +87,17 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/shop/info", ShopInfo },
+                { "/api/shop/buy", ShopBuy },
+                { "/api/quest/clear_list", QuestClearList },
+                { "/api/gvg/area_possession", AreaPossession },
+                { "/api/gvg/cycle", GvGCycle },
+                { "/api/gvg/union_result", UnionResult },
+                { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/change_name", ChangeName },
                 { "/api/user/random_name", RandomName },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -161,6 +169,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

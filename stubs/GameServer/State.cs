@@ -130,6 +130,9 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        // Shop item id to the count bought.
+        public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        public List<QuestClear> quests = new List<QuestClear>();
     }
 
     public class Guild
@@ -182,6 +185,7 @@ namespace GameServerStandIn
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        public GvG gvg = new GvG();
     }
 
     /// <summary>
@@ -193,6 +197,8 @@ namespace GameServerStandIn
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
+        public GvG GvG = new GvG();
+        public List<Listing> Bazaar = new List<Listing>();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
@@ -205,6 +211,7 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            GvG = seed.gvg;
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;

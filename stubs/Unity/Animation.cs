@@ -14,12 +14,20 @@ namespace UnityEngine
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
 
+    /// <summary>A legacy animation: Play starts its clip; nothing is animated here.</summary>
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() { isPlaying = true; return true; }
+    }
+
     public class Animator : Behaviour
     {
         public float speed { get; set; } = 1f;
 
-        // No controller or clips exist here, so a trigger starts nothing.
-        public void SetTrigger(string name) { }
+        /// <summary>Stand-in only: the triggers set so far, in order.</summary>
+        public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
+        public void SetTrigger(string name) { Triggers.Add(name); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

@@ -175,10 +175,16 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { false, false, true }, Array.ConvertAll(pages, p => p.gameObject.activeSelf));
 
-            // Going on from the last page ends the comic: the tutorial's last step, then the home.
+            // Going on from the last page ends the comic: the tutorial's last step is saved.
             Host.Click(comic._pageAdvanceButton.gameObject);
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew", 10f));
             Assert.Equal(TutorialMan.FirstTutorialStep.Finish, TutorialMan._firstTutorialStep);
+            Assert.True(Host.RunUntil(() =>
+            {
+                lock (fx.Server.Lock)
+                {
+                    return fx.Server.State.FindUser(Player.Instance.uid).first_tutorial_step == (int)TutorialMan.FirstTutorialStep.Finish;
+                }
+            }, 10f), "the step was not saved");
         }
 
         [Fact]

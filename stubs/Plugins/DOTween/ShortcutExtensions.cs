@@ -83,11 +83,6 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
-        {
-            return Rotate(() => target.localRotation, q => target.localRotation = q, endValue, duration, target);
-        }
-
         // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
 
         static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
@@ -139,6 +134,24 @@ namespace DG.Tweening
             return Swing(() => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity, false, target);
         }
 
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return DOTween.Make(() => target.localPosition.z, z => target.localPosition = new Vector3(target.localPosition.x, target.localPosition.y, snapping ? Mathf.Round(z) : z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(() => target.localRotation, q => target.localRotation = q, Quaternion.Euler(endValue), duration, (a, b, t) =>
+            {
+                if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+                float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+                return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : b;
+            }, (a, b) => a * b, target);
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -149,6 +162,31 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.x, x => target.localScale = new Vector3(x, target.localScale.y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.y, y => target.localScale = new Vector3(target.localScale.x, y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        /// <summary>
+        /// Shakes the scale around its start by up to strength, vibrato times, dying out (fadeOut)
+        /// and ending at the start scale.
+        /// </summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target, () => start = target.localScale, (t, loop) =>
+            {
+                float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
+                float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
+                target.localScale = new Vector3(start.x + d, start.y + d, start.z + d);
+            });
         }
 
         // Kill the tweens of a target
