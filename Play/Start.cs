@@ -103,6 +103,8 @@ public static class Start
                 SceneMan.Push(words[0], words.Length > 1 ? words[1] : null);
             }
         };
+        // The tutorial debug menu, whose opener is not in the project.
+        Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

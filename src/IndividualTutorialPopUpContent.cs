@@ -20,8 +20,8 @@ public class IndividualTutorialPopUpContent : MonoBehaviour
         // チュートリアルごとのボタンを生成
         foreach (TutorialMan.IndividualTutorialType type in System.Enum.GetValues(typeof(TutorialMan.IndividualTutorialType)) )
         {
-            // Begin gets no button.
-            if (type == TutorialMan.IndividualTutorialType.Begin)
+            // None gets no button.
+            if (type == TutorialMan.IndividualTutorialType.None)
                 continue;
 
             // Each clone is parented next to the template, so it lands in the same container and

@@ -263,6 +263,41 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The tutorial debug menu (TutorialDebugPopUpContent): the opening movie, the opening, the
+    /// comics, the feature-unlock tutorials.
+    /// </summary>
+    public CommonPopUp ShowTutorialDebugPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("チュートリアル");
+        lPop.SetContent<TutorialDebugPopUpContent>("PopUp/TutorialDebugPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The comics by title; the one chosen opens.
+    /// </summary>
+    public CommonPopUp ShowComicTutorialPopUp()
+    {
+        var lComics = DB.Master.m_comic.GetAll();
+        return ShowSingleSelection("漫画", lComics.ConvertAll(c => c.comic_title).ToArray(),
+            i => ComicScenePresenter.StartComic((ComicScenePresenter.ComicType)lComics[i].comic_type), -1);
+    }
+
+    /// <summary>
+    /// The feature-unlock tutorials (IndividualTutorialPopUpContent), one button each.
+    /// </summary>
+    public CommonPopUp ShowIndividualTutorialPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("個別チュートリアル");
+        lPop.SetContent<IndividualTutorialPopUpContent>("PopUp/IndividualTutorialPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
+        return lPop;
+    }
+
+    /// <summary>
     /// Closes the top popup unless it is already closing.
     /// </summary>
     public static void CloseLast()

@@ -259,5 +259,57 @@ namespace Game.Tests
             Assert.Equal(new[] { "ステップ1", "ステップ2" }, shown);
             Assert.True(done);
         }
+    
+        // The top popup, and a tap on its button with that label.
+        static CommonPopUp TopPopUp()
+        {
+            return (CommonPopUp)PopUpMan.i._popUpList[PopUpMan.i._popUpList.Count - 1];
+        }
+
+        static string Body(CommonPopUp pop)
+        {
+            return pop.transform.Find("txt_body").GetComponent<Text>().text;
+        }
+
+        static void ClickLabel(Component root, string label)
+        {
+            var text = Array.Find(root.GetComponentsInChildren<Text>(), t => t.text == label);
+            Assert.True(text != null, "no button " + label);
+            Host.Click(text.GetComponentInParent<Button>().gameObject);
+            Host.RunFor(1f);
+        }
+
+        [Fact]
+        public void DebugMenus_OpenTheOpening_AndAFeatureTutorialAfterItsLevelCheck()
+        {
+            StartInTown();
+
+            // The debug menu's opening button, confirmed, opens the opening.
+            var menu = PopUpMan.i.ShowTutorialDebugPopUp();
+            Host.RunFor(1f);
+            Host.Click(menu.GetComponentInChildren<TutorialDebugPopUpContent>().transform.Find("_openingProductionButton").gameObject);
+            Host.RunFor(1f);
+            Assert.Equal("OP演出を開始しますか？", Body(TopPopUp()));
+            ClickLabel(TopPopUp(), "はい");
+            Assert.True(Host.RunUntil(() => OpeningProductionScenePresenter.Instance != null, 10f));
+
+            // A feature tutorial below its level: the level is asked for, nothing is flagged.
+            Player.Instance.Lv.Value = 3;
+            var list = PopUpMan.i.ShowIndividualTutorialPopUp();
+            Host.RunFor(1f);
+            ClickLabel(list, "トレーニングセンター");
+            ClickLabel(TopPopUp(), "はい");
+            Assert.Equal("レベルを4以上にする必要があります！", Body(TopPopUp()));
+            Assert.DoesNotContain(TutorialMan.IndividualTutorialType.TrainingCenter, TutorialMan._flaggedIndividualTutorialList);
+            ClickLabel(TopPopUp(), "もどる");
+
+            // At its level: flagged, started, and its unlock is announced.
+            Player.Instance.Lv.Value = 5;
+            ClickLabel(list, "トレーニングセンター");
+            ClickLabel(TopPopUp(), "はい");
+            Assert.Contains(TutorialMan.IndividualTutorialType.TrainingCenter, TutorialMan._flaggedIndividualTutorialList);
+            Assert.Equal(TutorialMan.IndividualTutorialType.TrainingCenter, TutorialMan._runningIndividualTutorialType);
+            Assert.Equal("トレーニングセンター\nが解放されました！", Body(TopPopUp()));
+        }
     }
 }
