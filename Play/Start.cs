@@ -29,6 +29,7 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
     }
 
     /// <summary>

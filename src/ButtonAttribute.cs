@@ -1,15 +1,15 @@
-using System;
+using UnityEngine;
 
 /// <summary>
-/// Marks a field that the inspector shows as a button calling the named method.
+/// Shows a button in the inspector that calls the named method; nothing at run time.
 /// </summary>
-[AttributeUsage(AttributeTargets.Field)]
-public class ButtonAttribute : Attribute
+[System.AttributeUsage(System.AttributeTargets.Field)]
+public class ButtonAttribute : PropertyAttribute
 {
-    public string _MethodName;
+    public readonly string _method;
 
-    public ButtonAttribute(string aMethodName)
+    public ButtonAttribute(string aMethod)
     {
-        _MethodName = aMethodName;
+        _method = aMethod;
     }
 }

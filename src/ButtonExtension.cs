@@ -30,6 +30,11 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, SoundMan.SeType.UICommon_ButtonPositive, false, false, false, 0.3f, isIgnoreBlock);
     }
 
+    public static void SetOnClick(this Button aButton, Action<object> onClick)
+    {
+        aButton.SetOnClick(null, onClick);
+    }
+
     public static void SetOnClickNoTween(this Button aButton, object obj, Action<object> onClick, bool isIgnoreBlock = false)
     {
         aButton.SetOnClick(obj, onClick, false, isIgnoreBlock);

@@ -501,4 +501,130 @@ public partial class GameApi : GameApiBase
             }
         });
     }
+
+    /// <summary>
+    /// Starts a battle of the selected quest with the first battle gear: the server takes the
+    /// quest's stamina and names the battle (Player.Battle.CurrentBattleId, CurrentBattleMetaNum).
+    /// </summary>
+    public static void QuestSingleStart(Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["quest_id"] = Player.Instance.Battle.SelectedQuestId;
+        param["gear_uid"] = Player.Instance.Battle.BattleGears[0];
+        RequestWWWAtPost("/api/quest/single_start", param, res =>
+        {
+            UpdateStatus(res);
+            Player.Instance.Battle.CurrentBattleId = res["battle_id"].ToInt();
+            Player.Instance.Battle.CurrentBattleMetaNum = Opt(res, "meta_num").ToInt();
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Ends a battle: result 1 won, 0 lost; the missions achieved (their indexes, 1 to 5), the
+    /// damage each crew member did and the clear time in seconds. A win is recorded and paid: the
+    /// answer's user, crew and parts changes are applied, and on_ok gets them.
+    /// </summary>
+    public static void QuestSingleResult(int battle_id, int result, int win_meta_num, int[] missions, List<Character_damage> damages, float clear_time, Action<BattleResultData> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["battle_id"] = battle_id;
+        param["result"] = result;
+        param["win_meta_num"] = win_meta_num;
+        param["missions"] = missions == null ? new List<object>() : missions.Select(x => (object)x).ToList();
+        param["damages"] = damages == null ? new List<object>() : damages.Where(x => x != null).Select(x => (object)new Dictionary<string, object> { { "uid", x.uid }, { "damage", x.damage } }).ToList();
+        param["clear_time"] = clear_time;
+        RequestWWWAtPost("/api/quest/single_result", param, res =>
+        {
+            UpdateStatus(res);
+            var data = new BattleResultData();
+            data.resultType = BattleResultData.BattleResultType.normal;
+            data.quest = MasterBase<m_quest>.Instance.ById(res["quest_id"].ToInt());
+            data.gear = Player.Instance.Gears.Find(g => g.uId == res["gear_uid"].ToULong());
+            data.update_user = new UpUserInfo();
+            data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
+            data.update_parts = UpdateParts(res, data.gear);
+            data.Reward = new RewardInfo();
+            data.FirstClearStone = Opt(res, "first_clear_stone").ToInt();
+            data.MissionFullClearStone = Opt(res, "mission_full_clear_stone").ToInt();
+            AddPart(res, null);
+            if (on_ok != null)
+                on_ok(data);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Applies "update_parts" (each part's before and after) to the player's parts; the changes of
+    /// the parts on aGear by their slot.
+    /// </summary>
+    static Dictionary<int, UpPartsInfo> UpdateParts(Dictionary<string, object> obj, TGear aGear)
+    {
+        var ret = new Dictionary<int, UpPartsInfo>();
+        if (!obj.ContainsKey("update_parts") || obj["update_parts"] == null)
+        {
+            return ret;
+        }
+        foreach (Dictionary<string, object> x in (List<object>)obj["update_parts"])
+        {
+            ulong uid = x["uid"].ToULong();
+            var part = Player.Instance.Parts.Find(p => p.uId == uid);
+            if (part == null)
+            {
+                continue;
+            }
+            var info = new UpPartsInfo();
+            info.PartsUid = uid;
+            info.PartsId = part.Id;
+            info.GearUid = aGear != null ? aGear.uId : 0;
+            info.GearId = aGear != null ? aGear.Id : 0;
+            SetUpdate(info.Exp, x, "exp", part.Exp);
+            SetUpdate(info.Evaluation, x, "lv", part.Spec);
+            SetUpdate(info.MaxEvaluation, x, "max_lv", part.MaxSpec);
+            SetUpdate(info.Upgrade, x, "upgrade", part.Upgrade);
+            SetUpdate(info.MaxUpgrade, x, "max_upgrade", part.MaxUpgrade);
+            SetUpdate(info.Hp, x, "hp", part.HpIncludeHqBonus);
+            SetUpdate(info.Attack, x, "attack", part.AttackIncludeHqBonus);
+            SetUpdate(info.Def, x, "defense", part.DefenseIncludeHqBonus);
+            SetUpdate(info.Luck, x, "luck", part.LuckIncludeHqBonus);
+            SetUpdate(info.Mobility, x, "mobility", part.MobilityIncludeHqBonus);
+            SetUpdate(info.Conversion, x, "conversion", part.ConversionIncludeHqBonus);
+            part.Exp = info.Exp.after;
+            part.Spec = info.Evaluation.after;
+            part.MaxSpec = info.MaxEvaluation.after;
+            part.HpIncludeHqBonus = info.Hp.after;
+            part.AttackIncludeHqBonus = info.Attack.after;
+            part.DefenseIncludeHqBonus = info.Def.after;
+            part.LuckIncludeHqBonus = info.Luck.after;
+            part.MobilityIncludeHqBonus = info.Mobility.after;
+            part.ConversionIncludeHqBonus = info.Conversion.after;
+            ret[part._mParts.gear_parts_type] = info;
+        }
+        return ret;
+    }
+
+    // A value the answer does not change stays at the current one.
+    static void SetUpdate(UpdateData aData, Dictionary<string, object> aDic, string aKey, int aNow)
+    {
+        if (aDic.ContainsKey(aKey) && aDic[aKey] != null)
+        {
+            aData.before = GetValue(aDic, aKey, "before").ToInt();
+            aData.after = GetValue(aDic, aKey, "after").ToInt();
+        }
+        else
+        {
+            aData.before = aNow;
+            aData.after = aNow;
+        }
+    }
 }

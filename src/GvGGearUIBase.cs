@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Newtonsoft.Json;
-using P2T;
 using String = System.String;
 
 /// <summary>

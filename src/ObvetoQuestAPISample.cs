@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using DB;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>

@@ -126,6 +126,16 @@ public class Player : TUser
         PlayerPrefs.SetInt(Key(aKey), aValue);
     }
 
+    public float GetFloat(string aKey, float aDefault = 0)
+    {
+        return PlayerPrefs.GetFloat(Key(aKey), aDefault);
+    }
+
+    public void SetFloat(string aKey, float aValue)
+    {
+        PlayerPrefs.SetFloat(Key(aKey), aValue);
+    }
+
     public string GetString(string aKey, string aDefault = "")
     {
         return PlayerPrefs.GetString(Key(aKey), aDefault);

@@ -123,4 +123,40 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         return clip;
     }
+
+    /// <summary>
+    /// The icon of the gear whose model is aAssetBundleId; the attribute picks no other sprite here.
+    /// </summary>
+    public void SetGearIcon(int aAssetBundleId, int aAttribute, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aAssetBundleId);
+    }
+
+    /// <summary>
+    /// A new instance of the battle effect aId, or null when there is none; aActive leaves it as loaded.
+    /// </summary>
+    public GameObject GetEffect(int aId, bool aActive)
+    {
+        GameObject prefab = Resources.Load<GameObject>("Effect/effect_" + aId);
+        if (prefab == null)
+        {
+            return null;
+        }
+        GameObject go = Instantiate(prefab);
+        go.SetActive(aActive);
+        return go;
+    }
+
+    /// <summary>
+    /// A prefab of the quest battle, by name.
+    /// </summary>
+    public GameObject GetVGQuestPrefab(string aName)
+    {
+        return Resources.Load<GameObject>("VGQuest/" + aName);
+    }
+
+    public Material GetSkyMaterial(int aId)
+    {
+        return Resources.Load<Material>("Material/Sky/sky_" + aId);
+    }
 }

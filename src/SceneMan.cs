@@ -36,6 +36,14 @@ public class SceneMan : SingletonBehaviour<SceneMan>
     }
 
     /// <summary>
+    /// Push with two flags from the callers that pass them; they change nothing of the opening.
+    /// </summary>
+    public static void Push(string name, object argument, bool aFlag1, bool aFlag2)
+    {
+        Push(name, argument);
+    }
+
+    /// <summary>
     /// Opens the scene under the current one again, with its argument.
     /// </summary>
     public static void Pop()

@@ -46,6 +46,18 @@ public class TChara
     /// <summary>
     /// Looked up on first use and kept once found; an id with no row gives null.
     /// </summary>
+    /// <summary>
+    /// The command skill of the character's m_character_skill row of skill_type 1; null without one.
+    /// </summary>
+    public m_command_skill _commandSkill
+    {
+        get
+        {
+            m_character_skill row = m_character_skill.FindIgnoreNull(a => a.character_id == Id && a.skill_type == 1);
+            return row != null ? row._mNormalSkill : null;
+        }
+    }
+
     public m_character _mChara
     {
         get

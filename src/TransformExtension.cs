@@ -26,6 +26,18 @@ public static class TransformExtension
         aTransform.localPosition = lPos;
     }
 
+    public static void SetLocalPositionZ(this Transform aTransform, float aZ)
+    {
+        var lPos = aTransform.localPosition;
+        lPos.z = aZ;
+        aTransform.localPosition = lPos;
+    }
+
+    public static void ResetLocalPosition(this Transform aTransform)
+    {
+        aTransform.localPosition = Vector3.zero;
+    }
+
     public static void SetLocalScale(this Transform aTransform, Vector3 aScale)
     {
         aTransform.localScale = aScale;

@@ -58,6 +58,10 @@ public class VGQuestPlayers : MonoBehaviour {
     /// </summary>
     public int[] dummyCharas = new int[3];
     /// <summary>
+    /// The supporters' gears in battle (BattleGears after the first).
+    /// </summary>
+    [SerializeField] VGQuestSupporterGear[] _supporters;
+    /// <summary>
     /// プレイヤー生成処理(TPS用)
     /// </summary>
     public void Init() {
@@ -175,6 +179,18 @@ public class VGQuestPlayers : MonoBehaviour {
         } else {
             _player.MovePlayer(_targetPosZ, aTime, aEaseType, aEndAction);
         }
+    }
+    /// <summary>
+    /// The player's gear in battle.
+    /// </summary>
+    public VGQuestPlayerGear GetPlayerStatus() {
+        return _player;
+    }
+    /// <summary>
+    /// The supporter in battle at index num.
+    /// </summary>
+    public VGQuestSupporterGear GetSupportStatus(int num) {
+        return _supporters[num];
     }
     /// <summary>
     /// プレイヤーギアを取得する処理

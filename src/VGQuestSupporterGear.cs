@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using System;
 using UniRx;
 using UnityEngine;

@@ -322,3 +322,5 @@ CREATE TABLE m_quest_boss (id INTEGER, name TEXT, assetbundle_id INTEGER, model_
 INSERT INTO m_quest_boss (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, battle_style_weakness, ai_id) VALUES (1, '砦の守護者', 3, 150, 2000, 3, 80, 50, 40, 20, 5000, 1000, 1, 1);
 CREATE TABLE m_quest_ai_simplified (id INTEGER, ai_id INTEGER, effect_id INTEGER, probability INTEGER);
 INSERT INTO m_quest_ai_simplified (id, ai_id, effect_id, probability) VALUES (1, 1, 0, 100);
+INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (1, 1, 1, 1, 1, 10000, 100, 0, 20076);
+INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (2, 2, 1, 1, 1, 8000, 100, 0, 20076);

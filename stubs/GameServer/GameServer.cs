@@ -87,6 +87,8 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/quest/single_start", QuestSingleStart },
+                { "/api/quest/single_result", QuestSingleResult },
             };
         }
 

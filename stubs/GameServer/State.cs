@@ -130,6 +130,25 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        public List<QuestBattle> battles = new List<QuestBattle>();
+        public List<QuestClear> quest_clears = new List<QuestClear>();
+    }
+
+    /// <summary>A quest battle started and not ended yet.</summary>
+    public class QuestBattle
+    {
+        public int battle_id;
+        public int quest_id;
+        public ulong gear_uid;
+    }
+
+    /// <summary>A quest the user has cleared: how often, the best time, the missions achieved (1 to 5).</summary>
+    public class QuestClear
+    {
+        public int quest_id;
+        public int clear_count;
+        public float best_time;
+        public List<int> missions = new List<int>();
     }
 
     public class Guild

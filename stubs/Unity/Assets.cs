@@ -223,7 +223,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Sprite() { }
+        public Sprite() { }
+
+        [SerializeField] Bounds m_Bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+        public Bounds bounds { get { return m_Bounds; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture != null ? texture.name : "" }; }
     }
@@ -249,8 +252,13 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        // Shader properties only matter to rendering, which is not done here.
+        // Shader properties only matter to rendering, which is not done here; texture offsets are kept.
         public void SetInt(string name, int value) { }
+        public void SetFloat(string name, float value) { }
+
+        readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();
+        public Vector2 GetTextureOffset(string name) { return m_Offsets.TryGetValue(name, out Vector2 v) ? v : default(Vector2); }
+        public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
     }
 
     public class TextAsset : Object

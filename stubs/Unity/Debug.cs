@@ -18,8 +18,16 @@ namespace UnityEngine
 
         public static bool isDebugBuild { get { return true; } }
 
+        /// <summary>The default logger: logEnabled false silences the console (the log event still fires).</summary>
+        public static readonly Logger logger = new Logger();
+
         internal static void Write(LogType type, string message, string stackTrace = "")
         {
+            if (!logger.logEnabled)
+            {
+                Application.RaiseLog(message, stackTrace ?? "", type);
+                return;
+            }
             string prefix = type == LogType.Log ? "" : type == LogType.Warning ? "[Warning] " : type == LogType.Exception ? "[Exception] " : "[Error] ";
             lock (gate)
             {
@@ -35,5 +43,10 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace); }
+    }
+
+    public sealed class Logger
+    {
+        public bool logEnabled = true;
     }
 }

@@ -9,12 +9,46 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
+
+        [SerializeField] Material m_Material;
+
+        public Material material
+        {
+            get
+            {
+                if (m_Material == null) m_Material = new Material((Shader)null);
+                return m_Material;
+            }
+            set { m_Material = value; }
+        }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] Color m_Color = Color.white;
+        [SerializeField] Sprite m_Sprite;
         public Color color { get { return m_Color; } set { m_Color = value; } }
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+    }
+
+    /// <summary>A box in world space: centre and size.</summary>
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 extents { get { return size * 0.5f; } }
+    }
+
+    /// <summary>A mesh's renderer: its bounds are the unit box at its object, scaled; its material is its own copy.</summary>
+    public sealed class MeshRenderer : Renderer
+    {
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+    }
+
+    public static class RenderSettings
+    {
+        public static Material skybox { get; set; } = new Material((Shader)null);
     }
 
     public enum CameraClearFlags
@@ -28,6 +62,24 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
+        /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera any = null;
+                foreach (GameObject go in Engine.LiveObjects())
+                {
+                    if (!go.activeInHierarchy) continue;
+                    Camera c = go.GetComponent<Camera>();
+                    if (c == null || !c.enabled) continue;
+                    if (go.tag == "MainCamera") return c;
+                    if (any == null) any = c;
+                }
+                return any;
+            }
+        }
+
         [SerializeField] bool m_Orthographic;
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] float m_Depth;

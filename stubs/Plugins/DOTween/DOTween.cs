@@ -115,6 +115,11 @@ namespace DG.Tweening
             return t.active && !t.isSequenced && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
         }
 
+        public static Sequence Sequence()
+        {
+            return Add(new Sequence());
+        }
+
         /// <summary>Kills the tweens with this target or id; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {

@@ -12,6 +12,12 @@ namespace DG.Tweening
     }
 
     public enum LoopType { Restart, Yoyo, Incremental }
+
+    public enum PathType { Linear, CatmullRom, CubicBezier }
+
+    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 }
 
 namespace DG.Tweening.Core

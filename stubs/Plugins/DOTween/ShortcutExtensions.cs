@@ -44,6 +44,123 @@ namespace DG.Tweening
 
         // Move
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.position, v => target.position = v, 2, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.localPosition, v => target.localPosition = v, 0, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.localPosition, v => target.localPosition = v, 2, endValue, duration, snapping, target);
+        }
+
+        // One axis of a position; the others are left as they are each frame.
+        static Tweener Axis(Func<Vector3> get, Action<Vector3> set, int axis, float end, float duration, bool snapping, object target)
+        {
+            return DOTween.Make(() => get()[axis], a =>
+            {
+                Vector3 v = get();
+                v[axis] = snapping ? Mathf.Round(a) : a;
+                set(v);
+            }, end, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        // Path: from where the target is through the points, at even speed along the segments
+        // (every path type is followed as straight segments).
+
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            return Path(() => target.position, v => target.position = v, path, duration, target);
+        }
+
+        public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            return Path(() => target.localPosition, v => target.localPosition = v, path, duration, target);
+        }
+
+        static Tweener Path(Func<Vector3> get, Action<Vector3> set, Vector3[] path, float duration, object target)
+        {
+            Vector3[] points = null;
+            float[] lengths = null;
+            float total = 0;
+            return DOTween.Custom(duration, target, () =>
+            {
+                points = new Vector3[path.Length + 1];
+                points[0] = get();
+                path.CopyTo(points, 1);
+                lengths = new float[path.Length];
+                total = 0;
+                for (int i = 0; i < path.Length; i++)
+                {
+                    lengths[i] = Vector3.Distance(points[i], points[i + 1]);
+                    total += lengths[i];
+                }
+            }, (t, loop) =>
+            {
+                float d = Mathf.Clamp01(t) * total;
+                for (int i = 0; i < lengths.Length; i++)
+                {
+                    if (d <= lengths[i] || i == lengths.Length - 1)
+                    {
+                        set(Lerp3(points[i], points[i + 1], lengths[i] > 0 ? Mathf.Clamp01(d / lengths[i]) : 1f));
+                        return;
+                    }
+                    d -= lengths[i];
+                }
+            });
+        }
+
+        // Rotate: the Euler angles go from the current ones to the end ones.
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            return DOTween.Make(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, Lerp3, Add3, target);
+        }
+
+        // Shake and punch: offsets about the start that die away; the target ends where it started.
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        {
+            Vector3 start = default(Vector3);
+            var rng = new System.Random(0);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                if (t >= 1f)
+                {
+                    target.localPosition = start;
+                    return;
+                }
+                float s = strength * (fadeOut ? 1f - t : 1f);
+                var offset = new Vector3((float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1)) * s;
+                target.localPosition = Snap(start + offset, snapping);
+            });
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            Vector3 start = default(Vector3);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                float wave = (float)Math.Sin(t * Math.PI * Math.Max(1, vibrato)) * (1f - t) * Mathf.Clamp01(0.5f + elasticity * 0.5f);
+                target.localPosition = t >= 1f ? start : Snap(start + punch * wave, snapping);
+            });
+        }
+
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);

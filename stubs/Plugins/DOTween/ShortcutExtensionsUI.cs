@@ -23,6 +23,11 @@ namespace DG.Tweening
             return ShortcutExtensions.ColorTo(() => target.color, c => target.color = c, endValue, duration, target);
         }
 
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.fillAmount, v => target.fillAmount = Mathf.Clamp01(v), Mathf.Clamp01(endValue), duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return ShortcutExtensions.Fade(() => target.color, c => target.color = c, endValue, duration, target);

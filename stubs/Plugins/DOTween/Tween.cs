@@ -31,6 +31,7 @@ namespace DG.Tweening
         internal int completedLoops;
         internal GameObject linkedTo;
         internal TweenCallback onComplete;
+        internal TweenCallback onKill;
 
         internal float FullDuration
         {
@@ -181,6 +182,10 @@ namespace DG.Tweening
             }
         }
 
+        public void Complete() { Complete(true); }
+
+        public void Complete(bool withCallbacks) { DoComplete(withCallbacks); }
+
         internal void DoComplete(bool callbacks)
         {
             if (!active || isComplete || loops < 0 || isSequenced)
@@ -203,6 +208,7 @@ namespace DG.Tweening
             }
             active = false;
             isPlaying = false;
+            onKill?.Invoke();
         }
     }
 

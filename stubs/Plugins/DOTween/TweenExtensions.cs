@@ -41,6 +41,17 @@ namespace DG.Tweening
         }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
+
+        public static T SetRelative<T>(this T t) where T : Tween
+        {
+            if (!t.startupDone)
+            {
+                t.isRelative = true;
+            }
+            return t;
+        }
     }
 
     public static class TweenExtensions
@@ -56,6 +67,24 @@ namespace DG.Tweening
                 t.DoComplete(true);
             }
             t.DoKill();
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active)
+            {
+                t.isPlaying = false;
+            }
+            return t;
+        }
+
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active)
+            {
+                t.isPlaying = true;
+            }
+            return t;
         }
     }
 }

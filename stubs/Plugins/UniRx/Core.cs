@@ -47,6 +47,40 @@ namespace UniRx
         }
     }
 
+    /// <summary>Holds one disposable, set once; after Dispose a disposable set later is disposed at once.</summary>
+    public sealed class SingleAssignmentDisposable : IDisposable
+    {
+        IDisposable current;
+        bool disposed;
+
+        public IDisposable Disposable
+        {
+            get { return current; }
+            set
+            {
+                if (current != null)
+                {
+                    throw new InvalidOperationException("Disposable is already set");
+                }
+                current = value;
+                if (disposed && value != null)
+                {
+                    value.Dispose();
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            current?.Dispose();
+        }
+    }
+
     /// <summary>A group of disposables disposed together; adding to a disposed group disposes at once.</summary>
     public sealed class CompositeDisposable : ICollection<IDisposable>, IDisposable
     {

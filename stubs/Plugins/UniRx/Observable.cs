@@ -108,6 +108,42 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
+        /// <summary>The frame count from the subscription on, once every frame.</summary>
+        public static IObservable<long> EveryUpdate()
+        {
+            return Rx.Create<long>(observer =>
+            {
+                long n = 0;
+                return FrameLoop.EveryFrame(() => observer.OnNext(n++));
+            });
+        }
+
+        /// <summary>0, 1, 2, ... once every period of frame time.</summary>
+        public static IObservable<long> Interval(TimeSpan period)
+        {
+            return Timer(period, period);
+        }
+
+        /// <summary>0 after dueTime of frame time, then 1, 2, ... once every period.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
+        {
+            return Rx.Create<long>(observer =>
+            {
+                long n = 0;
+                double next = dueTime.TotalSeconds;
+                double elapsed = 0;
+                return FrameLoop.EveryFrame(() =>
+                {
+                    elapsed += Time.deltaTime;
+                    while (elapsed >= next)
+                    {
+                        observer.OnNext(n++);
+                        next += Math.Max(period.TotalSeconds, 1E-6);
+                    }
+                });
+            });
+        }
+
         // Operators
 
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate)
@@ -128,6 +164,11 @@ namespace UniRx
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source)
         {
             return Rx.DistinctUntilChanged(source);
+        }
+
+        public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator)
+        {
+            return Rx.Scan(source, accumulator);
         }
     }
 }

@@ -97,4 +97,26 @@ namespace UniRx
 
         public IntReactiveProperty(int initialValue) : base(initialValue) { }
     }
+
+    /// <summary>
+    /// ReactiveProperty of float, as a serializable field type.
+    /// </summary>
+    [Serializable]
+    public class FloatReactiveProperty : ReactiveProperty<float>
+    {
+        public FloatReactiveProperty() { }
+
+        public FloatReactiveProperty(float initialValue) : base(initialValue) { }
+    }
+
+    /// <summary>
+    /// ReactiveProperty of bool, as a serializable field type.
+    /// </summary>
+    [Serializable]
+    public class BoolReactiveProperty : ReactiveProperty<bool>
+    {
+        public BoolReactiveProperty() { }
+
+        public BoolReactiveProperty(bool initialValue) : base(initialValue) { }
+    }
 }

@@ -140,6 +140,7 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { lock (gate) return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetFloat(string key, float value) { lock (gate) { Remove(key); Data.floats[key] = value; } }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { lock (gate) return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static void SetString(string key, string value) { lock (gate) { Remove(key); Data.strings[key] = value ?? ""; } }
         public static string GetString(string key) { return GetString(key, ""); }

@@ -60,6 +60,13 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return m_Predicate(); } }
+    }
+
     public class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;

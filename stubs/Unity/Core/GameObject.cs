@@ -126,6 +126,14 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
+
+        /// <summary>An active object with this tag, or null.</summary>
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.m_Tag == tag && go.activeInHierarchy) return go;
+            return null;
+        }
     }
 
     public class Component : Object

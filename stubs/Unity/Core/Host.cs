@@ -49,6 +49,7 @@ namespace UnityEngine
             Engine.Reset();
             ResetNetworking();
             PlayerPrefs.DropCache();
+            Debug.logger.logEnabled = true;
             QuitRequested = false;
             LastOpenedUrl = null;
             Action r = OnReset;

@@ -11,15 +11,18 @@ namespace UnityEngine
         internal static void Advance()
         {
             s_FrameCount++;
-            s_DeltaTime = Host.FrameTime;
+            s_DeltaTime = Host.FrameTime * timeScale;
             s_Time += s_DeltaTime;
             s_Unscaled += Host.FrameTime;
         }
 
         internal static void ResetState()
         {
-            s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f;
+            s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f; timeScale = 1f;
         }
+
+        /// <summary>The rate game time passes at: deltaTime is the frame time times this.</summary>
+        public static float timeScale = 1f;
 
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_FrameCount == 0 ? 0f : Host.FrameTime; } }

@@ -55,6 +55,8 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
+        [SerializeField] Vector2 m_Spacing;
+        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
     }
 
     [RequireComponent(typeof(RectTransform))]

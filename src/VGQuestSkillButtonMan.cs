@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The battle's skill buttons (VGQuestAutoMan holds them).
+/// </summary>
+public class VGQuestSkillButtonMan : MonoBehaviour
+{
+}
