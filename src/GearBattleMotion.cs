@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
+using DG.Tweening;
 
 /// <summary>
 /// Public entry points. The parameterless overloads take their values from the base properties; the

@@ -12,9 +12,6 @@ public class VGQuestEnemyGenerator : MonoBehaviour
 {
 	public static VGQuestEnemyGenerator i;
 
-	public VGQuestEnemy _enemyPrefab;
-	public VGQuestBossEnemy _bossPrefab;
-
 	public IntReactiveProperty _chain = new IntReactiveProperty(0);
 	public IntReactiveProperty _targetNum = new IntReactiveProperty(-1);
 
@@ -62,14 +59,14 @@ public class VGQuestEnemyGenerator : MonoBehaviour
 			if (ids[lane].Contains("c"))
 			{
 				int bossId = int.Parse(ids[lane].Replace("c", string.Empty));
-				VGQuestBossEnemy boss = Instantiate(_bossPrefab, transform);
+				VGQuestBossEnemy boss = Instantiate(ResourceMan.i.GetVGQuestPrefab("BossEnemy"), transform).GetComponent<VGQuestBossEnemy>();
 				boss._status = new VGQuestEnemyStatus(MasterBase<DB.Master.m_quest_boss>.Instance.ById(bossId));
 				Bossflag = true;
 				enemy = boss;
 			}
 			else
 			{
-				VGQuestEnemy normal = Instantiate(_enemyPrefab, transform);
+				VGQuestEnemy normal = Instantiate(ResourceMan.i.GetVGQuestPrefab("Enemy"), transform).GetComponent<VGQuestEnemy>();
 				normal._status = new VGQuestEnemyStatus(MasterBase<DB.Master.m_quest_enemy>.Instance.ById(int.Parse(ids[lane])));
 				enemy = normal;
 			}

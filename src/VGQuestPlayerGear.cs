@@ -16,7 +16,7 @@ public class VGQuestPlayerGear : MonoBehaviour
     [NonSerialized] public int[] _effectIDs = new int[0];
     [NonSerialized] public List<Character_damage> _trueDamage = new List<Character_damage>();
     [NonSerialized] public DB.Master.m_gear _pGear;
-    public GvGGearUI_DamageText _uI_DamageText;
+    [NonSerialized] public GvGGearUI_DamageText _uI_DamageText;
     [NonSerialized] public bool _ougiSwitch;
     /// <summary>
     /// The gear's special parts in battle, by kind (2: a barrel wheel's shots, 4: the damage text's).
@@ -41,6 +41,7 @@ public class VGQuestPlayerGear : MonoBehaviour
         _gear = aGear;
         _pGear = aGear._mGear;
         gameObject.tag = "Player";
+        _uI_DamageText = GvGGearUI_DamageText.SetDamageTextComponent(gameObject, VGQuestTPSManager.i._camera, 0, 0, 0);
         Initialize();
     }
 

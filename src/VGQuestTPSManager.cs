@@ -97,6 +97,8 @@ public class VGQuestTPSManager : MonoBehaviour
     public JRNamba_Mgr _debugMgr;
     public VGQuestChain _chainView;
     public VGQuestSky _sky;
+    public VGQuestPresenter _presenter;
+    public DamageTextSpriteLoader _damageTextLoader;
     public Camera _camera;
     public GameObject _bossHp;
     public Button _pauseButton;

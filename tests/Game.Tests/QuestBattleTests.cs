@@ -20,6 +20,12 @@ namespace Game.Tests
 
         GameServerStandIn.User ServerUser { get { return fx.Server.State.FindUser(Player.Instance.uid); } }
 
+        static void Tap(UnityEngine.UI.Button aButton)
+        {
+            Host.Click(aButton.gameObject);
+            Host.RunFor(0.5f);
+        }
+
         VGQuestTPSManager StartBattle(int aQuestId)
         {
             Start.Boot();
@@ -27,7 +33,7 @@ namespace Game.Tests
             Player.Instance.Battle.SelectedQuestId = aQuestId;
             Player.Instance.Battle.BattleGears = new ulong[] { Player.Instance.main_gear.uId, 0, 0 };
             VGQuestTPSManager.PushSceneToQuestTPS();
-            Assert.True(Host.RunUntil(() => VGQuestTPSManager.i != null && VGQuestTPSManager.i.IsCheckBattleState(VGQuestTPSManager.State.battle), 20f), "the battle did not start");
+            Assert.True(Host.RunUntil(() => VGQuestTPSManager.i != null && VGQuestTPSManager.i.run, 20f), "the battle did not start");
             return VGQuestTPSManager.i;
         }
 
@@ -41,8 +47,10 @@ namespace Game.Tests
             Assert.Equal(1, mgr._waveMgr._maxWaveCount);
             Assert.Equal(2, mgr._enemyGenerator.GetEnemyInfoLength());
 
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 180f), "the battle did not end in the result");
-            Assert.True(mgr._clearTime > 0);
+            Assert.True(Host.RunUntil(() => !mgr.IsCheckBattleState(VGQuestTPSManager.State.battle), 60f), "the battle did not end");
+            Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.stage_clear));
+            Assert.All(mgr._enemyGenerator._laneEnemyInfo, e => Assert.True(e.IsDead));
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the result did not open");
             lock (fx.Server.Lock)
             {
                 var clear = ServerUser.quest_clears.Single(c => c.quest_id == 1);
@@ -50,6 +58,83 @@ namespace Game.Tests
                 Assert.Equal(mgr._clearTime, clear.best_time, 2);
                 Assert.Empty(ServerUser.battles);
             }
+        }
+    
+        [Fact]
+        public void DebugHpToOne_ThenAHit_LosesTheBattle_AndTheServerRecordsNoClear()
+        {
+            VGQuestTPSManager mgr = StartBattle(1);
+            Tap(mgr._debugMgr._btnDead);
+            Assert.InRange(mgr._player.status._hp.Value, 0, 1);
+
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 60f), "the battle did not end in the result");
+            Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.game_over));
+            Assert.Equal(0, mgr._player.status._hp.Value);
+            lock (fx.Server.Lock)
+            {
+                Assert.Empty(ServerUser.quest_clears);
+                Assert.Empty(ServerUser.battles);
+            }
+        }
+
+        [Fact]
+        public void Hud_PanelTapTargets_PauseStops_AndDebugNextWaveAdvancesToTheWin()
+        {
+            VGQuestTPSManager mgr = StartBattle(2);
+            mgr._panelMan.OpenEnemy();
+            var views = mgr._panelMan._enemyTeamPanel._viewrs;
+            Assert.Equal(2, views.Count);
+            Tap(views[1].GetComponent<VGQuestBattlePanelView>()._btnIcon);
+            Assert.Equal(2, mgr._enemyGenerator._targetNum.Value);
+            Host.RunFor(3f);
+            Assert.True(mgr._enemyGenerator._laneEnemyInfo[1]._status.hp.Value < mgr._enemyGenerator._laneEnemyInfo[1]._status.maxHp, "the tapped enemy was not shot");
+            Assert.Equal(mgr._enemyGenerator._laneEnemyInfo[0]._status.maxHp, mgr._enemyGenerator._laneEnemyInfo[0]._status.hp.Value);
+
+            Tap(mgr._pauseButton);
+            Assert.False(mgr.run);
+            int enemyHp = mgr._enemyGenerator._laneEnemyInfo[1]._status.hp.Value;
+            int playerHp = mgr._player.status._hp.Value;
+            Host.RunFor(5f);
+            Assert.Equal(enemyHp, mgr._enemyGenerator._laneEnemyInfo[1]._status.hp.Value);
+            Assert.Equal(playerHp, mgr._player.status._hp.Value);
+            Tap(mgr._pauseButton);
+            Assert.True(mgr.run);
+
+            Tap(mgr._debugMgr._btnNextWave);
+            Assert.Equal(2, mgr._waveMgr._waveCount);
+            Assert.Equal(3, mgr._enemyGenerator.GetEnemyInfoLength());
+            Tap(mgr._debugMgr._btnNextWave);
+            Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.stage_clear));
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the battle did not end in the result");
+            lock (fx.Server.Lock)
+            {
+                Assert.Equal(1, ServerUser.quest_clears.Single(c => c.quest_id == 2).clear_count);
+            }
+        }
+
+        [Fact]
+        public void Damage_Attribute_HitAndCrit_AsTheCalcComputesThem()
+        {
+            // Fire (0) beats wind (2), wind beats water (1), water beats fire; light and dark beat each other.
+            Assert.Equal(2, VGQuestAttributeMagnification.AttributeCalc(Def.Enum.Attribute.Fire, Def.Enum.Attribute.Wind));
+            Assert.Equal(1, VGQuestAttributeMagnification.AttributeCalc(Def.Enum.Attribute.Fire, Def.Enum.Attribute.Water));
+            Assert.Equal(1, VGQuestAttributeMagnification.AttributeCalc(Def.Enum.Attribute.Fire, Def.Enum.Attribute.Fire));
+            Assert.True(VGQuestAttributeMagnification.IsWeak(Def.Enum.Attribute.Light, Def.Enum.Attribute.Dark));
+            Assert.False(VGQuestAttributeMagnification.IsWeak(Def.Enum.Attribute.Water, Def.Enum.Attribute.Wind));
+
+            // Power 10000 at level 1 with correction 100 multiplies the attack by 11: attack 9000 against
+            // defence 30 and agility 50 does 115, a weak attribute (2) 118, defence 3000 only 12.
+            Assert.Equal(115, VGQuestDamagecalc.BulletCalc(9000, 1, 100, 1, 1, 1, 1, 1, false, 30, 50, 10, 50, 10, 10000, 1, 100));
+            Assert.Equal(118, VGQuestDamagecalc.BulletCalc(9000, 1, 100, 2, 1, 1, 1, 1, false, 30, 50, 10, 50, 10, 10000, 1, 100));
+            Assert.Equal(12, VGQuestDamagecalc.BulletCalc(9000, 1, 100, 1, 1, 1, 1, 1, false, 3000, 50, 10, 50, 10, 10000, 1, 100));
+            Assert.Equal(1, VGQuestDamagecalc.BulletCalc(10, 1, 100, 1, 1, 1, 1, 1, false, 900, 50, 10, 50, 10, 1000, 1, 0));
+
+            Assert.Equal(1.5f, VGQuestDamagecalc.ChainBonus(5), 3);
+            Assert.Equal(1, VGQuestDamagecalc.GetHit(50, 100));
+            // A much faster gear always hits; luck 1 against 1 crits about 50 times in 200.
+            Assert.True(Enumerable.Range(0, 50).All(_ => VGQuestDamagecalc.Hitpercent(1000, 1, 10, 1)));
+            int crits = Enumerable.Range(0, 2000).Count(_ => VGQuestDamagecalc.Critical(1, 1, 1, 1));
+            Assert.InRange(crits, 400, 600);
         }
     }
 }

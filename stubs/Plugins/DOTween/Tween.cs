@@ -182,10 +182,6 @@ namespace DG.Tweening
             }
         }
 
-        public void Complete() { Complete(true); }
-
-        public void Complete(bool withCallbacks) { DoComplete(withCallbacks); }
-
         internal void DoComplete(bool callbacks)
         {
             if (!active || isComplete || loops < 0 || isSequenced)

@@ -69,6 +69,16 @@ namespace DG.Tweening
             t.DoKill();
         }
 
+        /// <summary>Jumps to the end (firing OnComplete when withCallbacks); nothing for a null tween.</summary>
+        public static void Complete(this Tween t, bool withCallbacks = true)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.DoComplete(withCallbacks);
+        }
+
         public static T Pause<T>(this T t) where T : Tween
         {
             if (t != null && t.active)
