@@ -10,7 +10,7 @@ public class BattleInfo
     public int SelectedAreaId;
     public int SelectedQuestId;
     public ulong[] BattleGears = new ulong[] { 0, 0, 0 };
-    public QuestInfo SelectQuestInfo;
+    public QuestInfo SelectQuestInfo = new QuestInfo();
     public TUser SelectSupportUser;
     public int SelectRaidHelperId;
     public ExpeditionInfo CurrentExpeditionInfo;

@@ -219,6 +219,24 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// A crew's detail popup; aOnClose runs when it has closed.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A gear model's detail popup.
+    /// </summary>
+    public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/GearModelDetailPopUp");
+    }
+
+    /// <summary>
     /// The stamina recovery popup.
     /// </summary>
     public PopUpBase UseRecovery()
@@ -232,6 +250,26 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     public PopUpBase GearGaragePop(int aGearIndex)
     {
         return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+    }
+
+    /// <summary>
+    /// The crew list (NewCharaListPopUpContents) in aMode, as a medium popup's content.
+    /// </summary>
+    public CommonPopUp ShowCharaList(CharaListPopUpContents.Mode aMode)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetContent<NewCharaListPopUpContents>("PopUp/NewCharaListPopUpContents")._Mode = aMode;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A crew's detail; aOnClose runs when it has closed. aOkButtonFlag shows its OK button.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
     }
 
     /// <summary>

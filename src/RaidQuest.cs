@@ -12,6 +12,7 @@ public class RaidQuest
 	{
 		public int id;
 		public DateTime time;
+		public TUser requester;
 	}
 
 	/// <summary>

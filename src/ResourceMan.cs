@@ -45,7 +45,7 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     /// The icon with three display flags. The only built caller (ChatCellView) sets none of them,
     /// which is the plain icon above; what each flag changes is left to the callers that set one.
     /// </summary>
-    public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2, bool aFlag3)
+    public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2 = false, bool aFlag3 = false)
     {
         SetCharaIcon(aCharaId, aImage);
     }
@@ -122,6 +122,78 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
             _ResidentBgm[aBgmName] = clip;
         }
         return clip;
+    }
+
+    public void SetGearIcon(DB.Master.m_gear aGear, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGear.assetbundle_id);
+    }
+
+    public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
+
+    /// <summary>
+    /// The icon of a gear's part of that type and variation.
+    /// </summary>
+    public void SetGearPartsIcon(DB.Master.m_gear aGear, int aPartsType, int aVariation, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aGear.assetbundle_id + "_" + aPartsType + "_" + aVariation);
+    }
+
+    /// <summary>
+    /// The icon of a battle type in an element's colour.
+    /// </summary>
+    public Sprite GetAttributeStyleIconSprite(int aStyle, int aAttribute)
+    {
+        return Resources.Load<Sprite>("Sprite/AttributeStyle/style_" + aStyle + "_" + aAttribute);
+    }
+
+    public Sprite GetAttributeStyleIconSprite(Def.Enum.StyleType aStyle, Def.Enum.Attribute aAttribute)
+    {
+        return GetAttributeStyleIconSprite((int)aStyle, (int)aAttribute);
+    }
+
+    public Sprite GetPartsTypeSprite(Def.Enum.PartsType aType)
+    {
+        return Resources.Load<Sprite>("Sprite/PartsType/parts_type_" + (int)aType);
+    }
+
+    /// <summary>
+    /// A goods icon by the name the master gives (m_shop_item.icon_url).
+    /// </summary>
+    public Sprite GetIconSprite(string aName)
+    {
+        return Resources.Load<Sprite>("Sprite/Icon/" + aName);
+    }
+
+    public Sprite GetItemSprite(int aItemId)
+    {
+        return Resources.Load<Sprite>("Sprite/Item/item_" + aItemId);
+    }
+
+    public Sprite GetMaerialCategorySprite(int aCategory)
+    {
+        return Resources.Load<Sprite>("Sprite/Material/material_category_" + aCategory);
+    }
+
+    public void SetSmallCharaIcon(int aCharaId, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/CharaIconSmall/chara_icon_s_" + aCharaId.ToString("D5"));
+    }
+
+    public Sprite GetMaerialRaritySprite(int aRarity)
+    {
+        return Resources.Load<Sprite>("Sprite/Material/material_rarity_" + aRarity);
+    }
+
+    /// <summary>
+    /// An area battle result animation prefab (UnionMap/ under Resources).
+    /// </summary>
+    public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
+    {
+        aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
     }
 
     /// <summary>

@@ -29,18 +29,24 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         base.OnDestroy();
     }
 
-    public static void Push(string name, object argument = null)
+    /// <summary>
+    /// Opens the scene on top of the current one. pushOld false or destroyCurrent opens it in place
+    /// of the current one; ishome starts the stack again from it (back does not return through the
+    /// scenes before). Loading is always done behind the fade, so async, allowBack, isAnimation and
+    /// isSupressBGM change nothing here.
+    /// </summary>
+    public static void Push(string name, object argument = null, bool pushOld = true, bool async = true, bool allowBack = true, bool ishome = false, bool destroyCurrent = false, bool isAnimation = true, bool isSupressBGM = false)
     {
+        if (ishome)
+        {
+            i._Stack.Clear();
+        }
+        else if ((!pushOld || destroyCurrent) && i._Stack.Count > 0)
+        {
+            i._Stack.RemoveAt(i._Stack.Count - 1);
+        }
         i._Stack.Add(new KeyValuePair<string, object>(name, argument));
         i.StartCoroutine(i.Load(name));
-    }
-
-    /// <summary>
-    /// Push with two flags from the callers that pass them; they change nothing of the opening.
-    /// </summary>
-    public static void Push(string name, object argument, bool aFlag1, bool aFlag2)
-    {
-        Push(name, argument);
     }
 
     /// <summary>

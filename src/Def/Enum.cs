@@ -31,6 +31,17 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's or crew's battle type (m_gear.battle_style), in the gear list filter's order.
+    /// </summary>
+    public enum StyleType
+    {
+        Balance,
+        Attack,
+        Guard,
+        Support,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType
@@ -160,5 +171,33 @@ namespace Def.Enum
         None,
         Coin,
         Stone,
+    }
+
+    /// <summary>
+    /// What a reward or a price is (possession_type of the master rows). Money with
+    /// possession_id 0 is gold, any other id the aura stone.
+    /// </summary>
+    public enum PossessionType
+    {
+        None,
+        Money,
+        Item,
+        Material,
+        Gear,
+        GearParts,
+        Character,
+        EventPoint,
+    }
+
+    /// <summary>
+    /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
+    /// </summary>
+    public enum UnionCycleType
+    {
+        None,
+        InAuction,
+        InAuctionAfter,
+        InLobby,
+        InBattle,
     }
 }

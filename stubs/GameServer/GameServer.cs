@@ -89,7 +89,15 @@ namespace GameServerStandIn
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
                 { "/api/quest/single_start", QuestSingleStart },
                 { "/api/quest/single_result", QuestSingleResult },
+                { "/api/shop/info", ShopInfo },
+                { "/api/shop/buy", ShopBuy },
+                { "/api/quest/clear_list", QuestClearList },
+                { "/api/gvg/area_possession", AreaPossession },
+                { "/api/gvg/cycle", GvGCycle },
+                { "/api/gvg/union_result", UnionResult },
+                { "/api/dictionary/info", DictionaryInfo },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -161,6 +169,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

@@ -13,7 +13,8 @@ namespace GameServerStandIn
         public int id;
         public int rank = 1;
         public int lv = 1;
-        public int max_lv = 50;
+        // The top level at its rank: GameServer.MaxLvPerRank a rank.
+        public int max_lv = GameServer.MaxLvPerRank;
         public int exp;
         public ulong gear_uid;
         public int gear_order = -1;
@@ -130,8 +131,10 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        // Shop item id to the count bought.
+        public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        public List<QuestClear> quests = new List<QuestClear>();
         public List<QuestBattle> battles = new List<QuestBattle>();
-        public List<QuestClear> quest_clears = new List<QuestClear>();
     }
 
     /// <summary>A quest battle started and not ended yet.</summary>
@@ -140,15 +143,6 @@ namespace GameServerStandIn
         public int battle_id;
         public int quest_id;
         public ulong gear_uid;
-    }
-
-    /// <summary>A quest the user has cleared: how often, the best time, the missions achieved (1 to 5).</summary>
-    public class QuestClear
-    {
-        public int quest_id;
-        public int clear_count;
-        public float best_time;
-        public List<int> missions = new List<int>();
     }
 
     public class Guild
@@ -201,6 +195,7 @@ namespace GameServerStandIn
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        public GvG gvg = new GvG();
     }
 
     /// <summary>
@@ -212,6 +207,8 @@ namespace GameServerStandIn
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
+        public GvG GvG = new GvG();
+        public List<Listing> Bazaar = new List<Listing>();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;
@@ -224,6 +221,7 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            GvG = seed.gvg;
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;
@@ -286,7 +284,7 @@ namespace GameServerStandIn
 
         public Chara AddChara(User u, int id, int lv = 1, int rank = 1, int exp = 0)
         {
-            var c = new Chara { uid = NewUid(), id = id, lv = lv, rank = rank, exp = exp };
+            var c = new Chara { uid = NewUid(), id = id, lv = lv, rank = rank, exp = exp, max_lv = GameServer.MaxLvPerRank * rank };
             u.charas.Add(c);
             return c;
         }

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.ParticleSystem and the legacy Animation (Unity engine), written from their
-// callers. Nothing is emitted or drawn: a particle system is playing from Play until Stop (or, when not
-// looping, until its duration has passed), paused in between by Pause; an animation plays its clip's length.
+// Stand-in for UnityEngine.ParticleSystem, AnimationClip and AnimationState (Unity engine), written from
+// their callers. Nothing is emitted or drawn: a particle system is playing from Play until Stop (or, when
+// not looping, until its duration has passed), paused in between by Pause.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -81,43 +81,5 @@ namespace UnityEngine
     {
         public string name;
         public float speed = 1f;
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        [SerializeField] AnimationClip m_Clip;
-        readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-
-        public AnimationClip clip
-        {
-            get
-            {
-                if (m_Clip == null)
-                {
-                    m_Clip = new AnimationClip { name = gameObject.name };
-                }
-                return m_Clip;
-            }
-            set { m_Clip = value; }
-        }
-
-        public AnimationState this[string name]
-        {
-            get
-            {
-                if (!m_States.TryGetValue(name, out AnimationState state))
-                {
-                    state = new AnimationState { name = name };
-                    m_States[name] = state;
-                }
-                return state;
-            }
-        }
-
-        public bool Play()
-        {
-            this[clip.name].speed = this[clip.name].speed;
-            return true;
-        }
     }
 }

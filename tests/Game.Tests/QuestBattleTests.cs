@@ -28,8 +28,7 @@ namespace Game.Tests
 
         VGQuestTPSManager StartBattle(int aQuestId)
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             Player.Instance.Battle.SelectedQuestId = aQuestId;
             Player.Instance.Battle.BattleGears = new ulong[] { Player.Instance.main_gear.uId, 0, 0 };
             VGQuestTPSManager.PushSceneToQuestTPS();
@@ -53,9 +52,8 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the result did not open");
             lock (fx.Server.Lock)
             {
-                var clear = ServerUser.quest_clears.Single(c => c.quest_id == 1);
-                Assert.Equal(1, clear.clear_count);
-                Assert.Equal(mgr._clearTime, clear.best_time, 2);
+                var clear = ServerUser.quests.Single(c => c.id == 1);
+                Assert.Equal((int)mgr._clearTime, clear.clear_time);
                 Assert.Empty(ServerUser.battles);
             }
         }
@@ -72,7 +70,7 @@ namespace Game.Tests
             Assert.Equal(0, mgr._player.status._hp.Value);
             lock (fx.Server.Lock)
             {
-                Assert.Empty(ServerUser.quest_clears);
+                Assert.Empty(ServerUser.quests);
                 Assert.Empty(ServerUser.battles);
             }
         }
@@ -108,7 +106,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the battle did not end in the result");
             lock (fx.Server.Lock)
             {
-                Assert.Equal(1, ServerUser.quest_clears.Single(c => c.quest_id == 2).clear_count);
+                Assert.Single(ServerUser.quests, c => c.id == 2);
             }
         }
 

@@ -79,6 +79,11 @@ namespace DG.Tweening
             return Add(new Tweener(duration) { target = target, startup = startup, setter = setter });
         }
 
+        public static Sequence Sequence()
+        {
+            return Add(new Sequence());
+        }
+
         internal static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
         internal static float Add(float a, float b) { return a + b; }
 
@@ -115,10 +120,6 @@ namespace DG.Tweening
             return t.active && !t.isSequenced && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
         }
 
-        public static Sequence Sequence()
-        {
-            return Add(new Sequence());
-        }
 
         /// <summary>Kills the tweens with this target or id; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)

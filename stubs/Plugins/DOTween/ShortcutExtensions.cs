@@ -166,6 +166,19 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(() => target.localRotation, q => target.localRotation = q, Quaternion.Euler(endValue), duration, (a, b, t) =>
+            {
+                if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+                float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+                return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : b;
+            }, (a, b) => a * b, target);
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -176,6 +189,31 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.x, x => target.localScale = new Vector3(x, target.localScale.y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.localScale.y, y => target.localScale = new Vector3(target.localScale.x, y, target.localScale.z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        /// <summary>
+        /// Shakes the scale around its start by up to strength, vibrato times, dying out (fadeOut)
+        /// and ending at the start scale.
+        /// </summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target, () => start = target.localScale, (t, loop) =>
+            {
+                float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
+                float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
+                target.localScale = new Vector3(start.x + d, start.y + d, start.z + d);
+            });
         }
 
         // Kill the tweens of a target

@@ -108,13 +108,13 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
-        /// <summary>The frame count from the subscription on, once every frame.</summary>
+        /// <summary>The frame count, once every frame on the frame loop.</summary>
         public static IObservable<long> EveryUpdate()
         {
-            return Rx.Create<long>(observer =>
+            return Rx.Create<long>(o =>
             {
                 long n = 0;
-                return FrameLoop.EveryFrame(() => observer.OnNext(n++));
+                return FrameLoop.EveryFrame(() => o.OnNext(n++));
             });
         }
 
@@ -124,23 +124,51 @@ namespace UniRx
             return Timer(period, period);
         }
 
-        /// <summary>0 after dueTime of frame time, then 1, 2, ... once every period.</summary>
+        /// <summary>0, 1, 2, ... first after dueTime, then every period, in frame time.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
         {
-            return Rx.Create<long>(observer =>
+            return Rx.Create<long>(o =>
             {
                 long n = 0;
-                double next = dueTime.TotalSeconds;
-                double elapsed = 0;
-                return FrameLoop.EveryFrame(() =>
+                double next = dueTime.TotalSeconds, elapsed = 0;
+                IDisposable frame = null;
+                Action tick = () =>
                 {
                     elapsed += Time.deltaTime;
                     while (elapsed >= next)
                     {
-                        observer.OnNext(n++);
-                        next += Math.Max(period.TotalSeconds, 1E-6);
+                        o.OnNext(n++);
+                        next += Math.Max(period.TotalSeconds, Time.deltaTime);
+                    }
+                };
+                if (dueTime <= TimeSpan.Zero)
+                {
+                    o.OnNext(n++);
+                    next = period.TotalSeconds;
+                }
+                frame = FrameLoop.EveryFrame(tick);
+                return frame;
+            });
+        }
+
+        /// <summary>One 0 after dueTime of frame time, then completes.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime)
+        {
+            return Rx.Create<long>(observer =>
+            {
+                float elapsed = 0;
+                IDisposable tick = null;
+                tick = FrameLoop.EveryFrame(() =>
+                {
+                    elapsed += Time.deltaTime;
+                    if (elapsed >= (float)dueTime.TotalSeconds)
+                    {
+                        tick.Dispose();
+                        observer.OnNext(0);
+                        observer.OnCompleted();
                     }
                 });
+                return tick;
             });
         }
 
