@@ -72,6 +72,7 @@ public static class Start
         Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
         // A comic prefab's pages.
         Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;

@@ -134,6 +134,15 @@ namespace GameServerStandIn
         // Shop item id to the count bought.
         public Dictionary<int, int> shop_history = new Dictionary<int, int>();
         public List<QuestClear> quests = new List<QuestClear>();
+        public List<QuestBattle> battles = new List<QuestBattle>();
+    }
+
+    /// <summary>A quest battle started and not ended yet.</summary>
+    public class QuestBattle
+    {
+        public int battle_id;
+        public int quest_id;
+        public ulong gear_uid;
     }
 
     public class Guild

@@ -51,6 +51,8 @@ namespace DG.Tweening
         }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
@@ -75,6 +77,34 @@ namespace DG.Tweening
                 t.DoComplete(true);
             }
             t.DoKill();
+        }
+
+        /// <summary>Jumps to the end (firing OnComplete when withCallbacks); nothing for a null tween.</summary>
+        public static void Complete(this Tween t, bool withCallbacks = true)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.DoComplete(withCallbacks);
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active)
+            {
+                t.isPlaying = false;
+            }
+            return t;
+        }
+
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active)
+            {
+                t.isPlaying = true;
+            }
+            return t;
         }
     }
 }
