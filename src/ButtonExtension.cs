@@ -30,6 +30,11 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, isSoundPlay ? SoundMan.SeType.UICommon_ButtonPositive : SoundMan.SeType.None, false, false, false, 0.3f, isIgnoreBlock);
     }
 
+    public static void SetOnClick(this Button aButton, Action<object> onClick)
+    {
+        aButton.SetOnClick(null, onClick);
+    }
+
     public static void SetOnClickNoTween(this Button aButton, object obj, Action<object> onClick, bool isIgnoreBlock = false)
     {
         aButton.SetOnClick(obj, onClick, false, isIgnoreBlock);
@@ -56,9 +61,6 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, true, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);
     }
 
-    /// <summary>
-    /// As SetOnClickOnce, without the press tween.
-    /// </summary>
     public static void SetOnClickNoTweenOnce(this Button aButton, object obj, Action<object> onClick, bool isAdd = false)
     {
         GetClick(aButton).InitClick(aButton, onClick, obj, false, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);

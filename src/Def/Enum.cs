@@ -18,6 +18,19 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's, crew's or enemy's element (m_gear.attribute); the values index
+    /// VGQuestAttributeMagnification's table.
+    /// </summary>
+    public enum Attribute
+    {
+        Fire,
+        Water,
+        Wind,
+        Light,
+        Dark,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType
@@ -147,5 +160,33 @@ namespace Def.Enum
         None,
         Coin,
         Stone,
+    }
+
+    /// <summary>
+    /// What a reward or a price is (possession_type of the master rows). Money with
+    /// possession_id 0 is gold, any other id the aura stone.
+    /// </summary>
+    public enum PossessionType
+    {
+        None,
+        Money,
+        Item,
+        Material,
+        Gear,
+        GearParts,
+        Character,
+        EventPoint,
+    }
+
+    /// <summary>
+    /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
+    /// </summary>
+    public enum UnionCycleType
+    {
+        None,
+        InAuction,
+        InAuctionAfter,
+        InLobby,
+        InBattle,
     }
 }
