@@ -56,6 +56,10 @@ public static class Start
         {
             Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
         }
+        // The crew detail's 23 voice buttons: standby 1-3, skill name, skill 1-3, ultimate name,
+        // ultimate 1-3, win, lose, level up and hit 1-3 each.
+        Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;
+        Host.PlaceholderTypes["CharacterDetailPopUpNew._TweenVoice[]"] = typeof(UnityEngine.UI.Button);
     }
 
     /// <summary>

@@ -249,7 +249,8 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        var lPop = InstantiatePopUp<CharacterDetailPopUpNew>("PopUp/CharacterDetailPopUpNew");
+        lPop.Init(aTChara, aOkButtonFlag);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }

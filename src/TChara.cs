@@ -79,6 +79,14 @@ public class TChara
         get { return _AttachedGear != null && OwnerUserDetail != null && OwnerUserDetail.Gears.Contains(_AttachedGear); }
     }
 
+    /// <summary>
+    /// The evolution stage its level has opened: 0 below Lv10, 1 from Lv10, 2 at Lv50.
+    /// </summary>
+    public int _evLv
+    {
+        get { return Lv < 10 ? 0 : Lv < 50 ? 1 : 2; }
+    }
+
     public ulong _attachedGearUid
     {
         get { return _AttachedGear != null ? _AttachedGear.uId : 0; }

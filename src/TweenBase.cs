@@ -32,6 +32,14 @@ public abstract class TweenBase : MonoBehaviour
     /// </summary>
     protected abstract Tweener Play(bool aPlayBack);
 
+    /// <summary>
+    /// True while it runs.
+    /// </summary>
+    public bool _IsActive
+    {
+        get { return _Tweener != null; }
+    }
+
     public void Run(Action<GameObject> aOnDone = null, bool playBack = false)
     {
         if (_Tweener != null)

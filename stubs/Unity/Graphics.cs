@@ -49,3 +49,13 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    // Stand-in for UnityEngine.Gizmos (Unity engine), written from its callers: scene-view drawing in
+    // the editor, which is not done here.
+    public static class Gizmos
+    {
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
+}

@@ -37,8 +37,7 @@ namespace Game.Tests
 
         void OpenStorage()
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             SceneMan.Push("CharaMerge");
             Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && Cells().Length > 0, 15f), "the crew list did not open");
             list = NewCharaListPopUpContents.i;
@@ -209,8 +208,7 @@ namespace Game.Tests
         /// </summary>
         void OpenSeats(int aGearIndex)
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             PlayerPrefs.SetInt("_GarageCharaPop", 1);
             PlayerPrefs.SetInt("Gearnam", aGearIndex);
             PopUpMan.i.ShowCharaList(NewCharaListPopUpContents.Mode.Gear);
@@ -240,6 +238,46 @@ namespace Game.Tests
             Chara lServer = ServerChara(lSion.uId);
             Assert.Equal(lGear.uId, lServer.gear_uid);
             Assert.Equal(2, lServer.gear_order);
+        }
+
+        static T DetailField<T>(CharacterDetailPopUpNew aDetail, string aName)
+        {
+            return (T)typeof(CharacterDetailPopUpNew).GetField(aName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aDetail);
+        }
+
+        [Fact]
+        public void Detail_FromTheList_ShowsTheCrew_LocksByLevel_LocksTheCrew_AndClosesOnBack()
+        {
+            OpenStorage();
+            TChara lBell = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 3);
+            Tap(Cells()[2]);
+            Tap(Field<Button>("_BtnLoope"));
+            var lDetail = CharacterDetailPopUpNew.i;
+            Assert.NotNull(lDetail);
+            Assert.Equal(lBell, lDetail.GetComponent<UISysTCharaRoot>()._data);
+            Assert.Equal(lBell._mChara, lDetail.GetComponent<UISysMCharaRoot>()._data);
+            // Lv3: the second stage and its voices open at Lv10, the third at Lv50; Bell has no special skill.
+            var lEvo2 = DetailField<Toggle>(lDetail, "_TglEvo2");
+            Assert.False(lEvo2.enabled);
+            Assert.Equal("Lv10で開放", lEvo2.GetComponentsInChildren<Text>(true).Last().text);
+            Assert.False(DetailField<Toggle>(lDetail, "_TglEvo3").enabled);
+            Assert.False(DetailField<GameObject>(lDetail, "_GoSpSkillVoice").activeSelf);
+
+            Tap(DetailField<Button>(lDetail, "_BtnLock"));
+            Assert.True(lBell._isLocked);
+            Assert.Equal("ロック解除", list._BtnCharaLock.GetComponentInChildren<Text>().text);
+
+            Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
+            Assert.True(Host.RunUntil(() => !CharacterDetailPopUpNew.i, 5f), "the detail did not close");
+            Assert.True(NewCharaListPopUpContents.i);
+            Assert.Equal("CharaMerge", SceneMan.i._currentSceneName);
+
+            // Mira (Lv1, rarity 4) has a special skill: its voices show.
+            TChara lMira = Player.Instance.Charas.First(c => c.Id == 1004);
+            PopUpMan.i.ShowCharaDetail(lMira);
+            Host.RunFor(1f);
+            Assert.True(DetailField<GameObject>(CharacterDetailPopUpNew.i, "_GoSpSkillVoice").activeSelf);
+            Assert.Equal(lMira._totalHp, lMira._mChara.GetHp(1));
         }
     }
 }

@@ -49,6 +49,11 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
+        }
+
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return DOTween.Make(() => target.localPosition.z, z => target.localPosition = new Vector3(target.localPosition.x, target.localPosition.y, snapping ? Mathf.Round(z) : z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
@@ -109,6 +114,12 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false)
         {
             return DOTween.Kill(target, complete);
+        }
+
+        /// <summary>Sends the target's tweens to their end (their OnComplete runs) and ends them.</summary>
+        public static int DOComplete(this Component target)
+        {
+            return DOTween.Kill(target, true);
         }
 
         // SpriteRenderer

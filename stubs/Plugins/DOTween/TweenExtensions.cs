@@ -40,6 +40,16 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The end value is taken as an offset from the start value.</summary>
+        public static T SetRelative<T>(this T t) where T : Tween
+        {
+            if (!t.startupDone)
+            {
+                t.isRelative = true;
+            }
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
 

@@ -158,9 +158,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void Collect(GameObject go, Type type, IList list, bool recurse, bool includeInactive, bool firstOnly)
+        // GetComponentsInChildren always searches the object it is called on and, without includeInactive, the children
+        // active themselves under it; GetComponentInChildren only active objects.
+        internal static void Collect(GameObject go, Type type, IList list, bool recurse, bool includeInactive, bool firstOnly, bool root = true)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && (firstOnly ? !go.activeInHierarchy : !root && !go.activeSelf)) return;
             foreach (Component c in go.m_Components)
             {
                 if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
@@ -170,7 +172,7 @@ namespace UnityEngine
             if (!recurse) return;
             foreach (Transform t in go.transform.m_Children.ToArray())
             {
-                Collect(t.gameObject, type, list, true, includeInactive, firstOnly);
+                Collect(t.gameObject, type, list, true, includeInactive, firstOnly, false);
                 if (firstOnly && list.Count > 0) return;
             }
         }

@@ -148,13 +148,17 @@ namespace UnityEngine
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
                     // A GameObject that Host.PlaceholderArrays sizes holds that many children "field[i]", each
-                    // carrying what Host.PlaceholderTypes gives (the login bonus's day cells under their parent).
+                    // carrying what Host.PlaceholderTypes gives (the login bonus's day cells under their parent);
+                    // a component so sized holds children carrying what Host.PlaceholderTypes gives "Class.field[]"
+                    // (the crew detail's voice buttons under their panel).
                     int n = 0;
-                    bool holder = t == typeof(GameObject) && Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n);
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder ? null : Carried(f, t), depth + 1, chain, out Component c);
+                    string key = f.DeclaringType.Name + "." + f.Name;
+                    bool holder = Host.PlaceholderArrays.TryGetValue(key, out n);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t), depth + 1, chain, out Component c);
+                    Type inner = t == typeof(GameObject) ? Carried(f, t) : Host.PlaceholderTypes.TryGetValue(key + "[]", out Type e) ? e : null;
                     for (int i = 0; holder && i < n; i++)
                     {
-                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t), depth + 2, chain, out _);
+                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", inner, depth + 2, chain, out _);
                     }
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }

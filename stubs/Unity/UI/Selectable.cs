@@ -41,6 +41,8 @@ namespace UnityEngine.UI
         protected override void Awake()
         {
             if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+            // Blank placeholder content: its graphic is an Image.
+            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Image>();
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
