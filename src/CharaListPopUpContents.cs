@@ -45,8 +45,45 @@ public partial class NewCharaListPopUpContents
 			_LeftMsg.SetActive(true);
 			_LeftMsg.GetComponent<Text>().text = "強化するクルーを\n選択してください";
 		}
+		// ギア編成：開いた時の能力を表示する
+		Al = IconEflg;
 		initTCharaList();
 		_Scroller.Delegate = this;
+	}
+
+	/// <summary>
+	/// In the gear's seats, a placement, clear or load (Al) and a swap (Setchara5) show the gear's
+	/// stats with the new seats ("old → new") and turn the clear-all button on while a seat is full.
+	/// </summary>
+	void Update()
+	{
+		if (IconEflg != 1 || _tGear == null || (Al == 0 && Setchara5 == 0))
+		{
+			return;
+		}
+		Al = 0;
+		Setchara5 = 0;
+		var lGear = (TGear)Player.Instance.Gears[Gearindex].Clone();
+		lGear.AttachCharaEx = new Dictionary<int, TChara>();
+		for (int i = 0; i < 5; i++)
+		{
+			lGear.AttachCharaEx[i] = m_charaRootArry[i]._data;
+		}
+		TotalSpec = lGear._specIncludeCharaAndHq.ToString();
+		Hp = lGear._totalHp;
+		Attack = lGear._totalAttack;
+		Defense = lGear._totalDefense;
+		Luck = lGear._totalLuck;
+		Mobility = lGear._totalMobility;
+		Conversion = lGear._totalConversion;
+		_TxtTotalSpec.text = TotalSpecD + " → " + TotalSpec;
+		_TxtHP.text = Hp.ToString();
+		_TxtAttack.text = Attack.ToString();
+		_TxtDefense.text = Defense.ToString();
+		_TxtLuck.text = Luck.ToString();
+		_TxtMobility.text = Mobility.ToString();
+		_TxtConversion.text = Conversion.ToString();
+		CharaAllNo.interactable = m_charaRootArry.Any(r => r._data != null);
 	}
 
 	void OnDestroy()

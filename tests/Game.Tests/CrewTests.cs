@@ -230,6 +230,9 @@ namespace Game.Tests
             Tap(Cells()[4]);
             Tap(list.chara3);
             Assert.Equal(lSion, list.m_charaRootArry[2]._data);
+            // The new stats show before saving; they are the gear's once saved.
+            string lHp = Field<Text>("_TxtHP").text;
+            Assert.NotEqual(lGear._totalHp.ToString(), lHp);
             Tap(Field<Button>("_BtnEnd"));
             Assert.True(Host.RunUntil(() => !NewCharaListPopUpContents.i, 5f), "the list did not close");
 
@@ -238,6 +241,43 @@ namespace Game.Tests
             Chara lServer = ServerChara(lSion.uId);
             Assert.Equal(lGear.uId, lServer.gear_uid);
             Assert.Equal(2, lServer.gear_order);
+            Assert.Equal(lGear._totalHp.ToString(), lHp);
+        }
+
+        void TapPopupButton(PopUpBase.PopUpButtonType aType)
+        {
+            var lTop = PopUpMan.i._popUpList.Last(p => p && p._Stat != PopUpBase.Stat.closing);
+            Tap(lTop._addButtonList.Find(b => b._buttonType == aType)._button);
+        }
+
+        [Fact]
+        public void Presets_SavedSeats_LoadBack_AfterClearingAll_KeepingTheMainCrew()
+        {
+            OpenSeats(0);
+            TGear lGear = Player.Instance.Gears[0];
+            Assert.True(lGear._isMainGear);
+            TChara lAlto = list.m_charaRootArry[0]._data;
+            TChara lBell = list.m_charaRootArry[1]._data;
+            Assert.Equal(lGear.GetAttachedChara(1), lBell);
+            Assert.Equal(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
+
+            Tap(list.CharaPuri);
+            Tap(list.PuriG2);
+            Tap(list.CharaPuriSv);
+            Assert.Equal(lBell.uId.ToString(), PlayerPrefs.GetString("SCI1b"));
+            Assert.Equal("null", PlayerPrefs.GetString("SCI2b"));
+
+            Tap(list.CharaAllNo);
+            TapPopupButton(PopUpBase.PopUpButtonType.Yes);
+            Assert.Equal("メインギアのため、メイン以外のクルーを降ろしました", TopPopupBody());
+            CloseTopPopup();
+            Assert.Equal(lAlto, list.m_charaRootArry[0]._data);
+            Assert.Null(list.m_charaRootArry[1]._data);
+            Assert.NotEqual(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
+
+            Tap(list.CharaPuriLd);
+            Assert.Equal(lBell, list.m_charaRootArry[1]._data);
+            Assert.Equal(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
         }
 
         static T DetailField<T>(CharacterDetailPopUpNew aDetail, string aName)
