@@ -31,6 +31,17 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's or crew's battle type (m_gear.battle_style), in the gear list filter's order.
+    /// </summary>
+    public enum StyleType
+    {
+        Balance,
+        Attack,
+        Guard,
+        Support,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType

@@ -108,27 +108,6 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
-        /// <summary>One 0 after dueTime of frame time, then completes.</summary>
-        public static IObservable<long> Timer(TimeSpan dueTime)
-        {
-            return Rx.Create<long>(observer =>
-            {
-                float elapsed = 0;
-                IDisposable tick = null;
-                tick = FrameLoop.EveryFrame(() =>
-                {
-                    elapsed += Time.deltaTime;
-                    if (elapsed >= (float)dueTime.TotalSeconds)
-                    {
-                        tick.Dispose();
-                        observer.OnNext(0);
-                        observer.OnCompleted();
-                    }
-                });
-                return tick;
-            });
-        }
-
         /// <summary>The frame count, once every frame on the frame loop.</summary>
         public static IObservable<long> EveryUpdate()
         {
@@ -163,6 +142,27 @@ namespace UniRx
                 }
                 frame = FrameLoop.EveryFrame(tick);
                 return frame;
+            });
+        }
+
+        /// <summary>One 0 after dueTime of frame time, then completes.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime)
+        {
+            return Rx.Create<long>(observer =>
+            {
+                float elapsed = 0;
+                IDisposable tick = null;
+                tick = FrameLoop.EveryFrame(() =>
+                {
+                    elapsed += Time.deltaTime;
+                    if (elapsed >= (float)dueTime.TotalSeconds)
+                    {
+                        tick.Dispose();
+                        observer.OnNext(0);
+                        observer.OnCompleted();
+                    }
+                });
+                return tick;
             });
         }
 
