@@ -47,7 +47,8 @@ public partial class NewCharaListPopUpContents
 		}
 		// ギア編成：開いた時の能力を表示する
 		Al = IconEflg;
-		initTCharaList();
+		_SortFilter2 = GetComponentInChildren<SortFilter2>(true);
+		_SortFilter2.Init("chara_list", _SortFilterInfoList, (sort, filter) => initTCharaList(), Vector3.zero);
 		_Scroller.Delegate = this;
 	}
 

@@ -46,7 +46,24 @@ public class GearGaragePopUpContent : MonoBehaviour
         _BtnPrev.SetOnClick(null, _ => Show(_GearIndex - 1));
         _BtnNext.SetOnClick(null, _ => Show(_GearIndex + 1));
         _BtnClose.SetOnClick(null, _ => PopUpMan.CloseLast());
+        _btnCharaChange.SetOnClick(null, _ => ChangeChara());
         m_tutorial.TutorialAction();
+    }
+
+    /// <summary>
+    /// Opens the crew list on this gear's five seats; once it has closed, the gear shows again.
+    /// </summary>
+    void ChangeChara()
+    {
+        PlayerPrefs.SetInt("_GarageCharaPop", 1);
+        PlayerPrefs.SetInt("Gearnam", _GearIndex);
+        PlayerPrefs.Save();
+        SingletonBehaviour<PopUpMan>.i.ShowCharaList(CharaListPopUpContents.Mode.Gear)._OnCloseDone = () =>
+        {
+            PlayerPrefs.SetInt("_GarageCharaPop", 0);
+            PlayerPrefs.Save();
+            Show(_GearIndex);
+        };
     }
 
     public void Init(int aGearIndex)

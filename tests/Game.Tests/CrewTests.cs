@@ -319,5 +319,23 @@ namespace Game.Tests
             Assert.True(DetailField<GameObject>(CharacterDetailPopUpNew.i, "_GoSpSkillVoice").activeSelf);
             Assert.Equal(lMira._totalHp, lMira._mChara.GetHp(1));
         }
+
+        [Fact]
+        public void SortAndFilter_ReorderAndNarrowTheList_AndAreKept()
+        {
+            OpenStorage();
+            var lSort = list.GetComponentInChildren<SortFilter2>();
+            lSort.Select(0, 2);
+            Host.RunFor(0.5f);
+            // Level, highest first: Alto Lv5, Bell Lv3, Bell Lv2, then the Lv1 crews.
+            Assert.Contains("アルト Lv5", CellText(0));
+            Assert.Contains("ベル Lv3", CellText(1));
+            Assert.Contains("ベル Lv2", CellText(2));
+            lSort.Select(1, 4);
+            Host.RunFor(0.5f);
+            Assert.Single(Cells());
+            Assert.Contains("ミラ", CellText(0));
+            Assert.Equal(4, PlayerPrefs.GetInt("SortFilter2_chara_list_1"));
+        }
     }
 }
