@@ -42,6 +42,12 @@ public partial class NewCharaListPopUpContents
 			_BtnLimitBreak.gameObject.SetActive(false);
 			_BtnAutoSelect.gameObject.SetActive(false);
 			_TCharaRootRight.gameObject.SetActive(false);
+			// ギア編成の枠と保存はクルーストレージでは使わない
+			_BtnEnd.gameObject.SetActive(false);
+			foreach (Button lSeat in new[] { chara1, chara2, chara3, chara4, chara5 })
+			{
+				lSeat.gameObject.SetActive(false);
+			}
 			_LeftMsg.SetActive(true);
 			_LeftMsg.GetComponent<Text>().text = "強化するクルーを\n選択してください";
 		}
@@ -155,8 +161,11 @@ public partial class NewCharaListPopUpContents
 				SelectMergeFeed(aChara);
 				break;
 			case Mode.Gear:
-				// 乗せるクルーを待機させ、枠のタップで乗せる
-				m_charaRootArry3[0]._data = aChara;
+				// 乗せるクルーを待機させ、枠のタップで乗せる（このギアに乗っているクルーは枠同士で入れ替える）
+				if (!Array.Exists(m_charaRootArry, r => r._data == aChara))
+				{
+					m_charaRootArry3[0]._data = aChara;
+				}
 				break;
 		}
 		_Scroller.RefreshActiveCellViews();
