@@ -24,5 +24,12 @@ public class CharaListScenePresenter : SceneBehaviour {
 		CommonPopUp _pop = SingletonBehaviour<PopUpMan>.i.ShowCharaList(CharaListPopUpContents.Mode.select_merge_target);
     }
 
+    void OnDestroy() {
+		// The chara list popup belongs to this scene and closes with it.
+		if (CharaListPopUpContents.i) {
+			CharaListPopUpContents.i.GetComponentInParent<PopUpBase>().Close(0.2f);
+		}
+    }
+
     public void TutorialAction(CommonPopUp pop) {}
 }

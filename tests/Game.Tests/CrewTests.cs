@@ -127,6 +127,9 @@ namespace Game.Tests
             // Back to picking the crew to train: the list shows all four left, Bell at Lv4.
             Assert.Contains("ベル Lv4/5 [選択]", CellText(1));
             Assert.Equal(4, Cells().Length);
+            // Back goes home, and the list goes with the scene.
+            Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !NewCharaListPopUpContents.i, 10f), "the list stayed after leaving crew storage");
         }
 
         [Fact]
