@@ -185,6 +185,7 @@ public partial class GameApi : GameApiBase
         aUser._charaCapcity = Opt(aDic, "max_chara_count").ToInt();
         aUser.lastlogin = Opt(aDic, "last_login").ToLong();
         aUser.guild_uid = Opt(aDic, "guild_id").ToULong();
+        aUser.guild_name = Opt(aDic, "guild_name") != null ? aDic["guild_name"].ToString() : string.Empty;
         aUser.guild_point = Opt(aDic, "guild_point").ToInt();
         aUser.user_guild_point = Opt(aDic, "user_guild_point").ToInt();
         aUser.user_rank = Opt(aDic, "user_rank").ToInt();
@@ -650,4 +651,97 @@ public partial class GameApi
                 on_ng(e.ToString());
         });
     }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// Renames the player; the server refuses an empty or too long name and NG words.
+    /// </summary>
+    public static void ChangeName(string name, Action<string> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["name"] = name;
+        RequestWWWAtPost("/api/user/change_name", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(GetValue(res, "user_detail", "name").ToString());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// The player's friend lists (friends, met in battle, asking, asked) from the server.
+    /// </summary>
+    public static void GetFriendInfo(Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/info", 0, on_ok, on_ng);
+    }
+
+    public static void FriendSendRequest(ulong target_user_id, Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/send_request", target_user_id, on_ok, on_ng);
+    }
+
+    public static void FriendRequestCancel(ulong target_user_id, Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/request_cancel", target_user_id, on_ok, on_ng);
+    }
+
+    public static void FriendAgree(ulong target_user_id, Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/agree", target_user_id, on_ok, on_ng);
+    }
+
+    public static void FriendRequestReject(ulong target_user_id, Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/request_reject", target_user_id, on_ok, on_ng);
+    }
+
+    public static void FriendKick(ulong target_user_id, Action on_ok, Action<string> on_ng = null)
+    {
+        FriendPost("/api/friend/kick", target_user_id, on_ok, on_ng);
+    }
+
+    // Each friend call answers the four friend lists, which replace the player's.
+    static void FriendPost(string path, ulong target_user_id, Action on_ok, Action<string> on_ng)
+    {
+        var param = new Dictionary<string, object>();
+        param["target_user_id"] = target_user_id;
+        RequestWWWAtPost(path, param, res =>
+        {
+            LoadFriend(res);
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// The supporters offered for a quest: the player's friends and other users.
+    /// </summary>
+    public static void QuestSupporters(Action on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/quest/supporters", new Dictionary<string, object>(), res =>
+        {
+            Player.Instance.FriendSupporters = ((List<object>)res["friend_supporters"]).Select(ToUserDetail).ToList();
+            Player.Instance.OtherSupporters = ((List<object>)res["other_supporters"]).Select(ToUserDetail).ToList();
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
 }

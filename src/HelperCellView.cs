@@ -1,7 +1,5 @@
 using EnhancedUI.EnhancedScroller;
 using System.Text;
-using UI;
-using UI.Raid;
 using UnityEngine;
 using UnityEngine.UI;
 

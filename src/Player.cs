@@ -29,6 +29,8 @@ public class Player : TUser
     public List<TUser> FriendBattleHistry = new List<TUser>();
     public List<TUser> FriendPending = new List<TUser>();
     public List<TUser> FriendApplying = new List<TUser>();
+    public List<TUser> FriendSupporters = new List<TUser>();
+    public List<TUser> OtherSupporters = new List<TUser>();
     public List<GameApi.TGuildDetail> RequestingGuildList = new List<GameApi.TGuildDetail>();
     public List<ExpeditionInfo> ExpeditionInfos = new List<ExpeditionInfo>();
     public BattleInfo Battle = new BattleInfo();
@@ -157,5 +159,24 @@ public class Player : TUser
     public void Save()
     {
         PlayerPrefs.Save();
+    }
+
+    public bool IsFriendCheck(ulong aUid)
+    {
+        return FriendPlayer.Exists(a => a.uid == aUid);
+    }
+
+    /// <summary>
+    /// The user level a facility opens at: its level-1 cap_lv (1 without that row).
+    /// </summary>
+    public int GetFacilityMinimumLv(Def.Enum.FacilityType aType)
+    {
+        var dev = m_facility_development.FindIgnoreNull(a => a.type == (int)aType && a.lv == 1);
+        return dev != null ? dev.cap_lv : 1;
+    }
+
+    public bool IsFacilityEnable(Def.Enum.FacilityType aType)
+    {
+        return Lv.Value >= GetFacilityMinimumLv(aType);
     }
 }

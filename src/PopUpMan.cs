@@ -210,7 +210,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// <summary>
     /// A user's profile; aOnClose runs when it has closed.
     /// </summary>
-    public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose)
+    public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose = null)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/UserProfilePopUp");
         lPop.gameObject.GetOrAddComponent<UserProfilePopUp>();

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Enum = GameEnums;
 using UniRx;
-using WebAPI.Response;
 
 public class ProfilePopUpContent : MonoBehaviour
 {

@@ -39,6 +39,19 @@ public class TUser
     /// The token this user's chat posts carry (the chat's way to reach the user's device).
     /// </summary>
     public string ChatToken = string.Empty;
+    public string guild_name = string.Empty;
+    /// <summary>
+    /// Set on a supporter who is the player's friend.
+    /// </summary>
+    public bool IsFriend;
+
+    /// <summary>
+    /// The main gear; a blank one for a user whose gears are not loaded (another user).
+    /// </summary>
+    public TGear _mainGear
+    {
+        get { return Gears.Find(a => a.uId == main_gear.uId) ?? new TGear(this); }
+    }
 
     /// <summary>
     /// Copies the base record (id, name, level, exp, coins, stones, stamina, garage size, main gear).

@@ -60,7 +60,7 @@ public class UserListCellView : EnhancedScrollerCellView
     {
         m_data = aData;
         m_tUserRoot._data = m_data;
-        m_tCharaRoot._data = m_data._mainGear.GetAttachedChara();
+        m_tCharaRoot._data = m_data._mainGear.GetAttachedChara(0);
 
         m_canvaslist = new List<CanvasGroup>();
 

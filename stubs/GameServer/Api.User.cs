@@ -57,13 +57,9 @@ namespace GameServerStandIn
                 { "user_facility", u.facilities.Select(kv => (object)new Dictionary<string, object> { { "type", kv.Key }, { "lv", kv.Value } }).ToList() },
                 { "expedition_info", u.expeditions.Select(e => (object)ExpeditionView(e)).ToList() },
                 { "guild_detail", guild == null ? null : GuildDetail(guild) },
-                { "friend_details", u.friends.Select(f => State.FindUser(f)).Where(f => f != null).Select(f => (object)UserDetail(f)).ToList() },
-                { "friend_battle_histry", new List<object>() },
-                { "friend_pending", new List<object>() },
-                { "friend_applying", new List<object>() },
                 { "login_bonus", bonus },
                 { "master", new Dictionary<string, object> { { "name", MasterData.Name }, { "version", Master.Version }, { "url", MasterUrl } } },
-            };
+            }.Concat(FriendLists(u)).ToDictionary(kv => kv.Key, kv => kv.Value);
         }
 
         /// <summary>
@@ -90,7 +86,7 @@ namespace GameServerStandIn
             {
                 { "present_value", u.presents.Count },
                 { "notice_value", u.notices.Count(n => !n.read) },
-                { "friend_friend_request", 0 },
+                { "friend_friend_request", u.friend_requests.Count },
                 { "guild_join_request", requests },
                 { "achievement_not_received", 0 },
                 { "expedition_value", u.expeditions.Count(e => e.end_time <= State.Now) },

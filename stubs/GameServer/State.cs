@@ -118,6 +118,9 @@ namespace GameServerStandIn
         public int gvg_sim_rating;
         public int gvg_sim_rate_ranking;
         public List<ulong> friends = new List<ulong>();
+        // Users asking this user to be friends, and the users met in battle lately.
+        public List<ulong> friend_requests = new List<ulong>();
+        public List<ulong> battle_history = new List<ulong>();
         public List<Chara> charas = new List<Chara>();
         public List<Gear> gears = new List<Gear>();
         public List<Part> parts = new List<Part>();

@@ -16,6 +16,20 @@ namespace UnityEngine
     public abstract class PropertyAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class SpaceAttribute : PropertyAttribute
+    {
+        public readonly float height;
+        public SpaceAttribute(float height) { this.height = height; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
     public class TextAreaAttribute : PropertyAttribute
     {
         public TextAreaAttribute() { }

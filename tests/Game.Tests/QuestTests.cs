@@ -29,8 +29,7 @@ namespace Game.Tests
 
         void Boot()
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
         }
 
         /// <summary>

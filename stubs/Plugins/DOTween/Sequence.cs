@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening.Sequence, DOTween.Sequence, TweenSettingsExtensions.Append), written
+// Stand-in for DOTween (DG.Tweening.Sequence, DOTween.Sequence, TweenSettingsExtensions.Append and Join), written
 // from the game's callers. A sequence plays its appended tweens one after another on its own time;
 // the tweens in it leave the global list and run only through it. Killing it kills them.
 using System.Collections.Generic;
@@ -8,6 +8,8 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         internal readonly List<KeyValuePair<float, Tween>> items = new List<KeyValuePair<float, Tween>>();
+        // Where the last appended tween starts (Join puts the next one there too).
+        internal float lastStart;
 
         internal Sequence()
         {
@@ -57,8 +59,23 @@ namespace DG.Tweening
             }
             t.isSequenced = true;
             t.delayComplete = true;
+            s.lastStart = s.duration;
             s.items.Add(new KeyValuePair<float, Tween>(s.duration + t.delay, t));
             s.duration += t.delay + t.FullDuration;
+            return s;
+        }
+
+        /// <summary>Adds the tween at the start of the last appended one, to play together with it.</summary>
+        public static Sequence Join(this Sequence s, Tween t)
+        {
+            if (s == null || t == null || !s.active || s.startupDone || t.isSequenced || !t.active)
+            {
+                return s;
+            }
+            t.isSequenced = true;
+            t.delayComplete = true;
+            s.items.Add(new KeyValuePair<float, Tween>(s.lastStart + t.delay, t));
+            s.duration = System.Math.Max(s.duration, s.lastStart + t.delay + t.FullDuration);
             return s;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening, the UI module's DO... shortcuts on RectTransform and Graphic),
+// Stand-in for DOTween (DG.Tweening, the UI module's DO... shortcuts on RectTransform, Graphic and CanvasGroup),
 // written from the game's callers.
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +21,11 @@ namespace DG.Tweening
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
             return ShortcutExtensions.ColorTo(() => target.color, c => target.color = c, endValue, duration, target);
+        }
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.alpha, a => target.alpha = a, endValue, duration, DOTween.Lerp, DOTween.Add, target);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)

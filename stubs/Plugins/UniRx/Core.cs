@@ -57,6 +57,7 @@ namespace UniRx
 
         public int Count { get { return items.Count; } }
         public bool IsReadOnly { get { return false; } }
+        public bool IsDisposed { get { return disposed; } }
 
         public void Add(IDisposable item)
         {

@@ -118,6 +118,18 @@ namespace UniRx
             });
         }
 
+        /// <summary>0 once after dueTime, in frame time.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime)
+        {
+            return Timer(dueTime, TimeSpan.Zero).Take(1);
+        }
+
+        /// <summary>0, 1, 2, ... every period, the first after one period.</summary>
+        public static IObservable<long> Interval(TimeSpan period)
+        {
+            return Timer(period, period);
+        }
+
         /// <summary>0, 1, 2, ... first after dueTime, then every period, in frame time.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
         {
