@@ -41,6 +41,9 @@ public static class Start
         // The login bonus's seven day cells.
         Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
         Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
+        // The friend popup: its four tabs (FriendPopUpContent.TabKind).
+        Host.PlaceholderTypes["FriendPopUp"] = typeof(FriendPopUpContent);
+        Host.PlaceholderArrays["FriendPopUpContent.m_tabButtons"] = 4;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };

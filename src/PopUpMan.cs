@@ -213,7 +213,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose = null)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/UserProfilePopUp");
-        lPop.gameObject.GetOrAddComponent<UserProfilePopUp>();
+        lPop.gameObject.GetOrAddComponent<UserProfilePopUp>().Set(aUser);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }

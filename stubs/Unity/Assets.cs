@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources, AssetBundle and the asset types (Sprite, Texture, Texture2D, Material,
 // Shader, TextAsset, Font) (Unity engine), written from their callers. No asset content exists here:
 // every load answers a blank placeholder named after the asset (a prefab is a GameObject outside every scene,
-// carrying the MonoBehaviour whose type has the prefab's name, if one exists).
+// carrying the MonoBehaviour whose type has the prefab's name, if one exists, or the one Host.PlaceholderTypes
+// gives for that name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,8 @@ namespace UnityEngine
         static Type MainComponent(string name)
         {
             Type t;
+            // The start may name the component a prefab of another name carries ("FriendPopUp").
+            if (Host.PlaceholderTypes.TryGetValue(name, out t)) return t;
             if (mainComponents.TryGetValue(name, out t)) return t;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {

@@ -18,7 +18,8 @@ namespace UnityEngine
         // children carrying its Host.PlaceholderTypes component it holds.
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
-        // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
+        // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView); a prefab's name -> the component it
+        // carries, where the name is not the component's ("FriendPopUp" carries a FriendPopUpContent).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
