@@ -44,6 +44,8 @@ public static class Start
         // The friend popup: its four tabs (FriendPopUpContent.TabKind).
         Host.PlaceholderTypes["FriendPopUp"] = typeof(FriendPopUpContent);
         Host.PlaceholderArrays["FriendPopUpContent.m_tabButtons"] = 4;
+        // A present row's reward icons.
+        Host.PlaceholderArrays["PresentNode.pis"] = 4;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
@@ -74,6 +76,8 @@ public static class Start
                 SceneMan.Push(words[0], words.Length > 1 ? words[1] : null);
             }
         };
+        // The home menu's present box button.
+        Host.Commands["present"] = rest => PopUpMan.i.ShowPresentBox();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

@@ -219,6 +219,18 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The present box: its list and receive buttons (PresentBoxPopUpContent) and a close button.
+    /// </summary>
+    public CommonPopUp ShowPresentBox()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("プレゼントボックス");
+        lPop.SetContent("popup/PresentBoxPopUpContent");
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), null, false);
+        return lPop;
+    }
+
+    /// <summary>
     /// The stamina recovery popup.
     /// </summary>
     public PopUpBase UseRecovery()

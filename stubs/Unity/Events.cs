@@ -28,6 +28,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 }
