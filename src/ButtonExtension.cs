@@ -61,6 +61,9 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, true, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);
     }
 
+    /// <summary>
+    /// As SetOnClickOnce, without the press tween.
+    /// </summary>
     public static void SetOnClickNoTweenOnce(this Button aButton, object obj, Action<object> onClick, bool isAdd = false)
     {
         GetClick(aButton).InitClick(aButton, onClick, obj, false, SoundMan.SeType.UICommon_ButtonPositive, true, isAdd);

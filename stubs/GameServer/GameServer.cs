@@ -101,7 +101,9 @@ namespace GameServerStandIn
                 { "/api/gvg/area_possession", AreaPossession },
                 { "/api/gvg/cycle", GvGCycle },
                 { "/api/gvg/union_result", UnionResult },
+                { "/api/dictionary/info", DictionaryInfo },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -173,6 +175,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

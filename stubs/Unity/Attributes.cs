@@ -15,13 +15,6 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : PropertyAttribute
-    {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
-    }
-
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
@@ -34,6 +27,12 @@ namespace UnityEngine
     {
         public TextAreaAttribute() { }
         public TextAreaAttribute(int minLines, int maxLines) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

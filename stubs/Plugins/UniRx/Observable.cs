@@ -118,12 +118,6 @@ namespace UniRx
             });
         }
 
-        /// <summary>0 once after dueTime, in frame time.</summary>
-        public static IObservable<long> Timer(TimeSpan dueTime)
-        {
-            return Timer(dueTime, TimeSpan.Zero).Take(1);
-        }
-
         /// <summary>0, 1, 2, ... every period, the first after one period.</summary>
         public static IObservable<long> Interval(TimeSpan period)
         {
@@ -154,6 +148,27 @@ namespace UniRx
                 }
                 frame = FrameLoop.EveryFrame(tick);
                 return frame;
+            });
+        }
+
+        /// <summary>One 0 after dueTime of frame time, then completes.</summary>
+        public static IObservable<long> Timer(TimeSpan dueTime)
+        {
+            return Rx.Create<long>(observer =>
+            {
+                float elapsed = 0;
+                IDisposable tick = null;
+                tick = FrameLoop.EveryFrame(() =>
+                {
+                    elapsed += Time.deltaTime;
+                    if (elapsed >= (float)dueTime.TotalSeconds)
+                    {
+                        tick.Dispose();
+                        observer.OnNext(0);
+                        observer.OnCompleted();
+                    }
+                });
+                return tick;
             });
         }
 
