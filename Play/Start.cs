@@ -57,6 +57,11 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
+        Host.Scenes["ItemStore"] = new[] { typeof(ItemStoreScenePresenter) };
+        Host.Scenes["ExchangeStore"] = new[] { typeof(ExchangeStoreScenePresenter) };
+        Host.PlaceholderTypes["PopUpItemShop.topContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["PopUpItemShop.bottomContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["item_popup_content"] = typeof(ItemPopupContent);
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };

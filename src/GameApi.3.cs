@@ -848,3 +848,14 @@ public partial class GameApi
         return list;
     }
 }
+
+public partial class GameApi
+{
+    /// <summary>
+    /// Buys quantity of a shop item from the item store: the same purchase as ShopBuy.
+    /// </summary>
+    public static void GetItemBuy(int shop_item_id, int quantity, Action on_ok, Action<string> on_ng = null)
+    {
+        ShopBuy(shop_item_id, quantity, on_ok, on_ng);
+    }
+}

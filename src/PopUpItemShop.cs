@@ -368,6 +368,7 @@ public class PopUpItemShop : PopUpBase
         SingletonBehaviour<FadeMan>.i.StartFadeOut(() =>
         {
             List<m_shop_item> itemList = MasterBase<m_shop_item>.GetAll();
+            show(itemList.ConvertAll(a => new ShopListData(a.id, a.name, a.description, a.quantity, a.disp_order, a.shop_type, a.limit_count, a.limit_reset_type, string.Empty, string.Empty, 0, string.Empty, a.name) { possession_id = a.possession_id, quantity = 1 }));
 
             OnClose.Subscribe(x =>
             {

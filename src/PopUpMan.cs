@@ -202,12 +202,25 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent.
+    /// The exchange (stone) store: the store popup (PopUpItemShop, marked by ItemShopPopupContent)
+    /// with the billing items.
     /// </summary>
     public PopUpBase ShowExchangeStore()
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/ExchangeStorePopUp");
+        var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
+        lPop.ShowBillingShop();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The item store: the store popup with the shop items bought with in-game possessions.
+    /// </summary>
+    public PopUpBase ShowItemStore()
+    {
+        var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
+        lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
+        lPop.ShowNormalShop();
         return lPop;
     }
 

@@ -195,4 +195,12 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
     }
+
+    /// <summary>
+    /// A gear's icon by its master id and variation.
+    /// </summary>
+    public void SetGearIcon(int aGearId, int aVariation, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGearId + "_" + aVariation);
+    }
 }

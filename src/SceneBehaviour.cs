@@ -18,6 +18,7 @@ public enum SideMenuCategory
     none,
     map,
     shop,
+    exchange_store,
     quest,
     bazzar,
     database,

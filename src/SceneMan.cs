@@ -62,6 +62,20 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         i.StartCoroutine(i.Load(i._Stack[i._Stack.Count - 1].Key));
     }
 
+    /// <summary>
+    /// Pop that hands aArgument (when given) to the scene under the current one. Loading is always
+    /// done behind the fade, so the other flags change nothing here.
+    /// </summary>
+    public static void Pop(bool aIsFade, bool aAsync, object aArgument, bool aIsAnimation)
+    {
+        if (i._Stack.Count >= 2 && aArgument != null)
+        {
+            int under = i._Stack.Count - 2;
+            i._Stack[under] = new KeyValuePair<string, object>(i._Stack[under].Key, aArgument);
+        }
+        Pop();
+    }
+
     public static void Replace(string name, object argument = null)
     {
         if (i._Stack.Count > 0)

@@ -203,6 +203,9 @@ namespace UnityEngine
                 return null;
             }
         }
+        // No image is decoded here: the texture stands for the downloaded one, named after its address.
+        public Texture2D texture { get { return new Texture2D(2, 2) { name = m_Request.url }; } }
+
         public byte[] bytes
         {
             get

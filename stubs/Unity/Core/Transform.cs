@@ -192,6 +192,17 @@ namespace UnityEngine
             set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        // The upper right corner relative to the upper right anchor; setting it keeps the lower left corner.
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                m_AnchoredPosition += new Vector2(offset.x * m_Pivot.x, offset.y * m_Pivot.y);
+            }
+        }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         public Rect rect
         {
