@@ -727,6 +727,7 @@ public class BaseTownScenePresenter : SceneBehaviour
         facilityHeaderGacha = objfacilityHeaderGacha.GetComponentInChildren<TownFacilityHeader>();
         facilityHeaderGvg = objfacilityHeaderGvg.GetComponentInChildren<TownFacilityHeader>();
         facilityHeaderFactory = objfacilityHeaderFactory.GetComponentInChildren<TownFacilityHeader>();
+        facilityHeaderGarage = objfacilityHeaderGarage.GetComponentInChildren<TownFacilityHeader>();
         facilityHeaderChat = objfacilityHeaderChat.GetComponentInChildren<TownFacilityHeader>();
         facilityHeaderExpeditionCtrl = objfacilityHeaderExpeditionCtrl.GetComponentInChildren<TownFacilityHeader>();
         facilityHeaderTrainingCenter = objfacilityHeaderTrainingCenter.GetComponentInChildren<TownFacilityHeader>();

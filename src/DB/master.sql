@@ -331,6 +331,7 @@ INSERT INTO m_tips (id, title, description) VALUES (3, '遠征', '遠征に出�
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (1, 'クエストを3回クリアする', 1, 9, 1, 9, 3);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (2, 'ガチャを1回引く', 1, 2, 2, 2, 1);
 INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (3, 'クルーを1回強化する', 1, 1, 3, 1, 1);
+INSERT INTO m_achievement (id, description, type, badge_target_type, disp_order, condition_type, condition_value) VALUES (4, 'ギアを1台組み立てる', 1, 4, 4, 4, 1);
 CREATE TABLE m_shop_item (id INTEGER, shop_type INTEGER, limit_reset_type INTEGER, limit_count INTEGER, disp_order INTEGER, icon_url TEXT, name TEXT, description TEXT, quantity INTEGER, possession_type INTEGER, possession_id INTEGER, enabled_from TEXT, enabled_to TEXT);
 CREATE TABLE m_shop_item_detail (id INTEGER, shop_item_id INTEGER, possession_type INTEGER, possession_id INTEGER, quantity INTEGER, enabled_from TEXT, enabled_to TEXT);
 INSERT INTO m_shop_item (id, shop_type, limit_reset_type, limit_count, disp_order, icon_url, name, description, quantity, possession_type, possession_id, enabled_from, enabled_to) VALUES (1, 0, 0, 0, 2, 'shop_tp', 'TP回復薬', 'TPを10回復します', 500, 1, 0, '2020-01-01 00:00:00', '2099-12-31 23:59:59');

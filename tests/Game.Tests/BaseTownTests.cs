@@ -126,6 +126,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnfinishedGarageAchievement_ShowsTheGarageBadge()
+        {
+            OpenTown(10, 50000);
+            Host.RunFor(1f);
+            TownFacilityHeader garage = Field<TownFacilityHeader>("facilityHeaderGarage");
+            Assert.NotNull(garage);
+            Assert.True((bool)typeof(TownFacilityHeader).GetField("isShowAchievementBadge", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(garage));
+        }
+
+        [Fact]
         public void Go_PushesTheFacilitysScene()
         {
             OpenTown(10, 50000);
