@@ -62,6 +62,9 @@ public static class Start
         Host.PlaceholderTypes["PopUpItemShop.topContent"] = typeof(ItemShopCellView);
         Host.PlaceholderTypes["PopUpItemShop.bottomContent"] = typeof(ItemShopCellView);
         Host.PlaceholderTypes["item_popup_content"] = typeof(ItemPopupContent);
+        Host.Scenes["CampaignList"] = new[] { typeof(CampaignScenePresenter) };
+        Host.PlaceholderArrays["CampaignScenePresenter._btnTab"] = 3;
+        Host.PlaceholderValues["CampaignScenePresenter._cellSize"] = 40f;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };

@@ -184,6 +184,7 @@ public partial class GameApi : GameApiBase
         aUser.Set(user.Parce(aDic));
         aUser._charaCapcity = Opt(aDic, "max_chara_count").ToInt();
         aUser.lastlogin = Opt(aDic, "last_login").ToLong();
+        aUser.Registered = Opt(aDic, "registered").ToLong();
         aUser.guild_uid = Opt(aDic, "guild_id").ToULong();
         aUser.guild_name = Opt(aDic, "guild_name") != null ? aDic["guild_name"].ToString() : string.Empty;
         aUser.guild_point = Opt(aDic, "guild_point").ToInt();
@@ -857,5 +858,30 @@ public partial class GameApi
     public static void GetItemBuy(int shop_item_id, int quantity, Action on_ok, Action<string> on_ng = null)
     {
         ShopBuy(shop_item_id, quantity, on_ok, on_ng);
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// How many of each billing item the player has bought.
+    /// </summary>
+    public static void ChargesItemInfo(Action<List<ChargesItemInfoData>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/billing/charges_item_info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<ChargesItemInfoData>();
+            foreach (Dictionary<string, object> x in (List<object>)res["charges_item_info"])
+            {
+                list.Add(new ChargesItemInfoData { item_id = x["item_id"].ToInt(), purchase_num = x["purchase_num"].ToInt() });
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
     }
 }

@@ -203,4 +203,20 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGearId + "_" + aVariation);
     }
+
+    /// <summary>
+    /// A banner image by its id, handed to aOnLoaded; aImage is the image it is for.
+    /// </summary>
+    public void GetBannerSpriteAsync(int aBannerId, Action<Sprite> aOnLoaded, Image aImage)
+    {
+        aOnLoaded(Resources.Load<Sprite>("Sprite/Banner/banner_" + aBannerId));
+    }
+
+    /// <summary>
+    /// The loading gear shown in an image until its picture arrives.
+    /// </summary>
+    public void SetLoadingGear(Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/Common/loading_gear");
+    }
 }

@@ -41,6 +41,10 @@ public class TUser
     public string ChatToken = string.Empty;
     public string guild_name = string.Empty;
     /// <summary>
+    /// When the user registered, Unix seconds.
+    /// </summary>
+    public long Registered;
+    /// <summary>
     /// Set on a supporter who is the player's friend.
     /// </summary>
     public bool IsFriend;

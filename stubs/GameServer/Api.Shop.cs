@@ -22,6 +22,17 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The billing items the user has bought, with their counts.
+        /// </summary>
+        Dictionary<string, object> ChargesItemInfo(User u, JObject body)
+        {
+            return new Dictionary<string, object>
+            {
+                { "charges_item_info", u.billing_history.Select(kv => (object)new Dictionary<string, object> { { "item_id", kv.Key }, { "purchase_num", kv.Value } }).ToList() },
+            };
+        }
+
+        /// <summary>
         /// Buys count of a shop item while it is on sale and within its limit: takes count times
         /// the unit price (money, item or material) and sends count times its details to the
         /// present box as one present.

@@ -97,6 +97,7 @@ namespace GameServerStandIn
                 { "/api/friend/request_reject", FriendRequestReject },
                 { "/api/friend/kick", FriendKick },
                 { "/api/quest/supporters", QuestSupporters },
+                { "/api/billing/charges_item_info", ChargesItemInfo },
                 { "/api/quest/clear_list", QuestClearList },
                 { "/api/gvg/area_possession", AreaPossession },
                 { "/api/gvg/cycle", GvGCycle },

@@ -136,6 +136,8 @@ namespace GameServerStandIn
         public List<int> finished_tutorials = new List<int>();
         // Shop item id to the count bought.
         public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        // Billing item id to the count bought; nothing here takes a payment, so it stays empty.
+        public Dictionary<int, int> billing_history = new Dictionary<int, int>();
         public List<QuestClear> quests = new List<QuestClear>();
     }
 

@@ -305,6 +305,8 @@ namespace EnhancedUI.EnhancedScroller
             }
             view.transform.SetParent(_container, false);
             view.transform.localScale = Vector3.one;
+            // A view made from an inactive template, or a recycled one, shows again.
+            view.gameObject.SetActive(true);
             return view;
         }
 
