@@ -18,6 +18,7 @@ public class UserProfilePopUp : MonoBehaviour
     [SerializeField] private Text _txtGuildName;
     [SerializeField] private Button _btnRename;
     [SerializeField] private ProfilePopUpContent _menu;
+    [SerializeField] private Button _btnClose;
 
     void Awake()
     {
@@ -34,6 +35,7 @@ public class UserProfilePopUp : MonoBehaviour
 
     public void Set(TUser aUser)
     {
+        _btnClose.SetOnClick(null, _ => GetComponent<PopUpBase>().Close(0.2f));
         _txtName.text = aUser.Name;
         _txtLv.text = aUser.Lv.Value.ToString();
         _txtId.text = aUser.uid.ToString();

@@ -83,6 +83,9 @@ namespace Game.Tests
             }
             Assert.Equal("アルファ", Player.Instance.Name);
             Assert.Equal("アルファ", profile.transform.Find("_txtName").GetComponent<Text>().text);
+            Tap(profile.transform.Find("_btnClose").gameObject);
+            Host.RunFor(0.5f);
+            Assert.Null(UserProfilePopUp.i);
 
             // The server holds the same rules.
             string error = null;
