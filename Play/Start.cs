@@ -41,6 +41,11 @@ public static class Start
         // The login bonus's seven day cells.
         Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
         Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
+        // The friend popup: its four tabs (FriendPopUpContent.TabKind).
+        Host.PlaceholderTypes["FriendPopUp"] = typeof(FriendPopUpContent);
+        Host.PlaceholderArrays["FriendPopUpContent.m_tabButtons"] = 4;
+        // A present row's reward icons.
+        Host.PlaceholderArrays["PresentNode.pis"] = 4;
         Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
         Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
         // The production panel's slot and the gear detail's part icon of each of the 7 part types.
@@ -52,6 +57,14 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
+        Host.Scenes["ItemStore"] = new[] { typeof(ItemStoreScenePresenter) };
+        Host.Scenes["ExchangeStore"] = new[] { typeof(ExchangeStoreScenePresenter) };
+        Host.PlaceholderTypes["PopUpItemShop.topContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["PopUpItemShop.bottomContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["item_popup_content"] = typeof(ItemPopupContent);
+        Host.Scenes["CampaignList"] = new[] { typeof(CampaignScenePresenter) };
+        Host.PlaceholderArrays["CampaignScenePresenter._btnTab"] = 3;
+        Host.PlaceholderValues["CampaignScenePresenter._cellSize"] = 40f;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // The opening: its group plays the productions on the root in this order; the fade is the
         // last and ends the group.
@@ -129,6 +142,8 @@ public static class Start
         };
         // The tutorial debug menu, whose opener is not in the project.
         Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
+        // The home menu's present box button.
+        Host.Commands["present"] = rest => PopUpMan.i.ShowPresentBox();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;
