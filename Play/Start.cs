@@ -42,6 +42,14 @@ public static class Start
         Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
+        // The parts bazaar: the market list and the sell screen on one root, rows of BazaarOpenCellView.
+        Host.Scenes["Bazaar"] = new[] { typeof(BazaarScenePresenter), typeof(PictureBookCell), typeof(BazzarSelectPerts) };
+        Host.PlaceholderTypes["PictureBookCell.m_cellviewPrefab"] = typeof(BazaarOpenCellView);
+        Host.PlaceholderTypes["BazzarSelectPerts.m_partsCellPrefab"] = typeof(BazaarOpenCellView);
+        // Lists laid out to fill the screen.
+        Host.PlaceholderSizes["DataBaseScenePresenter.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["PictureBookCell.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["BazzarSelectPerts.m_partsScroller"] = new Vector2(540f, 960f);
     }
 
     /// <summary>

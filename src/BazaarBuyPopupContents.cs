@@ -1,4 +1,3 @@
-using Stores;
 using UnityEngine;
 using UniRx;
 using DB.Master;

@@ -1,4 +1,3 @@
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,9 +10,7 @@ using System.Linq;
 using DB;
 using DB.Master;
 
-using Extensions;
 
-using QuestResultTypes;
 
 /// <summary>
 /// Sets a listing price for a part. _price drives the shown price and the fee text, and its

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 
@@ -26,5 +27,22 @@ public static class EnumExtension
             lNames[i] = lValues.GetValue(i).DisplayName();
         }
         return lNames;
+    }
+
+    /// <summary>
+    /// The names of every value of enum T, in declaration order.
+    /// </summary>
+    public static List<string> GetEnumNamesList<T>() where T : struct
+    {
+        return new List<string>(Enum.GetNames(typeof(T)));
+    }
+
+    /// <summary>
+    /// The value of enum T named aName, as an int; -1 when no value has that name.
+    /// </summary>
+    public static int GetIntFromName<T>(string aName) where T : struct
+    {
+        T lValue;
+        return Enum.TryParse(aName, out lValue) ? Convert.ToInt32(lValue) : -1;
     }
 }

@@ -11,4 +11,14 @@ public static class ImageExtension
         aImage.DOKill();
         aImage.DOFade(0.2f, 0.5f).SetLoops(-1, LoopType.Yoyo);
     }
+
+    /// <summary>
+    /// Fades the image between aFrom and aTo alpha, over and over, until its tweens are killed.
+    /// </summary>
+    public static void SetBlink(this Image aImage, float aFrom, float aTo)
+    {
+        aImage.DOKill();
+        aImage.SetAlpha(aFrom);
+        aImage.DOFade(aTo, 0.5f).SetLoops(-1, LoopType.Yoyo);
+    }
 }

@@ -376,7 +376,7 @@ public class PictureBookCell : MonoBehaviour, IEnhancedScrollerDelegate {
         {
         });
 
-        pop.Show("出品中", "", closeButtonLabel: "閉じる", closeButtonClicked: () => 
+        pop.Show("出品中", "", cancelBtnName: "閉じる", onCancel: () => 
         {
             pop.Close();
         });

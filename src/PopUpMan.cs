@@ -198,9 +198,10 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent.
+    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent. What aFlag
+    /// changes is not known from its callers; the store opens the same either way.
     /// </summary>
-    public PopUpBase ShowExchangeStore()
+    public PopUpBase ShowExchangeStore(bool aFlag = true)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/ExchangeStorePopUp");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();

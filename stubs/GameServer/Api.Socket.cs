@@ -10,6 +10,7 @@ using System.Net;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -24,7 +25,7 @@ namespace GameServerStandIn
             public WebSocket Socket;
             public ulong UserId;
             public readonly HashSet<string> Topics = new HashSet<string>();
-            public readonly object SendLock = new object();
+            public readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
         }
 
         // Login tokens of the socket -> user id.
@@ -45,7 +46,7 @@ namespace GameServerStandIn
             return token;
         }
 
-        void ServeSocket(HttpListenerContext ctx)
+        async Task ServeSocket(HttpListenerContext ctx)
         {
             ulong uid;
             bool known;
@@ -58,21 +59,22 @@ namespace GameServerStandIn
                 Send(ctx, known ? 400 : 403, new byte[0], "text/plain");
                 return;
             }
-            var client = new SocketClient { Socket = ctx.AcceptWebSocketAsync(null).Result.WebSocket, UserId = uid };
-            lock (Lock)
-            {
-                _socketClients.Add(client);
-            }
+            var client = new SocketClient { UserId = uid };
             var buffer = new byte[8192];
             var message = new List<byte>();
             try
             {
+                client.Socket = (await ctx.AcceptWebSocketAsync(null)).WebSocket;
+                lock (Lock)
+                {
+                    _socketClients.Add(client);
+                }
                 while (client.Socket.State == WebSocketState.Open)
                 {
-                    var r = client.Socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
+                    var r = await client.Socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
                     if (r.MessageType == WebSocketMessageType.Close)
                     {
-                        client.Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).Wait();
+                        await client.Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);
                         break;
                     }
                     message.AddRange(new ArraySegment<byte>(buffer, 0, r.Count));
@@ -82,9 +84,14 @@ namespace GameServerStandIn
                     }
                     string text = Encoding.UTF8.GetString(message.ToArray());
                     message.Clear();
+                    List<KeyValuePair<SocketClient, byte[]>> outgoing;
                     lock (Lock)
                     {
-                        Receive(client, JObject.Parse(text));
+                        outgoing = Receive(client, JObject.Parse(text));
+                    }
+                    foreach (var o in outgoing)
+                    {
+                        await SendSocket(o.Key, o.Value);
                     }
                 }
             }
@@ -98,7 +105,8 @@ namespace GameServerStandIn
             }
         }
 
-        void Receive(SocketClient client, JObject msg)
+        // The reply to the message, then the pushes its handler asked for: what to send to whom.
+        List<KeyValuePair<SocketClient, byte[]>> Receive(SocketClient client, JObject msg)
         {
             string topic = Str(msg["topic"]);
             string ev = Str(msg["event"]);
@@ -106,6 +114,7 @@ namespace GameServerStandIn
             var payload = msg["payload"] as JObject ?? new JObject();
             string status = "ok";
             Dictionary<string, object> response;
+            _broadcasts.Clear();
             try
             {
                 response = Dispatch(client, topic, ev, payload);
@@ -114,16 +123,21 @@ namespace GameServerStandIn
             {
                 status = "error";
                 response = new Dictionary<string, object> { { "code", e.Code }, { "msg", e.Message } };
+                _broadcasts.Clear();
             }
-            SendSocket(client, topic, "phx_reply", new Dictionary<string, object> { { "status", status }, { "response", response } }, msgRef);
+            var outgoing = new List<KeyValuePair<SocketClient, byte[]>>
+            {
+                SocketMessage(client, topic, "phx_reply", new Dictionary<string, object> { { "status", status }, { "response", response } }, msgRef),
+            };
             foreach (var b in _broadcasts)
             {
-                foreach (var c in _socketClients.Where(c => c.Topics.Contains(b.Key)).ToList())
+                foreach (var c in _socketClients.Where(c => c.Topics.Contains(b.Key)))
                 {
-                    SendSocket(c, b.Key, b.Value.Key, b.Value.Value, null);
+                    outgoing.Add(SocketMessage(c, b.Key, b.Value.Key, b.Value.Value, null));
                 }
             }
             _broadcasts.Clear();
+            return outgoing;
         }
 
         Dictionary<string, object> Dispatch(SocketClient client, string topic, string ev, JObject payload)
@@ -170,22 +184,28 @@ namespace GameServerStandIn
             _broadcasts.Add(new KeyValuePair<string, KeyValuePair<string, object>>(topic, new KeyValuePair<string, object>(ev, payload)));
         }
 
-        static void SendSocket(SocketClient client, string topic, string ev, object payload, object msgRef)
+        static KeyValuePair<SocketClient, byte[]> SocketMessage(SocketClient client, string topic, string ev, object payload, object msgRef)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new Dictionary<string, object>
+            return new KeyValuePair<SocketClient, byte[]>(client, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new Dictionary<string, object>
             {
                 { "topic", topic }, { "event", ev }, { "payload", payload }, { "ref", msgRef },
-            }));
+            })));
+        }
+
+        static async Task SendSocket(SocketClient client, byte[] bytes)
+        {
+            await client.SendLock.WaitAsync();
             try
             {
-                lock (client.SendLock)
-                {
-                    client.Socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-                }
+                await client.Socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None);
             }
             catch (Exception)
             {
                 // The client went away.
+            }
+            finally
+            {
+                client.SendLock.Release();
             }
         }
     }

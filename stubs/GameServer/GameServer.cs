@@ -163,7 +163,7 @@ namespace GameServerStandIn
             {
                 if (path == SocketPath)
                 {
-                    ServeSocket(ctx);
+                    _ = ServeSocket(ctx);
                     return;
                 }
                 if (path.StartsWith(AssetPrefix))

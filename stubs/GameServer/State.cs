@@ -176,12 +176,21 @@ namespace GameServerStandIn
         public List<int> riders = new List<int>();
     }
 
+    public class SeedListing
+    {
+        public ulong user_id;
+        public int parts_id;
+        public int price;
+    }
+
     public class Seed
     {
         public SeedPlayer player;
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        // Parts other users have on the bazaar: each is made for its seller and listed.
+        public List<SeedListing> bazaar = new List<SeedListing>();
     }
 
     /// <summary>
@@ -206,6 +215,13 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            foreach (var l in seed.bazaar)
+            {
+                var seller = FindUser(l.user_id);
+                var part = AddPart(seller, l.parts_id);
+                seller.parts.Remove(part);
+                Bazaar.Add(new Listing { uid = NewUid(), user_id = seller.uid, part = part, price = l.price, date = Now });
+            }
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;

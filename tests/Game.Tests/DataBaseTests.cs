@@ -32,8 +32,6 @@ namespace Game.Tests
             SceneMan.Push("DataBase");
             Assert.True(Host.RunUntil(() => Host.Find("DataBase/txtPossesionCount") != null
                 && Host.Find("DataBase/txtPossesionCount").GetComponent<Text>().text != string.Empty, GameFixture.MaxSeconds), "the picture book did not load");
-            // A screen-high list shows every rarity row.
-            Host.Find("DataBase/m_scroller").GetComponent<RectTransform>().sizeDelta = new Vector2(540f, 2000f);
             Host.RunFor(0.5f);
 
             Text count = Host.Find("DataBase/txtPossesionCount").GetComponent<Text>();

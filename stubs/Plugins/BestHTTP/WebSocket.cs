@@ -41,9 +41,10 @@ namespace BestHTTP.WebSocket
     public sealed class WebSocket
     {
         // How long the frame loop waits, in real time, for a connect or the first answer to a message, and the quiet
-        // time after the server's last message that ends the wait.
+        // time after the server's last message that ends the wait (a server's second message in a row on one
+        // connection can wait some 40 ms for the first one's acknowledgement).
         const int WaitMilliseconds = 5000;
-        const int QuietMilliseconds = 20;
+        const int QuietMilliseconds = 100;
 
         static readonly List<WebSocket> sockets = new List<WebSocket>();
         static readonly Action hook = DeliverAll;

@@ -129,5 +129,57 @@ namespace UniRx
         {
             return Rx.DistinctUntilChanged(source);
         }
+
+        public static IObservable<T> Skip<T>(this IObservable<T> source, int count)
+        {
+            return Rx.Skip(source, count);
+        }
+
+        /// <summary>Passes a value on, then drops the values of the following dueTime (frame time).</summary>
+        public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+        {
+            return Rx.Create<T>(o =>
+            {
+                double until = double.MinValue;
+                return source.Subscribe(new Observer<T>(x =>
+                {
+                    double now = Time.realtimeSinceStartup;
+                    if (now < until)
+                    {
+                        return;
+                    }
+                    until = now + dueTime.TotalSeconds;
+                    o.OnNext(x);
+                }, o.OnError, o.OnCompleted));
+            });
+        }
+
+        /// <summary>One value (0) after that many frames, on the frame loop.</summary>
+        public static IObservable<long> TimerFrame(int dueTimeFrameCount, FrameCountType frameCountType = FrameCountType.Update)
+        {
+            return Rx.Create<long>(o =>
+            {
+                int left = dueTimeFrameCount;
+                IDisposable tick = null;
+                tick = FrameLoop.EveryFrame(() =>
+                {
+                    if (--left > 0)
+                    {
+                        return;
+                    }
+                    tick.Dispose();
+                    o.OnNext(0L);
+                    o.OnCompleted();
+                });
+                return tick;
+            });
+        }
+    }
+
+    public enum FrameCountType
+    {
+        Update,
+        FixedUpdate,
+        EndOfFrame,
     }
 }

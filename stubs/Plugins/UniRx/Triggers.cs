@@ -1,7 +1,8 @@
-// Stand-in for UniRx (UniRx.Triggers: trigger components and their ...AsObservable extensions),
+// Stand-in for UniRx (UniRx.Triggers: trigger components (update, pointer down and up) and their ...AsObservable extensions),
 // written from the game's callers. Each trigger is a MonoBehaviour added on demand to the object.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace UniRx.Triggers
 {
@@ -104,6 +105,46 @@ namespace UniRx.Triggers
         }
     }
 
+    public class ObservablePointerDownTrigger : ObservableTriggerBase, IPointerDownHandler
+    {
+        [NonSerialized] Subject<PointerEventData> onPointerDown;
+
+        void IPointerDownHandler.OnPointerDown(PointerEventData eventData)
+        {
+            onPointerDown?.OnNext(eventData);
+        }
+
+        public IObservable<PointerEventData> OnPointerDownAsObservable()
+        {
+            return onPointerDown ?? (onPointerDown = new Subject<PointerEventData>());
+        }
+
+        protected override void RaiseOnCompletedOnDestroy()
+        {
+            onPointerDown?.OnCompleted();
+        }
+    }
+
+    public class ObservablePointerUpTrigger : ObservableTriggerBase, IPointerUpHandler
+    {
+        [NonSerialized] Subject<PointerEventData> onPointerUp;
+
+        void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
+        {
+            onPointerUp?.OnNext(eventData);
+        }
+
+        public IObservable<PointerEventData> OnPointerUpAsObservable()
+        {
+            return onPointerUp ?? (onPointerUp = new Subject<PointerEventData>());
+        }
+
+        protected override void RaiseOnCompletedOnDestroy()
+        {
+            onPointerUp?.OnCompleted();
+        }
+    }
+
     public static class ObservableTriggerExtensions
     {
         static T GetOrAdd<T>(GameObject go) where T : Component
@@ -120,6 +161,16 @@ namespace UniRx.Triggers
         public static IObservable<Unit> UpdateAsObservable(this Component component)
         {
             return Gone(component) ? Observable.Empty<Unit>() : GetOrAdd<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
+        }
+
+        public static IObservable<PointerEventData> OnPointerDownAsObservable(this Component component)
+        {
+            return Gone(component) ? Observable.Empty<PointerEventData>() : GetOrAdd<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
+        }
+
+        public static IObservable<PointerEventData> OnPointerUpAsObservable(this Component component)
+        {
+            return Gone(component) ? Observable.Empty<PointerEventData>() : GetOrAdd<ObservablePointerUpTrigger>(component.gameObject).OnPointerUpAsObservable();
         }
     }
 }

@@ -67,6 +67,7 @@ namespace UnityEngine
                     case Button button: sb.Append(button.IsInteractable() ? " [button]" : " [button] (disabled)"); break;
                     case Toggle toggle: sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]"); break;
                     case InputField input: sb.Append(" [input ").Append(Quote(input.text)).Append(']'); break;
+                    case Dropdown drop: sb.Append(" [dropdown ").Append(Quote(drop.options.Count > drop.value ? drop.options[drop.value].text : "")).Append(']'); break;
                     case Image image: if (image.sprite != null) sb.Append(" [image ").Append(image.sprite.name).Append(']'); break;
                 }
             }
@@ -96,6 +97,17 @@ namespace UnityEngine
         public static void Type(GameObject go, string text)
         {
             if (go == null) return;
+            foreach (Component c in go.m_Components)
+            {
+                // On a dropdown, the option of that text is chosen.
+                if (c is Dropdown drop && !drop.m_Destroyed)
+                {
+                    int i = drop.options.FindIndex(o => o.text == text);
+                    if (i < 0) Debug.LogWarning("Type: '" + go.name + "' has no option " + Quote(text));
+                    else drop.value = i;
+                    return;
+                }
+            }
             InputField field = null;
             foreach (Component c in go.m_Components) if (c is InputField f && !f.m_Destroyed) field = f;
             if (field == null) field = go.GetComponentInChildren<InputField>();

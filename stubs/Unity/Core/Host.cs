@@ -19,6 +19,9 @@ namespace UnityEngine
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a reference whose placeholder the scene would lay out -> its size (a list that fills the
+        // screen; a new RectTransform is otherwise 100 x 100).
+        public static readonly Dictionary<string, Vector2> PlaceholderSizes = new Dictionary<string, Vector2>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

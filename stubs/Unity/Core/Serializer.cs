@@ -150,6 +150,7 @@ namespace UnityEngine
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
                     GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c);
+                    if (Host.PlaceholderSizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Vector2 size) && child.transform is RectTransform rt) rt.sizeDelta = size;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))

@@ -5,7 +5,7 @@ using DB.Master;
 /// <summary>
 /// Scene presenter for the bazaar. The back button's action depends on _screenType.
 /// </summary>
-public class PictureBookScenePresenter : SceneBehaviour
+public class BazaarScenePresenter : SceneBehaviour
 {
     public override string _uiName
     {
@@ -65,7 +65,7 @@ public class PictureBookScenePresenter : SceneBehaviour
         }
     }
 
-    public static PictureBookScenePresenter Instance;
+    public static BazaarScenePresenter Instance;
 
     public ReactiveProperty<ScreenType> _screenType = new ReactiveProperty<ScreenType>();
 
