@@ -13,7 +13,7 @@ public static class ImageExtension
     }
 
     /// <summary>
-    /// Fades the image between aFrom and aTo alpha, over and over, until its tweens are killed.
+    /// Blinks between the alphas aFrom and aTo, over and over, until its tweens are killed.
     /// </summary>
     public static void SetBlink(this Image aImage, float aFrom, float aTo)
     {

@@ -36,8 +36,7 @@ namespace Game.Tests
 
         void OpenBazaar()
         {
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => SceneMan.i != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             SceneMan.Push("Bazaar");
             Assert.True(Host.RunUntil(() => BazaarScenePresenter.Instance != null && Host.Find("Bazaar/txtPage").GetComponent<Text>().text != string.Empty, GameFixture.MaxSeconds), "the bazaar did not load");
             Host.Settle();

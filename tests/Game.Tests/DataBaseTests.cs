@@ -27,8 +27,7 @@ namespace Game.Tests
             {
                 fx.Server.State.Template.user.charas.RemoveAll(c => c.id == 1004);
             }
-            Start.Boot();
-            Assert.True(Host.RunUntil(() => SceneMan.i != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            GameFixture.StartToHome();
             SceneMan.Push("DataBase");
             Assert.True(Host.RunUntil(() => Host.Find("DataBase/txtPossesionCount") != null
                 && Host.Find("DataBase/txtPossesionCount").GetComponent<Text>().text != string.Empty, GameFixture.MaxSeconds), "the picture book did not load");
