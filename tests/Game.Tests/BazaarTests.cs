@@ -157,5 +157,73 @@ namespace Game.Tests
             }
             Assert.False(Player.Instance.Parts.Find(p => p.uId == second.uId).IsBazaar);
         }
+
+        static T Field<T>(object aObj, string aName)
+        {
+            return (T)aObj.GetType().GetField(aName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(aObj);
+        }
+
+        [Fact]
+        public void SellPrice_StaysBetweenBasePriceAndCap_WithItsFee()
+        {
+            OpenBazaar();
+            Tap(BuyButton(Rows("Bazaar/m_partsScroller/Container")[0]));
+            var content = PopUpMan.i._popUpList.Last().GetComponentInChildren<BazaarCoinSettingContents>();
+            Text price = Field<Text>(content, "txtPrice"), fee = Field<Text>(content, "txtPriceCharge");
+            Assert.Equal("200", price.text);
+            Assert.Equal("20", fee.text);
+
+            // Not below the part's base price.
+            Tap(Field<Button>(content, "btnDown").gameObject);
+            Assert.Equal("200", price.text);
+
+            // Held, the price climbs faster and faster, up to the cap; the fee is a tenth.
+            GameObject up = Field<Button>(content, "btnUp").gameObject;
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.ExecuteHierarchy(up, data, ExecuteEvents.pointerDownHandler);
+            Host.RunFor(3f);
+            int climbing = int.Parse(price.text.Replace(",", ""));
+            Assert.InRange(climbing, 300, 2000);
+            Host.RunFor(40f);
+            ExecuteEvents.ExecuteHierarchy(up, data, ExecuteEvents.pointerUpHandler);
+            Host.RunFor(1f);
+            Assert.Equal("999,999", price.text);
+            Assert.Equal("99,999", fee.text);
+        }
+
+        [Fact]
+        public void TooFewCoins_AreRefused_OrToppedUpWithStones()
+        {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Template.user.mny_aura_stone = 1000;
+            }
+            OpenBazaar();
+            ulong me = Player.Instance.uid;
+            ulong coin = ServerUser(me).mny_coin, stone = ServerUser(me).mny_aura_stone;
+            BazaarOpenCellView dear = Rows("Bazaar/goViewport/Container").First(r => ((TParts)r.NodeObjInfo).BazaarPrice == 80000);
+            var listing = (TParts)dear.NodeObjInfo;
+            Assert.True(coin < 80000);
+
+            // Paid in coins only, the server refuses.
+            string error = null;
+            BazaarPhoenixMgr.Instance.OnBuyError.Subscribe(e => error = e);
+            BazaarPhoenixMgr.Instance.Buy(listing.BazaarUid, 0);
+            Assert.True(Host.RunUntil(() => error != null, GameFixture.MaxSeconds));
+            Assert.Equal("コインが足りません", error);
+            Assert.Equal(coin, ServerUser(me).mny_coin);
+
+            // Through the screen: the shortage is offered in stones, (shortage / 100) + 1 of them.
+            ulong need = (80000 - coin) / 100 + 1;
+            Tap(BuyButton(dear));
+            Tap(PopUpButton("はい"));
+            Assert.Contains(need + "神光石", PopUpBody());
+            Tap(PopUpButton("はい"));
+            Assert.Equal("購入完了しました。", PopUpBody());
+            Assert.Equal(stone - need, ServerUser(me).mny_aura_stone);
+            Assert.Equal(coin + need * 100 - 80000, ServerUser(me).mny_coin);
+            Assert.Equal(coin + need * 100 - 80000, Player.Instance.Coin.Value);
+            Assert.Contains(Player.Instance.Parts, p => p.uId == listing.uId);
+        }
     }
 }
