@@ -1,6 +1,6 @@
 // Stand-in for touch input and the Unity player's window (Unity engine): the stand-in-only console of Host
 // (Find, Tree, Click, Type, Settle, Console). Paths name objects from a loaded scene root down by name, taking the
-// first active match at each level.
+// first active match at each level that has the rest of the path below it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,12 +19,33 @@ namespace UnityEngine
             foreach (GameObject root in Engine.LiveRoots())
             {
                 if (root.name != parts[0] || !root.activeInHierarchy) continue;
-                Transform t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    t = t.Child(parts[i], true);
-                }
+                Transform t = Walk(root.transform, parts, 1);
                 if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        // The first active match of parts[i..] below t; where an earlier match has no such path below it, a later
+        // one of the same name is tried. "name#k" takes only the k-th active object of that name (k from 1).
+        static Transform Walk(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t;
+            string name = parts[i];
+            int k = 0, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k)) name = name.Substring(0, hash);
+            var seen = new int[1];
+            return Walk(t, parts, i, name, k, seen);
+        }
+
+        static Transform Walk(Transform t, string[] parts, int i, string name, int k, int[] seen)
+        {
+            foreach (Transform c in t.m_Children.ToArray())
+            {
+                if (c.gameObject.m_Destroyed || !c.gameObject.activeSelf) continue;
+                Transform found = null;
+                if (c.gameObject.m_Holder) found = Walk(c, parts, i, name, k, seen);
+                else if (c.gameObject.name == name && (k == 0 || ++seen[0] == k)) found = Walk(c, parts, i + 1);
+                if (found != null || (k > 0 && seen[0] >= k)) return found;
             }
             return null;
         }
