@@ -220,16 +220,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A crew's detail popup; aOnClose runs when it has closed.
-    /// </summary>
-    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
-    {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
-        lPop._OnCloseDone = aOnClose;
-        return lPop;
-    }
-
-    /// <summary>
     /// A gear model's detail popup.
     /// </summary>
     public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
