@@ -26,7 +26,7 @@ namespace BestHTTP
     /// <summary>The opening handshake; Response is set when the server answered it with an HTTP status.</summary>
     public sealed class HTTPRequest
     {
-        public Uri Uri { get; internal set; }
+        internal Uri Uri { get; set; }
         public HTTPResponse Response { get; internal set; }
     }
 }
