@@ -205,7 +205,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// The exchange (stone) store: the store popup (PopUpItemShop, marked by ItemShopPopupContent)
     /// with the billing items.
     /// </summary>
-    public PopUpBase ShowExchangeStore()
+    public PopUpBase ShowExchangeStore(bool aFlag = true)
     {
         var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
