@@ -29,6 +29,23 @@ public static class Start
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        Host.Scenes["GachaList"] = new[] { typeof(GachaListScenePresenter) };
+        Host.PlaceholderTypes["GachaListScenePresenter.m_cellViewPrefab"] = typeof(GachaListCell);
+        Host.Scenes["Gacha"] = new[] { typeof(GachaScenePresenter2) };
+        // A gacha's panel (GachaInfo) with its three latest draws.
+        Host.PlaceholderTypes["GachaScenePresenter2.goGachaInfoPrefab"] = typeof(GachaInfo);
+        Host.PlaceholderArrays["GachaInfo.m_gachaHistoryNode"] = 3;
+        Host.Scenes["GachaPerformance"] = new[] { typeof(NewGachaPerformanceScenePresenter), typeof(GachaCharaName) };
+        // The performance: card backs by rarity 1 to 5, ten card slots (the icon group's children) with a name
+        // text each, and the points the orbs fly by for one card and for ten.
+        Host.PlaceholderArrays["NewGachaPerformanceScenePresenter.m_backImageSprites"] = 5;
+        Host.PlaceholderArrays["GachaCharaName._names"] = 10;
+        Host.PlaceholderChildren["NewGachaPerformanceScenePresenter.m_iconGroup"] = 10;
+        foreach (string point in new[] { "PathPos", "StopPos", "EndPos" })
+        {
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker1/" + point] = 1;
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker10/" + point] = 10;
+        }
     }
 
     /// <summary>

@@ -39,6 +39,14 @@ public class ARInputMan : SingletonBehaviour<ARInputMan>
         return _Info;
     }
 
+    /// <summary>
+    /// The input of that touch; the pointer is touch 0, the only one.
+    /// </summary>
+    public InputInfo GetInputInfo(int aTouch)
+    {
+        return _Info;
+    }
+
     void Update()
     {
         Vector2 pos = Input.mousePosition;

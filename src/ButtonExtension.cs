@@ -35,6 +35,11 @@ public static class ButtonExtension
         aButton.SetOnClick(obj, onClick, false, isIgnoreBlock);
     }
 
+    public static void SetOnClickNoTweenAndNoSound(this Button aButton, object obj, Action<object> onClick, bool isIgnoreBlock = false)
+    {
+        GetClick(aButton).InitClick(aButton, onClick, obj, false, SoundMan.SeType.None, false, false, false, 0.3f, isIgnoreBlock);
+    }
+
     public static void SetOnClickNoSound(this Button aButton, object obj, Action<object> onClick, bool isTween = true)
     {
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, SoundMan.SeType.None);

@@ -1,24 +1,23 @@
+// GachaInfo and GachaDrawButton (the draw screen's panel and its draw buttons) stand in this file:
+// the callers name the nested button class without its outer class.
+global using GachaDrawButton = GachaInfo.GachaDrawButton;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GameInit;
 using System;
 using System.Linq;
 using Def.Enum;
 using DB;
 using DB.Master;
-using LANVIZA.UI.Transition;
-using DefaultTweens = EnhancedUI.EnhancedScroller.DefaultTweens;
-using Gemini;
-using Torrinex;
-using Security;
+// The performance scene's presenter stands under its newer name.
+using GachaPerformanceScenePresenter = NewGachaPerformanceScenePresenter;
 
 
 /// <summary>
 /// Screen component for one gacha banner: period text, recent winners, and the one-draw and
 /// ten-draw buttons with their costs.
 /// </summary>
-public class GachaInfoLoop : MonoBehaviour
+public class GachaInfo : MonoBehaviour
 {
 	[SerializeField]
 	GachaHistoryNode[] m_gachaHistoryNode;
@@ -70,9 +69,20 @@ public class GachaInfoLoop : MonoBehaviour
 			Coin,
 			Ticket,
 		}
+		// One draw a confirmation (this file's copy drew 100 times in a row).
 		[SerializeField]
 		[HeaderAttribute("ループ回数")]
-		int mLooplength = 100;
+		int mLooplength = 1;
+
+		/// <summary>
+		/// Set when drawn crews did not fit the crew storage; the draw screen tells it once.
+		/// </summary>
+		public static bool charaUpperLimit;
+
+		/// <summary>
+		/// Shared by all instances, so assigning it affects every confirmation popup opened afterwards.
+		/// </summary>
+		public static Action<PopUpBase> gachaConfirmationPopUpOpenDone;
 
 		public CostItemType m_costItemType;
 		public GameApi.APIGachaInfo m_gachaInfo;
@@ -287,6 +297,7 @@ public class GachaInfoLoop : MonoBehaviour
 										NewGachaPerformanceScenePresenter.m_argument["viewCharaKey"] = viewCharaList;
 										NewGachaPerformanceScenePresenter.m_argument["GachasDrawButton"] = this;
 									}
+									SceneMan.Push("GachaPerformance", agument);
 								}, delegate (string error) {
 									Debug.Log(error);
 								});
@@ -322,6 +333,16 @@ public class GachaInfoLoop : MonoBehaviour
 			},null,null,false,PopUpMan.ConfirmationPopupSize.SMALL);
 		}
 
+		/// <summary>
+		/// Lets go of the draw data once its scene is done with it.
+		/// </summary>
+		public void Dispose() {
+			m_gachaInfo = null;
+			m_item = null;
+			m_onOpen = null;
+			m_onClose = null;
+		}
+
 		public void ShowClassData() {
 			Debug.Log("[m_costItemType : " + m_costItemType + "][m_gachaInfo : " + m_gachaInfo + "][m_drawType : " + m_drawType + "][m_cost : " + m_cost + "][m_item : " + m_item + "]");
 		}
@@ -339,14 +360,10 @@ public class GachaInfoLoop : MonoBehaviour
     }
 
 	/// <summary>
-	/// Shared by all instances, so assigning it affects every confirmation popup opened afterwards.
-	/// </summary>
-	public static Action<PopUpBase> gachaConfirmationPopUpOpenDone;
-	/// <summary>
 	/// Must run before SetCostItem, because the icon sprites and both draw button components are
 	/// created here.
 	/// </summary>
-	public void Init(GameApi.APIGachaInfo info) {
+	public void Init(GameApi.APIGachaInfo info, Action onOpen, Action onClose) {
 		m_coinIconSprite = SingletonBehaviour<ResourceMan>.i.GetCoinSprite();
 		m_stoneIconSprite = SingletonBehaviour<ResourceMan>.i.GetStoneSprite();
 
@@ -354,6 +371,8 @@ public class GachaInfoLoop : MonoBehaviour
 		m_drawButtonOne.Init();
 		m_drawButtonTen = this.m_tenGachaButton.gameObject.AddComponent<GachaDrawButton>();
 		m_drawButtonTen.Init();
+		m_drawButtonOne.m_onOpen = m_drawButtonTen.m_onOpen = onOpen;
+		m_drawButtonOne.m_onClose = m_drawButtonTen.m_onClose = onClose;
 		mGachaInfo = info;
 
 		if(info.id == 2000)
@@ -395,6 +414,16 @@ public class GachaInfoLoop : MonoBehaviour
 
 		SetCostItem(info);
 		SetGachaHistory(info.history);
+	}
+
+	/// <summary>
+	/// The panel came into view: its buttons show the holdings of now, and lock the swipe while
+	/// their popup is open.
+	/// </summary>
+	public void OnView(Action onOpen, Action onClose) {
+		m_drawButtonOne.m_onOpen = m_drawButtonTen.m_onOpen = onOpen;
+		m_drawButtonOne.m_onClose = m_drawButtonTen.m_onClose = onClose;
+		SetCostItem(mGachaInfo);
 	}
 
 	/// <summary>

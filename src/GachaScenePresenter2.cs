@@ -1,11 +1,8 @@
-using Coffee.UIExtensions;
 using DG.Tweening;
-using GameProgress;
 using DB.Master;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -501,4 +501,137 @@ public partial class GameApi : GameApiBase
             }
         });
     }
+
+    /// <summary>
+    /// A gacha open now (its m_gacha row): how it is drawn (draw_type, a mask of
+    /// Def.Enum.GachaDrawType), its money (moneyType, Def.Enum.MoneyType) and prices, its period
+    /// (unix times), its ten-draw extras and its latest draws.
+    /// </summary>
+    public class APIGachaInfo
+    {
+        public int id;
+        public string name = string.Empty;
+        public string description = string.Empty;
+        public int series_id;
+        public int draw_type;
+        public int moneyType;
+        public int price_single;
+        public int price_ten;
+        public int banner_small_img_id;
+        public int banner_big_img_id;
+        public string banner_img_url = string.Empty;
+        public long enablet_from;
+        public long enebled_to;
+        public long limit_time;
+        public int purchase_limit_count;
+        public List<GachaHistory> history = new List<GachaHistory>();
+        public List<GachaExtra> extra = new List<GachaExtra>();
+    }
+
+    /// <summary>
+    /// One of a gacha's latest draws: who drew which crew, when.
+    /// </summary>
+    public class GachaHistory
+    {
+        public int character_id;
+        public string user_name = string.Empty;
+        public long time;
+    }
+
+    /// <summary>
+    /// What a ten-draw gives besides the crews (an item id and its quantity).
+    /// </summary>
+    public class GachaExtra
+    {
+        public int extra_id;
+        public int extra_quantity;
+    }
+
+    /// <summary>
+    /// The gachas open now, in the server's order.
+    /// </summary>
+    public static void GetGachaInfo(Action<List<APIGachaInfo>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/gacha/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<APIGachaInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["gacha_info"])
+            {
+                var info = new APIGachaInfo
+                {
+                    id = x["id"].ToInt(), name = x["name"].ToString(), description = x["description"].ToString(),
+                    series_id = x["series_id"].ToInt(), draw_type = x["draw_type"].ToInt(), moneyType = x["money_type"].ToInt(),
+                    price_single = x["price_single"].ToInt(), price_ten = x["price_ten"].ToInt(),
+                    banner_small_img_id = x["banner_small_img_id"].ToInt(), banner_big_img_id = x["banner_big_img_id"].ToInt(),
+                    banner_img_url = x["banner_img_url"].ToString(), enablet_from = x["enabled_from"].ToLong(), enebled_to = x["enabled_to"].ToLong(),
+                    limit_time = x["limit_time"].ToLong(), purchase_limit_count = x["purchase_limit_count"].ToInt(),
+                };
+                foreach (Dictionary<string, object> h in (List<object>)x["history"])
+                {
+                    info.history.Add(new GachaHistory { character_id = h["character_id"].ToInt(), user_name = h["user_name"].ToString(), time = h["time"].ToLong() });
+                }
+                foreach (Dictionary<string, object> e in (List<object>)x["extra"])
+                {
+                    info.extra.Add(new GachaExtra { extra_id = e["possession_id"].ToInt(), extra_quantity = e["quantity"].ToInt() });
+                }
+                list.Add(info);
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// The player's items as the server has them; they replace Player.Instance.Items.
+    /// </summary>
+    public static void GetItemInfo(Action on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/item/info", new Dictionary<string, object>(), res =>
+        {
+            Player.Instance.Items.Clear();
+            foreach (Dictionary<string, object> x in (List<object>)res["user_item"])
+            {
+                Player.Instance.Items.Add(new TItem { Id = x["id"].ToInt(), Count = x["count"].ToInt() });
+            }
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Draws a gacha count times by drawType, paying with the ticket item_id for item draws. The
+    /// answer's price (update_status, update_item) and crews (add_chara) are applied to the player;
+    /// on_ok gets the crews drawn.
+    /// </summary>
+    public static void GachaChara(int gacha_id, Def.Enum.GachaDrawType drawType, int item_id, int count, Action<List<ViewChara>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["gacha_id"] = gacha_id;
+        param["draw_type"] = (int)drawType;
+        param["item_id"] = item_id;
+        param["count"] = count;
+        RequestWWWAtPost("/api/gacha/draw", param, res =>
+        {
+            UpdateStatus(res);
+            AddChara(res);
+            var list = GetViewChara(res);
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
 }

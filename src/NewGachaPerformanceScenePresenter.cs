@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ObjectDefine;
 using Enum = Def.Enum;
 using UnityEngine.UI;
 using System;
 using DB;
+using DB.Master;
 using DG.Tweening;
 
 public class NewGachaPerformanceScenePresenter : SceneBehaviour

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using DB.Master;
 using UnityEngine;
 using UnityEngine.UI;
-using GameApi;
+using static GameApi;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Core;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.CustomPlugins;
 
 
 /// <summary>

@@ -117,25 +117,25 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
+    /// A title, a message and a yes button, plus a no button when sdwNoText or sdwNoClick is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
     /// window's background sprite.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    public CommonPopUp ShowConfirmationPopup(string title, string message, string sdwYesText, Action<PopUpBase> sdwYesClick, string sdwNoText = null, Action<PopUpBase> sdwNoClick = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
     {
         var lPop = ShowPopUp(aSize);
-        lPop.SetTitle(aTitle);
-        lPop.SetBody(aMsg);
+        lPop.SetTitle(title);
+        lPop.SetBody(message);
         if (aBg != 0)
         {
             lPop.SetBG(aBg);
         }
-        if (aNoLabel != null || aOnNo != null)
+        if (sdwNoText != null || sdwNoClick != null)
         {
-            lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
+            lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, sdwNoClick), sdwNoText, aIsBlock);
         }
-        lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, sdwYesClick), sdwYesText, aIsBlock);
         return lPop;
     }
 
@@ -198,9 +198,26 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent.
+    /// A crew's details: its name on a small popup with a close button; aOnClose runs once it has
+    /// closed. aFront as for ShowSmallPopUp.
     /// </summary>
-    public PopUpBase ShowExchangeStore()
+    public CommonPopUp ShowCharaDetail(TChara aChara, Action aOnClose = null, bool aFront = false)
+    {
+        var lPop = ShowSmallPopUp(aFront);
+        lPop.SetTitle(aChara._mChara != null ? aChara._mChara.name : string.Empty);
+        lPop.SetBody(string.Empty);
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () =>
+        {
+            lPop.Close(0.2f)._OnCloseDone = aOnClose;
+        }, null, false);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent. aFront as for
+    /// ShowSmallPopUp; its callers leave it false.
+    /// </summary>
+    public PopUpBase ShowExchangeStore(bool aFront = false)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/ExchangeStorePopUp");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();

@@ -31,6 +31,46 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return Resources.Load<Sprite>("Sprite/Icon/icon_stone_" + aType);
     }
 
+    /// <summary>
+    /// Points a loaded effect's renderers at this build's shaders again; nothing is drawn here,
+    /// so there is nothing to point.
+    /// </summary>
+    public void ReloadShader(GameObject aObject)
+    {
+    }
+
+    public Sprite GetStoneSprite()
+    {
+        return Resources.Load<Sprite>("Sprite/Icon/icon_stone");
+    }
+
+    public Sprite GetItemSprite(int aItemId)
+    {
+        return Resources.Load<Sprite>("Sprite/Item/item_" + aItemId);
+    }
+
+    /// <summary>
+    /// The banner image of that id, handed to aOnDone unless gameObject (the image it is meant
+    /// for) is gone by then; aOnError when there is none.
+    /// </summary>
+    public void GetBannerSpriteAsync(int aId, Action<Sprite> aOnDone, Component gameObject = null, Action aOnError = null)
+    {
+        Sprite sprite = Resources.Load<Sprite>("Sprite/Banner/banner_" + aId);
+        if (sprite == null)
+        {
+            if (aOnError != null)
+            {
+                aOnError();
+            }
+            return;
+        }
+        if (!ReferenceEquals(gameObject, null) && gameObject == null)
+        {
+            return;
+        }
+        aOnDone(sprite);
+    }
+
     public void GetFacilitySprite(Def.Enum.FacilityType aType, int aLv, Action<Sprite> aOnDone)
     {
         aOnDone(Resources.Load<Sprite>("Sprite/Facility/" + aType + "_" + aLv));

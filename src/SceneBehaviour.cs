@@ -17,6 +17,7 @@ public enum SideMenuCategory
 {
     none,
     map,
+    gacha,
 }
 
 /// <summary>

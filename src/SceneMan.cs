@@ -29,7 +29,11 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         base.OnDestroy();
     }
 
-    public static void Push(string name, object argument = null)
+    /// <summary>
+    /// Opens a scene on top of the stack; back (Pop) returns to the one under it. allowBack is
+    /// how the callers mark such a push; every push here keeps the scene under it.
+    /// </summary>
+    public static void Push(string name, object argument = null, bool allowBack = false)
     {
         i._Stack.Add(new KeyValuePair<string, object>(name, argument));
         i.StartCoroutine(i.Load(name));

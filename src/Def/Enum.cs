@@ -148,4 +148,35 @@ namespace Def.Enum
         Coin,
         Stone,
     }
+
+    /// <summary>
+    /// The ways a gacha can be drawn; m_gacha.draw_type is a mask of these bits.
+    /// </summary>
+    public enum GachaDrawType
+    {
+        None = 0,
+        MoneyDrawOne = 1,
+        MoneyDrawTen = 2,
+        ItemDrawOne = 4,
+        ItemDrawTen = 8,
+    }
+
+    /// <summary>
+    /// The currency of a gacha (m_gacha.money_type).
+    /// </summary>
+    public enum MoneyType
+    {
+        Coin = 0,
+        Stone = 1,
+    }
+
+    /// <summary>
+    /// What an item does (m_item.effect_type); a gacha ticket's effect_value is the gacha's series_id.
+    /// </summary>
+    public enum ItemEffectType
+    {
+        None = 0,
+        GachaOneShot = 10,
+        GachaTenShot = 11,
+    }
 }

@@ -87,6 +87,9 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
         }
 

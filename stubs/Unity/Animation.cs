@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator and AnimationCurve (Unity engine), written from their callers. No controller is
-// modelled: an animator's base layer sits in one unnamed state, entered at time 0; curves evaluate for real (linear
-// between keys).
+// Stand-in for UnityEngine.Animator, Animation, AnimationClip and AnimationCurve (Unity engine), written from their
+// callers. No controller is modelled: an animator's base layer sits in one unnamed state, entered at time 0, playing a
+// blank clip (length 0, no events), and no transition takes a trigger; curves evaluate for real (linear between keys).
 using System;
 
 namespace UnityEngine
@@ -10,15 +10,59 @@ namespace UnityEngine
         internal string m_Name;
         internal float m_NormalizedTime;
 
+        public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
+
         public bool IsName(string name) { return name == m_Name || (m_Name != null && m_Name.EndsWith("." + name)); }
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
 
+    public class AnimationClip : Object
+    {
+        public float length { get { return 0f; } }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        internal AnimationClip m_Clip;
+
+        public AnimationClip clip { get { return m_Clip; } }
+        public float weight { get { return 1f; } }
+    }
+
+    public class Animation : Behaviour { }
+
     public class Animator : Behaviour
     {
+        [SerializeField] float m_Speed = 1f;
+        double m_Entered;
+        AnimationClip m_Clip;
+
+        public float speed { get { return m_Speed; } set { m_Speed = value; } }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_Name = "", m_NormalizedTime = (float)Time.s_Time };
+            return new AnimatorStateInfo { m_Name = "", m_NormalizedTime = (float)(Time.s_Time - m_Entered) };
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            if (m_Clip == null) m_Clip = new AnimationClip();
+            return new[] { new AnimatorClipInfo { m_Clip = m_Clip } };
+        }
+
+        // Enters the state (there is only the one) at that normalized time.
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            m_Entered = Time.s_Time - normalizedTime;
+        }
+
+        public void SetTrigger(string name) { }
+
+        public static int StringToHash(string name)
+        {
+            int h = 0;
+            foreach (char c in name) h = h * 31 + c;
+            return h;
         }
     }
 

@@ -42,6 +42,12 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 
+        // The ray from the camera's position along its view (no projection is modelled).
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(transform.position, transform.rotation * Vector3.forward);
+        }
+
         public Rect pixelRect
         {
             get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }

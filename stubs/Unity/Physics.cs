@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.LayerMask (Unity engine), written from its callers: the built-in layer names only.
+// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit and Collider (Unity engine), written from their
+// callers: the built-in layer names; no collider shape is modelled, so a raycast hits nothing.
 using System;
 
 namespace UnityEngine
@@ -14,5 +15,29 @@ namespace UnityEngine
             return -1;
         }
         public static string LayerToName(int layer) { return layer >= 0 && layer < builtin.Length ? builtin[layer] : ""; }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
+    public class Collider : Component { }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
     }
 }

@@ -49,6 +49,34 @@ namespace DG.Tweening
             return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
+        }
+
+        // Moves through the waypoints from where the target is, at even speed along straight segments (the curved
+        // path types are followed as straight lines).
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            Vector3[] pts = null;
+            float[] at = null;
+            return DOTween.Custom(duration, target, () =>
+            {
+                pts = new Vector3[path.Length + 1];
+                pts[0] = target.position;
+                path.CopyTo(pts, 1);
+                at = new float[pts.Length];
+                for (int i = 1; i < pts.Length; i++) at[i] = at[i - 1] + (pts[i] - pts[i - 1]).magnitude;
+            }, (t, loop) =>
+            {
+                float d = t * at[at.Length - 1];
+                int i = 1;
+                while (i < at.Length - 1 && at[i] < d) i++;
+                float span = at[i] - at[i - 1];
+                target.position = i >= pts.Length ? pts[0] : Lerp3(pts[i - 1], pts[i], span <= 0f ? 1f : (d - at[i - 1]) / span);
+            });
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

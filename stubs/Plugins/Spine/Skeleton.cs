@@ -1,4 +1,4 @@
-// Stand-in for Spine (Spine.Skeleton, Spine.Unity.SkeletonAnimation, SkeletonExtensions), written from the game's callers.
+// Stand-in for Spine (Spine.Skeleton, Spine.Unity.SkeletonAnimation, SkeletonAnimator, SkeletonExtensions), written from the game's callers.
 using System;
 using UnityEngine;
 
@@ -18,6 +18,11 @@ namespace Spine.Unity
     {
         [NonSerialized]
         public Skeleton skeleton = new Skeleton();
+    }
+
+    /// <summary>A skeleton driven by an Animator.</summary>
+    public class SkeletonAnimator : MonoBehaviour
+    {
     }
 
     public static class SkeletonExtensions

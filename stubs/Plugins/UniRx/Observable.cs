@@ -129,5 +129,20 @@ namespace UniRx
         {
             return Rx.DistinctUntilChanged(source);
         }
+
+        // Passes a value on, then drops what comes within dueTime of it (frame-loop time).
+        public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+        {
+            return Rx.Create<T>(o =>
+            {
+                double open = double.MinValue;
+                return source.Subscribe(x =>
+                {
+                    if (Time.realtimeSinceStartup < open) return;
+                    open = Time.realtimeSinceStartup + dueTime.TotalSeconds;
+                    o.OnNext(x);
+                }, o.OnError, o.OnCompleted);
+            });
+        }
     }
 }

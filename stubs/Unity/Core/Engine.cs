@@ -376,7 +376,7 @@ namespace UnityEngine
         // A blank child standing for scene content a serialized field refers to.
         // A field's placeholder sits in a blank holder object of the same name (as an element sits in its frame in a real
         // prefab), so code that reaches for its parent gets that frame; Find and the console see through holders.
-        internal static GameObject CreatePlaceholderChild(GameObject parent, string name, Type type, int depth, HashSet<Type> chain, out Component component, bool holder = true)
+        internal static GameObject CreatePlaceholderChild(GameObject parent, string name, Type type, int depth, HashSet<Type> chain, out Component component, bool holder = true, string key = null)
         {
             bool rect = parent.transform is RectTransform || type == typeof(RectTransform) || (type != null && NeedsRect(type));
             if (holder)
@@ -386,6 +386,11 @@ namespace UnityEngine
             }
             GameObject g = BlankChild(parent, name, rect);
             g.m_Placeholder = true;
+            g.m_PlaceholderKey = key;
+            if (key != null && Host.PlaceholderChildren.TryGetValue(key, out int n))
+            {
+                for (int i = 0; i < n; i++) CreatePlaceholderChild(g, i.ToString(), null, 0, null, out Component _, false);
+            }
             component = null;
             if (type == null) return g;
             if (typeof(Transform).IsAssignableFrom(type)) component = g.transform;

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal bool m_IsAsset;        // a prefab or asset: not in any scene, no lifecycle, not found by Find
         internal bool m_Holder;         // the blank frame a field's placeholder sits in (see Engine.CreatePlaceholderChild)
         internal bool m_Placeholder;    // blank stand-in content: GetComponent<T>() adds a T when there is none
+        internal bool m_SceneRoot;      // a scene's root: its content other than the listed components is blank
+        internal string m_PlaceholderKey; // "Type.field[/child...]" of blank content, for Host.PlaceholderChildren
         internal Scene m_Scene;         // meaningful on roots
         string m_Tag = "Untagged";
 

@@ -19,6 +19,9 @@ namespace UnityEngine
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a placeholder, or "Type.field/child/..." of a child found below it -> how many blank children
+        // (named "0", "1", ...) the scene gives it, ahead of the placeholders of its own fields.
+        public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

@@ -93,11 +93,18 @@ namespace UnityEngine
 
         // ---- defaults of a freshly added component: as Unity deserializes a blank one ----
 
-        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field, each a child named "field[i]".
+        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field, each a child named "field[i]"
+        // (blank assets, such as sprites, named "field[i]", for an array of assets).
         static Array PlaceholderArray(FieldInfo f, GameObject owner, int depth, HashSet<Type> chain)
         {
             Type e = f.FieldType.GetElementType();
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
+            if (n > 0 && typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject))
+            {
+                Array assets = Array.CreateInstance(e, n);
+                for (int i = 0; i < n; i++) assets.SetValue(Placeholders.Make(f.Name + "[" + i + "]", e), i);
+                return assets;
+            }
             Type carried = Carried(f, e);
             if (owner == null || !(e == typeof(GameObject) || carried != null)) n = 0;
             Array a = Array.CreateInstance(e, n);
@@ -135,7 +142,7 @@ namespace UnityEngine
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : Carried(f, t), depth + 1, chain, out Component c, true, f.DeclaringType.Name + "." + f.Name);
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))

@@ -71,6 +71,9 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index)
         {
+            // Blank content (and a placeholder's holder frame) has every child asked for.
+            while (index >= m_Children.Count && index >= 0 && (Blank(this) || (gameObject.m_Holder && !gameObject.m_Destroyed)))
+                Engine.CreatePlaceholderChild(gameObject, m_Children.Count.ToString(), null, 0, null, out Component _, false);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }
@@ -85,14 +88,20 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 Transform next = t.Child(part, false);
-                // Blank placeholder content has every child asked for.
-                if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed)
-                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _, false).transform;
+                // Blank placeholder content (and a scene's root) has every child asked for.
+                if (next == null && Blank(t))
+                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _, false,
+                        t.gameObject.m_PlaceholderKey == null ? null : t.gameObject.m_PlaceholderKey + "/" + part).transform;
                 if (next == null) return null;
                 t = next;
             }
             return t;
         }
+        static bool Blank(Transform t)
+        {
+            return (t.gameObject.m_Placeholder || t.gameObject.m_SceneRoot) && !t.gameObject.m_Destroyed;
+        }
+
         // The child of that name, looking through placeholder holders.
         internal Transform Child(string n, bool activeOnly)
         {
@@ -188,6 +197,27 @@ namespace UnityEngine
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+        // The lower-left and upper-right corners' offsets from their anchors.
+        public Vector2 offsetMin
+        {
+            get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMin;
+                m_SizeDelta -= d;
+                m_AnchoredPosition += Vector2.Scale(d, new Vector2(1f, 1f) - m_Pivot);
+            }
+        }
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, new Vector2(1f, 1f) - m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMax;
+                m_SizeDelta += d;
+                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
+            }
+        }
         public Rect rect
         {
             get

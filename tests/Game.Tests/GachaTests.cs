@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DB.Master;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using DrawType = Def.Enum.GachaDrawType;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The gacha (J20–J24, the gacha steps of J51): the banner list, the draw screen and its draw,
+    /// the draw performance, the result, and the rules of the server's draws.
+    /// </summary>
+    public sealed class GachaTests : IDisposable
+    {
+        readonly GameFixture fx = new GameFixture();
+
+        public void Dispose()
+        {
+            Host.RunFor(0.5f);
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            NewGachaPerformanceScenePresenter.m_argument.Clear();
+            GachaInfo.GachaDrawButton.gachaConfirmationPopUpOpenDone = null;
+            fx.Dispose();
+        }
+
+        GameServerStandIn.User ServerUser { get { return fx.Server.State.FindUser(Player.Instance.uid); } }
+
+        // The managers' scene as Play loads it, a player past the first-play tutorial logged in.
+        void StartLoggedIn(TutorialMan.FirstTutorialStep aStep = TutorialMan.FirstTutorialStep.Finish)
+        {
+            Start.FillScenes();
+            SceneManager.LoadScene("Manager");
+            fx.Login();
+            fx.Await(done => MasterMan.i.DownLoadMasterSqlite(done));
+            TutorialMan._firstTutorialStep = aStep;
+        }
+
+        void Open(string aScene, object aArgument = null)
+        {
+            SceneMan.Push(aScene, aArgument);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == aScene && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, GameFixture.MaxSeconds), aScene + " did not open");
+            Host.RunFor(1f);
+        }
+
+        void Tap(string aPath)
+        {
+            GameObject go = Host.Find(aPath);
+            Assert.True(go != null, aPath + " is not there");
+            Host.Click(go);
+            Host.RunFor(1f);
+        }
+
+        // Taps a draw button of panel aPanel on the draw screen, then the confirmation's yes.
+        void Draw(int aPanel, bool aTen)
+        {
+            GachaInfo panel = GachaScenePresenter2.Instance.gachaInfos[aPanel];
+            Host.Click((aTen ? panel.m_tenGachaButton : panel.m_oneGachaButton).gameObject);
+            Host.RunFor(1f);
+            Tap("Manager/CommonPopUpSmall(Clone)/rect_buttonArea/go_positiveButtonPrefab(Clone)");
+        }
+
+        List<GameApi.ViewChara> Drawn
+        {
+            get { return (List<GameApi.ViewChara>)NewGachaPerformanceScenePresenter.m_argument[NewGachaPerformanceScenePresenter.VIEW_CHARA_KEY]; }
+        }
+
+        [Fact]
+        public void List_ShowsTheOpenBanners_AndABannerOpensItsDraw()
+        {
+            StartLoggedIn();
+            Open("GachaList");
+
+            var list = (GachaListScenePresenter)SceneMan.i._curLoadedScene;
+            // Newest id first; the story gacha (1000) and, past the tutorial, the tutorial's (1) are not listed.
+            Assert.Equal(new[] { 200, 100 }, list.m_gachaInfoList.Select(a => a.id));
+            string tree = Host.Tree("GachaList");
+            Assert.Contains("banner_200", tree);
+            Assert.Contains("開催期間 : 2020/01/01", tree);
+
+            Tap("GachaList/m_scroller/Container/m_cellViewPrefab(Clone)");
+            Assert.True(Host.RunUntil(() => GachaScenePresenter2.Instance != null && GachaScenePresenter2.Instance.gachaInfos.Count == 2, GameFixture.MaxSeconds));
+            Assert.Equal(200, GachaScenePresenter2.Instance._argument);
+            Assert.Equal(1, GachaScenePresenter2.Instance.current.Value);
+        }
+
+        [Fact]
+        public void DrawOne_TakesThePrice_AddsTheCrew_AndOpensThePerformance()
+        {
+            StartLoggedIn();
+            Open("Gacha", 100);
+            Assert.Equal(2, GachaScenePresenter2.Instance.current.Value);
+            int crews = ServerUser.charas.Count;
+
+            Draw(1, false);
+
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GachaPerformance", GameFixture.MaxSeconds));
+            Assert.Equal(270UL, ServerUser.mny_aura_stone);
+            Assert.Equal(270UL, Player.Instance.Stone.Value);
+            GameApi.ViewChara drawn = Assert.Single(Drawn);
+            Assert.Equal(crews + 1, ServerUser.charas.Count);
+            Assert.Equal(drawn.Id, ServerUser.charas.Single(c => c.uid == drawn.Uid).id);
+            Assert.Contains(Player.Instance.Charas, c => c.uId == drawn.Uid && c.Id == drawn.Id);
+        }
+
+        [Fact]
+        public void DrawWithTooFewStones_IsRefused_AndOffersTheStore()
+        {
+            StartLoggedIn();
+            lock (fx.Server.Lock)
+            {
+                ServerUser.mny_aura_stone = 20;
+            }
+            Player.Instance.Stone.Value = 20;
+            Open("Gacha", 100);
+            int crews = ServerUser.charas.Count;
+
+            Draw(1, false);
+            Host.RunFor(1f);
+
+            Assert.Equal("Gacha", SceneMan.i._currentSceneName);
+            Assert.Equal(20UL, ServerUser.mny_aura_stone);
+            Assert.Equal(crews, ServerUser.charas.Count);
+            Assert.Contains(PopUpMan.i._popUpList, p => p != null && p.GetComponent<ItemShopPopupContent>() != null);
+        }
+
+        [Fact]
+        public void Performance_ShowsTheTenCrewsDrawn_AndEndGoesBackToTheDraw()
+        {
+            StartLoggedIn();
+            Open("Gacha", 200);
+            ulong coin = ServerUser.mny_coin;
+
+            Draw(0, true);
+            Assert.True(Host.RunUntil(() => NewGachaPerformanceScenePresenter.Instance != null, GameFixture.MaxSeconds));
+            Host.RunFor(1f);
+            Assert.Equal(coin - 9000, ServerUser.mny_coin);
+            Assert.Equal(10, Drawn.Count);
+
+            // Start, then skip the production and skip again to turn every card.
+            Tap("GachaPerformance/m_startButton");
+            Tap("GachaPerformance/m_allSkipButton");
+            Tap("GachaPerformance/m_allSkipButton");
+
+            string tree = Host.Tree("GachaPerformance");
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Contains("_names[" + i + "] \"" + m_character.Instance.ById(Drawn[i].Id).name + "\"", tree);
+                Assert.Contains("chara_icon_" + Drawn[i].Id.ToString("D5"), Host.Tree("GachaPerformance/m_iconGroup/" + i));
+            }
+
+            Tap("GachaPerformance/m_sceneEndButton/_Prefab(Clone)");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds));
+            var back = Assert.IsType<GachaSceneContainer>(GachaScenePresenter2.Instance._argument);
+            Assert.Equal(200, back.mGachaNum);
+        }
+
+        [Fact]
+        public void TenDraws_PickByTheWeights_AndGiveTheExtras()
+        {
+            StartLoggedIn();
+            lock (fx.Server.Lock)
+            {
+                ServerUser.mny_coin = 1000000;
+                ServerUser.mny_aura_stone = 270;
+            }
+            List<GameApi.ViewChara> drawn = null;
+            fx.Await(done => GameApi.GachaChara(200, DrawType.MoneyDrawTen, 0, 10, list => { drawn = list; done(); }, _ => done()));
+
+            // Ten ten-draws: 100 crews from the coin gacha's lots (1001: 50, 1003: 30, 1004: 20).
+            Assert.Equal(100, drawn.Count);
+            Assert.Equal(1000000UL - 90000UL, ServerUser.mny_coin);
+            var counts = drawn.GroupBy(a => a.Id).ToDictionary(g => g.Key, g => g.Count());
+            Assert.Equal(new[] { 1001, 1003, 1004 }, counts.Keys.OrderBy(a => a));
+            Assert.InRange(counts[1001], 35, 65);
+            Assert.InRange(counts[1003], 15, 45);
+            Assert.InRange(counts[1004], 8, 32);
+
+            // A ten-draw of the crew gacha takes its price in stones and gives its extra item.
+            int potions = ServerUser.items[80100006];
+            fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
+            Assert.Equal(10, drawn.Count);
+            Assert.Equal(0UL, Player.Instance.Stone.Value);
+            Assert.Equal(potions + 1, ServerUser.items[80100006]);
+            Assert.Equal(potions + 1, Player.Instance.Items.Single(a => a.Id == 80100006).Count);
+        }
+
+        [Fact]
+        public void Draws_NeedTheirPriceOrTicket_AndTheHistoryShowsTheLatest()
+        {
+            StartLoggedIn();
+            int crews = ServerUser.charas.Count;
+            string error = null;
+
+            // Too few coins, a draw type the gacha has not, a ticket draw without the ticket.
+            lock (fx.Server.Lock)
+            {
+                ServerUser.mny_coin = 500;
+            }
+            fx.Await(done => GameApi.GachaChara(200, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+            Assert.Equal("コインが足りません", error);
+            fx.Await(done => GameApi.GachaChara(200, DrawType.ItemDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+            Assert.Equal("このガチャは引けません", error);
+            fx.Await(done => GameApi.GachaChara(1, DrawType.ItemDrawOne, 80200001, 1, _ => done(), e => { error = e; done(); }));
+            Assert.Equal("チケット数が足りません", error);
+            Assert.Equal(500UL, ServerUser.mny_coin);
+            Assert.Equal(crews, ServerUser.charas.Count);
+
+            // With the ticket: it is used up, and the gacha's history shows the draw, newest first.
+            lock (fx.Server.Lock)
+            {
+                ServerUser.items[80200001] = 1;
+            }
+            fx.Await(done => GameApi.GetItemInfo(done, _ => done()));
+            m_item ticket = GachaInfo.GetGachaTicketInfo(1, Def.Enum.ItemEffectType.GachaOneShot, out int tickets);
+            Assert.Equal(80200001, ticket.id);
+            Assert.Equal(1, tickets);
+            fx.Await(done => GameApi.GachaChara(1, DrawType.ItemDrawOne, 80200001, 1, _ => done(), e => { error = e; done(); }));
+            Assert.Equal(0, ServerUser.items[80200001]);
+            Assert.DoesNotContain(Player.Instance.Items, a => a.Id == 80200001);
+            for (int i = 0; i < 3; i++)
+            {
+                lock (fx.Server.Lock)
+                {
+                    ServerUser.mny_aura_stone = 30;
+                }
+                fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+            }
+            List<GameApi.APIGachaInfo> infos = null;
+            fx.Await(done => GameApi.GetGachaInfo(list => { infos = list; done(); }, _ => done()));
+            Assert.Equal(1004, infos.Single(a => a.id == 1).history.Single().character_id);
+            var history = infos.Single(a => a.id == 100).history;
+            Assert.Equal(3, history.Count);
+            Assert.All(history, h => Assert.Equal("プレイヤー", h.user_name));
+            var last = ServerUser.charas.Skip(ServerUser.charas.Count - 3).Reverse().Select(c => c.id);
+            Assert.Equal(last, history.Select(h => h.character_id));
+        }
+    }
+}
