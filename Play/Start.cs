@@ -46,6 +46,7 @@ public static class Start
             Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker1/" + point] = 1;
             Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker10/" + point] = 10;
         }
+        Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
     }
 
     /// <summary>

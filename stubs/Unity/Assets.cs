@@ -251,6 +251,7 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
+        public void SetFloat(string name, float value) { }
     }
 
     public class TextAsset : Object

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Renderer and SpriteRenderer (Unity engine), written from their callers: data only,
+// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer and SpriteRenderer (Unity engine), written from their callers: data only,
 // nothing is drawn.
 
 namespace UnityEngine
@@ -9,7 +9,11 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
+        [SerializeField] Material m_SharedMaterial;
+        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
     }
+
+    public sealed class MeshRenderer : Renderer { }
 
     public sealed class SpriteRenderer : Renderer
     {

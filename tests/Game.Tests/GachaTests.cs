@@ -159,6 +159,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Result_AgainOpensTheDraw_AndBackGoesHome()
+        {
+            StartLoggedIn();
+            Open("Gacha");
+            Open("GachaResult", new List<int> { 1001, 1004 });
+            var result = (GachaResultScenePresenter)SceneMan.i._curLoadedScene;
+            Assert.Equal(new List<int> { 1001, 1004 }, result._argument);
+
+            Host.Click(result._btn.gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds));
+            Host.RunFor(2f);
+            Assert.Equal("Gacha", SceneMan.i._currentSceneName);
+
+            Open("GachaResult", new List<int> { 1002 });
+            Tap("CommonUIMan(Clone)/_BackButton");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew", GameFixture.MaxSeconds));
+        }
+
+        [Fact]
         public void TenDraws_PickByTheWeights_AndGiveTheExtras()
         {
             StartLoggedIn();
