@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine.UI;
+using DB.Master;
 public class GachaEffectCharacterDetail : MonoBehaviour
 {
 	[SerializeField] Transform m_spineCharacter;

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Linq;
-using MUtility;
 using System.Collections.Generic;
 
 public class GachaEffectCharacterIcon : MonoBehaviour {

@@ -71,12 +71,17 @@ namespace UnityEngine
     {
         [SerializeField] internal float m_Time;
         [SerializeField] internal float m_Value;
+
+        public float time { get { return m_Time; } }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField] Keyframe[] m_Keys = new Keyframe[0];
+
+        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
+        public int length { get { return m_Keys.Length; } }
 
         public float Evaluate(float time)
         {

@@ -28,6 +28,12 @@ namespace UnityEngine
         public HeaderAttribute(string header) { }
     }
 
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string itemName) { }
+    }
+
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {

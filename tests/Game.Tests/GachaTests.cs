@@ -24,6 +24,7 @@ namespace Game.Tests
             TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             NewGachaPerformanceScenePresenter.m_argument.Clear();
             GachaInfo.GachaDrawButton.gachaConfirmationPopUpOpenDone = null;
+            Host.PlaceholderArrays.Remove("GachaChildEffectStarter.m_gachaEffectbase");
             fx.Dispose();
         }
 
@@ -175,6 +176,27 @@ namespace Game.Tests
             Open("GachaResult", new List<int> { 1002 });
             Tap("CommonUIMan(Clone)/_BackButton");
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew", GameFixture.MaxSeconds));
+        }
+
+        [Fact]
+        public void EffectStarter_StartsItsEffectsOneIntervalApart_AndStopHidesThem()
+        {
+            Host.PlaceholderArrays["GachaChildEffectStarter.m_gachaEffectbase"] = 3;
+            var starter = new GameObject("Effects").AddComponent<GachaChildEffectStarter>();
+            typeof(GachaChildEffectStarter).GetField("m_interval", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(starter, 0.5f);
+            var effects = (GachaEffectBase[])typeof(GachaChildEffectStarter).GetField("m_gachaEffectbase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(starter);
+            starter.isAnimationAwake = true;
+            Host.Step();
+            Assert.All(effects, e => Assert.False(e.gameObject.activeSelf));
+
+            starter.AnimationStart();
+            Host.RunFor(0.6f);
+            Assert.Equal(new[] { true, false, false }, effects.Select(e => e.m_isAnimation));
+            Host.RunFor(1f);
+            Assert.All(effects, e => Assert.True(e.gameObject.activeSelf && e.m_isAnimation));
+
+            starter.AnimationStop();
+            Assert.All(effects, e => Assert.False(e.gameObject.activeSelf || e.m_isAnimation));
         }
 
         [Fact]

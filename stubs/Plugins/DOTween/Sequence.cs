@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening.Sequence, PathType, PathMode), written from the game's callers. No built file
+// Stand-in for DOTween (DG.Tweening.Sequence, RotateMode, PathType, PathMode), written from the game's callers. No built file
 // makes a sequence (DOTween.Sequence), so only the null sequences the callers hold reach Append: as DOTween does
 // with a sequence that is not alive, it leaves the call without effect.
 namespace DG.Tweening
@@ -19,6 +19,8 @@ namespace DG.Tweening
             return s;
         }
     }
+
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public enum PathType { Linear, CatmullRom, CubicBezier }
 

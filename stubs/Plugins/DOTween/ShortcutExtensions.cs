@@ -77,6 +77,29 @@ namespace DG.Tweening
             });
         }
 
+        // Rotate: to the Euler angles endValue, or (SetRelative) by them from where the target is. A relative turn
+        // goes through the angles (half a turn about y passes 90 degrees); an absolute one takes the shorter way.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            Tweener tw = null;
+            Quaternion from = Quaternion.identity;
+            tw = DOTween.Custom(duration, target, () => from = target.rotation, (t, loop) =>
+            {
+                if (tw.isRelative)
+                {
+                    target.rotation = from * Quaternion.Euler(endValue * (loop + t));
+                    return;
+                }
+                Quaternion to = Quaternion.Euler(endValue);
+                float dot = from.x * to.x + from.y * to.y + from.z * to.z + from.w * to.w;
+                float s = dot < 0f ? -1f : 1f;
+                var q = new Quaternion(from.x + (s * to.x - from.x) * t, from.y + (s * to.y - from.y) * t, from.z + (s * to.z - from.z) * t, from.w + (s * to.w - from.w) * t);
+                float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+                target.rotation = n == 0f ? to : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+            });
+            return tw;
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

@@ -41,6 +41,13 @@ namespace DG.Tweening
         }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        // The end value counts from the start value (taken when the tween starts).
+        public static T SetRelative<T>(this T t) where T : Tween
+        {
+            if (!t.startupDone) t.isRelative = true;
+            return t;
+        }
     }
 
     public static class TweenExtensions

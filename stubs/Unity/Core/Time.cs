@@ -21,6 +21,7 @@ namespace UnityEngine
             s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f;
         }
 
+        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_FrameCount == 0 ? 0f : Host.FrameTime; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
