@@ -47,6 +47,7 @@ public static class Start
             Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker10/" + point] = 10;
         }
         Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
+        Host.Scenes["FirstGacha"] = new[] { typeof(FirstGachaScenePresenter) };
     }
 
     /// <summary>

@@ -199,6 +199,52 @@ namespace Game.Tests
             Assert.All(effects, e => Assert.False(e.gameObject.activeSelf || e.m_isAnimation));
         }
 
+        // Starts the performance, skips the production, skips again to turn the cards, and ends it.
+        void PlayThroughPerformance()
+        {
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GachaPerformance" && NewGachaPerformanceScenePresenter.Instance != null, GameFixture.MaxSeconds));
+            Host.RunFor(1f);
+            Tap("GachaPerformance/m_startButton");
+            Tap("GachaPerformance/m_allSkipButton");
+            Tap("GachaPerformance/m_allSkipButton");
+            Tap("GachaPerformance/m_sceneEndButton/_Prefab(Clone)");
+        }
+
+        [Fact]
+        public void FirstGacha_DrawsTheStoryGacha_AndItsEndMovesTheTutorialOn()
+        {
+            StartLoggedIn(TutorialMan.FirstTutorialStep.FirstGacha);
+            ulong stones = ServerUser.mny_aura_stone;
+            int crews = ServerUser.charas.Count;
+
+            Open("FirstGacha");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GachaPerformance", GameFixture.MaxSeconds));
+            Assert.Equal(10, Drawn.Count);
+            Assert.All(Drawn, a => Assert.Contains(a.Id, new[] { 1001, 1002, 1004 }));
+            Assert.Equal(crews + 10, ServerUser.charas.Count);
+            Assert.Equal(stones, ServerUser.mny_aura_stone);
+            Assert.Equal((int)TutorialMan.FirstTutorialStep.FirstGachaEnd, ServerUser.first_tutorial_step);
+
+            // The performance's end comes back to FirstGacha, which goes on to the opening movie.
+            PlayThroughPerformance();
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Movie", GameFixture.MaxSeconds));
+            Assert.Equal(TutorialMan.FirstTutorialStep.OpeningMovie, TutorialMan._firstTutorialStep);
+            Assert.Equal((int)TutorialMan.FirstTutorialStep.OpeningMovie, ServerUser.first_tutorial_step);
+        }
+
+        [Fact]
+        public void TutorialDrawsEnd_SavesTheNextStep_AndOpenTheDrawForIt()
+        {
+            StartLoggedIn(TutorialMan.FirstTutorialStep.Gacha1_Result);
+            Open("Gacha", 100);
+            Draw(1, false);
+            PlayThroughPerformance();
+
+            Assert.True(Host.RunUntil(() => ServerUser.first_tutorial_step == (int)TutorialMan.FirstTutorialStep.Gacha2, GameFixture.MaxSeconds));
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds));
+            Assert.Null(GachaScenePresenter2.Instance._argument);
+        }
+
         [Fact]
         public void TenDraws_PickByTheWeights_AndGiveTheExtras()
         {
