@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine.UI;
-using DB.Master;
 public class GachaEffectCharacterDetail : MonoBehaviour
 {
 	[SerializeField] Transform m_spineCharacter;

@@ -15,7 +15,7 @@ public class GachaExtraItem : MonoBehaviour
 
     public void SetItem(int aItemId, string aCount)
     {
-        var item = DB.Master.MasterBase<DB.Master.m_item>.FindIgnoreNull(x => x.id == aItemId);
+        var item = MasterBase<DB.Master.m_item>.FindIgnoreNull(x => x.id == aItemId);
         _icon.sprite = SingletonBehaviour<ResourceMan>.i.GetItemSprite(aItemId);
         _name.text = item != null ? item.name : string.Empty;
         _count.text = "x" + aCount;

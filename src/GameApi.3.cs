@@ -61,10 +61,9 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// Day of the login bonus the last login granted (1-based); 0 when none was due.
+    /// The login bonus the last login granted (its date and 1-based day); null when none was due.
     /// </summary>
-    public static int LoginBonusDay;
-    public static string LoginBonusDate = string.Empty;
+    public static LoginBonusInfo LoginBonus;
 
     /// <summary>
     /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
@@ -121,12 +120,10 @@ public partial class GameApi : GameApiBase
             }
             LoadFriend(res);
 
-            LoginBonusDay = 0;
-            LoginBonusDate = string.Empty;
+            LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
             {
-                LoginBonusDay = GetValue(res, "login_bonus", "day").ToInt();
-                LoginBonusDate = GetValue(res, "login_bonus", "date").ToString();
+                LoginBonus = new LoginBonusInfo(GetValue(res, "login_bonus", "date").ToString(), GetValue(res, "login_bonus", "day").ToInt());
             }
 
             GameMaster.SqliteRemoteName = GetValue(res, "master", "name").ToString();
@@ -502,6 +499,264 @@ public partial class GameApi : GameApiBase
         });
     }
 
+    /// <summary>
+    /// A world-map area in the area battle: its owner, the guilds that invested in it, the auction state.
+    /// </summary>
+    public class TAreaPossession
+    {
+        public int area_id;
+        public TGuildDetail possession_guild;
+        public TGuildDetail[] investment_guilds;
+        public GVGAuctionType AuctionType;
+    }
+
+    /// <summary>
+    /// The player's quests (cleared, missions, best time) and open areas; kept on the Player.
+    /// </summary>
+    public static void QuestClearlist(Action<List<QuestInfo>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/quest/clear_list", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<QuestInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["quest_info"])
+            {
+                var info = new QuestInfo { id = x["id"].ToInt(), is_cleared = (bool)x["is_cleared"], current_clear_time = x["clear_time"].ToInt() };
+                var missions = (List<object>)x["mission_clear"];
+                for (int i = 0; i < missions.Count && i < info.mission_clear.Length; i++)
+                {
+                    info.mission_clear[i] = (bool)missions[i];
+                }
+                list.Add(info);
+            }
+            Player.Instance.QuestsInfos = list;
+            Player.Instance.ClearQuests = list.Where(a => a.is_cleared).Select(a => a.id).ToList();
+            Player.Instance.OpenArea = ((List<object>)res["open_area"]).Select(a => a.ToInt()).ToList();
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    public static void AreaPossession(Action<List<TAreaPossession>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg/area_possession", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<TAreaPossession>();
+            foreach (Dictionary<string, object> x in (List<object>)res["area_possession"])
+            {
+                var area = new TAreaPossession { area_id = x["area_id"].ToInt(), AuctionType = (GVGAuctionType)x["auction_type"].ToInt() };
+                if (x["possession_guild"] != null)
+                    area.possession_guild = ToGuildDetail(x["possession_guild"]);
+                if (x["investment_guilds"] != null)
+                    area.investment_guilds = ((List<object>)x["investment_guilds"]).Select(a => ToGuildDetail(a)).ToArray();
+                list.Add(area);
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// The area battle's phase; UnionTimeManager keeps it with the time lobby entry opens.
+    /// </summary>
+    public static void GetGvGCycle(Action<Def.Enum.UnionCycleType> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg/cycle", new Dictionary<string, object>(), res =>
+        {
+            UnionTimeManager._cycleType = (Def.Enum.UnionCycleType)res["cycle_type"].ToInt();
+            UnionTimeManager._readyTime = Util.UnixTime.FromUnixTime(long.Parse(res["ready_time"].ToString()));
+            if (on_ok != null)
+                on_ok(UnionTimeManager._cycleType);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// The last area battle's result of an area (0: the player's guild's last battle).
+    /// </summary>
+    public static void UnionResult(int area_id, Action<Dictionary<string, object>> on_ok, Action on_ng)
+    {
+        var param = new Dictionary<string, object>();
+        param["area_id"] = area_id;
+        RequestWWWAtPost("/api/gvg/union_result", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// How many of each shop item the player has bought (every item of the shop is listed).
+    /// </summary>
+    public static void ShopInfo(Action<List<ShopHistory>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/shop/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<ShopHistory>();
+            foreach (Dictionary<string, object> x in (List<object>)res["shop_history"])
+            {
+                list.Add(new ShopHistory { id = x["id"].ToInt(), count = x["count"].ToInt() });
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Buys count of a shop item: the server takes the price and sends the goods to the present
+    /// box; the answer's update_status is applied.
+    /// </summary>
+    public static void ShopBuy(int shop_item_id, int count, Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["shop_item_id"] = shop_item_id;
+        param["count"] = count;
+        RequestWWWAtPost("/api/shop/buy", param, res =>
+        {
+            UpdateStatus(res);
+            HomeNotice.present.Value = res["present_value"].ToInt();
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// What the player has owned, for the picture book: each crew by its highest level and rank,
+    /// each gear by the HQ of its seven parts.
+    /// </summary>
+    public static void DictionaryInfo(Action<DataBaseScenePresenter.LibraryApiInfo> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/dictionary/info", new Dictionary<string, object>(), res =>
+        {
+            var info = new DataBaseScenePresenter.LibraryApiInfo();
+            info.lstCharaInfo = new List<DataBaseScenePresenter.LibraryCharaInfo>();
+            info.lstGearInfo = new List<DataBaseScenePresenter.LibraryGearInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["user_character"])
+            {
+                info.lstCharaInfo.Add(new DataBaseScenePresenter.LibraryCharaInfo(MasterBase<m_character>.Instance.ById(x["id"].ToInt()), x["lv"].ToInt(), x["rank"].ToInt()));
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_gear"])
+            {
+                var hq = new KeyValueList<Def.Enum.PartsType, int>();
+                foreach (Dictionary<string, object> p in (List<object>)x["parts"])
+                {
+                    hq[(Def.Enum.PartsType)p["type"].ToInt()] = p["hq"].ToInt();
+                }
+                info.lstGearInfo.Add(new DataBaseScenePresenter.LibraryGearInfo(MasterBase<m_gear>.Instance.ById(x["id"].ToInt()), hq));
+            }
+            if (on_ok != null)
+                on_ok(info);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// A page of the market's listings of other players (view_type BazaarViewType), filtered by
+    /// gear (0 all) and part type (-1 all). on_ok gets the listed parts, the page count and the
+    /// number of the player's own listings.
+    /// </summary>
+    public static void BazaarList(int view_type, int page, int count, int gear_id, int parts_type, Action<List<TParts>, int, int> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        param["gear_id"] = gear_id;
+        param["parts_type"] = parts_type;
+        RequestWWWAtPost("/api/bazaar/list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res), res["max_page"].ToInt(), res["my_bazaar_count"].ToInt());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// A page of the player's own listings.
+    /// </summary>
+    public static void BazaarMyList(int view_type, int page, int count, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        RequestWWWAtPost("/api/bazaar/my_list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res));
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    // "bazaar_list": each listed part with its listing (bazaar_uid, price, date, seller).
+    static List<TParts> ParseBazaarParts(Dictionary<string, object> res)
+    {
+        var list = new List<TParts>();
+        foreach (Dictionary<string, object> x in (List<object>)res["bazaar_list"])
+        {
+            var part = ParsePart((Dictionary<string, object>)x["parts"], null);
+            part.BazaarUid = x["bazaar_uid"].ToULong();
+            part.BazaarPrice = x["price"].ToInt();
+            part.BazaarDate = x["date"].ToString();
+            part.BazaarUserUid = x["user_id"].ToULong();
+            part.IsBazaar = true;
+            list.Add(part);
+        }
+        return list;
+    }
+}
+
+public partial class GameApi
+{
     /// <summary>
     /// A gacha open now (its m_gacha row): how it is drawn (draw_type, a mask of
     /// Def.Enum.GachaDrawType), its money (moneyType, Def.Enum.MoneyType) and prices, its period

@@ -4,7 +4,6 @@ using Enum = Def.Enum;
 using UnityEngine.UI;
 using System;
 using DB;
-using DB.Master;
 using DG.Tweening;
 
 public class NewGachaPerformanceScenePresenter : SceneBehaviour

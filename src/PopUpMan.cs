@@ -120,9 +120,9 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// A title, a message and a yes button, plus a no button when sdwNoText or sdwNoClick is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
-    /// window's background sprite.
+    /// window's background sprite. closeButtonCallback, when given, adds a close button.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string title, string message, string sdwYesText, Action<PopUpBase> sdwYesClick, string sdwNoText = null, Action<PopUpBase> sdwNoClick = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    public CommonPopUp ShowConfirmationPopup(string title, string message, string sdwYesText, Action<PopUpBase> sdwYesClick, string sdwNoText = null, Action<PopUpBase> sdwNoClick = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
     {
         var lPop = ShowPopUp(aSize);
         lPop.SetTitle(title);
@@ -136,6 +136,10 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
             lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, sdwNoClick), sdwNoText, aIsBlock);
         }
         lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, sdwYesClick), sdwYesText, aIsBlock);
+        if (closeButtonCallback != null)
+        {
+            lPop.AddButton(PopUpBase.PopUpButtonType.Closed, closeButtonCallback, null, aIsBlock);
+        }
         return lPop;
     }
 
@@ -198,22 +202,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A crew's details: its name on a small popup with a close button; aOnClose runs once it has
-    /// closed. aFront as for ShowSmallPopUp.
-    /// </summary>
-    public CommonPopUp ShowCharaDetail(TChara aChara, Action aOnClose = null, bool aFront = false)
-    {
-        var lPop = ShowSmallPopUp(aFront);
-        lPop.SetTitle(aChara._mChara != null ? aChara._mChara.name : string.Empty);
-        lPop.SetBody(string.Empty);
-        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () =>
-        {
-            lPop.Close(0.2f)._OnCloseDone = aOnClose;
-        }, null, false);
-        return lPop;
-    }
-
-    /// <summary>
     /// The exchange (stone) store: the popup whose content is ItemShopPopupContent. aFront as for
     /// ShowSmallPopUp; its callers leave it false.
     /// </summary>
@@ -236,6 +224,24 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// A crew's detail popup; aOnClose runs when it has closed.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A gear model's detail popup.
+    /// </summary>
+    public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/GearModelDetailPopUp");
+    }
+
+    /// <summary>
     /// The stamina recovery popup.
     /// </summary>
     public PopUpBase UseRecovery()
@@ -246,9 +252,54 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// <summary>
     /// The gear garage popup opened on the gear at aGearIndex.
     /// </summary>
-    public PopUpBase GearGaragePop(int aGearIndex)
+    public GearGaragePopUpContent GearGaragePop(int aGearIndex)
     {
-        return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lContent = lPop.gameObject.GetOrAddComponent<GearGaragePopUpContent>();
+        lContent.Init(aGearIndex);
+        return lContent;
+    }
+
+    /// <summary>
+    /// The gear list in aMode, scrolled to aScrollPos once it has loaded. The list loads when
+    /// its slide-in tween (the prefab's TweenPos) has run.
+    /// </summary>
+    public PopUpBase ShowGearList(GearListPopupContents.Mode aMode, float aScrollPos)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        var lContent = lPop.gameObject.GetOrAddComponent<GearListPopupContents>();
+        lContent.Init(aMode);
+        lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
+        return lPop;
+    }
+
+    /// <summary>
+    /// The parts factory popup on that part (its content is PartsFactoryPopupContents).
+    /// </summary>
+    public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
+    }
+
+    /// <summary>
+    /// The crew list (NewCharaListPopUpContents) in aMode, as a medium popup's content.
+    /// </summary>
+    public CommonPopUp ShowCharaList(CharaListPopUpContents.Mode aMode)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetContent<NewCharaListPopUpContents>("PopUp/NewCharaListPopUpContents")._Mode = aMode;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A crew's detail; aOnClose runs when it has closed. aOkButtonFlag shows its OK button.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
     }
 
     /// <summary>

@@ -17,6 +17,10 @@ public enum SideMenuCategory
 {
     none,
     map,
+    shop,
+    quest,
+    bazzar,
+    database,
     gacha,
 }
 

@@ -159,7 +159,7 @@ namespace GameServerStandIn
                 {
                     int type = MasterData.Int(e, "possession_type"), pid = MasterData.Int(e, "possession_id");
                     Grant(u, type, pid, MasterData.Int(e, "quantity") * count);
-                    if (type == 3)
+                    if (type == 2)
                     {
                         if (!answer.ContainsKey("update_item"))
                         {

@@ -87,10 +87,18 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/shop/info", ShopInfo },
+                { "/api/shop/buy", ShopBuy },
+                { "/api/quest/clear_list", QuestClearList },
+                { "/api/gvg/area_possession", AreaPossession },
+                { "/api/gvg/cycle", GvGCycle },
+                { "/api/gvg/union_result", UnionResult },
+                { "/api/dictionary/info", DictionaryInfo },
                 { "/api/gacha/info", GachaInfo },
                 { "/api/gacha/draw", GachaDraw },
                 { "/api/item/info", ItemInfo },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -162,6 +170,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

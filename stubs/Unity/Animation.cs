@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator, Animation, AnimationClip and AnimationCurve (Unity engine), written from their
 // callers. No controller is modelled: an animator's base layer sits in one unnamed state, entered at time 0, playing a
-// blank clip (length 0, no events), and no transition takes a trigger; curves evaluate for real (linear between keys).
+// blank clip (length 0, no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
 using System;
 
 namespace UnityEngine
@@ -29,7 +29,12 @@ namespace UnityEngine
         public float weight { get { return 1f; } }
     }
 
-    public class Animation : Behaviour { }
+    /// <summary>A legacy animation: Play starts its clip; nothing is animated here.</summary>
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() { isPlaying = true; return true; }
+    }
 
     public class Animator : Behaviour
     {
@@ -38,6 +43,10 @@ namespace UnityEngine
         AnimationClip m_Clip;
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
+
+        /// <summary>Stand-in only: the triggers set so far, in order.</summary>
+        public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
+        public void SetTrigger(string name) { Triggers.Add(name); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -55,8 +64,6 @@ namespace UnityEngine
         {
             m_Entered = Time.s_Time - normalizedTime;
         }
-
-        public void SetTrigger(string name) { }
 
         public static int StringToHash(string name)
         {

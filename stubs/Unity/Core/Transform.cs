@@ -71,13 +71,15 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index)
         {
-            // Blank content (and a placeholder's holder frame) has every child asked for.
-            while (index >= m_Children.Count && index >= 0 && (Blank(this) || (gameObject.m_Holder && !gameObject.m_Destroyed)))
-                Engine.CreatePlaceholderChild(gameObject, m_Children.Count.ToString(), null, 0, null, out Component _, false);
+            // Blank placeholder content (and its holder frame, and a scene's root) has every child asked for, by index as by name.
+            while (index >= m_Children.Count && index < 64 && (Blank(this) || (gameObject.m_Holder && !gameObject.m_Destroyed)))
+                Engine.CreatePlaceholderChild(gameObject, "child" + m_Children.Count, null, 0, null, out Component _, false);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }
         public void SetParent(Transform parent) { SetParent(parent, true); }
+        // Moves along this transform's own axes (Space.Self).
+        public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
         public void SetParent(Transform p, bool worldPositionStays) { Engine.SetParent(this, p, worldPositionStays); }
 
         public Transform Find(string n)
