@@ -297,6 +297,7 @@ public class GachaInfo : MonoBehaviour
 										NewGachaPerformanceScenePresenter.m_argument["viewCharaKey"] = viewCharaList;
 										NewGachaPerformanceScenePresenter.m_argument["GachasDrawButton"] = this;
 									}
+									cp.Close();
 									SceneMan.Push("GachaPerformance", agument);
 								}, delegate (string error) {
 									Debug.Log(error);

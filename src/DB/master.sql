@@ -367,7 +367,7 @@ INSERT INTO m_item (id, name, description, category, icon_name, effect_type, eff
 INSERT INTO m_item (id, name, description, category, icon_name, effect_type, effect_value) VALUES (80200100, 'クルーガチャ10連チケット', 'Draws the crew gacha ten times', 2, 'item_ticket_100', 11, 100);
 INSERT INTO m_gacha (id, name, description, series_id, draw_type, money_type, price_single, price_ten, banner_small_img_id, banner_big_img_id, banner_img_url, limit_time, purchase_limit_count, enabled_from, enabled_to) VALUES (1, '励まし編', 'チュートリアル限定', 1, 4, 1, 0, 0, 1, 1, 'https://www.game.example/gacha/1', 0, 1, '2020-01-01 00:00:00', '2030-12-31 23:59:59');
 INSERT INTO m_gacha (id, name, description, series_id, draw_type, money_type, price_single, price_ten, banner_small_img_id, banner_big_img_id, banner_img_url, limit_time, purchase_limit_count, enabled_from, enabled_to) VALUES (100, 'クルーガチャ', '常設ガチャ', 100, 11, 1, 30, 270, 100, 100, 'https://www.game.example/gacha/100', 0, 0, '2020-01-01 00:00:00', '2030-12-31 23:59:59');
-INSERT INTO m_gacha (id, name, description, series_id, draw_type, money_type, price_single, price_ten, banner_small_img_id, banner_big_img_id, banner_img_url, limit_time, purchase_limit_count, enabled_from, enabled_to) VALUES (200, 'ゴールドガチャ', 'ゴールドで回せるガチャ', 200, 3, 0, 1000, 9000, 200, 200, 'https://www.game.example/gacha/200', 0, 0, '2020-01-01 00:00:00', '2029-12-31 23:59:59');
+INSERT INTO m_gacha (id, name, description, series_id, draw_type, money_type, price_single, price_ten, banner_small_img_id, banner_big_img_id, banner_img_url, limit_time, purchase_limit_count, enabled_from, enabled_to) VALUES (50, 'ゴールドガチャ', 'ゴールドで回せるガチャ', 50, 3, 0, 1000, 9000, 50, 50, 'https://www.game.example/gacha/50', 0, 0, '2020-01-01 00:00:00', '2029-12-31 23:59:59');
 INSERT INTO m_gacha (id, name, description, series_id, draw_type, money_type, price_single, price_ten, banner_small_img_id, banner_big_img_id, banner_img_url, limit_time, purchase_limit_count, enabled_from, enabled_to) VALUES (1000, 'メインストーリーガチャ', '最初の一回', 1000, 2, 1, 0, 0, 1000, 1000, 'https://www.game.example/gacha/1000', 0, 0, '2020-01-01 00:00:00', '2030-12-31 23:59:59');
 INSERT INTO m_gacha_extra (id, gacha_id, possession_type, possession_id, quantity) VALUES (1, 100, 2, 80100006, 1);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (1, 1, 1004, 1);
@@ -375,9 +375,9 @@ INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (2, 100, 100
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (3, 100, 1002, 30);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (4, 100, 1003, 20);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (5, 100, 1004, 10);
-INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (7, 200, 1001, 50);
-INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (8, 200, 1003, 30);
-INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (9, 200, 1004, 20);
+INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (7, 50, 1001, 50);
+INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (8, 50, 1003, 30);
+INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (9, 50, 1004, 20);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (10, 1000, 1001, 50);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (11, 1000, 1002, 30);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (12, 1000, 1004, 20);

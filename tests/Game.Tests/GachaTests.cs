@@ -77,14 +77,14 @@ namespace Game.Tests
 
             var list = (GachaListScenePresenter)SceneMan.i._curLoadedScene;
             // Newest id first; the story gacha (1000) and, past the tutorial, the tutorial's (1) are not listed.
-            Assert.Equal(new[] { 200, 100 }, list.m_gachaInfoList.Select(a => a.id));
+            Assert.Equal(new[] { 100, 50 }, list.m_gachaInfoList.Select(a => a.id));
             string tree = Host.Tree("GachaList");
-            Assert.Contains("banner_200", tree);
-            Assert.Contains("開催期間 : 2020/01/01", tree);
+            Assert.Contains("banner_100", tree);
+            Assert.Contains("常設ガチャ", tree);
 
             Tap("GachaList/m_scroller/Container/m_cellViewPrefab(Clone)");
             Assert.True(Host.RunUntil(() => GachaScenePresenter2.Instance != null && GachaScenePresenter2.Instance.gachaInfos.Count == 2, GameFixture.MaxSeconds));
-            Assert.Equal(200, GachaScenePresenter2.Instance._argument);
+            Assert.Equal(100, GachaScenePresenter2.Instance._argument);
             Assert.Equal(1, GachaScenePresenter2.Instance.current.Value);
         }
 
@@ -93,10 +93,10 @@ namespace Game.Tests
         {
             StartLoggedIn();
             Open("Gacha", 100);
-            Assert.Equal(2, GachaScenePresenter2.Instance.current.Value);
+            Assert.Equal(1, GachaScenePresenter2.Instance.current.Value);
             int crews = ServerUser.charas.Count;
 
-            Draw(1, false);
+            Draw(0, false);
 
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GachaPerformance", GameFixture.MaxSeconds));
             Assert.Equal(270UL, ServerUser.mny_aura_stone);
@@ -105,6 +105,8 @@ namespace Game.Tests
             Assert.Equal(crews + 1, ServerUser.charas.Count);
             Assert.Equal(drawn.Id, ServerUser.charas.Single(c => c.uid == drawn.Uid).id);
             Assert.Contains(Player.Instance.Charas, c => c.uId == drawn.Uid && c.Id == drawn.Id);
+            Host.RunFor(1f);
+            Assert.Empty(PopUpMan.i._popUpList);
         }
 
         [Fact]
@@ -119,7 +121,7 @@ namespace Game.Tests
             Open("Gacha", 100);
             int crews = ServerUser.charas.Count;
 
-            Draw(1, false);
+            Draw(0, false);
             Host.RunFor(1f);
 
             Assert.Equal("Gacha", SceneMan.i._currentSceneName);
@@ -132,10 +134,10 @@ namespace Game.Tests
         public void Performance_ShowsTheTenCrewsDrawn_AndEndGoesBackToTheDraw()
         {
             StartLoggedIn();
-            Open("Gacha", 200);
+            Open("Gacha", 50);
             ulong coin = ServerUser.mny_coin;
 
-            Draw(0, true);
+            Draw(1, true);
             Assert.True(Host.RunUntil(() => NewGachaPerformanceScenePresenter.Instance != null, GameFixture.MaxSeconds));
             Host.RunFor(1f);
             Assert.Equal(coin - 9000, ServerUser.mny_coin);
@@ -156,7 +158,7 @@ namespace Game.Tests
             Tap("GachaPerformance/m_sceneEndButton/_Prefab(Clone)");
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds));
             var back = Assert.IsType<GachaSceneContainer>(GachaScenePresenter2.Instance._argument);
-            Assert.Equal(200, back.mGachaNum);
+            Assert.Equal(50, back.mGachaNum);
         }
 
         [Fact]
@@ -237,7 +239,7 @@ namespace Game.Tests
         {
             StartLoggedIn(TutorialMan.FirstTutorialStep.Gacha1_Result);
             Open("Gacha", 100);
-            Draw(1, false);
+            Draw(0, false);
             PlayThroughPerformance();
 
             Assert.True(Host.RunUntil(() => ServerUser.first_tutorial_step == (int)TutorialMan.FirstTutorialStep.Gacha2, GameFixture.MaxSeconds));
@@ -255,7 +257,7 @@ namespace Game.Tests
                 ServerUser.mny_aura_stone = 270;
             }
             List<GameApi.ViewChara> drawn = null;
-            fx.Await(done => GameApi.GachaChara(200, DrawType.MoneyDrawTen, 0, 10, list => { drawn = list; done(); }, _ => done()));
+            fx.Await(done => GameApi.GachaChara(50, DrawType.MoneyDrawTen, 0, 10, list => { drawn = list; done(); }, _ => done()));
 
             // Ten ten-draws: 100 crews from the coin gacha's lots (1001: 50, 1003: 30, 1004: 20).
             Assert.Equal(100, drawn.Count);
@@ -287,9 +289,9 @@ namespace Game.Tests
             {
                 ServerUser.mny_coin = 500;
             }
-            fx.Await(done => GameApi.GachaChara(200, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+            fx.Await(done => GameApi.GachaChara(50, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
             Assert.Equal("コインが足りません", error);
-            fx.Await(done => GameApi.GachaChara(200, DrawType.ItemDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+            fx.Await(done => GameApi.GachaChara(50, DrawType.ItemDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
             Assert.Equal("このガチャは引けません", error);
             fx.Await(done => GameApi.GachaChara(1, DrawType.ItemDrawOne, 80200001, 1, _ => done(), e => { error = e; done(); }));
             Assert.Equal("チケット数が足りません", error);
