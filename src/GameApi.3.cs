@@ -866,7 +866,7 @@ public partial class GameApi
     /// <summary>
     /// Draws a gacha count times by drawType, paying with the ticket item_id for item draws. The
     /// answer's price (update_status, update_item) and crews (add_chara) are applied to the player;
-    /// on_ok gets the crews drawn.
+    /// on_ok gets the crews drawn, those sent to the present box too.
     /// </summary>
     public static void GachaChara(int gacha_id, Def.Enum.GachaDrawType drawType, int item_id, int count, Action<List<ViewChara>> on_ok, Action<string> on_ng = null)
     {
@@ -879,6 +879,9 @@ public partial class GameApi
         {
             UpdateStatus(res);
             AddChara(res);
+            // Crews that did not fit the storage went to the present box; the draw screen says so.
+            if (((List<object>)res["add_chara"]).Exists(x => ((Dictionary<string, object>)x)["is_present"].ToString() == "True"))
+                GachaDrawButton.charaUpperLimit = true;
             var list = GetViewChara(res);
             if (on_ok != null)
                 on_ok(list);

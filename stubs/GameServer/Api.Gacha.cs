@@ -85,8 +85,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Draws gacha_id count times by draw_type (one or ten crews each): takes the price in the
         /// gacha's money (or one ticket of the gacha's series each time), picks each crew by the
-        /// m_gacha_lot weights, adds the crews to the user and, for ten-draws, the m_gacha_extra
-        /// possessions.
+        /// m_gacha_lot weights, adds the crews to the user (those beyond max_chara_count to a
+        /// present) and, for ten-draws, the m_gacha_extra possessions.
         /// </summary>
         Dictionary<string, object> GachaDraw(User u, JObject body)
         {
@@ -139,16 +139,32 @@ namespace GameServerStandIn
 
             int total = lots.Sum(l => MasterData.Int(l, "weight"));
             var added = new List<object>();
+            Present box = null;
             for (int n = 0; n < count * (ten ? 10 : 1); n++)
             {
                 int pick = GachaRandom.Next(total);
                 var lot = lots.First(l => (pick -= MasterData.Int(l, "weight")) < 0);
                 int charaId = MasterData.Int(lot, "character_id");
                 bool isNew = !u.charas.Exists(c => c.id == charaId);
-                var c = State.AddChara(u, charaId);
-                var view = CharaView(c);
+                Dictionary<string, object> view;
+                if (u.charas.Count >= u.max_chara_count)
+                {
+                    // No room in the crew storage: the crew goes to the present box.
+                    if (box == null)
+                    {
+                        box = new Present { uid = State.NewUid(), distribution_date = State.Now, lmit_time = State.Now + 30 * 86400, msg = (string)gacha["name"] };
+                        u.presents.Add(box);
+                    }
+                    box.chara.Add(new Reward { id = charaId, value = 1 });
+                    view = CharaView(new Chara { id = charaId });
+                    view["is_present"] = true;
+                }
+                else
+                {
+                    view = CharaView(State.AddChara(u, charaId));
+                    view["is_present"] = false;
+                }
                 view["is_new"] = isNew;
-                view["is_present"] = false;
                 added.Add(view);
                 _gachaHistory.Add(new GachaDrawRecord { gacha_id = id, user_name = u.name, character_id = charaId, time = State.Now });
             }

@@ -24,6 +24,7 @@ namespace Game.Tests
             TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             NewGachaPerformanceScenePresenter.m_argument.Clear();
             GachaInfo.GachaDrawButton.gachaConfirmationPopUpOpenDone = null;
+            GachaInfo.GachaDrawButton.charaUpperLimit = false;
             Host.PlaceholderArrays.Remove("GachaChildEffectStarter.m_gachaEffectbase");
             fx.Dispose();
         }
@@ -275,6 +276,31 @@ namespace Game.Tests
             Assert.Equal(0UL, Player.Instance.Stone.Value);
             Assert.Equal(potions + 1, ServerUser.items[80100006]);
             Assert.Equal(potions + 1, Player.Instance.Items.Single(a => a.Id == 80100006).Count);
+        }
+
+        [Fact]
+        public void CrewsBeyondTheStorage_GoToThePresentBox_AndTheDrawScreenSaysSo()
+        {
+            StartLoggedIn();
+            int crews = ServerUser.charas.Count;
+            lock (fx.Server.Lock)
+            {
+                ServerUser.max_chara_count = crews + 1;
+            }
+            int presents = ServerUser.presents.Count;
+            List<GameApi.ViewChara> drawn = null;
+            fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
+
+            Assert.Equal(10, drawn.Count);
+            Assert.Equal(crews + 1, ServerUser.charas.Count);
+            Assert.Equal(crews + 1, Player.Instance.Charas.Count);
+            Assert.Equal(presents + 1, ServerUser.presents.Count);
+            Assert.Equal(drawn.Skip(1).Select(a => a.Id), ServerUser.presents.Last().chara.Select(r => r.id));
+            Assert.True(GachaInfo.GachaDrawButton.charaUpperLimit);
+
+            Open("Gacha");
+            Assert.False(GachaInfo.GachaDrawButton.charaUpperLimit);
+            Assert.Contains("クルー最大所持数を超えました。", Host.Tree("Manager"));
         }
 
         [Fact]
