@@ -69,7 +69,7 @@ public class GachaInfo : MonoBehaviour
 			Coin,
 			Ticket,
 		}
-		// One draw a confirmation (this file's copy drew 100 times in a row).
+		// GachaInfo draws once a confirmation; its loop version (GachaInfoLoop) drew 100 times in a row.
 		[SerializeField]
 		[HeaderAttribute("ループ回数")]
 		int mLooplength = 1;
