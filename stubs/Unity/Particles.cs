@@ -1,14 +1,15 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine), written from its callers: play state only. No particles
-// are simulated, so a system never has live particles.
+// Stand-in for UnityEngine.ParticleSystem (Unity engine), written from its callers: it only records
+// whether it plays; nothing is emitted or drawn, so a system never has live particles.
 namespace UnityEngine
 {
-    public class ParticleSystem : Component
+    public sealed class ParticleSystem : Component
     {
-        bool m_Playing;
+        public bool isPlaying { get; private set; }
 
-        public bool isPlaying { get { return m_Playing; } }
-        public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
+        public void Play() { isPlaying = true; }
+
+        public void Stop() { isPlaying = false; }
+
         public bool IsAlive() { return false; }
     }
 }

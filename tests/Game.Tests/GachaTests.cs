@@ -21,7 +21,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Host.RunFor(0.5f);
-            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             NewGachaPerformanceScenePresenter.m_argument.Clear();
             GachaInfo.GachaDrawButton.gachaConfirmationPopUpOpenDone = null;
             GachaInfo.GachaDrawButton.charaUpperLimit = false;

@@ -77,29 +77,6 @@ namespace DG.Tweening
             });
         }
 
-        // Rotate: to the Euler angles endValue, or (SetRelative) by them from where the target is. A relative turn
-        // goes through the angles (half a turn about y passes 90 degrees); an absolute one takes the shorter way.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            Tweener tw = null;
-            Quaternion from = Quaternion.identity;
-            tw = DOTween.Custom(duration, target, () => from = target.rotation, (t, loop) =>
-            {
-                if (tw.isRelative)
-                {
-                    target.rotation = from * Quaternion.Euler(endValue * (loop + t));
-                    return;
-                }
-                Quaternion to = Quaternion.Euler(endValue);
-                float dot = from.x * to.x + from.y * to.y + from.z * to.z + from.w * to.w;
-                float s = dot < 0f ? -1f : 1f;
-                var q = new Quaternion(from.x + (s * to.x - from.x) * t, from.y + (s * to.y - from.y) * t, from.z + (s * to.z - from.z) * t, from.w + (s * to.w - from.w) * t);
-                float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-                target.rotation = n == 0f ? to : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-            });
-            return tw;
-        }
-
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return DOTween.Make(() => target.localPosition.x, x =>
@@ -108,6 +85,92 @@ namespace DG.Tweening
                 p.x = snapping ? Mathf.Round(x) : x;
                 target.localPosition = p;
             }, endValue, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        // Rotate (Euler angles; without SetRelative each angle takes the short way round)
+
+        static Tweener Rotate(Func<Quaternion> get, Action<Quaternion> set, Vector3 endValue, float duration, object target)
+        {
+            Vector3 start = default, to = default;
+            Tweener tw = null;
+            tw = DOTween.Custom(duration, target,
+                () =>
+                {
+                    start = get().eulerAngles;
+                    to = tw.isRelative ? Add3(start, endValue) : new Vector3(Near(start.x, endValue.x), Near(start.y, endValue.y), Near(start.z, endValue.z));
+                },
+                (t, loop) => set(Quaternion.Euler(Lerp3(start, to, loop + t))));
+            return tw;
+        }
+
+        static float Near(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d < -180f) d += 360f;
+            return from + d;
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
+        }
+
+        // The mode's full-turn and axis variants are not told apart: the angles are tweened as above.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            return target.DORotate(endValue, duration);
+        }
+
+        // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
+
+        static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target,
+                () => start = get(),
+                (t, loop) =>
+                {
+                    float fade = 1f - t;
+                    float a = (float)Math.Sin(t * vibrato * Math.PI);
+                    Vector3 o;
+                    if (shake)
+                    {
+                        // Each axis swings on its own phase, so the offset wanders in every direction.
+                        o = new Vector3(strength.x * a, strength.y * (float)Math.Sin(t * vibrato * Math.PI + 2.1), strength.z * (float)Math.Sin(t * vibrato * Math.PI + 4.2)) * fade;
+                    }
+                    else
+                    {
+                        // Punch: out toward strength, back past the start by elasticity, dying down.
+                        o = strength * (a > 0 ? a : a * elasticity) * fade;
+                    }
+                    set(Add3(start, o));
+                });
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10)
+        {
+            return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato);
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = Snap(v, snapping), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity, false, target);
         }
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
