@@ -77,14 +77,14 @@ namespace Game.Tests
 
             var list = (GachaListScenePresenter)SceneMan.i._curLoadedScene;
             // Newest id first; the story gacha (1000) and, past the tutorial, the tutorial's (1) are not listed.
-            Assert.Equal(new[] { 100, 50 }, list.m_gachaInfoList.Select(a => a.id));
+            Assert.Equal(new[] { 300, 100, 50 }, list.m_gachaInfoList.Select(a => a.id));
             string tree = Host.Tree("GachaList");
-            Assert.Contains("banner_100", tree);
+            Assert.Contains("banner_300", tree);
             Assert.Contains("常設ガチャ", tree);
 
             Tap("GachaList/m_scroller/Container/m_cellViewPrefab(Clone)");
-            Assert.True(Host.RunUntil(() => GachaScenePresenter2.Instance != null && GachaScenePresenter2.Instance.gachaInfos.Count == 2, GameFixture.MaxSeconds));
-            Assert.Equal(100, GachaScenePresenter2.Instance._argument);
+            Assert.True(Host.RunUntil(() => GachaScenePresenter2.Instance != null && GachaScenePresenter2.Instance.gachaInfos.Count == 3, GameFixture.MaxSeconds));
+            Assert.Equal(300, GachaScenePresenter2.Instance._argument);
             Assert.Equal(1, GachaScenePresenter2.Instance.current.Value);
         }
 
@@ -92,7 +92,7 @@ namespace Game.Tests
         public void DrawOne_TakesThePrice_AddsTheCrew_AndOpensThePerformance()
         {
             StartLoggedIn();
-            Open("Gacha", 100);
+            Open("Gacha", 300);
             Assert.Equal(1, GachaScenePresenter2.Instance.current.Value);
             int crews = ServerUser.charas.Count;
 
@@ -118,7 +118,7 @@ namespace Game.Tests
                 ServerUser.mny_aura_stone = 20;
             }
             Player.Instance.Stone.Value = 20;
-            Open("Gacha", 100);
+            Open("Gacha", 300);
             int crews = ServerUser.charas.Count;
 
             Draw(0, false);
@@ -137,7 +137,7 @@ namespace Game.Tests
             Open("Gacha", 50);
             ulong coin = ServerUser.mny_coin;
 
-            Draw(1, true);
+            Draw(2, true);
             Assert.True(Host.RunUntil(() => NewGachaPerformanceScenePresenter.Instance != null, GameFixture.MaxSeconds));
             Host.RunFor(1f);
             Assert.Equal(coin - 9000, ServerUser.mny_coin);
@@ -238,7 +238,7 @@ namespace Game.Tests
         public void TutorialDrawsEnd_SavesTheNextStep_AndOpenTheDrawForIt()
         {
             StartLoggedIn(TutorialMan.FirstTutorialStep.Gacha1_Result);
-            Open("Gacha", 100);
+            Open("Gacha", 300);
             Draw(0, false);
             PlayThroughPerformance();
 
@@ -270,7 +270,7 @@ namespace Game.Tests
 
             // A ten-draw of the crew gacha takes its price in stones and gives its extra item.
             int potions = ServerUser.items[80100006];
-            fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
+            fx.Await(done => GameApi.GachaChara(300, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
             Assert.Equal(10, drawn.Count);
             Assert.Equal(0UL, Player.Instance.Stone.Value);
             Assert.Equal(potions + 1, ServerUser.items[80100006]);
@@ -288,7 +288,7 @@ namespace Game.Tests
             }
             int presents = ServerUser.presents.Count;
             List<GameApi.ViewChara> drawn = null;
-            fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
+            fx.Await(done => GameApi.GachaChara(300, DrawType.MoneyDrawTen, 0, 1, list => { drawn = list; done(); }, _ => done()));
 
             Assert.Equal(10, drawn.Count);
             Assert.Equal(crews + 1, ServerUser.charas.Count);
@@ -341,12 +341,12 @@ namespace Game.Tests
                 {
                     ServerUser.mny_aura_stone = 30;
                 }
-                fx.Await(done => GameApi.GachaChara(100, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
+                fx.Await(done => GameApi.GachaChara(300, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
             }
             List<GameApi.APIGachaInfo> infos = null;
             fx.Await(done => GameApi.GetGachaInfo(list => { infos = list; done(); }, _ => done()));
             Assert.Equal(1004, infos.Single(a => a.id == 1).history.Single().character_id);
-            var history = infos.Single(a => a.id == 100).history;
+            var history = infos.Single(a => a.id == 300).history;
             Assert.Equal(3, history.Count);
             Assert.All(history, h => Assert.Equal("プレイヤー", h.user_name));
             var last = ServerUser.charas.Skip(ServerUser.charas.Count - 3).Reverse().Select(c => c.id);
