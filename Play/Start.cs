@@ -125,6 +125,25 @@ public static class Start
         // ultimate 1-3, win, lose, level up and hit 1-3 each.
         Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;
         Host.PlaceholderTypes["CharacterDetailPopUpNew._TweenVoice[]"] = typeof(UnityEngine.UI.Button);
+        Host.Scenes["GachaList"] = new[] { typeof(GachaListScenePresenter) };
+        Host.PlaceholderTypes["GachaListScenePresenter.m_cellViewPrefab"] = typeof(GachaListCell);
+        Host.Scenes["Gacha"] = new[] { typeof(GachaScenePresenter2) };
+        // A gacha's panel (GachaInfo) with its three latest draws.
+        Host.PlaceholderTypes["GachaScenePresenter2.goGachaInfoPrefab"] = typeof(GachaInfo);
+        Host.PlaceholderArrays["GachaInfo.m_gachaHistoryNode"] = 3;
+        Host.Scenes["GachaPerformance"] = new[] { typeof(NewGachaPerformanceScenePresenter), typeof(GachaCharaName) };
+        // The performance: card backs by rarity 1 to 5, ten card slots (the icon group's children) with a name
+        // text each, and the points the orbs fly by for one card and for ten.
+        Host.PlaceholderArrays["NewGachaPerformanceScenePresenter.m_backImageSprites"] = 5;
+        Host.PlaceholderArrays["GachaCharaName._names"] = 10;
+        Host.PlaceholderChildren["NewGachaPerformanceScenePresenter.m_iconGroup"] = 10;
+        foreach (string point in new[] { "PathPos", "StopPos", "EndPos" })
+        {
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker1/" + point] = 1;
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker10/" + point] = 10;
+        }
+        Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
+        Host.Scenes["FirstGacha"] = new[] { typeof(FirstGachaScenePresenter) };
     }
 
     /// <summary>

@@ -106,6 +106,9 @@ namespace GameServerStandIn
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/random_name", RandomName },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
         }

@@ -24,6 +24,9 @@ namespace UnityEngine
         // "Type.field" of a reference whose placeholder the scene would lay out -> its size (a list that fills the
         // screen; a new RectTransform is otherwise 100 x 100).
         public static readonly Dictionary<string, Vector2> PlaceholderSizes = new Dictionary<string, Vector2>();
+        // "Type.field" of a placeholder, or "Type.field/child/..." of a child found below it -> how many blank children
+        // (named "0", "1", ...) the scene gives it, ahead of the placeholders of its own fields.
+        public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");

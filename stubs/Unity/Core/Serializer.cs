@@ -163,7 +163,7 @@ namespace UnityEngine
                     int n = 0;
                     string key = f.DeclaringType.Name + "." + f.Name;
                     bool holder = Host.PlaceholderArrays.TryGetValue(key, out n);
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c, true, key);
                     Type inner = t == typeof(GameObject) ? Carried(f, t, target.GetType()) : Host.PlaceholderTypes.TryGetValue(key + "[]", out Type e) ? e : null;
                     for (int i = 0; holder && i < n; i++)
                     {
