@@ -120,9 +120,9 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
-    /// window's background sprite.
+    /// window's background sprite. closeButtonCallback, when given, adds a close button.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
     {
         var lPop = ShowPopUp(aSize);
         lPop.SetTitle(aTitle);
@@ -136,6 +136,10 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
             lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
         }
         lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        if (closeButtonCallback != null)
+        {
+            lPop.AddButton(PopUpBase.PopUpButtonType.Closed, closeButtonCallback, null, aIsBlock);
+        }
         return lPop;
     }
 
@@ -238,9 +242,34 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// <summary>
     /// The gear garage popup opened on the gear at aGearIndex.
     /// </summary>
-    public PopUpBase GearGaragePop(int aGearIndex)
+    public GearGaragePopUpContent GearGaragePop(int aGearIndex)
     {
-        return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lContent = lPop.gameObject.GetOrAddComponent<GearGaragePopUpContent>();
+        lContent.Init(aGearIndex);
+        return lContent;
+    }
+
+    /// <summary>
+    /// The gear list in aMode, scrolled to aScrollPos once it has loaded. The list loads when
+    /// its slide-in tween (the prefab's TweenPos) has run.
+    /// </summary>
+    public PopUpBase ShowGearList(GearListPopupContents.Mode aMode, float aScrollPos)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        var lContent = lPop.gameObject.GetOrAddComponent<GearListPopupContents>();
+        lContent.Init(aMode);
+        lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
+        return lPop;
+    }
+
+    /// <summary>
+    /// The parts factory popup on that part (its content is PartsFactoryPopupContents).
+    /// </summary>
+    public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
     }
 
     /// <summary>
@@ -270,6 +299,41 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/ChatIconSelectPopUp");
         lPop.gameObject.GetOrAddComponent<ChatIconSelect>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The tutorial debug menu (TutorialDebugPopUpContent): the opening movie, the opening, the
+    /// comics, the feature-unlock tutorials.
+    /// </summary>
+    public CommonPopUp ShowTutorialDebugPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("チュートリアル");
+        lPop.SetContent<TutorialDebugPopUpContent>("PopUp/TutorialDebugPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The comics by title; the one chosen opens.
+    /// </summary>
+    public CommonPopUp ShowComicTutorialPopUp()
+    {
+        var lComics = DB.Master.m_comic.GetAll();
+        return ShowSingleSelection("漫画", lComics.ConvertAll(c => c.comic_title).ToArray(),
+            i => ComicScenePresenter.StartComic((ComicScenePresenter.ComicType)lComics[i].comic_type), -1);
+    }
+
+    /// <summary>
+    /// The feature-unlock tutorials (IndividualTutorialPopUpContent), one button each.
+    /// </summary>
+    public CommonPopUp ShowIndividualTutorialPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("個別チュートリアル");
+        lPop.SetContent<IndividualTutorialPopUpContent>("PopUp/IndividualTutorialPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
         return lPop;
     }
 

@@ -346,6 +346,8 @@ INSERT INTO m_quest_scenario (quest_id, scenario_id, play_timing, serif_no, seri
 INSERT INTO m_quest_scenario (quest_id, scenario_id, play_timing, serif_no, serif, talking_character_id, talking_character_name, right_character_id, left_character_id, background_id, bgm_id, sound_effect_id) VALUES (1, 1, 1, 3, 'ギアで進みましょう。', 1002, '', 1002, 1001, 1, 0, 0);
 INSERT INTO m_quest_scenario (quest_id, scenario_id, play_timing, serif_no, serif, talking_character_id, talking_character_name, right_character_id, left_character_id, background_id, bgm_id, sound_effect_id) VALUES (1, 2, 2, 1, '入口は片付いたわね。', 1001, '', 0, 1001, 0, 0, 0);
 INSERT INTO m_character_scenario (id, character_id, scenario_id, serif_no, serif, talking_character_id, talking_character_name, right_character_id, left_character_id, background_id, bgm_id, sound_effect_id) VALUES (1, 1001, 1, 1, '[UserName]、これからよろしくね。', 1001, '', 0, 1001, 0, 0, 0);
+INSERT INTO m_quest_scenario (quest_id, scenario_id, play_timing, serif_no, serif, talking_character_id, talking_character_name, right_character_id, left_character_id, background_id, bgm_id, sound_effect_id) VALUES (0, 100, 0, 1, '荒野の向こうから、敵のギアが迫ってくる。', 0, '', 0, 0, 0, 0, 0);
+INSERT INTO m_quest_scenario (quest_id, scenario_id, play_timing, serif_no, serif, talking_character_id, talking_character_name, right_character_id, left_character_id, background_id, bgm_id, sound_effect_id) VALUES (0, 100, 0, 2, '[UserName]、出撃よ！', 1001, '', 0, 1001, 0, 0, 0);
 CREATE TABLE m_quest_stage (id INTEGER, wave_list TEXT, background_id INTEGER);
 INSERT INTO m_quest_stage (id, wave_list, background_id) VALUES (1, '1', 1);
 INSERT INTO m_quest_stage (id, wave_list, background_id) VALUES (2, '1:2', 1);
@@ -361,3 +363,5 @@ CREATE TABLE m_quest_boss (id INTEGER, name TEXT, assetbundle_id INTEGER, model_
 INSERT INTO m_quest_boss (id, name, assetbundle_id, model_scale, hp, attribute, attack, defense, mobility, luck, attack_interval, attack_delay, battle_style_weakness, ai_id) VALUES (1, '砦の守護者', 3, 150, 2000, 3, 80, 50, 40, 20, 5000, 1000, 1, 1);
 CREATE TABLE m_quest_ai_simplified (id INTEGER, ai_id INTEGER, effect_id INTEGER, probability INTEGER);
 INSERT INTO m_quest_ai_simplified (id, ai_id, effect_id, probability) VALUES (1, 1, 0, 100);
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (1, '荒野で目を覚ました[UserName]は、ギア乗りの少女に出会う。', '', '出会い', 0, 'Comic1_1');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (2, '名前を教えて。', '', '名前', 2, 'ComicProduction_InputName');

@@ -31,6 +31,17 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// A gear's or crew's battle type (m_gear.battle_style), in the gear list filter's order.
+    /// </summary>
+    public enum StyleType
+    {
+        Balance,
+        Attack,
+        Guard,
+        Support,
+    }
+
+    /// <summary>
     /// A part's slot on its gear (m_gear_parts.gear_parts_type).
     /// </summary>
     public enum PartsType
@@ -160,6 +171,18 @@ namespace Def.Enum
         None,
         Coin,
         Stone,
+    }
+
+    /// <summary>
+    /// Effects that are not tied to a crew or a skill (ResourceMan.GetEffect).
+    /// </summary>
+    public enum ETCEffectType
+    {
+        OpeningProduction_Explosion,
+        OpeningProduction_Bullet,
+        OpeningProduction_BeamCharge,
+        OpeningProduction_BeamRipple,
+        OpeningProduction_BulletRipple,
     }
 
     /// <summary>

@@ -94,6 +94,8 @@ namespace GameServerStandIn
                 { "/api/gvg/cycle", GvGCycle },
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
+                { "/api/user/change_name", ChangeName },
+                { "/api/user/random_name", RandomName },
             };
             AddBazaarRoutes();
         }

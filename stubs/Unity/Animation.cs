@@ -23,6 +23,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        public float speed { get; set; } = 1f;
+
         /// <summary>Stand-in only: the triggers set so far, in order.</summary>
         public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
         public void SetTrigger(string name) { Triggers.Add(name); }

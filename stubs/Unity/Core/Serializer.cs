@@ -116,9 +116,11 @@ namespace UnityEngine
         }
 
         // The component a placeholder for field f (of type or element type t) carries: the one Host.PlaceholderTypes
-        // gives "Type.field", else t itself where it can be added; null for a bare GameObject.
-        static Type Carried(FieldInfo f, Type t)
+        // gives "Type.field" (the owner's own type first, then the type declaring the field), else t itself where it
+        // can be added; null for a bare GameObject.
+        static Type Carried(FieldInfo f, Type t, Type owner = null)
         {
+            if (owner != null && Host.PlaceholderTypes.TryGetValue(owner.Name + "." + f.Name, out Type own)) return own;
             if (Host.PlaceholderTypes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Type given)) return given;
             return Engine.CanAutoAdd(t) ? t : null;
         }
@@ -150,7 +152,7 @@ namespace UnityEngine
                     foreach (object e in PlaceholderArray(f, t.GetGenericArguments()[0], owner, depth, chain)) l.Add(e);
                     f.SetValue(target, l);
                 }
-                else if (t == typeof(GameObject) || Carried(f, t) != null || t == typeof(Transform))
+                else if (t == typeof(GameObject) || Carried(f, t, target.GetType()) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
@@ -158,10 +160,10 @@ namespace UnityEngine
                     // carrying what Host.PlaceholderTypes gives (the login bonus's day cells under their parent).
                     int n = 0;
                     bool holder = t == typeof(GameObject) && Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n);
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder ? null : Carried(f, t), depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
                     for (int i = 0; holder && i < n; i++)
                     {
-                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t), depth + 2, chain, out _);
+                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t, target.GetType()), depth + 2, chain, out _);
                     }
                     if (Host.PlaceholderSizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Vector2 size) && child.transform is RectTransform rt) rt.sizeDelta = size;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
