@@ -79,6 +79,14 @@ public class TChara
         get { return _AttachedGear != null && OwnerUserDetail != null && OwnerUserDetail.Gears.Contains(_AttachedGear); }
     }
 
+    /// <summary>
+    /// The evolution stage its level has opened: 0 below Lv10, 1 from Lv10, 2 at Lv50.
+    /// </summary>
+    public int _evLv
+    {
+        get { return Lv < 10 ? 0 : Lv < 50 ? 1 : 2; }
+    }
+
     public ulong _attachedGearUid
     {
         get { return _AttachedGear != null ? _AttachedGear.uId : 0; }
@@ -88,6 +96,18 @@ public class TChara
     /// <summary>
     /// Looked up on first use and kept once found; an id with no row gives null.
     /// </summary>
+    /// <summary>
+    /// The command skill of the character's m_character_skill row of skill_type 1; null without one.
+    /// </summary>
+    public m_command_skill _commandSkill
+    {
+        get
+        {
+            m_character_skill row = m_character_skill.FindIgnoreNull(a => a.character_id == Id && a.skill_type == 1);
+            return row != null ? row._mNormalSkill : null;
+        }
+    }
+
     public m_character _mChara
     {
         get

@@ -4,14 +4,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The name input: checks what is typed (not empty, at most 10 characters, no banned word) and
-/// says what is wrong on m_infomationText. The OK button hands a good name to m_okButtonEvent;
+/// The name input: checks what is typed (not empty, no banned word) and says what is
+/// wrong on m_infomationText; the length is the caller's or the server's to check. The OK button hands a good name to m_okButtonEvent;
 /// without one, the name is saved on the server and taken as the player's name.
 /// </summary>
 public class UserNameInputCheck : MonoBehaviour
 {
-    public const int MAX_LENGTH = 10;
-
     public InputField m_EditorInputField;
 
     public ButtonInstantiater m_okButton;
@@ -63,13 +61,9 @@ public class UserNameInputCheck : MonoBehaviour
         {
             message = "名前を入力してください";
         }
-        else if (name.Length > MAX_LENGTH)
-        {
-            message = "名前は" + MAX_LENGTH + "文字以下にしてください";
-        }
         else if (m_ng_word.CheckAndReplaceNgWord(name) != name)
         {
-            message = "使えない言葉が含まれています";
+            message = "使用できない言葉が含まれています";
         }
         m_infomationText.text = message;
         return message == "OK";

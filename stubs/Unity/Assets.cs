@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources, AssetBundle and the asset types (Sprite, Texture, Texture2D, Material,
 // Shader, TextAsset, Font) (Unity engine), written from their callers. No asset content exists here:
 // every load answers a blank placeholder named after the asset (a prefab is a GameObject outside every scene,
-// carrying the MonoBehaviour whose type has the prefab's name, if one exists).
+// carrying the MonoBehaviour whose type has the prefab's name, if one exists, or the one Host.PlaceholderTypes
+// gives for that name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,8 @@ namespace UnityEngine
         static Type MainComponent(string name)
         {
             Type t;
+            // The start may name the component a prefab of another name carries ("FriendPopUp").
+            if (Host.PlaceholderTypes.TryGetValue(name, out t)) return t;
             if (mainComponents.TryGetValue(name, out t)) return t;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
@@ -223,7 +226,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Sprite() { }
+        public Sprite() { }
+
+        [SerializeField] Bounds m_Bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+        public Bounds bounds { get { return m_Bounds; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture != null ? texture.name : "" }; }
     }
@@ -252,6 +258,7 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get; set; }
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
+        public void SetFloat(string name, float value) { }
 
         // Texture offsets and scales are kept (code reads them back); nothing draws with them.
         readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();

@@ -118,6 +118,12 @@ namespace UniRx
             });
         }
 
+        /// <summary>0, 1, 2, ... once every period of frame time.</summary>
+        public static IObservable<long> Interval(TimeSpan period)
+        {
+            return Timer(period, period);
+        }
+
         /// <summary>0, 1, 2, ... first after dueTime, then every period, in frame time.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
         {
@@ -186,6 +192,11 @@ namespace UniRx
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source)
         {
             return Rx.DistinctUntilChanged(source);
+        }
+
+        public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator)
+        {
+            return Rx.Scan(source, accumulator);
         }
 
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count)

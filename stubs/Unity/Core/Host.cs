@@ -18,7 +18,8 @@ namespace UnityEngine
         // children carrying its Host.PlaceholderTypes component it holds.
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
-        // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
+        // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView); a prefab's name -> the component it
+        // carries, where the name is not the component's ("FriendPopUp" carries a FriendPopUpContent).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
         // "Type.field" of a reference whose placeholder the scene would lay out -> its size (a list that fills the
         // screen; a new RectTransform is otherwise 100 x 100).
@@ -55,6 +56,7 @@ namespace UnityEngine
             Engine.Reset();
             ResetNetworking();
             PlayerPrefs.DropCache();
+            Debug.logger.logEnabled = true;
             QuitRequested = false;
             LastOpenedUrl = null;
             Action r = OnReset;
