@@ -61,10 +61,9 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// Day of the login bonus the last login granted (1-based); 0 when none was due.
+    /// The login bonus the last login granted (its date and 1-based day); null when none was due.
     /// </summary>
-    public static int LoginBonusDay;
-    public static string LoginBonusDate = string.Empty;
+    public static LoginBonusInfo LoginBonus;
 
     /// <summary>
     /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
@@ -121,12 +120,10 @@ public partial class GameApi : GameApiBase
             }
             LoadFriend(res);
 
-            LoginBonusDay = 0;
-            LoginBonusDate = string.Empty;
+            LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
             {
-                LoginBonusDay = GetValue(res, "login_bonus", "day").ToInt();
-                LoginBonusDate = GetValue(res, "login_bonus", "date").ToString();
+                LoginBonus = new LoginBonusInfo(GetValue(res, "login_bonus", "date").ToString(), GetValue(res, "login_bonus", "day").ToInt());
             }
 
             GameMaster.SqliteRemoteName = GetValue(res, "master", "name").ToString();
@@ -604,5 +601,156 @@ public partial class GameApi : GameApiBase
             if (on_ng != null)
                 on_ng();
         });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// How many of each shop item the player has bought (every item of the shop is listed).
+    /// </summary>
+    public static void ShopInfo(Action<List<ShopHistory>> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/shop/info", new Dictionary<string, object>(), res =>
+        {
+            var list = new List<ShopHistory>();
+            foreach (Dictionary<string, object> x in (List<object>)res["shop_history"])
+            {
+                list.Add(new ShopHistory { id = x["id"].ToInt(), count = x["count"].ToInt() });
+            }
+            if (on_ok != null)
+                on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Buys count of a shop item: the server takes the price and sends the goods to the present
+    /// box; the answer's update_status is applied.
+    /// </summary>
+    public static void ShopBuy(int shop_item_id, int count, Action on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["shop_item_id"] = shop_item_id;
+        param["count"] = count;
+        RequestWWWAtPost("/api/shop/buy", param, res =>
+        {
+            UpdateStatus(res);
+            HomeNotice.present.Value = res["present_value"].ToInt();
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// What the player has owned, for the picture book: each crew by its highest level and rank,
+    /// each gear by the HQ of its seven parts.
+    /// </summary>
+    public static void DictionaryInfo(Action<DataBaseScenePresenter.LibraryApiInfo> on_ok, Action<string> on_ng = null)
+    {
+        RequestWWWAtPost("/api/dictionary/info", new Dictionary<string, object>(), res =>
+        {
+            var info = new DataBaseScenePresenter.LibraryApiInfo();
+            info.lstCharaInfo = new List<DataBaseScenePresenter.LibraryCharaInfo>();
+            info.lstGearInfo = new List<DataBaseScenePresenter.LibraryGearInfo>();
+            foreach (Dictionary<string, object> x in (List<object>)res["user_character"])
+            {
+                info.lstCharaInfo.Add(new DataBaseScenePresenter.LibraryCharaInfo(MasterBase<m_character>.Instance.ById(x["id"].ToInt()), x["lv"].ToInt(), x["rank"].ToInt()));
+            }
+            foreach (Dictionary<string, object> x in (List<object>)res["user_gear"])
+            {
+                var hq = new KeyValueList<Def.Enum.PartsType, int>();
+                foreach (Dictionary<string, object> p in (List<object>)x["parts"])
+                {
+                    hq[(Def.Enum.PartsType)p["type"].ToInt()] = p["hq"].ToInt();
+                }
+                info.lstGearInfo.Add(new DataBaseScenePresenter.LibraryGearInfo(MasterBase<m_gear>.Instance.ById(x["id"].ToInt()), hq));
+            }
+            if (on_ok != null)
+                on_ok(info);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// A page of the market's listings of other players (view_type BazaarViewType), filtered by
+    /// gear (0 all) and part type (-1 all). on_ok gets the listed parts, the page count and the
+    /// number of the player's own listings.
+    /// </summary>
+    public static void BazaarList(int view_type, int page, int count, int gear_id, int parts_type, Action<List<TParts>, int, int> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        param["gear_id"] = gear_id;
+        param["parts_type"] = parts_type;
+        RequestWWWAtPost("/api/bazaar/list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res), res["max_page"].ToInt(), res["my_bazaar_count"].ToInt());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// A page of the player's own listings.
+    /// </summary>
+    public static void BazaarMyList(int view_type, int page, int count, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["view_type"] = view_type;
+        param["page"] = page;
+        param["count"] = count;
+        RequestWWWAtPost("/api/bazaar/my_list", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(ParseBazaarParts(res));
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    // "bazaar_list": each listed part with its listing (bazaar_uid, price, date, seller).
+    static List<TParts> ParseBazaarParts(Dictionary<string, object> res)
+    {
+        var list = new List<TParts>();
+        foreach (Dictionary<string, object> x in (List<object>)res["bazaar_list"])
+        {
+            var part = ParsePart((Dictionary<string, object>)x["parts"], null);
+            part.BazaarUid = x["bazaar_uid"].ToULong();
+            part.BazaarPrice = x["price"].ToInt();
+            part.BazaarDate = x["date"].ToString();
+            part.BazaarUserUid = x["user_id"].ToULong();
+            part.IsBazaar = true;
+            list.Add(part);
+        }
+        return list;
     }
 }

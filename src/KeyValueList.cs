@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Values by key, kept in the order they were added (scene arguments, counts by type).
+/// A dictionary-like list of key and value pairs: set and read by key, enumerated as pairs in the
+/// order they were added.
 /// </summary>
 public class KeyValueList<TKey, TValue> : Dictionary<TKey, TValue>
 {

@@ -30,17 +30,17 @@ public class SceneMan : SingletonBehaviour<SceneMan>
     }
 
     /// <summary>
-    /// Opens the scene on top of the current one. ishome starts the stack again from it (back does
-    /// not return through the scenes before); destroyCurrent drops the current scene from the
-    /// stack. The change always fades; isAnimation and isSupressBGM are the screen's own.
+    /// aPushOld false (or destroyCurrent) opens the scene in place of the current one; ishome starts
+    /// the stack again from it (back does not return through the scenes before). Loading is always
+    /// done behind the fade, so aAsync, isAnimation and isSupressBGM change nothing here.
     /// </summary>
-    public static void Push(string name, object argument = null, bool ishome = false, bool destroyCurrent = false, bool isAnimation = true, bool isSupressBGM = false)
+    public static void Push(string name, object argument = null, bool aPushOld = true, bool aAsync = true, bool ishome = false, bool destroyCurrent = false, bool isAnimation = true, bool isSupressBGM = false)
     {
         if (ishome)
         {
             i._Stack.Clear();
         }
-        else if (destroyCurrent && i._Stack.Count > 0)
+        else if ((!aPushOld || destroyCurrent) && i._Stack.Count > 0)
         {
             i._Stack.RemoveAt(i._Stack.Count - 1);
         }

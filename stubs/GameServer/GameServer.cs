@@ -87,11 +87,15 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/shop/info", ShopInfo },
+                { "/api/shop/buy", ShopBuy },
                 { "/api/quest/clear_list", QuestClearList },
                 { "/api/gvg/area_possession", AreaPossession },
                 { "/api/gvg/cycle", GvGCycle },
                 { "/api/gvg/union_result", UnionResult },
+                { "/api/dictionary/info", DictionaryInfo },
             };
+            AddBazaarRoutes();
         }
 
         /// <summary>
@@ -163,6 +167,11 @@ namespace GameServerStandIn
             string path = ctx.Request.Url.AbsolutePath;
             try
             {
+                if (path == SocketPath)
+                {
+                    ServeSocket(ctx);
+                    return;
+                }
                 if (path.StartsWith(AssetPrefix))
                 {
                     ServeAsset(ctx, path);

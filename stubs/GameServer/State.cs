@@ -130,6 +130,8 @@ namespace GameServerStandIn
         public List<Achievement> achievements = new List<Achievement>();
         public int first_tutorial_step;
         public List<int> finished_tutorials = new List<int>();
+        // Shop item id to the count bought.
+        public Dictionary<int, int> shop_history = new Dictionary<int, int>();
         public List<QuestClear> quests = new List<QuestClear>();
     }
 
@@ -196,6 +198,7 @@ namespace GameServerStandIn
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
         public GvG GvG = new GvG();
+        public List<Listing> Bazaar = new List<Listing>();
         ulong _nextUid = 100000000001;
         int _nextSmallUid = 1000;
         readonly MasterData _master;

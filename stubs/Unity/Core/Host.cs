@@ -14,11 +14,17 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
         public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
         // Scene content the start knows the size of: "Type.field" of a serialized array of GameObjects or components
-        // -> how many blank placeholder elements it gets (other arrays start empty).
+        // -> how many blank placeholder elements it gets (other arrays start empty); for a GameObject field, how many
+        // children carrying its Host.PlaceholderTypes component it holds.
         public static readonly Dictionary<string, int> PlaceholderArrays = new Dictionary<string, int>();
         // "Type.field" of a template or reference declared as a base type (or a GameObject) -> the component its
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
+        public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
+        // "Type.field" of a reference -> the name of the scene object or prefab it points to (its copies are
+        // "name(Clone)"); its holder keeps the field's name.
+        public static readonly Dictionary<string, string> PlaceholderNames = new Dictionary<string, string>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

@@ -93,23 +93,22 @@ namespace UnityEngine
 
         // ---- defaults of a freshly added component: as Unity deserializes a blank one ----
 
-        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field, each a child named "field[i]".
-        static Array PlaceholderArray(FieldInfo f, GameObject owner, int depth, HashSet<Type> chain)
+        // Empty, or the number of blank elements Host.PlaceholderArrays gives the field (an array or a list), each a child
+        // named "field[i]", or a blank asset of that name for an asset element type (a Sprite).
+        static Array PlaceholderArray(FieldInfo f, Type e, GameObject owner, int depth, HashSet<Type> chain)
         {
-            Type e = f.FieldType.GetElementType();
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
             Type carried = Carried(f, e);
-            if (e == typeof(Sprite))
-            {
-                // Art: n blank sprites.
-                Array sprites = Array.CreateInstance(e, n);
-                for (int i = 0; i < n; i++) sprites.SetValue(Placeholders.Make(f.Name + "[" + i + "]", e), i);
-                return sprites;
-            }
-            if (owner == null || !(e == typeof(GameObject) || carried != null)) n = 0;
+            bool asset = typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject);
+            if (owner == null || !(e == typeof(GameObject) || carried != null || asset)) n = 0;
             Array a = Array.CreateInstance(e, n);
             for (int i = 0; i < n; i++)
             {
+                if (asset)
+                {
+                    a.SetValue(Placeholders.Make(f.Name + "[" + i + "]", e), i);
+                    continue;
+                }
                 GameObject child = Engine.CreatePlaceholderChild(owner, f.Name + "[" + i + "]", carried, depth + 1, chain, out Component c);
                 a.SetValue(e == typeof(GameObject) ? (object)child : c, i);
             }
@@ -135,20 +134,38 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (f.GetValue(target) != null) continue;
+                if (Host.PlaceholderValues.TryGetValue(f.DeclaringType.Name + "." + f.Name, out object given))
+                {
+                    f.SetValue(target, given);
+                    continue;
+                }
                 Type t = f.FieldType;
+                object v = f.GetValue(target);
+                bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+                // An empty list made by the field's initializer takes the scene's elements as a null one does.
+                if (v != null && !(list && ((IList)v).Count == 0)) continue;
                 if (t == typeof(string)) f.SetValue(target, "");
-                else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, owner, depth, chain));
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsArray) f.SetValue(target, PlaceholderArray(f, t.GetElementType(), owner, depth, chain));
+                else if (list)
+                {
+                    var l = (IList)(v ?? Activator.CreateInstance(t));
+                    foreach (object e in PlaceholderArray(f, t.GetGenericArguments()[0], owner, depth, chain)) l.Add(e);
+                    f.SetValue(target, l);
+                }
                 else if (t == typeof(GameObject) || Carried(f, t, target.GetType()) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
                     if (f.IsDefined(typeof(NoPlaceholderAttribute), false) || OwnAssignments.Check(f)) continue;
-                    Type carried = t == typeof(Transform) ? t : Carried(f, t, target.GetType());
-                    // A template the start types is a prefab named after the component it carries (its copies are
-                    // "Type(Clone)"); its holder keeps the field's name.
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, carried, depth + 1, chain, out Component c);
-                    if (carried != null && carried != t && typeof(MonoBehaviour).IsAssignableFrom(carried)) child.name = carried.Name;
+                    // A GameObject that Host.PlaceholderArrays sizes holds that many children "field[i]", each
+                    // carrying what Host.PlaceholderTypes gives (the login bonus's day cells under their parent).
+                    int n = 0;
+                    bool holder = t == typeof(GameObject) && Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
+                    if (Host.PlaceholderNames.TryGetValue(target.GetType().Name + "." + f.Name, out string named)) child.name = named;
+                    for (int i = 0; holder && i < n; i++)
+                    {
+                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t), depth + 2, chain, out _);
+                    }
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
