@@ -212,5 +212,37 @@ namespace Game.Tests
             Host.RunFor(1f);
             Assert.Equal(shown, Host.Find("Manager/GearGaragePopUp(Clone)/_GearStatusView/txtHp").GetComponent<Text>().text);
         }
+    
+        [Fact]
+        public void FactoryUnlockTutorial_TalksThroughItsLines_AndIsSavedAsFinished()
+        {
+            StartLoggedIn();
+            TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.Factory);
+            try
+            {
+                SceneMan.Push("GearFactory");
+                foreach (string line in new[] { "ここがファクトリーよ！", "素材を消費してパーツを", "勝てない敵が出てきたら", "どんどん新しいギアを", "もう少し成長したら" })
+                {
+                    Func<TutorialFukidashi> bubble = () =>
+                    {
+                        var f = (TutorialFukidashi)UnityEngine.Object.FindObjectOfType(typeof(TutorialFukidashi));
+                        return f != null && f.m_fukidashiText.text.StartsWith(line) && f.m_nextButton.enabled ? f : null;
+                    };
+                    Assert.True(Host.RunUntil(() => bubble() != null, GameFixture.MaxSeconds), "no bubble " + line);
+                    Host.RunFor(0.5f);
+                    Host.Click(bubble().m_nextButton.gameObject);
+                }
+                Assert.True(Host.RunUntil(() => TutorialMan._runningIndividualTutorialType == TutorialMan.IndividualTutorialType.None, GameFixture.MaxSeconds));
+                lock (fx.Server.Lock)
+                {
+                    Assert.Contains((int)TutorialMan.IndividualTutorialType.Factory, fx.Server.State.FindUser(Player.Instance.uid).finished_tutorials);
+                }
+            }
+            finally
+            {
+                TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.None);
+                TutorialMan._finishedIndividualTutorialList.Clear();
+            }
+        }
     }
 }
