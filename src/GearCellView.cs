@@ -57,6 +57,7 @@ public class GearCellView : EnhancedScrollerCellView
         tutorialflag = true;
         var lMask = _BtnSelect.gameObject.AddComponent<TutorialButtonMaskSwitch>();
         lMask.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, "このギアを選んでね。");
+        lMask.m_isOverlay = true;
         lMask.MaskOn(() =>
         {
             tutorialflag = false;
