@@ -244,5 +244,33 @@ namespace Game.Tests
                 TutorialMan._finishedIndividualTutorialList.Clear();
             }
         }
+    
+        [Fact]
+        public void GarageTutorial_TheGaragePopupGuideSpeaksInTurn()
+        {
+            GameFixture.StartToHome();
+            TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.Garage);
+            try
+            {
+                SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
+                foreach (string line in new[] { "ガレージにおける車体が", "せっかくだから新しいギアを" })
+                {
+                    Func<TutorialFukidashi> bubble = () =>
+                    {
+                        var f = (TutorialFukidashi)UnityEngine.Object.FindObjectOfType(typeof(TutorialFukidashi));
+                        return f != null && f.m_fukidashiText.text.StartsWith(line) && f.m_nextButton.enabled ? f : null;
+                    };
+                    Assert.True(Host.RunUntil(() => bubble() != null, GameFixture.MaxSeconds), "no bubble " + line);
+                    // The garage's own buttons wait while the guide speaks.
+                    Assert.False(GearGaragePopUpContent.i.GetComponentsInChildren<Button>(true).Any(b => b.enabled && b.gameObject.name == "_BtnSave"));
+                    Host.RunFor(0.5f);
+                    Host.Click(bubble().m_nextButton.gameObject);
+                }
+            }
+            finally
+            {
+                TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.None);
+            }
+        }
     }
 }
