@@ -28,19 +28,6 @@ public static class Start
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
-        Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
-        // The factory's gear tutorial finds a cell as "GearCellView(Clone)".
-        Host.PlaceholderNames["GearListPopupContents._CellView"] = "GearCellView";
-        Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
-        // The production panel's slot and the gear detail's part icon of each of the 7 part types.
-        Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
-        Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
-        // The garage popup: a slot and its button a part type; the stats view's crew and part icons.
-        Host.PlaceholderArrays["GearGaragePopUpContent._PartsCellArr"] = 7;
-        Host.PlaceholderArrays["GearGaragePopUpContent._BtnPartsArr"] = 7;
-        Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
-        Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
-        Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
         Host.Scenes["Shop"] = new[] { typeof(ShopScenePresenter) };
         Host.PlaceholderTypes["ShopScenePresenter._itemCellView"] = typeof(ShopCellView);
         Host.PlaceholderTypes["BuyPopUp._itemCellView"] = typeof(GetItemCellView);
@@ -54,7 +41,39 @@ public static class Start
         // The login bonus's seven day cells.
         Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
         Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
+        Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
+        // The factory's gear tutorial finds a cell as "GearCellView(Clone)".
+        Host.PlaceholderNames["GearListPopupContents._CellView"] = "GearCellView";
+        Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
+        // The production panel's slot and the gear detail's part icon of each of the 7 part types.
+        Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
+        // The garage popup: a slot and its button a part type; the stats view's crew and part icons.
+        Host.PlaceholderArrays["GearGaragePopUpContent._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearGaragePopUpContent._BtnPartsArr"] = 7;
+        Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // The opening: its group plays the productions on the root in this order; the fade is the
+        // last and ends the group.
+        Host.Scenes["OpeningProduction"] = new[]
+        {
+            typeof(OpeningProductionScenePresenter), typeof(ProductionGroup), typeof(UnityEngine.UI.Image), typeof(OpeningProduction_QuestMapLoader),
+            typeof(OpeningProduction_ObjectActiveChange), typeof(Production_Move), typeof(Production_Rotation), typeof(Production_Scale),
+            typeof(OpeningProduction_TeamIconActivetor), typeof(OpeningProduction_TeamIconMove), typeof(OpeningProduction_TeamIconRotation),
+            typeof(OpeningProduction_Pause), typeof(OpeningProduction_ImageFade),
+        };
+        foreach (string field in new[] { "OpeningProduction_ObjectActiveChange.m_target", "Production_Move.m_content", "Production_Rotation.m_content",
+            "Production_Scale.m_content", "OpeningProduction_TeamIconActivetor.m_icon", "OpeningProduction_TeamIconMove.m_icon",
+            "OpeningProduction_TeamIconRotation.m_icon", "OpeningProduction_ImageFade.m_target" })
+        {
+            Host.PlaceholderArrays[field] = 1;
+        }
+        Host.PlaceholderTypes["OpeningProduction_ImageFade.m_target"] = typeof(UnityEngine.UI.Image);
+        Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
+        // A comic prefab's pages.
+        Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
@@ -74,6 +93,14 @@ public static class Start
         Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
+        // Crew storage: the crew list popup's rows of five crews, its seats and presets.
+        Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
+        Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);
+        Host.PlaceholderArrays["CharaCellView._BtnCharas"] = 5;
+        foreach (string lSeats in new[] { "m_charaRootArry", "m_charaRootArry2", "m_charaRootArry3", "m_charaRootArry4", "PR_charaRootArry", "PR_charaRootArry2", "PR_charaRootArry3", "PR_charaRootArry4", "PR_charaRootArry5" })
+        {
+            Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
+        }
     }
 
     /// <summary>
@@ -97,6 +124,8 @@ public static class Start
                 SceneMan.Push(words[0], words.Length > 1 ? words[1] : null);
             }
         };
+        // The tutorial debug menu, whose opener is not in the project.
+        Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

@@ -282,12 +282,67 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The crew list (NewCharaListPopUpContents) in aMode, as a medium popup's content.
+    /// </summary>
+    public CommonPopUp ShowCharaList(CharaListPopUpContents.Mode aMode)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetContent<NewCharaListPopUpContents>("PopUp/NewCharaListPopUpContents")._Mode = aMode;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A crew's detail; aOnClose runs when it has closed. aOkButtonFlag shows its OK button.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
     /// The chat icon selection popup (its content is ChatIconSelect).
     /// </summary>
     public PopUpBase ShowChatIconSelect()
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/ChatIconSelectPopUp");
         lPop.gameObject.GetOrAddComponent<ChatIconSelect>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The tutorial debug menu (TutorialDebugPopUpContent): the opening movie, the opening, the
+    /// comics, the feature-unlock tutorials.
+    /// </summary>
+    public CommonPopUp ShowTutorialDebugPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("チュートリアル");
+        lPop.SetContent<TutorialDebugPopUpContent>("PopUp/TutorialDebugPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The comics by title; the one chosen opens.
+    /// </summary>
+    public CommonPopUp ShowComicTutorialPopUp()
+    {
+        var lComics = DB.Master.m_comic.GetAll();
+        return ShowSingleSelection("漫画", lComics.ConvertAll(c => c.comic_title).ToArray(),
+            i => ComicScenePresenter.StartComic((ComicScenePresenter.ComicType)lComics[i].comic_type), -1);
+    }
+
+    /// <summary>
+    /// The feature-unlock tutorials (IndividualTutorialPopUpContent), one button each.
+    /// </summary>
+    public CommonPopUp ShowIndividualTutorialPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("個別チュートリアル");
+        lPop.SetContent<IndividualTutorialPopUpContent>("PopUp/IndividualTutorialPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
         return lPop;
     }
 

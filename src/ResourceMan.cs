@@ -21,6 +21,19 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return Resources.Load<Sprite>("Sprite/Bg/bg_" + aId);
     }
 
+    public GameObject GetEffect(Def.Enum.ETCEffectType aType)
+    {
+        return Resources.Load<GameObject>("Effect/" + aType);
+    }
+
+    /// <summary>
+    /// A copy of the quest map with that id, made under nothing.
+    /// </summary>
+    public GameObject GetQuestMap(int aId)
+    {
+        return Instantiate(Resources.Load<GameObject>("QuestMap/QuestMap_" + aId));
+    }
+
     public Sprite GetCoinSprite()
     {
         return Resources.Load<Sprite>("Sprite/Icon/icon_coin");
@@ -124,6 +137,16 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return clip;
     }
 
+    public void SetGearIcon(DB.Master.m_gear aGear, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGear.assetbundle_id);
+    }
+
+    public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
+
     /// <summary>
     /// The icon of a gear's part of that type and variation.
     /// </summary>
@@ -171,16 +194,6 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     public void SetSmallCharaIcon(int aCharaId, Image aImage)
     {
         aImage.sprite = Resources.Load<Sprite>("Sprite/CharaIconSmall/chara_icon_s_" + aCharaId.ToString("D5"));
-    }
-
-    public void SetGearIcon(DB.Master.m_gear aGear, Image aImage)
-    {
-        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aGear.assetbundle_id);
-    }
-
-    public void SetGearPartsIcon(DB.Master.m_gear_parts aParts, Image aImage)
-    {
-        aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
     }
 
     public Sprite GetMaerialRaritySprite(int aRarity)

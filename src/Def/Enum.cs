@@ -174,6 +174,18 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// Effects that are not tied to a crew or a skill (ResourceMan.GetEffect).
+    /// </summary>
+    public enum ETCEffectType
+    {
+        OpeningProduction_Explosion,
+        OpeningProduction_Bullet,
+        OpeningProduction_BeamCharge,
+        OpeningProduction_BeamRipple,
+        OpeningProduction_BulletRipple,
+    }
+
+    /// <summary>
     /// What a reward or a price is (possession_type of the master rows). Money with
     /// possession_id 0 is gold, any other id the aura stone.
     /// </summary>

@@ -164,7 +164,7 @@ namespace UnityEngine
                     if (Host.PlaceholderNames.TryGetValue(target.GetType().Name + "." + f.Name, out string named)) child.name = named;
                     for (int i = 0; holder && i < n; i++)
                     {
-                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t), depth + 2, chain, out _);
+                        Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", Carried(f, t, target.GetType()), depth + 2, chain, out _);
                     }
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }

@@ -28,6 +28,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         // ---- world ----
@@ -78,6 +79,8 @@ namespace UnityEngine
             return m_Children[index];
         }
         public void SetParent(Transform parent) { SetParent(parent, true); }
+        // Moves along this transform's own axes (Space.Self).
+        public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
         public void SetParent(Transform p, bool worldPositionStays) { Engine.SetParent(this, p, worldPositionStays); }
 
         public Transform Find(string n)
