@@ -26,6 +26,11 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;
             Host.Reset();
+            // The tutorial state is the game's own static: each test starts with none running.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
+            TutorialMan._flaggedIndividualTutorialList.Clear();
+            TutorialMan._finishedIndividualTutorialList.Clear();
             Server = GameServer.Start(0);
             Host.ServerUrl = Server.BaseUrl;
         }
