@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// The gear garage popup (PopUpMan.GearGaragePop): one of the player's gears at a time, its stats
 /// and its seven part slots. Tapping a slot offers the player's free parts of that type; the
 /// changes stay on a working copy until save, which assembles the gear on the server and fires
-/// _onChangeGear with the saved gear.
+/// _onChangeGear with the saved gear. The crew button opens the crew list on the gear's seats.
 /// </summary>
 public class GearGaragePopUpContent : MonoBehaviour
 {
@@ -42,6 +42,7 @@ public class GearGaragePopUpContent : MonoBehaviour
         {
             _BtnPartsArr[lLoop].SetOnClick(lLoop, a => ChooseParts((int)a));
         }
+        _btnCharaChange.SetOnClick(null, _ => ChangeChara());
         _BtnSave.SetOnClick(null, _ => Save());
         _BtnPrev.SetOnClick(null, _ => Show(_GearIndex - 1));
         _BtnNext.SetOnClick(null, _ => Show(_GearIndex + 1));
@@ -100,6 +101,17 @@ public class GearGaragePopUpContent : MonoBehaviour
             _Edit.AttachPartsEx[aSlot] = lFree[lIndex];
             UpdateUI();
         }, -1);
+    }
+
+    /// <summary>
+    /// The crew list on this gear's seats (it saves the riders itself); the view follows when it
+    /// closes.
+    /// </summary>
+    void ChangeChara()
+    {
+        PlayerPrefs.SetInt("_GarageCharaPop", 1);
+        PlayerPrefs.SetInt("Gearnam", _GearIndex);
+        SingletonBehaviour<PopUpMan>.i.ShowCharaList(CharaListPopUpContents.Mode.Gear)._OnCloseDone = UpdateUI;
     }
 
     void Save()

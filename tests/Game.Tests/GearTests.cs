@@ -272,5 +272,34 @@ namespace Game.Tests
                 TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.None);
             }
         }
+    
+        [Fact]
+        public void Garage_CrewButton_SeatsACrewOnThatGear_AndTheGarageShowsIt()
+        {
+            GameFixture.StartToHome();
+            SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
+            Assert.True(Host.RunUntil(() => GearGaragePopUpContent.i != null, GameFixture.MaxSeconds));
+            Host.RunFor(1f);
+            string seat3 = "Manager/GearGaragePopUp(Clone)/_GearStatusView/imgCharas[2]";
+            Assert.Null(Host.Find(seat3));
+
+            Host.Click(GearGaragePopUpContent.i._btnCharaChange.gameObject);
+            Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && NewCharaListPopUpContents.i._Scroller && NewCharaListPopUpContents.i._Scroller.GetComponentsInChildren<CharaCellView>().Length > 0, GameFixture.MaxSeconds), "the crew list did not open");
+            var list = NewCharaListPopUpContents.i;
+            Host.RunFor(1f);
+            Assert.Equal(Player.Instance.Gears[0], list.GetComponentInChildren<UISysTGearRoot>()._data);
+            Button[] cells = list._Scroller.GetComponentsInChildren<CharaCellView>().First().GetComponentsInChildren<Button>();
+            Host.Click(cells[4].gameObject);
+            Host.RunFor(1f);
+            Host.Click(list.chara3.gameObject);
+            Host.RunFor(1f);
+            Host.Click(((Button)typeof(NewCharaListPopUpContents).GetField("_BtnEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(list)).gameObject);
+            Assert.True(Host.RunUntil(() => !NewCharaListPopUpContents.i, GameFixture.MaxSeconds), "the list did not close");
+            Host.RunFor(1f);
+
+            // The seat is taken on the gear and its icon shows in the garage.
+            Assert.NotNull(Player.Instance.Gears[0].GetAttachedChara(2));
+            Assert.NotNull(Host.Find(seat3));
+        }
     }
 }
