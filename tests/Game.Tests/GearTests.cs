@@ -154,11 +154,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Factory_RefusesAGearWhosePartsThePlayerLacks()
+        public void Factory_RefusesAGearWhosePartsOrPriceThePlayerLacks()
         {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Template.user.mny_coin = 1000;
+            }
             OpenFactory();
+            // The Blazer (999 after the discount) lacks six parts; the Guardian has its parts but costs 4995.
             ChooseAndStartProduction("ブレイザー");
             Assert.Contains("パーツが足りません", Host.Tree("Manager"));
+            Assert.DoesNotContain("ゴールドが足りません", Host.Tree("Manager"));
+            ClickPopupButton("確認");
+            Host.RunFor(1f);
+            ChooseAndStartProduction("ガーディアン");
+            Assert.Contains("ゴールドが足りません", Host.Tree("Manager"));
+            Assert.DoesNotContain("パーツが足りません", Host.Tree("Manager"));
             Assert.Single(Player.Instance.Gears);
             lock (fx.Server.Lock)
             {
