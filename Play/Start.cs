@@ -47,6 +47,8 @@ public static class Start
         // A present row's reward icons.
         Host.PlaceholderArrays["PresentNode.pis"] = 4;
         Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
+        // The factory's gear tutorial finds a cell as "GearCellView(Clone)".
+        Host.PlaceholderNames["GearListPopupContents._CellView"] = "GearCellView";
         Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
         // The production panel's slot and the gear detail's part icon of each of the 7 part types.
         Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;

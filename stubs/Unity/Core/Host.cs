@@ -29,6 +29,9 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
+        // "Type.field" of a reference -> the name of the scene object or prefab it points to (its copies are
+        // "name(Clone)"); its holder keeps the field's name.
+        public static readonly Dictionary<string, string> PlaceholderNames = new Dictionary<string, string>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.
