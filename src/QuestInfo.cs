@@ -26,4 +26,5 @@ public class QuestInfo
         }
         return count;
     }
+    public RaidQuest.RaidData raidData;
 }

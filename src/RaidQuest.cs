@@ -12,6 +12,8 @@ public class RaidQuest
 	{
 		public int id;
 		public DateTime time;
+		// Who asked for help with it.
+		public TUser requester;
 	}
 
 	/// <summary>
