@@ -6,6 +6,7 @@ public class QuestInfo
 {
     public int id;
     public bool is_cleared;
+    public RaidQuest.RaidData raidData;
     public bool[] mission_clear = new bool[3];
     public int current_clear_time;
 
@@ -26,5 +27,4 @@ public class QuestInfo
         }
         return count;
     }
-    public RaidQuest.RaidData raidData;
 }

@@ -12,7 +12,6 @@ public class RaidQuest
 	{
 		public int id;
 		public DateTime time;
-		// Who asked for help with it.
 		public TUser requester;
 	}
 
