@@ -41,6 +41,17 @@ public static class Start
         // The login bonus's seven day cells.
         Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
         Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
+        Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
+        Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
+        // The production panel's slot and the gear detail's part icon of each of the 7 part types.
+        Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearUIManagment.ui_sys_m_parts_type_image_"] = 7;
+        // The garage popup: a slot and its button a part type; the stats view's crew and part icons.
+        Host.PlaceholderArrays["GearGaragePopUpContent._PartsCellArr"] = 7;
+        Host.PlaceholderArrays["GearGaragePopUpContent._BtnPartsArr"] = 7;
+        Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
+        Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
@@ -48,6 +59,27 @@ public static class Start
         // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
         Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
         Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
+        // The picture book: two tabs (crews, gears), the type buttons (all, then one per battle style),
+        // sprites by rarity 0-5, five entries a page.
+        Host.Scenes["DataBase"] = new[] { typeof(DataBaseScenePresenter) };
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTabButton"] = 2;
+        Host.PlaceholderArrays["DataBaseScenePresenter.lstTypeButton"] = 6;
+        Host.PlaceholderTypes["DataBaseCellView.goPageContentPrefab"] = typeof(DataBaseCellPageContent);
+        Host.PlaceholderArrays["DataBaseCellView.lstSpriteHeader"] = 6;
+        Host.PlaceholderArrays["DataBaseCellView.lstSpritePossesionBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBg"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstSpriteBgComp"] = 6;
+        Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
+        Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
+        // Crew storage: the crew list popup's rows of five crews, its seats and presets.
+        Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
+        Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);
+        Host.PlaceholderArrays["CharaCellView._BtnCharas"] = 5;
+        foreach (string lSeats in new[] { "m_charaRootArry", "m_charaRootArry2", "m_charaRootArry3", "m_charaRootArry4", "PR_charaRootArry", "PR_charaRootArry2", "PR_charaRootArry3", "PR_charaRootArry4", "PR_charaRootArry5" })
+        {
+            Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
+        }
     }
 
     /// <summary>

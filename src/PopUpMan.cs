@@ -120,9 +120,9 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
-    /// window's background sprite.
+    /// window's background sprite. closeButtonCallback, when given, adds a close button.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0)
+    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
     {
         var lPop = ShowPopUp(aSize);
         lPop.SetTitle(aTitle);
@@ -136,6 +136,10 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
             lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
         }
         lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        if (closeButtonCallback != null)
+        {
+            lPop.AddButton(PopUpBase.PopUpButtonType.Closed, closeButtonCallback, null, aIsBlock);
+        }
         return lPop;
     }
 
@@ -219,6 +223,24 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// A crew's detail popup; aOnClose runs when it has closed.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A gear model's detail popup.
+    /// </summary>
+    public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/GearModelDetailPopUp");
+    }
+
+    /// <summary>
     /// The stamina recovery popup.
     /// </summary>
     public PopUpBase UseRecovery()
@@ -229,9 +251,54 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// <summary>
     /// The gear garage popup opened on the gear at aGearIndex.
     /// </summary>
-    public PopUpBase GearGaragePop(int aGearIndex)
+    public GearGaragePopUpContent GearGaragePop(int aGearIndex)
     {
-        return InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearGaragePopUp");
+        var lContent = lPop.gameObject.GetOrAddComponent<GearGaragePopUpContent>();
+        lContent.Init(aGearIndex);
+        return lContent;
+    }
+
+    /// <summary>
+    /// The gear list in aMode, scrolled to aScrollPos once it has loaded. The list loads when
+    /// its slide-in tween (the prefab's TweenPos) has run.
+    /// </summary>
+    public PopUpBase ShowGearList(GearListPopupContents.Mode aMode, float aScrollPos)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/GearListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        var lContent = lPop.gameObject.GetOrAddComponent<GearListPopupContents>();
+        lContent.Init(aMode);
+        lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
+        return lPop;
+    }
+
+    /// <summary>
+    /// The parts factory popup on that part (its content is PartsFactoryPopupContents).
+    /// </summary>
+    public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
+    {
+        return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
+    }
+
+    /// <summary>
+    /// The crew list (NewCharaListPopUpContents) in aMode, as a medium popup's content.
+    /// </summary>
+    public CommonPopUp ShowCharaList(CharaListPopUpContents.Mode aMode)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetContent<NewCharaListPopUpContents>("PopUp/NewCharaListPopUpContents")._Mode = aMode;
+        return lPop;
+    }
+
+    /// <summary>
+    /// A crew's detail; aOnClose runs when it has closed. aOkButtonFlag shows its OK button.
+    /// </summary>
+    public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
     }
 
     /// <summary>
