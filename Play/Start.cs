@@ -53,6 +53,26 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // The opening: its group plays the productions on the root in this order; the fade is the
+        // last and ends the group.
+        Host.Scenes["OpeningProduction"] = new[]
+        {
+            typeof(OpeningProductionScenePresenter), typeof(ProductionGroup), typeof(UnityEngine.UI.Image), typeof(OpeningProduction_QuestMapLoader),
+            typeof(OpeningProduction_ObjectActiveChange), typeof(Production_Move), typeof(Production_Rotation), typeof(Production_Scale),
+            typeof(OpeningProduction_TeamIconActivetor), typeof(OpeningProduction_TeamIconMove), typeof(OpeningProduction_TeamIconRotation),
+            typeof(OpeningProduction_Pause), typeof(OpeningProduction_ImageFade),
+        };
+        foreach (string field in new[] { "OpeningProduction_ObjectActiveChange.m_target", "Production_Move.m_content", "Production_Rotation.m_content",
+            "Production_Scale.m_content", "OpeningProduction_TeamIconActivetor.m_icon", "OpeningProduction_TeamIconMove.m_icon",
+            "OpeningProduction_TeamIconRotation.m_icon", "OpeningProduction_ImageFade.m_target" })
+        {
+            Host.PlaceholderArrays[field] = 1;
+        }
+        Host.PlaceholderTypes["OpeningProduction_ImageFade.m_target"] = typeof(UnityEngine.UI.Image);
+        Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
+        // A comic prefab's pages.
+        Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
@@ -80,6 +100,10 @@ public static class Start
         {
             Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
         }
+        // The crew detail's 23 voice buttons: standby 1-3, skill name, skill 1-3, ultimate name,
+        // ultimate 1-3, win, lose, level up and hit 1-3 each.
+        Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;
+        Host.PlaceholderTypes["CharacterDetailPopUpNew._TweenVoice[]"] = typeof(UnityEngine.UI.Button);
     }
 
     /// <summary>
@@ -103,6 +127,8 @@ public static class Start
                 SceneMan.Push(words[0], words.Length > 1 ? words[1] : null);
             }
         };
+        // The tutorial debug menu, whose opener is not in the project.
+        Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

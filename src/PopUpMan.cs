@@ -223,16 +223,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A crew's detail popup; aOnClose runs when it has closed.
-    /// </summary>
-    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
-    {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
-        lPop._OnCloseDone = aOnClose;
-        return lPop;
-    }
-
-    /// <summary>
     /// A gear model's detail popup.
     /// </summary>
     public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
@@ -296,7 +286,8 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        var lPop = InstantiatePopUp<CharacterDetailPopUpNew>("PopUp/CharacterDetailPopUpNew");
+        lPop.Init(aTChara, aOkButtonFlag);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }
@@ -308,6 +299,41 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/ChatIconSelectPopUp");
         lPop.gameObject.GetOrAddComponent<ChatIconSelect>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The tutorial debug menu (TutorialDebugPopUpContent): the opening movie, the opening, the
+    /// comics, the feature-unlock tutorials.
+    /// </summary>
+    public CommonPopUp ShowTutorialDebugPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("チュートリアル");
+        lPop.SetContent<TutorialDebugPopUpContent>("PopUp/TutorialDebugPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
+        return lPop;
+    }
+
+    /// <summary>
+    /// The comics by title; the one chosen opens.
+    /// </summary>
+    public CommonPopUp ShowComicTutorialPopUp()
+    {
+        var lComics = DB.Master.m_comic.GetAll();
+        return ShowSingleSelection("漫画", lComics.ConvertAll(c => c.comic_title).ToArray(),
+            i => ComicScenePresenter.StartComic((ComicScenePresenter.ComicType)lComics[i].comic_type), -1);
+    }
+
+    /// <summary>
+    /// The feature-unlock tutorials (IndividualTutorialPopUpContent), one button each.
+    /// </summary>
+    public CommonPopUp ShowIndividualTutorialPopUp()
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("個別チュートリアル");
+        lPop.SetContent<IndividualTutorialPopUpContent>("PopUp/IndividualTutorialPopUpContent").Initialize();
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), CommonPopUp.CLOSE_BUTTON_TEXT);
         return lPop;
     }
 

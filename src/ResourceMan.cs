@@ -21,6 +21,19 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return Resources.Load<Sprite>("Sprite/Bg/bg_" + aId);
     }
 
+    public GameObject GetEffect(Def.Enum.ETCEffectType aType)
+    {
+        return Resources.Load<GameObject>("Effect/" + aType);
+    }
+
+    /// <summary>
+    /// A copy of the quest map with that id, made under nothing.
+    /// </summary>
+    public GameObject GetQuestMap(int aId)
+    {
+        return Instantiate(Resources.Load<GameObject>("QuestMap/QuestMap_" + aId));
+    }
+
     public Sprite GetCoinSprite()
     {
         return Resources.Load<Sprite>("Sprite/Icon/icon_coin");
@@ -194,5 +207,41 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
     {
         aOnLoaded(Resources.Load<GameObject>("UnionMap/" + aName));
+    }
+
+    /// <summary>
+    /// The icon of the gear whose model is aAssetBundleId; the attribute picks no other sprite here.
+    /// </summary>
+    public void SetGearIcon(int aAssetBundleId, int aAttribute, Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/GearIcon/gear_icon_" + aAssetBundleId);
+    }
+
+    /// <summary>
+    /// A new instance of the battle effect aId, or null when there is none; aActive leaves it as loaded.
+    /// </summary>
+    public GameObject GetEffect(int aId, bool aActive)
+    {
+        GameObject prefab = Resources.Load<GameObject>("Effect/effect_" + aId);
+        if (prefab == null)
+        {
+            return null;
+        }
+        GameObject go = Instantiate(prefab);
+        go.SetActive(aActive);
+        return go;
+    }
+
+    /// <summary>
+    /// A prefab of the quest battle, by name.
+    /// </summary>
+    public GameObject GetVGQuestPrefab(string aName)
+    {
+        return Resources.Load<GameObject>("VGQuest/" + aName);
+    }
+
+    public Material GetSkyMaterial(int aId)
+    {
+        return Resources.Load<Material>("Material/Sky/sky_" + aId);
     }
 }

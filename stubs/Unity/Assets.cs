@@ -223,7 +223,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Sprite() { }
+        public Sprite() { }
+
+        [SerializeField] Bounds m_Bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+        public Bounds bounds { get { return m_Bounds; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture != null ? texture.name : "" }; }
     }
@@ -249,8 +252,10 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
+        public Vector2 mainTextureOffset { get; set; }
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
+        public void SetFloat(string name, float value) { }
 
         // Texture offsets and scales are kept (code reads them back); nothing draws with them.
         readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();

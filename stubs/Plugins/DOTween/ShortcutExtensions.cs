@@ -44,24 +44,196 @@ namespace DG.Tweening
 
         // Move
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.position, v => target.position = v, 2, endValue, duration, snapping, target);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(() => target.localPosition.x, x =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = snapping ? Mathf.Round(x) : x;
-                target.localPosition = p;
-            }, endValue, duration, DOTween.Lerp, DOTween.Add, target);
+            return Axis(() => target.localPosition, v => target.localPosition = v, 0, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Axis(() => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping, target);
+        }
+
+        // Rotate (Euler angles; without SetRelative each angle takes the short way round)
+
+        static Tweener Rotate(Func<Quaternion> get, Action<Quaternion> set, Vector3 endValue, float duration, object target)
+        {
+            Vector3 start = default, to = default;
+            Tweener tw = null;
+            tw = DOTween.Custom(duration, target,
+                () =>
+                {
+                    start = get().eulerAngles;
+                    to = tw.isRelative ? Add3(start, endValue) : new Vector3(Near(start.x, endValue.x), Near(start.y, endValue.y), Near(start.z, endValue.z));
+                },
+                (t, loop) => set(Quaternion.Euler(Lerp3(start, to, loop + t))));
+            return tw;
+        }
+
+        static float Near(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d < -180f) d += 360f;
+            return from + d;
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
+        }
+
+        // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
+
+        static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target,
+                () => start = get(),
+                (t, loop) =>
+                {
+                    float fade = 1f - t;
+                    float a = (float)Math.Sin(t * vibrato * Math.PI);
+                    Vector3 o;
+                    if (shake)
+                    {
+                        // Each axis swings on its own phase, so the offset wanders in every direction.
+                        o = new Vector3(strength.x * a, strength.y * (float)Math.Sin(t * vibrato * Math.PI + 2.1), strength.z * (float)Math.Sin(t * vibrato * Math.PI + 4.2)) * fade;
+                    }
+                    else
+                    {
+                        // Punch: out toward strength, back past the start by elasticity, dying down.
+                        o = strength * (a > 0 ? a : a * elasticity) * fade;
+                    }
+                    set(Add3(start, o));
+                });
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10)
+        {
+            return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato);
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = Snap(v, snapping), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity, false, target);
         }
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(() => target.localPosition.z, z => target.localPosition = new Vector3(target.localPosition.x, target.localPosition.y, snapping ? Mathf.Round(z) : z), endValue, duration, DOTween.Lerp, DOTween.Add, target);
+            return Axis(() => target.localPosition, v => target.localPosition = v, 2, endValue, duration, snapping, target);
+        }
+
+        // One axis of a position; the others are left as they are each frame.
+        static Tweener Axis(Func<Vector3> get, Action<Vector3> set, int axis, float end, float duration, bool snapping, object target)
+        {
+            return DOTween.Make(() => get()[axis], a =>
+            {
+                Vector3 v = get();
+                v[axis] = snapping ? Mathf.Round(a) : a;
+                set(v);
+            }, end, duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
+        // Path: from where the target is through the points, at even speed along the segments
+        // (every path type is followed as straight segments).
+
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            return Path(() => target.position, v => target.position = v, path, duration, target);
+        }
+
+        public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            return Path(() => target.localPosition, v => target.localPosition = v, path, duration, target);
+        }
+
+        static Tweener Path(Func<Vector3> get, Action<Vector3> set, Vector3[] path, float duration, object target)
+        {
+            Vector3[] points = null;
+            float[] lengths = null;
+            float total = 0;
+            return DOTween.Custom(duration, target, () =>
+            {
+                points = new Vector3[path.Length + 1];
+                points[0] = get();
+                path.CopyTo(points, 1);
+                lengths = new float[path.Length];
+                total = 0;
+                for (int i = 0; i < path.Length; i++)
+                {
+                    lengths[i] = Vector3.Distance(points[i], points[i + 1]);
+                    total += lengths[i];
+                }
+            }, (t, loop) =>
+            {
+                float d = Mathf.Clamp01(t) * total;
+                for (int i = 0; i < lengths.Length; i++)
+                {
+                    if (d <= lengths[i] || i == lengths.Length - 1)
+                    {
+                        set(Lerp3(points[i], points[i + 1], lengths[i] > 0 ? Mathf.Clamp01(d / lengths[i]) : 1f));
+                        return;
+                    }
+                    d -= lengths[i];
+                }
+            });
+        }
+
+        // Rotate: the Euler angles go from the current ones to the end ones.
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            return DOTween.Make(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, Lerp3, Add3, target);
+        }
+
+        // Shake and punch: offsets about the start that die away; the target ends where it started.
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        {
+            Vector3 start = default(Vector3);
+            var rng = new System.Random(0);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                if (t >= 1f)
+                {
+                    target.localPosition = start;
+                    return;
+                }
+                float s = strength * (fadeOut ? 1f - t : 1f);
+                var offset = new Vector3((float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1)) * s;
+                target.localPosition = Snap(start + offset, snapping);
+            });
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping, target);
         }
 
         // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
@@ -119,6 +291,12 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false)
         {
             return DOTween.Kill(target, complete);
+        }
+
+        /// <summary>Sends the target's tweens to their end (their OnComplete runs) and ends them.</summary>
+        public static int DOComplete(this Component target)
+        {
+            return DOTween.Kill(target, true);
         }
 
         // SpriteRenderer
