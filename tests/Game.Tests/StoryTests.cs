@@ -199,7 +199,7 @@ namespace Game.Tests
             var ok = check.m_okButton._button;
             Assert.Equal(Player.Instance.Name, input.text);
 
-            // Empty, too long, a banned word: the reason on the button's text, nothing sent.
+            // Empty or a banned word is refused on the spot, a too-long name by the server: the reason on the button's text.
             foreach (var bad in new[] { "", "あいうえおかきくけこさ", "ばかもの" })
             {
                 Host.Type(input.gameObject, bad);
