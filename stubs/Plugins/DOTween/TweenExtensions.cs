@@ -55,6 +55,15 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Jumps to the end, firing OnComplete.</summary>
+        public static void Complete(this Tween t)
+        {
+            if (t != null)
+            {
+                t.DoComplete(true);
+            }
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || !t.active || t.isSequenced)
