@@ -66,6 +66,26 @@ public static class Start
         Host.PlaceholderArrays["CampaignScenePresenter._btnTab"] = 3;
         Host.PlaceholderValues["CampaignScenePresenter._cellSize"] = 40f;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        // The opening: its group plays the productions on the root in this order; the fade is the
+        // last and ends the group.
+        Host.Scenes["OpeningProduction"] = new[]
+        {
+            typeof(OpeningProductionScenePresenter), typeof(ProductionGroup), typeof(UnityEngine.UI.Image), typeof(OpeningProduction_QuestMapLoader),
+            typeof(OpeningProduction_ObjectActiveChange), typeof(Production_Move), typeof(Production_Rotation), typeof(Production_Scale),
+            typeof(OpeningProduction_TeamIconActivetor), typeof(OpeningProduction_TeamIconMove), typeof(OpeningProduction_TeamIconRotation),
+            typeof(OpeningProduction_Pause), typeof(OpeningProduction_ImageFade),
+        };
+        foreach (string field in new[] { "OpeningProduction_ObjectActiveChange.m_target", "Production_Move.m_content", "Production_Rotation.m_content",
+            "Production_Scale.m_content", "OpeningProduction_TeamIconActivetor.m_icon", "OpeningProduction_TeamIconMove.m_icon",
+            "OpeningProduction_TeamIconRotation.m_icon", "OpeningProduction_ImageFade.m_target" })
+        {
+            Host.PlaceholderArrays[field] = 1;
+        }
+        Host.PlaceholderTypes["OpeningProduction_ImageFade.m_target"] = typeof(UnityEngine.UI.Image);
+        Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
+        // A comic prefab's pages.
+        Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
@@ -118,6 +138,8 @@ public static class Start
         };
         // The home menu's present box button.
         Host.Commands["present"] = rest => PopUpMan.i.ShowPresentBox();
+        // The tutorial debug menu, whose opener is not in the project.
+        Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

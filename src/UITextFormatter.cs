@@ -14,6 +14,7 @@ public class UITextFormatter : MonoBehaviour
     public enum Format
     {
         txt_label_clear_white_ss,
+        num_white_s,
     }
 
     public Format _Format;

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: renaming, friends (requests, approval, removal) and the
-// supporters offered for a quest.
+// Stand-in for the game's server: friends (requests, approval, removal) and the supporters
+// offered for a quest.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -8,30 +8,7 @@ namespace GameServerStandIn
 {
     public partial class GameServer
     {
-        const int NameMaxLength = 10;
         const int OtherSupporterCount = 5;
-
-        /// <summary>
-        /// A new name: not empty, at most 10 characters, no word of m_ng_word.
-        /// </summary>
-        Dictionary<string, object> ChangeName(User u, JObject body)
-        {
-            string name = Str(body["name"]).Trim();
-            if (name.Length == 0)
-            {
-                throw new ApiError(6001, "名前を入力してください");
-            }
-            if (name.Length > NameMaxLength)
-            {
-                throw new ApiError(6002, "名前は10文字以下にしてください");
-            }
-            if (Master.Rows("SELECT word FROM m_ng_word").Any(r => name.Contains((string)r["word"])))
-            {
-                throw new ApiError(6003, "使用できない言葉が含まれています");
-            }
-            u.name = name;
-            return new Dictionary<string, object> { { "user_detail", UserDetail(u) } };
-        }
 
         /// <summary>
         /// The four friend lists as login names them: friends, met in battle, asking the user,

@@ -19,10 +19,40 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool Play() { isPlaying = true; return true; }
+
+        [SerializeField] AnimationClip m_Clip;
+        readonly System.Collections.Generic.Dictionary<string, AnimationState> m_States = new System.Collections.Generic.Dictionary<string, AnimationState>();
+
+        /// <summary>The default clip (a blank one named after the object when none is set).</summary>
+        public AnimationClip clip
+        {
+            get
+            {
+                if (m_Clip == null) m_Clip = new AnimationClip { name = gameObject.name };
+                return m_Clip;
+            }
+            set { m_Clip = value; }
+        }
+
+        /// <summary>The state of the clip of that name (its speed).</summary>
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!m_States.TryGetValue(name, out AnimationState state))
+                {
+                    state = new AnimationState { name = name };
+                    m_States[name] = state;
+                }
+                return state;
+            }
+        }
     }
 
     public class Animator : Behaviour
     {
+        public float speed { get; set; } = 1f;
+
         /// <summary>Stand-in only: the triggers set so far, in order.</summary>
         public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
         public void SetTrigger(string name) { Triggers.Add(name); }

@@ -28,6 +28,11 @@ namespace DG.Tweening
             return DOTween.Make(() => target.alpha, a => target.alpha = a, endValue, duration, DOTween.Lerp, DOTween.Add, target);
         }
 
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        {
+            return DOTween.Make(() => target.fillAmount, v => target.fillAmount = Mathf.Clamp01(v), Mathf.Clamp01(endValue), duration, DOTween.Lerp, DOTween.Add, target);
+        }
+
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return ShortcutExtensions.Fade(() => target.color, c => target.color = c, endValue, duration, target);

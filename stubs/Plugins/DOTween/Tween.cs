@@ -31,6 +31,7 @@ namespace DG.Tweening
         internal int completedLoops;
         internal GameObject linkedTo;
         internal TweenCallback onComplete;
+        internal TweenCallback onKill;
 
         internal float FullDuration
         {
@@ -203,6 +204,7 @@ namespace DG.Tweening
             }
             active = false;
             isPlaying = false;
+            onKill?.Invoke();
         }
     }
 

@@ -118,7 +118,7 @@ namespace UniRx
             });
         }
 
-        /// <summary>0, 1, 2, ... every period, the first after one period.</summary>
+        /// <summary>0, 1, 2, ... once every period of frame time.</summary>
         public static IObservable<long> Interval(TimeSpan period)
         {
             return Timer(period, period);
@@ -192,6 +192,11 @@ namespace UniRx
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source)
         {
             return Rx.DistinctUntilChanged(source);
+        }
+
+        public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator)
+        {
+            return Rx.Scan(source, accumulator);
         }
     }
 }

@@ -53,6 +53,7 @@ namespace UnityEngine
             Engine.Reset();
             ResetNetworking();
             PlayerPrefs.DropCache();
+            Debug.logger.logEnabled = true;
             QuitRequested = false;
             LastOpenedUrl = null;
             Action r = OnReset;
