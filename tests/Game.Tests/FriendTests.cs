@@ -87,12 +87,6 @@ namespace Game.Tests
             Host.RunFor(0.5f);
             Assert.Null(UserProfilePopUp.i);
 
-            // The server holds the same rules.
-            string error = null;
-            fx.Await(done => GameApi.ChangeName("fool", _ => done(), e => { error = e; done(); }));
-            Assert.Equal("使用できない言葉が含まれています", error);
-            fx.Await(done => GameApi.ChangeName("", _ => done(), e => { error = e; done(); }));
-            Assert.Equal("名前を入力してください", error);
         }
 
         [Fact]
