@@ -29,6 +29,12 @@ namespace UnityEngine
         public HeaderAttribute(string header) { this.header = header; }
     }
 
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : PropertyAttribute
+    {
+        public RangeAttribute(float min, float max) { }
+    }
+
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
@@ -46,6 +52,15 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string itemName) { }
+    }
 }
 
 namespace UnityEngine.Serialization

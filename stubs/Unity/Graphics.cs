@@ -21,6 +21,8 @@ namespace UnityEngine
             }
             set { m_Material = value; }
         }
+        [SerializeField] Material m_SharedMaterial;
+        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -99,5 +101,17 @@ namespace UnityEngine
             get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
             set { float w = Screen.width, h = Screen.height; m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
         }
+    }
+}
+
+namespace UnityEngine
+{
+    // Stand-in for UnityEngine.Gizmos (Unity engine), written from its callers: scene-view drawing in
+    // the editor, which is not done here.
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
     }
 }

@@ -64,6 +64,86 @@ namespace DG.Tweening
             return Axis(() => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping, target);
         }
 
+        // Rotate (Euler angles; without SetRelative each angle takes the short way round)
+
+        static Tweener Rotate(Func<Quaternion> get, Action<Quaternion> set, Vector3 endValue, float duration, object target)
+        {
+            Vector3 start = default, to = default;
+            Tweener tw = null;
+            tw = DOTween.Custom(duration, target,
+                () =>
+                {
+                    start = get().eulerAngles;
+                    to = tw.isRelative ? Add3(start, endValue) : new Vector3(Near(start.x, endValue.x), Near(start.y, endValue.y), Near(start.z, endValue.z));
+                },
+                (t, loop) => set(Quaternion.Euler(Lerp3(start, to, loop + t))));
+            return tw;
+        }
+
+        static float Near(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d < -180f) d += 360f;
+            return from + d;
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
+        }
+
+        // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
+
+        static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target,
+                () => start = get(),
+                (t, loop) =>
+                {
+                    float fade = 1f - t;
+                    float a = (float)Math.Sin(t * vibrato * Math.PI);
+                    Vector3 o;
+                    if (shake)
+                    {
+                        // Each axis swings on its own phase, so the offset wanders in every direction.
+                        o = new Vector3(strength.x * a, strength.y * (float)Math.Sin(t * vibrato * Math.PI + 2.1), strength.z * (float)Math.Sin(t * vibrato * Math.PI + 4.2)) * fade;
+                    }
+                    else
+                    {
+                        // Punch: out toward strength, back past the start by elasticity, dying down.
+                        o = strength * (a > 0 ? a : a * elasticity) * fade;
+                    }
+                    set(Add3(start, o));
+                });
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10)
+        {
+            return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato);
+        }
+
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return Swing(() => target.localPosition, v => target.localPosition = Snap(v, snapping), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity, false, target);
+        }
+
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return Swing(() => target.localScale, v => target.localScale = v, punch, duration, vibrato, elasticity, false, target);
+        }
+
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Axis(() => target.localPosition, v => target.localPosition = v, 2, endValue, duration, snapping, target);
@@ -127,9 +207,9 @@ namespace DG.Tweening
 
         // Rotate: the Euler angles go from the current ones to the end ones.
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            return DOTween.Make(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, Lerp3, Add3, target);
+            return target.DORotate(endValue, duration);
         }
 
         // Shake and punch: offsets about the start that die away; the target ends where it started.
@@ -148,16 +228,6 @@ namespace DG.Tweening
                 float s = strength * (fadeOut ? 1f - t : 1f);
                 var offset = new Vector3((float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1), (float)(rng.NextDouble() * 2 - 1)) * s;
                 target.localPosition = Snap(start + offset, snapping);
-            });
-        }
-
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
-        {
-            Vector3 start = default(Vector3);
-            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
-            {
-                float wave = (float)Math.Sin(t * Math.PI * Math.Max(1, vibrato)) * (1f - t) * Mathf.Clamp01(0.5f + elasticity * 0.5f);
-                target.localPosition = t >= 1f ? start : Snap(start + punch * wave, snapping);
             });
         }
 

@@ -40,10 +40,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
-
+        /// <summary>The end value is taken as an offset from the start value.</summary>
         public static T SetRelative<T>(this T t) where T : Tween
         {
             if (!t.startupDone)
@@ -52,10 +49,23 @@ namespace DG.Tweening
             }
             return t;
         }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
     {
+        /// <summary>Jumps to the end, firing OnComplete.</summary>
+        public static void Complete(this Tween t)
+        {
+            if (t != null)
+            {
+                t.DoComplete(true);
+            }
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || !t.active || t.isSequenced)
@@ -70,7 +80,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Jumps to the end (firing OnComplete when withCallbacks); nothing for a null tween.</summary>
-        public static void Complete(this Tween t, bool withCallbacks = true)
+        public static void Complete(this Tween t, bool withCallbacks)
         {
             if (t == null)
             {

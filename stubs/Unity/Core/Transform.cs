@@ -28,6 +28,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         // ---- world ----
@@ -48,7 +49,6 @@ namespace UnityEngine
 
         public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -86,6 +86,9 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index)
         {
+            // Blank placeholder content (and its holder frame) has every child asked for, by index as by name.
+            while (index >= m_Children.Count && index < 64 && (gameObject.m_Placeholder || gameObject.m_Holder) && !gameObject.m_Destroyed)
+                Engine.CreatePlaceholderChild(gameObject, "child" + m_Children.Count, null, 0, null, out Component _, false);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }
