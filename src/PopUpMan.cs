@@ -223,16 +223,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A crew's detail popup; aOnClose runs when it has closed.
-    /// </summary>
-    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
-    {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
-        lPop._OnCloseDone = aOnClose;
-        return lPop;
-    }
-
-    /// <summary>
     /// A gear model's detail popup.
     /// </summary>
     public PopUpBase ShowGearModelDetail(DB.Master.m_gear aGear)
@@ -296,7 +286,8 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        var lPop = InstantiatePopUp<CharacterDetailPopUpNew>("PopUp/CharacterDetailPopUpNew");
+        lPop.Init(aTChara, aOkButtonFlag);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }

@@ -127,6 +127,9 @@ namespace Game.Tests
             // Back to picking the crew to train: the list shows all four left, Bell at Lv4.
             Assert.Contains("ベル Lv4/5 [選択]", CellText(1));
             Assert.Equal(4, Cells().Length);
+            // Back goes home, and the list goes with the scene.
+            Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !NewCharaListPopUpContents.i, 10f), "the list stayed after leaving crew storage");
         }
 
         [Fact]
@@ -230,6 +233,9 @@ namespace Game.Tests
             Tap(Cells()[4]);
             Tap(list.chara3);
             Assert.Equal(lSion, list.m_charaRootArry[2]._data);
+            // The new stats show before saving; they are the gear's once saved.
+            string lHp = Field<Text>("_TxtHP").text;
+            Assert.NotEqual(lGear._totalHp.ToString(), lHp);
             Tap(Field<Button>("_BtnEnd"));
             Assert.True(Host.RunUntil(() => !NewCharaListPopUpContents.i, 5f), "the list did not close");
 
@@ -238,6 +244,101 @@ namespace Game.Tests
             Chara lServer = ServerChara(lSion.uId);
             Assert.Equal(lGear.uId, lServer.gear_uid);
             Assert.Equal(2, lServer.gear_order);
+            Assert.Equal(lGear._totalHp.ToString(), lHp);
+        }
+
+        void TapPopupButton(PopUpBase.PopUpButtonType aType)
+        {
+            var lTop = PopUpMan.i._popUpList.Last(p => p && p._Stat != PopUpBase.Stat.closing);
+            Tap(lTop._addButtonList.Find(b => b._buttonType == aType)._button);
+        }
+
+        [Fact]
+        public void Presets_SavedSeats_LoadBack_AfterClearingAll_KeepingTheMainCrew()
+        {
+            OpenSeats(0);
+            TGear lGear = Player.Instance.Gears[0];
+            Assert.True(lGear._isMainGear);
+            TChara lAlto = list.m_charaRootArry[0]._data;
+            TChara lBell = list.m_charaRootArry[1]._data;
+            Assert.Equal(lGear.GetAttachedChara(1), lBell);
+            Assert.Equal(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
+
+            Tap(list.CharaPuri);
+            Tap(list.PuriG2);
+            Tap(list.CharaPuriSv);
+            Assert.Equal(lBell.uId.ToString(), PlayerPrefs.GetString("SCI1b"));
+            Assert.Equal("null", PlayerPrefs.GetString("SCI2b"));
+
+            Tap(list.CharaAllNo);
+            TapPopupButton(PopUpBase.PopUpButtonType.Yes);
+            Assert.Equal("メインギアのため、メイン以外のクルーを降ろしました", TopPopupBody());
+            CloseTopPopup();
+            Assert.Equal(lAlto, list.m_charaRootArry[0]._data);
+            Assert.Null(list.m_charaRootArry[1]._data);
+            Assert.NotEqual(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
+
+            Tap(list.CharaPuriLd);
+            Assert.Equal(lBell, list.m_charaRootArry[1]._data);
+            Assert.Equal(lGear._totalHp.ToString(), Field<Text>("_TxtHP").text);
+        }
+
+        static T DetailField<T>(CharacterDetailPopUpNew aDetail, string aName)
+        {
+            return (T)typeof(CharacterDetailPopUpNew).GetField(aName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aDetail);
+        }
+
+        [Fact]
+        public void Detail_FromTheList_ShowsTheCrew_LocksByLevel_LocksTheCrew_AndClosesOnBack()
+        {
+            OpenStorage();
+            TChara lBell = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 3);
+            Tap(Cells()[2]);
+            Tap(Field<Button>("_BtnLoope"));
+            var lDetail = CharacterDetailPopUpNew.i;
+            Assert.NotNull(lDetail);
+            Assert.Equal(lBell, lDetail.GetComponent<UISysTCharaRoot>()._data);
+            Assert.Equal(lBell._mChara, lDetail.GetComponent<UISysMCharaRoot>()._data);
+            // Lv3: the second stage and its voices open at Lv10, the third at Lv50; Bell has no special skill.
+            var lEvo2 = DetailField<Toggle>(lDetail, "_TglEvo2");
+            Assert.False(lEvo2.enabled);
+            Assert.Equal("Lv10で開放", lEvo2.GetComponentsInChildren<Text>(true).Last().text);
+            Assert.False(DetailField<Toggle>(lDetail, "_TglEvo3").enabled);
+            Assert.False(DetailField<GameObject>(lDetail, "_GoSpSkillVoice").activeSelf);
+
+            Tap(DetailField<Button>(lDetail, "_BtnLock"));
+            Assert.True(lBell._isLocked);
+            Assert.Equal("ロック解除", list._BtnCharaLock.GetComponentInChildren<Text>().text);
+
+            Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
+            Assert.True(Host.RunUntil(() => !CharacterDetailPopUpNew.i, 5f), "the detail did not close");
+            Assert.True(NewCharaListPopUpContents.i);
+            Assert.Equal("CharaMerge", SceneMan.i._currentSceneName);
+
+            // Mira (Lv1, rarity 4) has a special skill: its voices show.
+            TChara lMira = Player.Instance.Charas.First(c => c.Id == 1004);
+            PopUpMan.i.ShowCharaDetail(lMira);
+            Host.RunFor(1f);
+            Assert.True(DetailField<GameObject>(CharacterDetailPopUpNew.i, "_GoSpSkillVoice").activeSelf);
+            Assert.Equal(lMira._totalHp, lMira._mChara.GetHp(1));
+        }
+
+        [Fact]
+        public void SortAndFilter_ReorderAndNarrowTheList_AndAreKept()
+        {
+            OpenStorage();
+            var lSort = list.GetComponentInChildren<SortFilter2>();
+            lSort.Select(0, 2);
+            Host.RunFor(0.5f);
+            // Level, highest first: Alto Lv5, Bell Lv3, Bell Lv2, then the Lv1 crews.
+            Assert.Contains("アルト Lv5", CellText(0));
+            Assert.Contains("ベル Lv3", CellText(1));
+            Assert.Contains("ベル Lv2", CellText(2));
+            lSort.Select(1, 4);
+            Host.RunFor(0.5f);
+            Assert.Single(Cells());
+            Assert.Contains("ミラ", CellText(0));
+            Assert.Equal(4, PlayerPrefs.GetInt("SortFilter2_chara_list_1"));
         }
     }
 }
