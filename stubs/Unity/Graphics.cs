@@ -9,6 +9,8 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
+        [SerializeField] Material m_SharedMaterial;
+        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
         [SerializeField] Material m_Material;
 
@@ -21,8 +23,6 @@ namespace UnityEngine
             }
             set { m_Material = value; }
         }
-        [SerializeField] Material m_SharedMaterial;
-        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -113,5 +113,6 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

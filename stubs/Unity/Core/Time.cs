@@ -21,10 +21,10 @@ namespace UnityEngine
             s_Time = 0; s_Unscaled = 0; s_FrameCount = 0; s_DeltaTime = 0f; timeScale = 1f;
         }
 
+        public static float time { get { return (float)s_Time; } }
         /// <summary>The rate game time passes at: deltaTime is the frame time times this.</summary>
         public static float timeScale = 1f;
 
-        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_FrameCount == 0 ? 0f : Host.FrameTime; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
