@@ -10,19 +10,6 @@ namespace GameServerStandIn
         static readonly Random NameRandom = new Random();
         static readonly string[] NameSyllables = { "ア", "カ", "サ", "タ", "ナ", "ハ", "マ", "ヤ", "ラ", "ワ", "リ", "ル", "ミ", "ケ", "ト" };
 
-        Dictionary<string, object> ChangeName(User u, JObject body)
-        {
-            string name = Str(body["name"]);
-            if (name.Length == 0)
-            {
-                throw new ApiError(1101, "名前が空です");
-            }
-            var answer = Answer();
-            Status(answer)["name"] = Change(u.name, name);
-            u.name = name;
-            return answer;
-        }
-
         /// <summary>
         /// A name of three to five random syllables.
         /// </summary>
