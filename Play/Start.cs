@@ -86,6 +86,17 @@ public static class Start
         Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
         // A comic prefab's pages.
         Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        // The quest result: a row per part slot (0..6), the gear's six stats (HP, attack, defense,
+        // mobility, conversion, luck), five crew gauges.
+        Host.Scenes["QuestBattleResult"] = new[] { typeof(QuestBattleResultScenePresenter) };
+        Host.PlaceholderArrays["QuestBattleResult.resultParts"] = 7;
+        Host.PlaceholderArrays["QuestBattleResult.gearStatus"] = 6;
+        Host.PlaceholderArrays["ResultParts.txtValues"] = 6;
+        Host.PlaceholderArrays["ResultParts.pType"] = 7;
+        foreach (string lArr in new[] { "_charaIcons", "_charaGauges", "_charaNames", "_charaLvupTxts" })
+        {
+            Host.PlaceholderArrays["CharaWindow." + lArr] = 5;
+        }
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;

@@ -909,12 +909,23 @@ public partial class GameApi
         param["clear_time"] = clear_time;
         RequestWWWAtPost("/api/quest/single_result", param, res =>
         {
+            var user = new UpUserInfo();
+            user.lv.before = user.lv.after = Player.Instance.Lv.Value;
+            user.exp.before = user.exp.after = Player.Instance.Exp;
+            user.coin.before = user.coin.after = (int)Player.Instance.Coin.Value;
+            if (res.ContainsKey("update_status") && res["update_status"] != null)
+            {
+                var status = (Dictionary<string, object>)res["update_status"];
+                SetUpdate(user.lv, status, "lv", user.lv.before);
+                SetUpdate(user.exp, status, "exp", user.exp.before);
+                SetUpdate(user.coin, status, "mny_coin", user.coin.before);
+            }
             UpdateStatus(res);
             var data = new BattleResultData();
             data.resultType = BattleResultData.BattleResultType.normal;
             data.quest = MasterBase<m_quest>.Instance.ById(res["quest_id"].ToInt());
             data.gear = Player.Instance.Gears.Find(g => g.uId == res["gear_uid"].ToULong());
-            data.update_user = new UpUserInfo();
+            data.update_user = user;
             data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
             data.update_parts = UpdateParts(res, data.gear);
             data.Reward = new RewardInfo();

@@ -7,6 +7,11 @@ public class QuestInfo
     public int id;
     public bool is_cleared;
     public RaidQuest.RaidData raidData;
+    /// <summary>
+    /// The raid whose reward is waiting (0: none), and whether it was won.
+    /// </summary>
+    public int raid_reward_id;
+    public bool raid_is_reward;
     public bool[] mission_clear = new bool[3];
     public int current_clear_time;
 

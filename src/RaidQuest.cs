@@ -11,8 +11,16 @@ public class RaidQuest
 	public class RaidData
 	{
 		public int id;
+		public int quest_id;
+		/// <summary>
+		/// When the raid ends.
+		/// </summary>
 		public DateTime time;
 		public TUser requester;
+		/// <summary>
+		/// The boss's HP left, shared by everyone who joins.
+		/// </summary>
+		public int hp;
 	}
 
 	/// <summary>

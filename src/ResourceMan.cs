@@ -220,6 +220,11 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     /// <summary>
     /// A new instance of the battle effect aId, or null when there is none; aActive leaves it as loaded.
     /// </summary>
+    public void SetGearIcon(int aAssetBundleId, Def.Enum.Attribute aAttribute, Image aImage)
+    {
+        SetGearIcon(aAssetBundleId, (int)aAttribute, aImage);
+    }
+
     public GameObject GetEffect(int aId, bool aActive)
     {
         GameObject prefab = Resources.Load<GameObject>("Effect/effect_" + aId);

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DB.Master;
 using DG.Tweening;
-using Opbg1604;
 using UniRx;
 
 /// <summary>

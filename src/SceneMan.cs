@@ -76,6 +76,14 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         Pop();
     }
 
+    /// <summary>
+    /// Replace with two flags from the callers that pass them; they change nothing, as Push's.
+    /// </summary>
+    public static void Replace(string name, object argument, bool aPushOld, bool aAsync)
+    {
+        Replace(name, argument);
+    }
+
     public static void Replace(string name, object argument = null)
     {
         if (i._Stack.Count > 0)

@@ -108,6 +108,21 @@ public class TChara
         }
     }
 
+    /// <summary>
+    /// The total exp the next level takes (m_character_exp of the crew's rarity); the current
+    /// level's when it is the last.
+    /// </summary>
+    public float _nextLvRequiredExp
+    {
+        get
+        {
+            int rarity = _mChara != null ? _mChara.rarity : 0;
+            m_character_exp next = m_character_exp.FindIgnoreNull(a => a.rarity == rarity && a.lv == Lv + 1)
+                ?? m_character_exp.FindIgnoreNull(a => a.rarity == rarity && a.lv == Lv);
+            return next != null && next.required_exp > 0 ? next.required_exp : 1f;
+        }
+    }
+
     public m_character _mChara
     {
         get

@@ -142,7 +142,8 @@ public class VGQuestEnemyGenerator : MonoBehaviour
 
 	public void OnEnemyGone(VGQuestEnemyBase aEnemy)
 	{
-		if (_gone.Contains(aEnemy)) return;
+		// An enemy of an earlier wave (its escape ending late) no longer counts.
+		if (_gone.Contains(aEnemy) || !_laneEnemyInfo.Contains(aEnemy)) return;
 		_gone.Add(aEnemy);
 		if (aEnemy != null && aEnemy.gameObject.activeSelf && !aEnemy.IsDead)
 		{

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The battle's manager; i is the one in the running battle, null outside a battle.
+/// The battle's manager; i is the one of the running battle (a destroyed one, false, after it).
 /// It runs the quest's stage (Player.Battle.SelectedQuestId, or the tutorial's demo quest) wave by
 /// wave: QuestSingleStart, then for each m_quest_wave of the stage's wave_list the generator's
 /// enemies and the player's gear driving up; a wave whose enemies are all gone is cleared, the last
@@ -169,14 +169,6 @@ public class VGQuestTPSManager : MonoBehaviour
         });
     }
 
-    void OnDestroy()
-    {
-        if (i == this)
-        {
-            i = null;
-        }
-    }
-
     void Update()
     {
         if (run && _battleState == State.battle)
@@ -269,6 +261,11 @@ public class VGQuestTPSManager : MonoBehaviour
         {
             Player.Instance.SetFloat(key, _clearTime);
             Player.Instance.Save();
+        }
+        // The result's header shows the quest's clear time.
+        if (aWin && Player.Instance.Battle.SelectQuestInfo != null)
+        {
+            Player.Instance.Battle.SelectQuestInfo.current_clear_time = (int)_clearTime;
         }
         if (_tutorial)
         {

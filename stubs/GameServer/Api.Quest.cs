@@ -88,7 +88,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Ends a battle. A win (result 1) records the clear, the best time and the missions the
         /// client achieved, and pays the quest's player exp (levels by m_level_user), coins and the
-        /// crew exp to the gear's riders (levels by m_character_exp). A loss records nothing.
+        /// crew exp to the gear's riders (levels by m_character_exp); the first clear and the last
+        /// mission cleared pay the stones m_system_config names. A loss records nothing.
         /// </summary>
         Dictionary<string, object> QuestSingleResult(User u, JObject body)
         {
@@ -109,11 +110,16 @@ namespace GameServerStandIn
             var quest = Master.Row("SELECT * FROM m_quest WHERE id = $id", ("$id", battle.quest_id));
             int time = body["clear_time"] == null ? 0 : (int)(float)body["clear_time"];
             var clear = u.quests.Find(c => c.id == battle.quest_id);
+            ulong stone = 0;
             if (clear == null)
             {
                 clear = new QuestClear { id = battle.quest_id, clear_time = time };
                 u.quests.Add(clear);
+                int first = int.Parse(Config("quest.first_clear_stone"));
+                answer["first_clear_stone"] = first;
+                stone += (ulong)first;
             }
+            bool wasFull = clear.mission_clear.All(m => m);
             clear.clear_time = System.Math.Min(clear.clear_time, time);
             foreach (JToken m in body["missions"] ?? new JArray())
             {
@@ -122,6 +128,17 @@ namespace GameServerStandIn
                 {
                     clear.mission_clear[index] = true;
                 }
+            }
+            if (!wasFull && clear.mission_clear.All(m => m))
+            {
+                int full = int.Parse(Config("quest.mission_full_clear_stone"));
+                answer["mission_full_clear_stone"] = full;
+                stone += (ulong)full;
+            }
+            if (stone > 0)
+            {
+                Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone + stone);
+                u.mny_aura_stone += stone;
             }
 
             int exp = u.exp + MasterData.Int(quest, "player_exp");

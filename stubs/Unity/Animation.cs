@@ -15,8 +15,15 @@ namespace UnityEngine
     }
 
     /// <summary>A legacy animation: Play starts its clip; nothing is animated here.</summary>
-    public class Animation : Behaviour
+    public class Animation : Behaviour, System.Collections.IEnumerable
     {
+        /// <summary>The states of its clips (the default clip's at least).</summary>
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            AnimationState first = this[clip.name];
+            return new System.Collections.Generic.List<AnimationState>(m_States.Values).GetEnumerator();
+        }
+
         public bool isPlaying { get; private set; }
         public bool Play() { isPlaying = true; return true; }
 

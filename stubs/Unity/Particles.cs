@@ -81,5 +81,7 @@ namespace UnityEngine
     {
         public string name;
         public float speed = 1f;
+        public bool enabled;
+        public float weight;
     }
 }

@@ -100,7 +100,7 @@ namespace Game.Tests
 
             Tap(mgr._debugMgr._btnNextWave);
             Assert.Equal(2, mgr._waveMgr._waveCount);
-            Assert.Equal(3, mgr._enemyGenerator.GetEnemyInfoLength());
+            Assert.Equal(2, mgr._enemyGenerator.GetEnemyInfoLength());
             Tap(mgr._debugMgr._btnNextWave);
             Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.stage_clear));
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the battle did not end in the result");
@@ -133,6 +133,26 @@ namespace Game.Tests
             Assert.True(Enumerable.Range(0, 50).All(_ => VGQuestDamagecalc.Hitpercent(1000, 1, 10, 1)));
             int crits = Enumerable.Range(0, 2000).Count(_ => VGQuestDamagecalc.Critical(1, 1, 1, 1));
             Assert.InRange(crits, 400, 600);
+        }
+    
+        [Fact]
+        public void ThreeWaveQuest_GoesWaveByWave_ToTheBossAndTheWin()
+        {
+            VGQuestTPSManager mgr = StartBattle(3);
+            Assert.Equal(3, mgr._waveMgr._maxWaveCount);
+            Assert.Equal(1, mgr._waveMgr._waveCount);
+            Assert.False(mgr._enemyGenerator.Bossflag);
+            Assert.True(Host.RunUntil(() => mgr._waveMgr._waveCount == 2, 40f), "the second wave did not come");
+            Assert.Equal(2, mgr._enemyGenerator.GetEnemyInfoLength());
+            Assert.True(Host.RunUntil(() => mgr._waveMgr._waveCount == 3, 40f), "the boss wave did not come");
+            Assert.True(mgr._enemyGenerator.Bossflag);
+            Assert.True(mgr._bossHp.activeSelf);
+            var boss = mgr._enemyGenerator._laneEnemyInfo.Single();
+            Assert.IsType<VGQuestBossEnemy>(boss);
+            Assert.True(Host.RunUntil(() => !mgr.IsCheckBattleState(VGQuestTPSManager.State.battle), 60f), "the battle did not end");
+            Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.stage_clear), "lost at " + mgr._clearTime + " boss hp " + boss._status.hp.Value);
+            Assert.True(boss.IsDead);
+            Assert.True(mgr.DamaeGivenToBoss >= boss._originHP);
         }
     }
 }

@@ -107,8 +107,13 @@ namespace DG.Tweening
 
     public static class TweenSequenceExtensions
     {
+        // As DOTween's safe mode, adding to a missing or killed sequence does nothing.
         public static Sequence Append(this Sequence s, Tween t)
         {
+            if (s == null || !s.active)
+            {
+                return s;
+            }
             s.lastAppendAt = s.duration;
             s.AddTween(s.duration, t);
             return s;
@@ -116,12 +121,20 @@ namespace DG.Tweening
 
         public static Sequence Join(this Sequence s, Tween t)
         {
+            if (s == null || !s.active)
+            {
+                return s;
+            }
             s.AddTween(s.lastAppendAt, t);
             return s;
         }
 
         public static Sequence Insert(this Sequence s, float atPosition, Tween t)
         {
+            if (s == null || !s.active)
+            {
+                return s;
+            }
             s.AddTween(atPosition, t);
             return s;
         }

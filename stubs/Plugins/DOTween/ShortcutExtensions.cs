@@ -238,6 +238,22 @@ namespace DG.Tweening
 
         // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
 
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            return target.DOLocalRotate(endValue, duration);
+        }
+
+        /// <summary>Local position to endValue in numJumps hops of jumpPower height.</summary>
+        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        {
+            Vector3 start = default(Vector3);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                float hop = (float)Math.Abs(Math.Sin(t * Math.PI * Math.Max(1, numJumps))) * jumpPower;
+                target.localPosition = Snap(Lerp3(start, endValue, t) + new Vector3(0, t >= 1f ? 0 : hop, 0), snapping);
+            });
+        }
+
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.Make(() => target.localRotation, q => target.localRotation = q, Quaternion.Euler(endValue), duration, (a, b, t) =>

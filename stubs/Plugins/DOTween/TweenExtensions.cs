@@ -89,6 +89,27 @@ namespace DG.Tweening
             t.DoComplete(withCallbacks);
         }
 
+        /// <summary>Plays again from the start (after its delay).</summary>
+        public static void Restart(this Tween t, bool includeDelay = true)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.Goto(0, false);
+            t.fullPosition = 0;
+            t.completedLoops = 0;
+            t.isComplete = false;
+            t.elapsedDelay = 0;
+            t.delayComplete = !includeDelay || t.delay <= 0;
+            if (!t.active)
+            {
+                t.active = true;
+                DOTween.Add(t);
+            }
+            t.isPlaying = true;
+        }
+
         public static T Pause<T>(this T t) where T : Tween
         {
             if (t != null && t.active)
