@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ObjectDefine;
 using Enum = Def.Enum;
 using UnityEngine.UI;
 using System;

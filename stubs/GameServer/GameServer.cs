@@ -106,6 +106,9 @@ namespace GameServerStandIn
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/random_name", RandomName },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
         }
@@ -181,7 +184,7 @@ namespace GameServerStandIn
             {
                 if (path == SocketPath)
                 {
-                    ServeSocket(ctx);
+                    _ = ServeSocket(ctx);
                     return;
                 }
                 if (path.StartsWith(AssetPrefix))

@@ -154,11 +154,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Factory_RefusesAGearWhosePartsThePlayerLacks()
+        public void Factory_RefusesAGearWhosePartsOrPriceThePlayerLacks()
         {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Template.user.mny_coin = 1000;
+            }
             OpenFactory();
+            // The Blazer (999 after the discount) lacks six parts; the Guardian has its parts but costs 4995.
             ChooseAndStartProduction("ブレイザー");
             Assert.Contains("パーツが足りません", Host.Tree("Manager"));
+            Assert.DoesNotContain("ゴールドが足りません", Host.Tree("Manager"));
+            ClickPopupButton("確認");
+            Host.RunFor(1f);
+            ChooseAndStartProduction("ガーディアン");
+            Assert.Contains("ゴールドが足りません", Host.Tree("Manager"));
+            Assert.DoesNotContain("パーツが足りません", Host.Tree("Manager"));
             Assert.Single(Player.Instance.Gears);
             lock (fx.Server.Lock)
             {
@@ -211,6 +222,95 @@ namespace Game.Tests
             SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
             Host.RunFor(1f);
             Assert.Equal(shown, Host.Find("Manager/GearGaragePopUp(Clone)/_GearStatusView/txtHp").GetComponent<Text>().text);
+        }
+    
+        [Fact]
+        public void FactoryUnlockTutorial_TalksThroughItsLines_AndIsSavedAsFinished()
+        {
+            StartLoggedIn();
+            TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.Factory);
+            try
+            {
+                SceneMan.Push("GearFactory");
+                foreach (string line in new[] { "ここがファクトリーよ！", "素材を消費してパーツを", "勝てない敵が出てきたら", "どんどん新しいギアを", "もう少し成長したら" })
+                {
+                    Func<TutorialFukidashi> bubble = () =>
+                    {
+                        var f = (TutorialFukidashi)UnityEngine.Object.FindObjectOfType(typeof(TutorialFukidashi));
+                        return f != null && f.m_fukidashiText.text.StartsWith(line) && f.m_nextButton.enabled ? f : null;
+                    };
+                    Assert.True(Host.RunUntil(() => bubble() != null, GameFixture.MaxSeconds), "no bubble " + line);
+                    Host.RunFor(0.5f);
+                    Host.Click(bubble().m_nextButton.gameObject);
+                }
+                Assert.True(Host.RunUntil(() => TutorialMan._runningIndividualTutorialType == TutorialMan.IndividualTutorialType.None, GameFixture.MaxSeconds));
+                lock (fx.Server.Lock)
+                {
+                    Assert.Contains((int)TutorialMan.IndividualTutorialType.Factory, fx.Server.State.FindUser(Player.Instance.uid).finished_tutorials);
+                }
+            }
+            finally
+            {
+                TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.None);
+                TutorialMan._finishedIndividualTutorialList.Clear();
+            }
+        }
+    
+        [Fact]
+        public void GarageTutorial_TheGaragePopupGuideSpeaksInTurn()
+        {
+            GameFixture.StartToHome();
+            TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.Garage);
+            try
+            {
+                SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
+                foreach (string line in new[] { "ガレージにおける車体が", "せっかくだから新しいギアを" })
+                {
+                    Func<TutorialFukidashi> bubble = () =>
+                    {
+                        var f = (TutorialFukidashi)UnityEngine.Object.FindObjectOfType(typeof(TutorialFukidashi));
+                        return f != null && f.m_fukidashiText.text.StartsWith(line) && f.m_nextButton.enabled ? f : null;
+                    };
+                    Assert.True(Host.RunUntil(() => bubble() != null, GameFixture.MaxSeconds), "no bubble " + line);
+                    // The garage's own buttons wait while the guide speaks.
+                    Assert.False(GearGaragePopUpContent.i.GetComponentsInChildren<Button>(true).Any(b => b.enabled && b.gameObject.name == "_BtnSave"));
+                    Host.RunFor(0.5f);
+                    Host.Click(bubble().m_nextButton.gameObject);
+                }
+            }
+            finally
+            {
+                TutorialMan.SetRunningIndividualTutorial(TutorialMan.IndividualTutorialType.None);
+            }
+        }
+    
+        [Fact]
+        public void Garage_CrewButton_SeatsACrewOnThatGear_AndTheGarageShowsIt()
+        {
+            GameFixture.StartToHome();
+            SingletonBehaviour<PopUpMan>.i.GearGaragePop(0);
+            Assert.True(Host.RunUntil(() => GearGaragePopUpContent.i != null, GameFixture.MaxSeconds));
+            Host.RunFor(1f);
+            string seat3 = "Manager/GearGaragePopUp(Clone)/_GearStatusView/imgCharas[2]";
+            Assert.Null(Host.Find(seat3));
+
+            Host.Click(GearGaragePopUpContent.i._btnCharaChange.gameObject);
+            Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && NewCharaListPopUpContents.i._Scroller && NewCharaListPopUpContents.i._Scroller.GetComponentsInChildren<CharaCellView>().Length > 0, GameFixture.MaxSeconds), "the crew list did not open");
+            var list = NewCharaListPopUpContents.i;
+            Host.RunFor(1f);
+            Assert.Equal(Player.Instance.Gears[0], list.GetComponentInChildren<UISysTGearRoot>()._data);
+            Button[] cells = list._Scroller.GetComponentsInChildren<CharaCellView>().First().GetComponentsInChildren<Button>();
+            Host.Click(cells[4].gameObject);
+            Host.RunFor(1f);
+            Host.Click(list.chara3.gameObject);
+            Host.RunFor(1f);
+            Host.Click(((Button)typeof(NewCharaListPopUpContents).GetField("_BtnEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(list)).gameObject);
+            Assert.True(Host.RunUntil(() => !NewCharaListPopUpContents.i, GameFixture.MaxSeconds), "the list did not close");
+            Host.RunFor(1f);
+
+            // The seat is taken on the gear and its icon shows in the garage.
+            Assert.NotNull(Player.Instance.Gears[0].GetAttachedChara(2));
+            Assert.NotNull(Host.Find(seat3));
         }
     }
 }

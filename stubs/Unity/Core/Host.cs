@@ -21,8 +21,17 @@ namespace UnityEngine
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView); a prefab's name -> the component it
         // carries, where the name is not the component's ("FriendPopUp" carries a FriendPopUpContent).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a reference whose placeholder the scene would lay out -> its size (a list that fills the
+        // screen; a new RectTransform is otherwise 100 x 100).
+        public static readonly Dictionary<string, Vector2> PlaceholderSizes = new Dictionary<string, Vector2>();
+        // "Type.field" of a placeholder, or "Type.field/child/..." of a child found below it -> how many blank children
+        // (named "0", "1", ...) the scene gives it, ahead of the placeholders of its own fields.
+        public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
+        // "Type.field" of a reference -> the name of the scene object or prefab it points to (its copies are
+        // "name(Clone)"); its holder keeps the field's name.
+        public static readonly Dictionary<string, string> PlaceholderNames = new Dictionary<string, string>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.
