@@ -77,6 +77,8 @@ namespace Game.Tests
             // A tap blocks every button for 0.3 s on a countdown that Reset would drop.
             Host.RunFor(0.5f);
             Host.Reset();
+            // The tutorial's step is a static of the game that a test may have moved on: a fresh process has none.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             Host.ServerUrl = null;
             Server.Stop();
             try
