@@ -202,34 +202,48 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The exchange (stone) store: the popup whose content is ItemShopPopupContent. aFront as for
-    /// ShowSmallPopUp; its callers leave it false.
+    /// The exchange (stone) store: the store popup (PopUpItemShop, marked by ItemShopPopupContent)
+    /// with the billing items.
     /// </summary>
     public PopUpBase ShowExchangeStore(bool aFront = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/ExchangeStorePopUp");
+        var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
+        lPop.ShowBillingShop();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The item store: the store popup with the shop items bought with in-game possessions.
+    /// </summary>
+    public PopUpBase ShowItemStore()
+    {
+        var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
+        lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
+        lPop.ShowNormalShop();
         return lPop;
     }
 
     /// <summary>
     /// A user's profile; aOnClose runs when it has closed.
     /// </summary>
-    public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose)
+    public PopUpBase ShowUserProfile(TUser aUser, Action aOnClose = null)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/UserProfilePopUp");
-        lPop.gameObject.GetOrAddComponent<UserProfilePopUp>();
+        lPop.gameObject.GetOrAddComponent<UserProfilePopUp>().Set(aUser);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }
 
     /// <summary>
-    /// A crew's detail popup; aOnClose runs when it has closed.
+    /// The present box: its list and receive buttons (PresentBoxPopUpContent) and a close button.
     /// </summary>
-    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
+    public CommonPopUp ShowPresentBox()
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
-        lPop._OnCloseDone = aOnClose;
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("プレゼントボックス");
+        lPop.SetContent("popup/PresentBoxPopUpContent");
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), null, false);
         return lPop;
     }
 
@@ -297,7 +311,8 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        var lPop = InstantiatePopUp<CharacterDetailPopUpNew>("PopUp/CharacterDetailPopUpNew");
+        lPop.Init(aTChara, aOkButtonFlag);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }

@@ -119,6 +119,9 @@ namespace GameServerStandIn
         public int gvg_sim_rating;
         public int gvg_sim_rate_ranking;
         public List<ulong> friends = new List<ulong>();
+        // Users asking this user to be friends, and the users met in battle lately.
+        public List<ulong> friend_requests = new List<ulong>();
+        public List<ulong> battle_history = new List<ulong>();
         public List<Chara> charas = new List<Chara>();
         public List<Gear> gears = new List<Gear>();
         public List<Part> parts = new List<Part>();
@@ -133,7 +136,18 @@ namespace GameServerStandIn
         public List<int> finished_tutorials = new List<int>();
         // Shop item id to the count bought.
         public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        // Billing item id to the count bought; nothing here takes a payment, so it stays empty.
+        public Dictionary<int, int> billing_history = new Dictionary<int, int>();
         public List<QuestClear> quests = new List<QuestClear>();
+        public List<QuestBattle> battles = new List<QuestBattle>();
+    }
+
+    /// <summary>A quest battle started and not ended yet.</summary>
+    public class QuestBattle
+    {
+        public int battle_id;
+        public int quest_id;
+        public ulong gear_uid;
     }
 
     public class Guild

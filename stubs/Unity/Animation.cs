@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator, Animation, AnimationClip and AnimationCurve (Unity engine), written from their
+// Stand-in for UnityEngine.Animator, AnimatorClipInfo, Animation and AnimationCurve (Unity engine), written from their
 // callers. No controller is modelled: an animator's base layer sits in one unnamed state, entered at time 0, playing a
-// blank clip (length 0, no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
+// blank clip (no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
 using System;
 
 namespace UnityEngine
@@ -16,11 +16,6 @@ namespace UnityEngine
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
 
-    public class AnimationClip : Object
-    {
-        public float length { get { return 0f; } }
-    }
-
     public struct AnimatorClipInfo
     {
         internal AnimationClip m_Clip;
@@ -34,6 +29,34 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool Play() { isPlaying = true; return true; }
+
+        [SerializeField] AnimationClip m_Clip;
+        readonly System.Collections.Generic.Dictionary<string, AnimationState> m_States = new System.Collections.Generic.Dictionary<string, AnimationState>();
+
+        /// <summary>The default clip (a blank one named after the object when none is set).</summary>
+        public AnimationClip clip
+        {
+            get
+            {
+                if (m_Clip == null) m_Clip = new AnimationClip { name = gameObject.name };
+                return m_Clip;
+            }
+            set { m_Clip = value; }
+        }
+
+        /// <summary>The state of the clip of that name (its speed).</summary>
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!m_States.TryGetValue(name, out AnimationState state))
+                {
+                    state = new AnimationState { name = name };
+                    m_States[name] = state;
+                }
+                return state;
+            }
+        }
     }
 
     public class Animator : Behaviour

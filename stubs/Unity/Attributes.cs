@@ -25,7 +25,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public HeaderAttribute(string header) { }
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -37,7 +38,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
-        public SpaceAttribute() { }
+        public readonly float height;
+        public SpaceAttribute() { height = 8; }
+        public SpaceAttribute(float height) { this.height = height; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -13,11 +13,11 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-
     public enum PathType { Linear, CatmullRom, CubicBezier }
 
     public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 }
 
 namespace DG.Tweening.Core

@@ -118,6 +118,12 @@ namespace UniRx
             });
         }
 
+        /// <summary>0, 1, 2, ... once every period of frame time.</summary>
+        public static IObservable<long> Interval(TimeSpan period)
+        {
+            return Timer(period, period);
+        }
+
         /// <summary>0, 1, 2, ... first after dueTime, then every period, in frame time.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
         {
@@ -201,6 +207,11 @@ namespace UniRx
                     o.OnNext(x);
                 }, o.OnError, o.OnCompleted);
             });
+        }
+
+        public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator)
+        {
+            return Rx.Scan(source, accumulator);
         }
     }
 }

@@ -43,6 +43,20 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
+        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -199,8 +213,19 @@ namespace UnityEngine
             set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        // The upper right corner relative to the upper right anchor; setting it keeps the lower left corner.
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                m_AnchoredPosition += new Vector2(offset.x * m_Pivot.x, offset.y * m_Pivot.y);
+            }
+        }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-        // The lower-left and upper-right corners' offsets from their anchors.
+        // The lower left corner relative to the lower left anchor; setting it keeps the upper right corner.
         public Vector2 offsetMin
         {
             get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
@@ -209,16 +234,6 @@ namespace UnityEngine
                 Vector2 d = value - offsetMin;
                 m_SizeDelta -= d;
                 m_AnchoredPosition += Vector2.Scale(d, new Vector2(1f, 1f) - m_Pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, new Vector2(1f, 1f) - m_Pivot); }
-            set
-            {
-                Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
-                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
             }
         }
         public Rect rect

@@ -51,6 +51,16 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
 
+        /// <summary>The rotation whose forward is forward (yaw then pitch; no roll).</summary>
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            if (forward.sqrMagnitude < 1E-10f) return identity;
+            float yaw = (float)Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
+            float pitch = -(float)Math.Atan2(forward.y, Math.Sqrt(forward.x * forward.x + forward.z * forward.z)) * Mathf.Rad2Deg;
+            return Euler(pitch, yaw, 0f);
+        }
+
+
         public static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
