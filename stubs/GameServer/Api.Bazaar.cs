@@ -147,12 +147,7 @@ namespace GameServerStandIn
             {
                 ulong rate = ulong.Parse(Config("exchange_rate_as_to_coin"));
                 ulong stone = (price - u.mny_coin) / rate + 1;
-                if (u.mny_aura_stone < stone)
-                {
-                    throw new ApiError(1002, "神光石が足りません");
-                }
-                Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - stone);
-                u.mny_aura_stone -= stone;
+                TakeStone(u, stone, answer);
                 u.mny_coin += stone * rate;
             }
             TakeCoin(u, price, answer);

@@ -43,12 +43,7 @@ namespace GameServerStandIn
             }
             else
             {
-                if (u.mny_aura_stone < price)
-                {
-                    throw new ApiError(1002, "神光石が足りません");
-                }
-                Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - price);
-                u.mny_aura_stone -= price;
+                TakeStone(u, price, answer);
             }
             u.facilities[type] = lv + 1;
             answer["user_facility"] = FacilityView(type, lv + 1);

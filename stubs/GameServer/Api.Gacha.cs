@@ -117,12 +117,7 @@ namespace GameServerStandIn
                 }
                 else
                 {
-                    if (u.mny_aura_stone < price)
-                    {
-                        throw new ApiError(1002, "神光石が足りません");
-                    }
-                    Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - price);
-                    u.mny_aura_stone -= price;
+                    TakeStone(u, price, answer);
                 }
             }
             else

@@ -320,6 +320,16 @@ namespace GameServerStandIn
             u.mny_coin -= coin;
         }
 
+        static void TakeStone(User u, ulong stone, Dictionary<string, object> answer)
+        {
+            if (u.mny_aura_stone < stone)
+            {
+                throw new ApiError(1002, "神光石が足りません");
+            }
+            Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - stone);
+            u.mny_aura_stone -= stone;
+        }
+
         public Dictionary<string, object> UserDetail(User u)
         {
             return new Dictionary<string, object>
