@@ -25,6 +25,7 @@ namespace UnityEngine
         }
     }
 
+
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] Color m_Color = Color.white;

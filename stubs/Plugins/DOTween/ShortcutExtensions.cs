@@ -93,6 +93,12 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
+        // The mode's full-turn and axis variants are not told apart: the angles are tweened as above.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            return target.DORotate(endValue, duration);
+        }
+
         // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
 
         static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
@@ -203,13 +209,6 @@ namespace DG.Tweening
                     d -= lengths[i];
                 }
             });
-        }
-
-        // Rotate: the Euler angles go from the current ones to the end ones.
-
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            return DOTween.Make(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, Lerp3, Add3, target);
         }
 
         // Shake and punch: offsets about the start that die away; the target ends where it started.

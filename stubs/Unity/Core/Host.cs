@@ -21,6 +21,9 @@ namespace UnityEngine
         // prefab carries (ChatScenePresenter._ChatCell carries a ChatCellView); a prefab's name -> the component it
         // carries, where the name is not the component's ("FriendPopUp" carries a FriendPopUpContent).
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
+        // "Type.field" of a reference whose placeholder the scene would lay out -> its size (a list that fills the
+        // screen; a new RectTransform is otherwise 100 x 100).
+        public static readonly Dictionary<string, Vector2> PlaceholderSizes = new Dictionary<string, Vector2>();
         // "Type.field" of a placeholder, or "Type.field/child/..." of a child found below it -> how many blank children
         // (named "0", "1", ...) the scene gives it, ahead of the placeholders of its own fields.
         public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();

@@ -169,6 +169,7 @@ namespace UnityEngine
                     {
                         Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", inner, depth + 2, chain, out _);
                     }
+                    if (Host.PlaceholderSizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Vector2 size) && child.transform is RectTransform rt) rt.sizeDelta = size;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
