@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator, Animation, AnimationClip and AnimationCurve (Unity engine), written from their
+// Stand-in for UnityEngine.Animator, AnimatorClipInfo, Animation and AnimationCurve (Unity engine), written from their
 // callers. No controller is modelled: an animator's base layer sits in one unnamed state, entered at time 0, playing a
-// blank clip (length 0, no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
+// blank clip (no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
 using System;
 
 namespace UnityEngine

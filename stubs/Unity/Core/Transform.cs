@@ -225,7 +225,7 @@ namespace UnityEngine
             }
         }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-        // The lower-left and upper-right corners' offsets from their anchors.
+        // The lower left corner relative to the lower left anchor; setting it keeps the upper right corner.
         public Vector2 offsetMin
         {
             get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
