@@ -72,8 +72,11 @@ namespace Game.Tests
             // A tap blocks every button for 0.3 s on a countdown that Reset would drop.
             Host.RunFor(0.5f);
             Host.Reset();
-            // The tutorial's step is a static of the game that a test may have moved on: a fresh process has none.
+            // The tutorials' state is static in the game and a test may have moved it on: a fresh process has none.
             TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
+            TutorialMan._finishedIndividualTutorialList.Clear();
+            TutorialMan._flaggedIndividualTutorialList.Clear();
             Host.ServerUrl = null;
             Server.Stop();
             try
