@@ -41,7 +41,14 @@ public static class Start
         // The login bonus's seven day cells.
         Host.PlaceholderArrays["LoginBonus.loginCellParent"] = 7;
         Host.PlaceholderTypes["LoginBonus.loginCellParent"] = typeof(LoginBonusCellData);
+        // The friend popup: its four tabs (FriendPopUpContent.TabKind).
+        Host.PlaceholderTypes["FriendPopUp"] = typeof(FriendPopUpContent);
+        Host.PlaceholderArrays["FriendPopUpContent.m_tabButtons"] = 4;
+        // A present row's reward icons.
+        Host.PlaceholderArrays["PresentNode.pis"] = 4;
         Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
+        // The factory's gear tutorial finds a cell as "GearCellView(Clone)".
+        Host.PlaceholderNames["GearListPopupContents._CellView"] = "GearCellView";
         Host.Scenes["GearFactory"] = new[] { typeof(GearFactoryScenePresenter) };
         // The production panel's slot and the gear detail's part icon of each of the 7 part types.
         Host.PlaceholderArrays["GearFactoryScenePresenter._PartsCellArr"] = 7;
@@ -52,6 +59,14 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
+        Host.Scenes["ItemStore"] = new[] { typeof(ItemStoreScenePresenter) };
+        Host.Scenes["ExchangeStore"] = new[] { typeof(ExchangeStoreScenePresenter) };
+        Host.PlaceholderTypes["PopUpItemShop.topContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["PopUpItemShop.bottomContent"] = typeof(ItemShopCellView);
+        Host.PlaceholderTypes["item_popup_content"] = typeof(ItemPopupContent);
+        Host.Scenes["CampaignList"] = new[] { typeof(CampaignScenePresenter) };
+        Host.PlaceholderArrays["CampaignScenePresenter._btnTab"] = 3;
+        Host.PlaceholderValues["CampaignScenePresenter._cellSize"] = 40f;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
         // The opening: its group plays the productions on the root in this order; the fade is the
         // last and ends the group.
@@ -72,6 +87,7 @@ public static class Start
         Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
         // A comic prefab's pages.
         Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
@@ -91,6 +107,14 @@ public static class Start
         Host.PlaceholderArrays["DataBaseCellPageContent.lstDataContent"] = 5;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrame"] = 6;
         Host.PlaceholderArrays["DataBaseDataContent.lstSpriteRarityFrameComp"] = 6;
+        // The parts bazaar: the market list and the sell screen on one root, rows of BazaarOpenCellView.
+        Host.Scenes["Bazaar"] = new[] { typeof(BazaarScenePresenter), typeof(PictureBookCell), typeof(BazzarSelectPerts) };
+        Host.PlaceholderTypes["PictureBookCell.m_cellviewPrefab"] = typeof(BazaarOpenCellView);
+        Host.PlaceholderTypes["BazzarSelectPerts.m_partsCellPrefab"] = typeof(BazaarOpenCellView);
+        // Lists laid out to fill the screen.
+        Host.PlaceholderSizes["DataBaseScenePresenter.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["PictureBookCell.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["BazzarSelectPerts.m_partsScroller"] = new Vector2(540f, 960f);
         // Crew storage: the crew list popup's rows of five crews, its seats and presets.
         Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
         Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);
@@ -103,6 +127,25 @@ public static class Start
         // ultimate 1-3, win, lose, level up and hit 1-3 each.
         Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;
         Host.PlaceholderTypes["CharacterDetailPopUpNew._TweenVoice[]"] = typeof(UnityEngine.UI.Button);
+        Host.Scenes["GachaList"] = new[] { typeof(GachaListScenePresenter) };
+        Host.PlaceholderTypes["GachaListScenePresenter.m_cellViewPrefab"] = typeof(GachaListCell);
+        Host.Scenes["Gacha"] = new[] { typeof(GachaScenePresenter2) };
+        // A gacha's panel (GachaInfo) with its three latest draws.
+        Host.PlaceholderTypes["GachaScenePresenter2.goGachaInfoPrefab"] = typeof(GachaInfo);
+        Host.PlaceholderArrays["GachaInfo.m_gachaHistoryNode"] = 3;
+        Host.Scenes["GachaPerformance"] = new[] { typeof(NewGachaPerformanceScenePresenter), typeof(GachaCharaName) };
+        // The performance: card backs by rarity 1 to 5, ten card slots (the icon group's children) with a name
+        // text each, and the points the orbs fly by for one card and for ten.
+        Host.PlaceholderArrays["NewGachaPerformanceScenePresenter.m_backImageSprites"] = 5;
+        Host.PlaceholderArrays["GachaCharaName._names"] = 10;
+        Host.PlaceholderChildren["NewGachaPerformanceScenePresenter.m_iconGroup"] = 10;
+        foreach (string point in new[] { "PathPos", "StopPos", "EndPos" })
+        {
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker1/" + point] = 1;
+            Host.PlaceholderChildren["NewProduction_GachaCharaIconGroup.m_soulEffectMarker10/" + point] = 10;
+        }
+        Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
+        Host.Scenes["FirstGacha"] = new[] { typeof(FirstGachaScenePresenter) };
     }
 
     /// <summary>
@@ -128,6 +171,8 @@ public static class Start
         };
         // The tutorial debug menu, whose opener is not in the project.
         Host.Commands["tutorialdebug"] = rest => PopUpMan.i.ShowTutorialDebugPopUp();
+        // The home menu's present box button.
+        Host.Commands["present"] = rest => PopUpMan.i.ShowPresentBox();
         SceneManager.LoadScene("Manager");
         SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAY_SCENE") ?? "Title");
         return server;

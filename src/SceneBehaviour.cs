@@ -18,9 +18,11 @@ public enum SideMenuCategory
     none,
     map,
     shop,
+    exchange_store,
     quest,
     bazzar,
     database,
+    gacha,
 }
 
 /// <summary>

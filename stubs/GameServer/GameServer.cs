@@ -87,15 +87,28 @@ namespace GameServerStandIn
                 { "/api/achievement/info", AchievementInfo },
                 { "/api/tutorial/save_first_step", SaveFirstTutorialStep },
                 { "/api/tutorial/save_finished_individual", SaveFinishedIndividualTutorial },
+                { "/api/quest/single_start", QuestSingleStart },
+                { "/api/quest/single_result", QuestSingleResult },
                 { "/api/shop/info", ShopInfo },
                 { "/api/shop/buy", ShopBuy },
+                { "/api/user/change_name", ChangeName },
+                { "/api/friend/info", FriendInfo },
+                { "/api/friend/send_request", FriendSendRequest },
+                { "/api/friend/request_cancel", FriendRequestCancel },
+                { "/api/friend/agree", FriendAgree },
+                { "/api/friend/request_reject", FriendRequestReject },
+                { "/api/friend/kick", FriendKick },
+                { "/api/quest/supporters", QuestSupporters },
+                { "/api/billing/charges_item_info", ChargesItemInfo },
                 { "/api/quest/clear_list", QuestClearList },
                 { "/api/gvg/area_possession", AreaPossession },
                 { "/api/gvg/cycle", GvGCycle },
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
-                { "/api/user/change_name", ChangeName },
                 { "/api/user/random_name", RandomName },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
         }
@@ -171,7 +184,7 @@ namespace GameServerStandIn
             {
                 if (path == SocketPath)
                 {
-                    ServeSocket(ctx);
+                    _ = ServeSocket(ctx);
                     return;
                 }
                 if (path.StartsWith(AssetPrefix))
@@ -317,7 +330,7 @@ namespace GameServerStandIn
                 { "max_gear_count", u.max_gear_count }, { "max_chara_count", u.max_chara_count }, { "max_friend_count", u.max_friend_count },
                 { "cont_login_start_datetime", u.cont_login_start }, { "main_gear_id", u.main_gear_uid },
                 { "last_login", u.last_login }, { "registered", u.registered },
-                { "guild_id", u.guild_id }, { "guild_point", u.guild_point }, { "user_guild_point", u.user_guild_point },
+                { "guild_id", u.guild_id }, { "guild_name", State.FindGuild(u.guild_id)?.name ?? string.Empty }, { "guild_point", u.guild_point }, { "user_guild_point", u.user_guild_point },
                 { "user_rank", u.user_rank }, { "emblem_id", u.emblem_id }, { "max_gvg_consecutive_wins", u.max_gvg_consecutive_wins },
                 { "gvg_sim_rating", u.gvg_sim_rating }, { "gvg_sim_rate_ranking", u.gvg_sim_rate_ranking },
             };

@@ -119,6 +119,9 @@ namespace GameServerStandIn
         public int gvg_sim_rating;
         public int gvg_sim_rate_ranking;
         public List<ulong> friends = new List<ulong>();
+        // Users asking this user to be friends, and the users met in battle lately.
+        public List<ulong> friend_requests = new List<ulong>();
+        public List<ulong> battle_history = new List<ulong>();
         public List<Chara> charas = new List<Chara>();
         public List<Gear> gears = new List<Gear>();
         public List<Part> parts = new List<Part>();
@@ -133,7 +136,18 @@ namespace GameServerStandIn
         public List<int> finished_tutorials = new List<int>();
         // Shop item id to the count bought.
         public Dictionary<int, int> shop_history = new Dictionary<int, int>();
+        // Billing item id to the count bought; nothing here takes a payment, so it stays empty.
+        public Dictionary<int, int> billing_history = new Dictionary<int, int>();
         public List<QuestClear> quests = new List<QuestClear>();
+        public List<QuestBattle> battles = new List<QuestBattle>();
+    }
+
+    /// <summary>A quest battle started and not ended yet.</summary>
+    public class QuestBattle
+    {
+        public int battle_id;
+        public int quest_id;
+        public ulong gear_uid;
     }
 
     public class Guild
@@ -180,12 +194,21 @@ namespace GameServerStandIn
         public List<int> riders = new List<int>();
     }
 
+    public class SeedListing
+    {
+        public ulong user_id;
+        public int parts_id;
+        public int price;
+    }
+
     public class Seed
     {
         public SeedPlayer player;
         public List<User> users = new List<User>();
         public List<Guild> guilds = new List<Guild>();
         public List<Invite> invites = new List<Invite>();
+        // Parts other users have on the bazaar: each is made for its seller and listed.
+        public List<SeedListing> bazaar = new List<SeedListing>();
         public GvG gvg = new GvG();
     }
 
@@ -212,6 +235,13 @@ namespace GameServerStandIn
             Users = seed.users;
             Guilds = seed.guilds;
             Invites = seed.invites;
+            foreach (var l in seed.bazaar)
+            {
+                var seller = FindUser(l.user_id);
+                var part = AddPart(seller, l.parts_id);
+                seller.parts.Remove(part);
+                Bazaar.Add(new Listing { uid = NewUid(), user_id = seller.uid, part = part, price = l.price, date = Now });
+            }
             GvG = seed.gvg;
             foreach (var u in Users)
             {

@@ -163,12 +163,14 @@ namespace UnityEngine
                     int n = 0;
                     string key = f.DeclaringType.Name + "." + f.Name;
                     bool holder = Host.PlaceholderArrays.TryGetValue(key, out n);
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c, true, key);
+                    if (Host.PlaceholderNames.TryGetValue(target.GetType().Name + "." + f.Name, out string named)) child.name = named;
                     Type inner = t == typeof(GameObject) ? Carried(f, t, target.GetType()) : Host.PlaceholderTypes.TryGetValue(key + "[]", out Type e) ? e : null;
                     for (int i = 0; holder && i < n; i++)
                     {
                         Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", inner, depth + 2, chain, out _);
                     }
+                    if (Host.PlaceholderSizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Vector2 size) && child.transform is RectTransform rt) rt.sizeDelta = size;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))

@@ -43,6 +43,20 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
+        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -72,8 +86,8 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index)
         {
-            // Blank placeholder content (and its holder frame) has every child asked for, by index as by name.
-            while (index >= m_Children.Count && index < 64 && (gameObject.m_Placeholder || gameObject.m_Holder) && !gameObject.m_Destroyed)
+            // Blank placeholder content (and its holder frame, and a scene's root) has every child asked for, by index as by name.
+            while (index >= m_Children.Count && index < 64 && (Blank(this) || (gameObject.m_Holder && !gameObject.m_Destroyed)))
                 Engine.CreatePlaceholderChild(gameObject, "child" + m_Children.Count, null, 0, null, out Component _, false);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
@@ -91,14 +105,20 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 Transform next = t.Child(part, false);
-                // Blank placeholder content has every child asked for.
-                if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed)
-                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _, false).transform;
+                // Blank placeholder content (and a scene's root) has every child asked for.
+                if (next == null && Blank(t))
+                    next = Engine.CreatePlaceholderChild(t.gameObject, part, null, 0, null, out Component _, false,
+                        t.gameObject.m_PlaceholderKey == null ? null : t.gameObject.m_PlaceholderKey + "/" + part).transform;
                 if (next == null) return null;
                 t = next;
             }
             return t;
         }
+        static bool Blank(Transform t)
+        {
+            return (t.gameObject.m_Placeholder || t.gameObject.m_SceneRoot) && !t.gameObject.m_Destroyed;
+        }
+
         // The child of that name, looking through placeholder holders.
         internal Transform Child(string n, bool activeOnly)
         {
@@ -193,7 +213,29 @@ namespace UnityEngine
             set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        // The upper right corner relative to the upper right anchor; setting it keeps the lower left corner.
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                m_AnchoredPosition += new Vector2(offset.x * m_Pivot.x, offset.y * m_Pivot.y);
+            }
+        }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+        // The lower-left and upper-right corners' offsets from their anchors.
+        public Vector2 offsetMin
+        {
+            get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMin;
+                m_SizeDelta -= d;
+                m_AnchoredPosition += Vector2.Scale(d, new Vector2(1f, 1f) - m_Pivot);
+            }
+        }
         public Rect rect
         {
             get
