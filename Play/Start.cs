@@ -117,6 +117,74 @@ public static class Start
         // ultimate 1-3, win, lose, level up and hit 1-3 each.
         Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;
         Host.PlaceholderTypes["CharacterDetailPopUpNew._TweenVoice[]"] = typeof(UnityEngine.UI.Button);
+        // The area map: the map grid, the camera rig the points pan, and each area's map prefab with a point per quest (MapPointMgr.QuestId).
+        Host.Scenes["QuestSelect"] = new[] { typeof(QuestSelectScenePresenter) };
+        Host.Content["QuestSelect"] = root =>
+        {
+            root.AddComponent<Canvas>().worldCamera = CameraMan.i._MainCam;
+            Child(root, "CanvasMap/imgMapGrid").AddComponent<UnityEngine.UI.Image>();
+            Child(root, "CanvasMap/Drag");
+        };
+        Host.Content["MapArea_1"] = area => MapPoints(area, 1, 2, 3);
+        Host.Content["MapArea_2"] = area => MapPoints(area, 4, 5);
+        Host.PlaceholderTypes["Quest3DMapIcon.glasses"] = typeof(MeshRenderer);
+        Host.PlaceholderArrays["Quest3DMapIcon.glasses"] = 4;
+        Host.PlaceholderArrays["ExpeditionIcon._icons"] = 2;
+        Host.PlaceholderTypes["MapPoint._ModelBoss"] = typeof(MeshRenderer);
+        Host.PlaceholderTypes["MapPoint._MiddleModelBoss"] = typeof(MeshRenderer);
+        // The quest detail is its own popup root; the expedition button's label; three missions, two reward columns, decks of
+        // five crew and a supporter.
+        Host.PlaceholderSelf.Add("QuestInfoPopUpContent.m_rect_parent");
+        Host.PlaceholderSetup["QuestInfoPopUpContent.m_btn_expedition"] = button => Child(button, "Text").AddComponent<UnityEngine.UI.Text>();
+        Host.PlaceholderArrays["QuestInfoPopUpContent.m_mission_infos"] = 3;
+        Host.PlaceholderArrays["QuestInfoPopUpContent.m_txt_stage_reward"] = 2;
+        Host.PlaceholderArrays["Deck.m_charaRootArry"] = 5;
+        Host.PlaceholderArrays["Deck.m_FrcharaRootArry"] = 1;
+        // The event tower: three map buttons (current, up, down), the quest detail beside the map, maps of ten floors
+        // loaded as the scene starts.
+        Host.Scenes["EventTowerMap"] = new[] { typeof(EventTowerMapScenePresenter) };
+        Host.Content["EventTowerMap"] = root => root.AddComponent<Canvas>().worldCamera = CameraMan.i._MainCam;
+        Host.PlaceholderArrays["EventTowerMapScenePresenter.btns"] = 3;
+        Host.PlaceholderArrays["EventTowerMapScenePresenter.m_charaRootArry"] = 5;
+        Host.PlaceholderRoots.Add("MapView.popupQuestInfoContent");
+        Host.PlaceholderArrays["MapView.mapBgColors"] = 10;
+        Host.PlaceholderArrays["EventMapArea.Mpm"] = 10;
+        foreach (string map in new[] { "mapBottom", "mapMiddle", "mapTop" })
+        {
+            Host.PlaceholderSetup["MapView." + map] = loader => loader.GetComponent<PrefabLoader>()._LoadOnStart = true;
+            Host.Content[map] = prefab => prefab.AddComponent<EventMapArea>();
+        }
+    }
+
+    /// <summary>
+    /// The object at that path below parent, made where missing.
+    /// </summary>
+    static GameObject Child(GameObject parent, string path)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform t = parent.transform.Find(name);
+            if (t == null)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent.transform, false);
+                t = go.transform;
+            }
+            parent = t.gameObject;
+        }
+        return parent;
+    }
+
+    /// <summary>
+    /// An area map prefab: its MapArea and one point placeholder per quest.
+    /// </summary>
+    static void MapPoints(GameObject area, params int[] questIds)
+    {
+        area.AddComponent<MapArea>();
+        foreach (int id in questIds)
+        {
+            Child(area, "point_" + id).AddComponent<MapPointMgr>().QuestId = id;
+        }
     }
 
     /// <summary>

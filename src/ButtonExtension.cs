@@ -30,9 +30,14 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, isSoundPlay ? SoundMan.SeType.UICommon_ButtonPositive : SoundMan.SeType.None, false, false, false, 0.3f, isIgnoreBlock);
     }
 
-    public static void SetOnClick(this Button aButton, Action<object> onClick)
+    public static void SetOnClick(this Button aButton, Action<object> onClick, bool isTween = true)
     {
-        aButton.SetOnClick(null, onClick);
+        aButton.SetOnClick(null, onClick, isTween);
+    }
+
+    public static void SetOnClickNoTween(this Button aButton, Action<object> onClick, bool isIgnoreBlock = false)
+    {
+        aButton.SetOnClick(null, onClick, false, isIgnoreBlock);
     }
 
     public static void SetOnClickNoTween(this Button aButton, object obj, Action<object> onClick, bool isIgnoreBlock = false)
@@ -122,4 +127,30 @@ public static class ButtonExtension
             aButton.targetGraphic.color = lColor;
         }
     }
+
+    /// <summary>
+    /// Taps on the button as Click events; a sideways flick over it would come as LeftSwipe or
+    /// RightSwipe (the typed console only taps).
+    /// </summary>
+    public static IObservable<ButtonEventInfo> OnClickAsObservableEx(this Button aButton)
+    {
+        var lSubject = new UniRx.Subject<ButtonEventInfo>();
+        aButton.onClick.AddListener(() => lSubject.OnNext(new ButtonEventInfo { EventType = ButtonEventType.Click }));
+        return lSubject;
+    }
+}
+
+public enum ButtonEventType
+{
+    Click,
+    LeftSwipe,
+    RightSwipe,
+}
+
+/// <summary>
+/// One event of OnClickAsObservableEx.
+/// </summary>
+public class ButtonEventInfo
+{
+    public ButtonEventType EventType;
 }

@@ -24,6 +24,29 @@ public class ComicScenePresenter : SceneBehaviour
         Comic29,
         Comic_ReleaseGuild,
         Comic_Garage,
+        Comic_AfterEventTower_1001,
+    }
+
+    /// <summary>
+    /// A comic to show and the scene (with its argument) to go back to afterwards.
+    /// </summary>
+    public class ToComicData
+    {
+        public ComicType comicType;
+        public string backSceneName;
+        public string backSceneArgument;
+
+        public ToComicData(ComicType aType, string aBackSceneName, string aBackSceneArgument)
+        {
+            comicType = aType;
+            backSceneName = aBackSceneName;
+            backSceneArgument = aBackSceneArgument;
+        }
+    }
+
+    public static void StartComic(ToComicData aData)
+    {
+        SceneMan.Push("Comic", aData);
     }
 
     public static ComicScenePresenter Instance;

@@ -101,9 +101,13 @@ public class CommonUIMan : SingletonBehaviour<CommonUIMan>
         _BackButton.gameObject.SetActive(false);
     }
 
-    public void ShowHideHomeHeader(bool aShow)
+    public void ShowHideHomeHeader(bool aShow, System.Action aOnDone = null)
     {
         _Header.gameObject.SetActive(aShow);
+        if (aOnDone != null)
+        {
+            aOnDone();
+        }
     }
 
     public void HideSlideMenu()

@@ -604,6 +604,146 @@ public partial class GameApi : GameApiBase
                 on_ng();
         });
     }
+
+    /// <summary>
+    /// Calls an expedition back before its end: the gear is free again, nothing is paid.
+    /// </summary>
+    public static void ExpeditionCancel(int uid, Action on_ok, Action on_ng)
+    {
+        var param = new Dictionary<string, object>();
+        param["uid"] = uid;
+        RequestWWWAtPost("/api/expedition/cancel", param, res =>
+        {
+            EndExpedition(uid);
+            if (on_ok != null)
+                on_ok();
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// Takes an expedition back after its end and receives its rewards.
+    /// </summary>
+    public static void ExpeditionRetrun(int uid, Action<BattleResultData> on_ok)
+    {
+        ExpeditionEnd("/api/expedition/return", uid, on_ok);
+    }
+
+    /// <summary>
+    /// Ends an expedition at once for an aura stone and receives its rewards.
+    /// </summary>
+    public static void ExpeditionShortcut(int uid, Action<BattleResultData> on_ok)
+    {
+        ExpeditionEnd("/api/expedition/shortcut", uid, on_ok);
+    }
+
+    static void ExpeditionEnd(string path, int uid, Action<BattleResultData> on_ok)
+    {
+        var param = new Dictionary<string, object>();
+        param["uid"] = uid;
+        RequestWWWAtPost(path, param, res =>
+        {
+            UpdateStatus(res);
+            EndExpedition(uid);
+            if (on_ok != null)
+                on_ok(new BattleResultData());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+        });
+    }
+
+    // The expedition is off the player's list, its gear free and its reminder gone.
+    static void EndExpedition(int uid)
+    {
+        var info = Player.Instance.ExpeditionInfos.Find(a => a.uid == uid);
+        if (info == null)
+            return;
+        Player.Instance.ExpeditionInfos.Remove(info);
+        if (info.gear != null)
+            info.gear.is_expedition = false;
+        SingletonBehaviour<ManagerPresenter>.i.RemoveExpeditionLocalPush(info.quest.name);
+    }
+
+    /// <summary>
+    /// The raids of a quest that the player can join, by page (searched and sorted).
+    /// </summary>
+    public static void RaidInfo(int quest_id, string user_name, string guild_name, int hp_sort, int time_sort, int my_join_sort, int page, Action<RaidQuest.RaidBoardData> on_ok)
+    {
+        var param = new Dictionary<string, object>();
+        param["quest_id"] = quest_id;
+        param["user_name"] = user_name;
+        param["guild_name"] = guild_name;
+        param["hp_sort"] = hp_sort;
+        param["time_sort"] = time_sort;
+        param["my_join_sort"] = my_join_sort;
+        param["page"] = page;
+        RequestWWWAtPost("/api/raid/info", param, res =>
+        {
+            var board = new RaidQuest.RaidBoardData();
+            board.datas = ((List<object>)res["raid_list"]).Select(a => new RaidQuest.RaidData { id = ((Dictionary<string, object>)a)["id"].ToInt() }).ToArray();
+            if (on_ok != null)
+                on_ok(board);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Receives the reward of a finished raid.
+    /// </summary>
+    public static void RaidReward(int quest_id, int raid_id, Action<BattleResultData> on_ok)
+    {
+        var param = new Dictionary<string, object>();
+        param["quest_id"] = quest_id;
+        param["raid_id"] = raid_id;
+        RequestWWWAtPost("/api/raid/reward", param, res =>
+        {
+            UpdateStatus(res);
+            if (on_ok != null)
+                on_ok(new BattleResultData());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// The player in a tower event: points, rank, floors taken, event items held, the top and the
+    /// busiest floors of all players.
+    /// </summary>
+    public static void EventTowerInfo(int event_id, Action<EventTowerUserInfoData> on_ok, Action<string> on_ng)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = event_id;
+        RequestWWWAtPost("/api/event/tower_info", param, res =>
+        {
+            var x = (Dictionary<string, object>)res["event_tower_info"];
+            var info = new EventTowerUserInfoData
+            {
+                totalPoint = x["total_point"].ToInt(),
+                ranking = x["ranking"].ToInt(),
+                rankingId = x["ranking_id"].ToInt(),
+                mnyEventItem = x["mny_event_item"].ToInt(),
+                capturedHierarchy = x["captured_hierarchy"].ToInt(),
+                topQuestId = x["top_quest_id"].ToInt(),
+                volumeQuestId = x["volume_quest_id"].ToInt(),
+                lstTopUser = ((List<object>)x["top_users"]).Select(a => ToUserDetail(a)).ToList(),
+            };
+            if (on_ok != null)
+                on_ok(info);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
 }
 
 public partial class GameApi

@@ -41,4 +41,16 @@ public static class ListExtension
         aList.RemoveAt(aList.Count - 1);
         return lLast;
     }
+
+    /// <summary>
+    /// One item picked at random; default when the list is empty.
+    /// </summary>
+    public static T GetAtRandom<T>(this List<T> aList)
+    {
+        if (aList.Count == 0)
+        {
+            return default(T);
+        }
+        return aList[UnityEngine.Random.Range(0, aList.Count)];
+    }
 }

@@ -6,10 +6,7 @@ using System.Linq;
 using DG.Tweening;
 using DB.Master;
 using Def.Enum;
-using Def.Pref;
 using RM;
-using RM.UI;
-using RM.Quest;
 
 /// <summary>
 /// One quest point on the map. Awake builds the base model, Init fills the point from the quest
@@ -131,7 +128,7 @@ public class MapPoint : EditorUpdateBehaviour
 						// icons, and only the last one is kept in goType.
 						if(quest.symbol_id == 2)
 						{
-							GearType.GetComponent<Image>().sprite = SingletonBehaviour<ResourceMan>.i.GetAttributeStyleIconSprite((StyleType)bossData.battle_style_weakness,(Attribute)bossData.attribute);
+							GearType.GetComponent<Image>().sprite = SingletonBehaviour<ResourceMan>.i.GetAttributeStyleIconSprite((StyleType)bossData.battle_style_weakness,(Def.Enum.Attribute)bossData.attribute);
 							goType = Instantiate(GearType);
 							goType.transform.SetParent(this.transform);
 							goType.transform.SetLocalEulerAnglesX(0f);
@@ -315,8 +312,8 @@ public class MapPoint : EditorUpdateBehaviour
 											info.raid_reward_id,
 											result => {
 												result.resultType = info.raid_is_reward
-															? BattleResultData.BattleResultType.RaidClear
-															: BattleResultData.BattleResultType.RaidFailed;
+															? BattleResultData.BattleResultType.raid_win
+															: BattleResultData.BattleResultType.raid_lose;
 												SceneMan.Push("QuestSelect", result, true, true);
 											});
 					});

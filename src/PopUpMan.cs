@@ -256,11 +256,23 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// The stamina recovery popup.
+    /// The stamina recovery popup (a quest start that lacks stamina opens it in front).
     /// </summary>
-    public PopUpBase UseRecovery()
+    public PopUpBase UseRecovery(bool aIsQuest = false, bool aFront = false)
     {
         return InstantiatePopUp<PopUpBase>("PopUp/StaminaRecoveryPopUp");
+    }
+
+    /// <summary>
+    /// The supporters (friends first) with aSelectUser on top; its OnClick names the one picked.
+    /// </summary>
+    public SupportListPopUpContent ShowSupportListPopUp(TUser aSelectUser)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/SupportListPopUp");
+        var lContent = lPop.gameObject.GetOrAddComponent<SupportListPopUpContent>();
+        lContent._popUpBase = lPop;
+        lContent.Set(aSelectUser);
+        return lContent;
     }
 
     /// <summary>

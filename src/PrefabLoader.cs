@@ -8,8 +8,15 @@ using UnityEngine;
 public class PrefabLoader : MonoBehaviour, ILoader
 {
     public string _Path;
+    // Loads by itself when the scene starts.
+    public bool _LoadOnStart;
 
     public GameObject _GoLoaded;
+
+    public bool _isLoadDone { get { return _GoLoaded != null; } }
+
+    // Runs once the prefab is loaded (after Load's own callback).
+    public Action _onLoadDone;
 
     public void Load(Action aOnDone)
     {
@@ -41,7 +48,19 @@ public class PrefabLoader : MonoBehaviour, ILoader
             {
                 aOnDone();
             }
+            if (_onLoadDone != null)
+            {
+                _onLoadDone();
+            }
         });
+    }
+
+    void Start()
+    {
+        if (_LoadOnStart)
+        {
+            Load(null);
+        }
     }
 
     void OnDestroy()

@@ -9,6 +9,9 @@ public class QuestInfo
     public RaidQuest.RaidData raidData;
     public bool[] mission_clear = new bool[3];
     public int current_clear_time;
+    // A raid quest: the raid whose reward waits (0 none) and whether it was won.
+    public int raid_reward_id;
+    public bool raid_is_reward;
 
     public bool GetMissionClearAtIndex(int aIndex)
     {

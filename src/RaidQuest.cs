@@ -35,4 +35,12 @@ public class RaidQuest
 		public string subscribe_user_name;
 		public string subscribe_guild_name;
 	}
+
+	/// <summary>
+	/// A page of the raid board (GameApi.RaidInfo).
+	/// </summary>
+	public class RaidBoardData
+	{
+		public RaidData[] datas = new RaidData[0];
+	}
 }

@@ -260,4 +260,12 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         aImage.sprite = Resources.Load<Sprite>("Sprite/Common/loading_gear");
     }
+
+    /// <summary>
+    /// A prefab under Resources.
+    /// </summary>
+    public void GetPrefab(string aPath, Action<GameObject> aOnLoaded)
+    {
+        aOnLoaded(Resources.Load<GameObject>(aPath));
+    }
 }

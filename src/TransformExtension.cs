@@ -38,6 +38,30 @@ public static class TransformExtension
         aTransform.localPosition = Vector3.zero;
     }
 
+    public static void SetPositionZ(this Transform aTransform, float aZ)
+    {
+        var lPos = aTransform.position;
+        lPos.z = aZ;
+        aTransform.position = lPos;
+    }
+
+    public static void SetLocalPosition(this Transform aTransform, Vector3 aPosition)
+    {
+        aTransform.localPosition = aPosition;
+    }
+
+    public static void SetLocalEulerAngles(this Transform aTransform, float aX, float aY, float aZ)
+    {
+        aTransform.localEulerAngles = new Vector3(aX, aY, aZ);
+    }
+
+    public static void SetLocalEulerAnglesX(this Transform aTransform, float aX)
+    {
+        var lAngles = aTransform.localEulerAngles;
+        lAngles.x = aX;
+        aTransform.localEulerAngles = lAngles;
+    }
+
     public static void AddLocalPositionZ(this Transform aTransform, float aZ)
     {
         var lPos = aTransform.localPosition;

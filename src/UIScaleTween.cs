@@ -9,6 +9,8 @@ public class UIScaleTween : MonoBehaviour
 {
     public bool _OnEnable;
     public float _Duration = 0.2f;
+    // Runs each time the grow ends.
+    public System.Action _OnAnimationDone;
 
     Vector3 _OriginalScale = Vector3.one;
 
@@ -29,6 +31,12 @@ public class UIScaleTween : MonoBehaviour
     {
         transform.DOKill();
         transform.localScale = Vector3.zero;
-        transform.DOScale(_OriginalScale, _Duration);
+        transform.DOScale(_OriginalScale, _Duration).OnComplete(() =>
+        {
+            if (_OnAnimationDone != null)
+            {
+                _OnAnimationDone();
+            }
+        });
     }
 }

@@ -6,5 +6,6 @@ namespace DB.Master
     public class m_quest_mission : MasterBase<m_quest_mission>
     {
         public int id;
+        public string description;
     }
 }

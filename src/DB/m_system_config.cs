@@ -17,6 +17,11 @@ namespace DB.Master
         public static int _mobilityFactor { get { return Factor("param_factor.mobility"); } }
         public static int _conversionFactor { get { return Factor("param_factor.conversion"); } }
 
+        /// <summary>
+        /// The most friend-bonus percent a supporter gives in a quest.
+        /// </summary>
+        public static int FriendBonusLimitNum { get { return Factor("friend_bonus_limit_num"); } }
+
         private static int Factor(string aKey)
         {
             return int.Parse(Find(a => a.key == aKey).value);

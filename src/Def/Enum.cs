@@ -202,6 +202,16 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// The kind of an event (m_event.type).
+    /// </summary>
+    public enum EventType
+    {
+        None,
+        Tower,
+        GvgSim,
+    }
+
+    /// <summary>
     /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
     /// </summary>
     public enum UnionCycleType

@@ -33,20 +33,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player's cleared quests and the open ones not cleared yet (clear_time -1), and the
-        /// areas open to them: an area is open when one of its (non-event) quests is open.
+        /// Every quest with whether the player cleared it (its missions, best time), and the areas
+        /// open to them: an area is open when one of its (non-event) quests is open.
         /// </summary>
         Dictionary<string, object> QuestClearList(User u, JObject body)
         {
             var all = Master.Rows("SELECT * FROM m_quest WHERE IFNULL(event_id, 0) = 0 ORDER BY id");
             var open = all.Where(q => IsUnlocked(u, q, all)).ToList();
-            var infos = u.quests.ToList();
-            infos.AddRange(open.Select(q => MasterData.Int(q, "id")).Where(id => !u.quests.Exists(c => c.id == id)).Select(id => new QuestClear { id = id, clear_time = -1 }));
+            var infos = Master.Rows("SELECT id FROM m_quest ORDER BY id").Select(q => MasterData.Int(q, "id"))
+                .Select(id => new { id, clear = u.quests.Find(c => c.id == id) });
             return new Dictionary<string, object>
             {
-                { "quest_info", infos.OrderBy(q => q.id).Select(q => (object)new Dictionary<string, object>
+                { "quest_info", infos.Select(q => (object)new Dictionary<string, object>
                     {
-                        { "id", q.id }, { "is_cleared", q.clear_time >= 0 }, { "mission_clear", q.mission_clear.Cast<object>().ToList() }, { "clear_time", q.clear_time },
+                        { "id", q.id }, { "is_cleared", q.clear != null },
+                        { "mission_clear", (q.clear == null ? new bool[3] : q.clear.mission_clear).Cast<object>().ToList() },
+                        { "clear_time", q.clear == null ? 0 : q.clear.clear_time },
                     }).ToList() },
                 { "open_area", open.Select(q => (object)MasterData.Int(q, "area_id")).Distinct().ToList() },
             };
@@ -160,6 +162,149 @@ namespace GameServerStandIn
             }
             answer["update_chara"] = updates;
             return answer;
+        }
+
+        Expedition MyExpedition(User u, JObject body)
+        {
+            int uid = Int(body["uid"]);
+            var e = u.expeditions.Find(x => x.uid == uid);
+            if (e == null)
+            {
+                throw new ApiError(6004, "遠征がありません");
+            }
+            return e;
+        }
+
+        void EndExpedition(User u, Expedition e)
+        {
+            var gear = u.gears.Find(g => g.uid == e.gear_uid);
+            if (gear != null)
+            {
+                gear.is_expedition = false;
+            }
+            u.expeditions.Remove(e);
+        }
+
+        /// <summary>
+        /// Calls the expedition back: the gear is free, the stamina spent is not returned.
+        /// </summary>
+        Dictionary<string, object> ExpeditionCancel(User u, JObject body)
+        {
+            EndExpedition(u, MyExpedition(u, body));
+            return Answer();
+        }
+
+        Dictionary<string, object> ExpeditionReturn(User u, JObject body)
+        {
+            var e = MyExpedition(u, body);
+            if (e.end_time > State.Now)
+            {
+                throw new ApiError(6005, "遠征から戻っていません");
+            }
+            var answer = Answer();
+            PayExpedition(u, e, answer);
+            return answer;
+        }
+
+        /// <summary>
+        /// Ends the expedition at once for one aura stone.
+        /// </summary>
+        Dictionary<string, object> ExpeditionShortcut(User u, JObject body)
+        {
+            var e = MyExpedition(u, body);
+            if (u.mny_aura_stone < 1)
+            {
+                throw new ApiError(1002, "神光石が足りません");
+            }
+            var answer = Answer();
+            Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - 1);
+            u.mny_aura_stone -= 1;
+            PayExpedition(u, e, answer);
+            return answer;
+        }
+
+        /// <summary>
+        /// Pays the quest's coin and its reward groups (m_reward, as a possession type: the quest's
+        /// own, then the event's), and frees the gear.
+        /// </summary>
+        void PayExpedition(User u, Expedition e, Dictionary<string, object> answer)
+        {
+            var quest = Master.Row("SELECT * FROM m_quest WHERE id = $id", ("$id", e.quest_id));
+            ulong coin = u.mny_coin, stone = u.mny_aura_stone;
+            u.mny_coin += (ulong)MasterData.Int(quest, "coin");
+            var items = new List<int>();
+            var materials = new List<int>();
+            var groups = new[] { MasterData.Int(quest, "reward_group_id1"), MasterData.Int(quest, "reward_group_id2") };
+            foreach (var r in Master.Rows("SELECT * FROM m_reward WHERE reward_group_id IN ($g1, $g2) ORDER BY reward_group_id, id", ("$g1", groups[0]), ("$g2", groups[1])))
+            {
+                int type = MasterData.Int(r, "possession_type"), id = MasterData.Int(r, "possession_id");
+                Grant(u, type, id, MasterData.Int(r, "quantity"));
+                if (type == 2)
+                {
+                    items.Add(id);
+                }
+                else if (type == 3)
+                {
+                    materials.Add(id);
+                }
+            }
+            if (coin != u.mny_coin) Status(answer)["mny_coin"] = Change(coin, u.mny_coin);
+            if (stone != u.mny_aura_stone) Status(answer)["mny_aura_stone"] = Change(stone, u.mny_aura_stone);
+            answer["update_item"] = items.Select(id => (object)new Dictionary<string, object> { { "id", id }, { "count", u.items[id] } }).ToList();
+            answer["update_material"] = materials.Select(id => (object)new Dictionary<string, object> { { "id", id }, { "count", u.materials[id] } }).ToList();
+            EndExpedition(u, e);
+        }
+
+        // How many floors (the event's quests in id order) a user has taken without a gap.
+        int CapturedFloors(User u, List<int> floors)
+        {
+            int n = 0;
+            while (n < floors.Count && u.quests.Exists(q => q.id == floors[n]))
+            {
+                n++;
+            }
+            return n;
+        }
+
+        /// <summary>
+        /// The player in a tower event: points (m_quest.point of the floors taken), rank among
+        /// the users by points (0 without points), the ranking tier of the next floor, the event
+        /// items held, and of all users the top floor and the floor most of them are on.
+        /// </summary>
+        Dictionary<string, object> EventTowerInfo(User u, JObject body)
+        {
+            int eventId = Int(body["event_id"]);
+            var tower = Master.Row("SELECT * FROM m_event_tower WHERE event_id = $e", ("$e", eventId));
+            if (tower == null)
+            {
+                throw new ApiError(9001, "イベントがありません");
+            }
+            var quests = Master.Rows("SELECT * FROM m_quest WHERE event_id = $e ORDER BY id", ("$e", eventId));
+            var floors = quests.Select(q => MasterData.Int(q, "id")).ToList();
+            System.Func<User, int> points = x => quests.Where(q => x.quests.Exists(c => c.id == MasterData.Int(q, "id"))).Sum(q => MasterData.Int(q, "point"));
+            int captured = CapturedFloors(u, floors);
+            int total = points(u);
+            int ranking = total == 0 ? 0 : 1 + State.Users.Count(x => points(x) > total);
+            int next = floors.Count == 0 ? 0 : floors[System.Math.Min(captured, floors.Count - 1)];
+            var tier = Master.Rows("SELECT * FROM m_event_tower_ranking WHERE event_id = $e ORDER BY id", ("$e", eventId))
+                .LastOrDefault(r => MasterData.Int(r, "quest_id_range_lower") <= next);
+            var climbers = State.Users.Select(x => new { user = x, floors = CapturedFloors(x, floors) }).Where(x => x.floors > 0).ToList();
+            int top = climbers.Count == 0 ? 0 : climbers.Max(x => x.floors);
+            int volume = climbers.Count == 0 ? 0 : climbers.GroupBy(x => x.floors).OrderByDescending(g => g.Count()).ThenByDescending(g => g.Key).First().Key;
+            int itemId = MasterData.Int(tower, "consume_item_id");
+            return new Dictionary<string, object>
+            {
+                { "event_tower_info", new Dictionary<string, object>
+                    {
+                        { "total_point", total }, { "ranking", ranking }, { "ranking_id", tier == null ? 0 : MasterData.Int(tier, "id") },
+                        { "mny_event_item", u.items.TryGetValue(itemId, out int have) ? have : 0 },
+                        { "captured_hierarchy", captured },
+                        { "top_quest_id", top == 0 ? 0 : floors[top - 1] },
+                        { "volume_quest_id", volume == 0 ? 0 : floors[volume - 1] },
+                        { "top_users", climbers.Where(x => x.floors == top).Take(3).Select(x => (object)UserDetail(x.user)).ToList() },
+                    }
+                },
+            };
         }
     }
 }

@@ -106,6 +106,10 @@ namespace GameServerStandIn
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/random_name", RandomName },
+                { "/api/expedition/cancel", ExpeditionCancel },
+                { "/api/expedition/return", ExpeditionReturn },
+                { "/api/expedition/shortcut", ExpeditionShortcut },
+                { "/api/event/tower_info", EventTowerInfo },
             };
             AddBazaarRoutes();
         }

@@ -233,7 +233,12 @@ namespace GameServerStandIn
             }
         }
 
-        public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+        public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset; } }
+
+        /// <summary>
+        /// Stand-in only: seconds the server's clock runs ahead (a test lets time pass).
+        /// </summary>
+        public static long ClockOffset;
 
         public ulong NewUid() { return _nextUid++; }
         public int NewSmallUid() { return _nextSmallUid++; }

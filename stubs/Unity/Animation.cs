@@ -75,6 +75,11 @@ namespace UnityEngine
     {
         [SerializeField] Keyframe[] m_Keys = new Keyframe[0];
 
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve { m_Keys = new[] { new Keyframe { m_Time = timeStart, m_Value = valueStart }, new Keyframe { m_Time = timeEnd, m_Value = valueEnd } } };
+        }
+
         public float Evaluate(float time)
         {
             if (m_Keys.Length == 0) return 0f;

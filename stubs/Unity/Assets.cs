@@ -21,6 +21,7 @@ namespace UnityEngine
             // A prefab named after a MonoBehaviour type (as "Prefab/LoadingTips" is) carries that component.
             Type main = MainComponent(name);
             if (main != null) g.AddComponent(main);
+            if (Host.Content.TryGetValue(name, out Action<GameObject> content)) content(g);
             return g;
         }
 
@@ -266,6 +267,9 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) { return m_Offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
         public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
         public void SetTextureScale(string name, Vector2 value) { m_Scales[name] = value; }
+        readonly System.Collections.Generic.Dictionary<string, Color> m_Colors = new System.Collections.Generic.Dictionary<string, Color>();
+        public Color GetColor(string name) { return m_Colors.TryGetValue(name, out Color c) ? c : Color.white; }
+        public void SetColor(string name, Color value) { m_Colors[name] = value; }
     }
 
     public class TextAsset : Object

@@ -25,6 +25,10 @@ namespace UnityEngine
         }
     }
 
+    public sealed class LineRenderer : Renderer
+    {
+    }
+
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] Color m_Color = Color.white;

@@ -88,6 +88,7 @@ namespace UnityEngine.SceneManagement
             Scene keep = Engine.activeScene;
             Engine.activeScene = scene;
             var root = new GameObject(sceneName);
+            if (Host.Content.TryGetValue(sceneName, out Action<GameObject> content)) content(root);
             if (keep.IsValid() && keep.isLoaded) Engine.activeScene = keep;
             foreach (Type t in types) root.AddComponent(t);
             Action<Scene, LoadSceneMode> h = sceneLoaded;

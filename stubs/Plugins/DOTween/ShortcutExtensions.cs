@@ -44,14 +44,14 @@ namespace DG.Tweening
 
         // Move
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
-        }
-
         public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Axis(() => target.position, v => target.position = v, 2, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)

@@ -11,6 +11,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The end value is taken as an offset from the start.</summary>
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        {
+            t.isRelative = isRelative;
+            return t;
+        }
+
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             if (!t.startupDone)

@@ -172,6 +172,11 @@ namespace UniRx
             });
         }
 
+        public static IObservable<TR> CombineLatest<T1, T2, T3, TR>(IObservable<T1> source1, IObservable<T2> source2, IObservable<T3> source3, Func<T1, T2, T3, TR> selector)
+        {
+            return Rx.CombineLatest(source1, source2, source3, selector);
+        }
+
         // Operators
 
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate)

@@ -23,6 +23,16 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type> PlaceholderTypes = new Dictionary<string, Type>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
+        // "Type.field" of a reference the scene points at the component's own object (a popup's root).
+        public static readonly HashSet<string> PlaceholderSelf = new HashSet<string>();
+        // "Type.field" of a reference to an object that sits elsewhere in the scene, not inside the referrer: its
+        // placeholder holds content as deep as a scene root's (the tower map's quest detail).
+        public static readonly HashSet<string> PlaceholderRoots = new HashSet<string>();
+        // "Type.field" -> the settings the scene gives the placeholder made for that field (run when it is made).
+        public static readonly Dictionary<string, Action<GameObject>> PlaceholderSetup = new Dictionary<string, Action<GameObject>>();
+        // Prefab or scene name -> what it holds that code reads (components, children with their settings), added to
+        // the blank prefab when it is made, or to the scene's root before its components.
+        public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
         // Stand-in only: the last URL given to Application.OpenURL, and whether Host.Quit ran.

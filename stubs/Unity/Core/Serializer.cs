@@ -94,11 +94,16 @@ namespace UnityEngine
         // ---- defaults of a freshly added component: as Unity deserializes a blank one ----
 
         // Empty, or the number of blank elements Host.PlaceholderArrays gives the field (an array or a list), each a child
-        // named "field[i]", or a blank asset of that name for an asset element type (a Sprite).
+        // named "field[i]", or a blank asset of that name for an asset element type (a Sprite), or n default values.
         static Array PlaceholderArray(FieldInfo f, Type e, GameObject owner, int depth, HashSet<Type> chain)
         {
             Host.PlaceholderArrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n);
             Type carried = Carried(f, e);
+            if (e.IsValueType)
+            {
+                // Values (colours, numbers): n defaults.
+                return Array.CreateInstance(e, n);
+            }
             bool asset = typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject);
             if (owner == null || !(e == typeof(GameObject) || carried != null || asset)) n = 0;
             Array a = Array.CreateInstance(e, n);
@@ -152,6 +157,10 @@ namespace UnityEngine
                     foreach (object e in PlaceholderArray(f, t.GetGenericArguments()[0], owner, depth, chain)) l.Add(e);
                     f.SetValue(target, l);
                 }
+                else if (owner != null && Host.PlaceholderSelf.Contains(f.DeclaringType.Name + "." + f.Name))
+                {
+                    f.SetValue(target, t == typeof(GameObject) ? (object)owner : owner.GetComponent(t));
+                }
                 else if (t == typeof(GameObject) || Carried(f, t, target.GetType()) != null || t == typeof(Transform))
                 {
                     if (owner == null || depth + 1 > Engine.PlaceholderDepth || (chain != null && chain.Contains(t))) continue;
@@ -163,13 +172,16 @@ namespace UnityEngine
                     int n = 0;
                     string key = f.DeclaringType.Name + "." + f.Name;
                     bool holder = Host.PlaceholderArrays.TryGetValue(key, out n);
-                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), depth + 1, chain, out Component c);
+                    // An object elsewhere in the scene (Host.PlaceholderRoots) holds its content as deep as a root.
+                    int childDepth = Host.PlaceholderRoots.Contains(key) ? 0 : depth + 1;
+                    GameObject child = Engine.CreatePlaceholderChild(owner, f.Name, t == typeof(Transform) ? t : holder && t == typeof(GameObject) ? null : Carried(f, t, target.GetType()), childDepth, chain, out Component c);
                     Type inner = t == typeof(GameObject) ? Carried(f, t, target.GetType()) : Host.PlaceholderTypes.TryGetValue(key + "[]", out Type e) ? e : null;
                     for (int i = 0; holder && i < n; i++)
                     {
                         Engine.CreatePlaceholderChild(child, f.Name + "[" + i + "]", inner, depth + 2, chain, out _);
                     }
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
+                    if (Host.PlaceholderSetup.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Action<GameObject> setup)) setup(child);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
                 {

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal Transform() { }
 
         internal virtual Vector3 GetLocalPosition() { return m_LocalPosition; }
-        internal virtual void SetLocalPosition(Vector3 v) { m_LocalPosition = v; }
+        internal virtual void SetLocalPositionCore(Vector3 v) { m_LocalPosition = v; }
         internal virtual void CopyFrom(Transform src)
         {
             m_LocalPosition = src.m_LocalPosition;
@@ -26,7 +26,7 @@ namespace UnityEngine
 
         // ---- local ----
 
-        public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
+        public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPositionCore(value); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
@@ -192,7 +192,7 @@ namespace UnityEngine
             Vector2 p = AnchorReference() + m_AnchoredPosition;
             return new Vector3(p.x, p.y, m_LocalPosition.z);
         }
-        internal override void SetLocalPosition(Vector3 v)
+        internal override void SetLocalPositionCore(Vector3 v)
         {
             m_AnchoredPosition = new Vector2(v.x, v.y) - AnchorReference();
             m_LocalPosition = new Vector3(v.x, v.y, v.z);

@@ -22,7 +22,17 @@ namespace UnityEngine
         [SerializeField] int m_SortingOrder;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
-        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
+        // A nested canvas without its own camera draws with the camera of the canvas it sits in.
+        public Camera worldCamera
+        {
+            get
+            {
+                if (m_Camera != null || transform.parent == null) return m_Camera;
+                Canvas outer = transform.parent.GetComponentInParent<Canvas>();
+                return outer != null ? outer.worldCamera : null;
+            }
+            set { m_Camera = value; }
+        }
         public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }

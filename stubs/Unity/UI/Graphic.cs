@@ -23,6 +23,23 @@ namespace UnityEngine
         Wrap,
         Overflow
     }
+
+    public enum VerticalWrapMode
+    {
+        Truncate,
+        Overflow
+    }
+
+    /// <summary>A drop shadow on a graphic (nothing is drawn here).</summary>
+    public class Shadow : Behaviour
+    {
+        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
+        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
+    }
+
+    public class Outline : Shadow
+    {
+    }
 }
 
 namespace UnityEngine.UI
@@ -73,6 +90,11 @@ namespace UnityEngine.UI
         [SerializeField] bool m_RichText = true;
         [SerializeField] TextAnchor m_Alignment;
         [SerializeField] HorizontalWrapMode m_HorizontalOverflow;
+        [SerializeField] VerticalWrapMode m_VerticalOverflow;
+        [SerializeField] bool m_BestFit;
+        public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; } }
+        public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { m_VerticalOverflow = value; } }
+        public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
         [TextArea(3, 10)] [SerializeField] protected string m_Text = "";
 
         public virtual string text
