@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// The gear garage popup (PopUpMan.GearGaragePop): one of the player's gears at a time, its stats
 /// and its seven part slots. Tapping a slot offers the player's free parts of that type; the
 /// changes stay on a working copy until save, which assembles the gear on the server and fires
-/// _onChangeGear with the saved gear.
+/// _onChangeGear with the saved gear. The crew button opens the crew list on the gear's seats.
 /// </summary>
 public class GearGaragePopUpContent : MonoBehaviour
 {

@@ -22,6 +22,7 @@ public enum SideMenuCategory
     quest,
     bazzar,
     database,
+    gacha,
 }
 
 /// <summary>

@@ -110,6 +110,9 @@ namespace GameServerStandIn
                 { "/api/expedition/return", ExpeditionReturn },
                 { "/api/expedition/shortcut", ExpeditionShortcut },
                 { "/api/event/tower_info", EventTowerInfo },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
         }
@@ -185,7 +188,7 @@ namespace GameServerStandIn
             {
                 if (path == SocketPath)
                 {
-                    ServeSocket(ctx);
+                    _ = ServeSocket(ctx);
                     return;
                 }
                 if (path.StartsWith(AssetPrefix))

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Renderer and SpriteRenderer (Unity engine), written from their callers: data only,
+// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer and SpriteRenderer (Unity engine), written from their callers: data only,
 // nothing is drawn.
 
 namespace UnityEngine
@@ -99,6 +99,12 @@ namespace UnityEngine
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
+
+        // The ray from the camera's position along its view (no projection is modelled).
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(transform.position, transform.rotation * Vector3.forward);
+        }
 
         public Rect pixelRect
         {

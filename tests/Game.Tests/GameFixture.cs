@@ -26,6 +26,11 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;
             Host.Reset();
+            // The tutorials' progress is the game's static state: each test starts with none.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
+            TutorialMan._flaggedIndividualTutorialList.Clear();
+            TutorialMan._finishedIndividualTutorialList.Clear();
             Server = GameServer.Start(0);
             Host.ServerUrl = Server.BaseUrl;
         }
@@ -72,6 +77,8 @@ namespace Game.Tests
             // A tap blocks every button for 0.3 s on a countdown that Reset would drop.
             Host.RunFor(0.5f);
             Host.Reset();
+            // The tutorial's step is a static of the game that a test may have moved on: a fresh process has none.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             Host.ServerUrl = null;
             Server.Stop();
             try

@@ -1,5 +1,4 @@
-// Stand-in for Spine (Spine.Skeleton, Slot, Bone, ExposedList, Spine.Unity.SkeletonAnimation, SkeletonExtensions),
-// written from the game's callers. No skeleton data is loaded here: a skeleton has the slots added to it.
+// Stand-in for Spine (Spine.Skeleton, Spine.Unity.SkeletonAnimation, SkeletonAnimator, SkeletonExtensions), written from the game's callers.
 using System;
 using UnityEngine;
 
@@ -74,6 +73,11 @@ namespace Spine.Unity
         public Skeleton skeleton = new Skeleton();
         /// <summary>How fast the animation plays (0 holds it).</summary>
         public float timeScale = 1;
+    }
+
+    /// <summary>A skeleton driven by an Animator.</summary>
+    public class SkeletonAnimator : MonoBehaviour
+    {
     }
 
     public static class SkeletonExtensions
