@@ -117,6 +117,10 @@ namespace UnityEngine
     {
         [SerializeField] Keyframe[] m_Keys = new Keyframe[0];
 
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve { m_Keys = new[] { new Keyframe { m_Time = timeStart, m_Value = valueStart }, new Keyframe { m_Time = timeEnd, m_Value = valueEnd } } };
+        }
         public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
         public int length { get { return m_Keys.Length; } }
 
