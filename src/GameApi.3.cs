@@ -523,6 +523,9 @@ public partial class GameApi : GameApiBase
             foreach (Dictionary<string, object> x in (List<object>)res["quest_info"])
             {
                 var info = new QuestInfo { id = x["id"].ToInt(), is_cleared = (bool)x["is_cleared"], current_clear_time = x["clear_time"].ToInt() };
+                info.raidData = Opt(x, "raid_data") == null ? null : ToRaidData(x["raid_data"]);
+                info.raid_reward_id = Opt(x, "raid_reward_id").ToInt();
+                info.raid_is_reward = Opt(x, "raid_is_reward") is bool && (bool)x["raid_is_reward"];
                 var missions = (List<object>)x["mission_clear"];
                 for (int i = 0; i < missions.Count && i < info.mission_clear.Length; i++)
                 {
@@ -685,13 +688,29 @@ public partial class GameApi : GameApiBase
         RequestWWWAtPost("/api/raid/info", param, res =>
         {
             var board = new RaidQuest.RaidBoardData();
-            board.datas = ((List<object>)res["raid_list"]).Select(a => new RaidQuest.RaidData { id = ((Dictionary<string, object>)a)["id"].ToInt() }).ToArray();
+            board.datas = ((List<object>)res["raid_list"]).Select(a => ToRaidData(a)).ToArray();
             if (on_ok != null)
                 on_ok(board);
         }, (e) =>
         {
             Debug.LogError(e.ToString());
         });
+    }
+
+    /// <summary>
+    /// A raid as the server sends it (its end time in unix seconds).
+    /// </summary>
+    static RaidQuest.RaidData ToRaidData(object aObj)
+    {
+        var x = (Dictionary<string, object>)aObj;
+        return new RaidQuest.RaidData
+        {
+            id = x["id"].ToInt(),
+            quest_id = x["quest_id"].ToInt(),
+            time = Util.UnixTime.FromUnixTime(long.Parse(x["time"].ToString())),
+            requester = x["requester"] == null ? null : ToUserDetail(x["requester"]),
+            hp = x["hp"].ToInt(),
+        };
     }
 
     /// <summary>
@@ -705,8 +724,19 @@ public partial class GameApi : GameApiBase
         RequestWWWAtPost("/api/raid/reward", param, res =>
         {
             UpdateStatus(res);
+            var data = new BattleResultData();
+            data.quest = MasterBase<m_quest>.Instance.ById(res["quest_id"].ToInt());
+            data.raidresult = new RaidQuest.RaidResultData
+            {
+                raidData = ToRaidData(res["raid_data"]),
+                helpers = ((List<object>)res["helpers"]).Select(a => new RaidQuest.Helper
+                {
+                    user = ToUserDetail(((Dictionary<string, object>)a)["user"]),
+                    damage = ((Dictionary<string, object>)a)["damage"].ToInt(),
+                }).ToArray(),
+            };
             if (on_ok != null)
-                on_ok(new BattleResultData());
+                on_ok(data);
         }, (e) =>
         {
             Debug.LogError(e.ToString());

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class RaidBoardPopUpContent : MonoBehaviour
 {
+    /// <summary>
+    /// 1 while the rows (RaidingCellVew) fill themselves, back to 0 when done.
+    /// </summary>
+    public int raidOpn;
+
     public void Open()
     {
         gameObject.SetActive(true);

@@ -216,6 +216,11 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         return Resources.Load<Sprite>("Sprite/Icon/" + aName);
     }
 
+    public Sprite GetBossBannerSprite(DB.Master.m_quest_boss aBoss)
+    {
+        return Resources.Load<Sprite>("Sprite/BossBanner/boss_banner_" + aBoss.id);
+    }
+
     public Sprite GetItemSprite(int aItemId)
     {
         return Resources.Load<Sprite>("Sprite/Item/item_" + aItemId);

@@ -5,4 +5,16 @@ using UnityEngine;
 /// </summary>
 public class StaticBluredScreen : MonoBehaviour
 {
+    /// <summary>
+    /// Shows the still behind the popup (nothing is drawn here, so the still is the object itself).
+    /// </summary>
+    public void Capture()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void Release()
+    {
+        gameObject.SetActive(false);
+    }
 }

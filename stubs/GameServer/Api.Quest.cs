@@ -44,11 +44,16 @@ namespace GameServerStandIn
                 .Select(id => new { id, clear = u.quests.Find(c => c.id == id) });
             return new Dictionary<string, object>
             {
-                { "quest_info", infos.Select(q => (object)new Dictionary<string, object>
+                { "quest_info", infos.Select(q =>
                     {
-                        { "id", q.id }, { "is_cleared", q.clear != null },
-                        { "mission_clear", (q.clear == null ? new bool[3] : q.clear.mission_clear).Cast<object>().ToList() },
-                        { "clear_time", q.clear == null ? 0 : q.clear.clear_time },
+                        var info = new Dictionary<string, object>
+                        {
+                            { "id", q.id }, { "is_cleared", q.clear != null },
+                            { "mission_clear", (q.clear == null ? new bool[3] : q.clear.mission_clear).Cast<object>().ToList() },
+                            { "clear_time", q.clear == null ? 0 : q.clear.clear_time },
+                        };
+                        RaidFields(u, q.id, info);
+                        return (object)info;
                     }).ToList() },
                 { "open_area", open.Select(q => (object)MasterData.Int(q, "area_id")).Distinct().ToList() },
             };
@@ -80,7 +85,7 @@ namespace GameServerStandIn
             var answer = Answer();
             Status(answer)["stamina"] = Change(u.stamina, u.stamina - stamina);
             u.stamina -= stamina;
-            var battle = new QuestBattle { battle_id = State.NewSmallUid(), quest_id = questId, gear_uid = gearUid };
+            var battle = new QuestBattle { battle_id = State.NewSmallUid(), quest_id = questId, gear_uid = gearUid, raid_id = JoinRaid(u, quest) };
             u.battles.Add(battle);
             answer["battle_id"] = battle.battle_id;
             answer["meta_num"] = 0;
@@ -105,6 +110,7 @@ namespace GameServerStandIn
             var answer = Answer();
             answer["quest_id"] = battle.quest_id;
             answer["gear_uid"] = battle.gear_uid;
+            RaidDamage(u, battle.raid_id, body);
             if (Int(body["result"]) != 1)
             {
                 return answer;

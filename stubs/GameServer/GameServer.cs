@@ -113,6 +113,8 @@ namespace GameServerStandIn
                 { "/api/gacha/info", GachaInfo },
                 { "/api/gacha/draw", GachaDraw },
                 { "/api/item/info", ItemInfo },
+                { "/api/raid/info", RaidInfo },
+                { "/api/raid/reward", RaidReward },
             };
             AddBazaarRoutes();
         }

@@ -148,6 +148,7 @@ namespace GameServerStandIn
         public int battle_id;
         public int quest_id;
         public ulong gear_uid;
+        public int raid_id;
     }
 
     public class Guild

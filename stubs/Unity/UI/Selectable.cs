@@ -167,6 +167,27 @@ namespace UnityEngine.UI
         [SerializeField] OnValidateInput m_OnValidateInput;
         [SerializeField] protected string m_Text = "";
         [SerializeField] bool m_ReadOnly;
+        [SerializeField] Graphic m_Placeholder;
+        [SerializeField] ContentType m_ContentType;
+        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
+
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+
+        // Standard takes any text on one line.
+        public ContentType contentType
+        {
+            get { return m_ContentType; }
+            set
+            {
+                m_ContentType = value;
+                if (value == ContentType.Standard)
+                {
+                    m_InputType = InputType.Standard;
+                    m_LineType = LineType.SingleLine;
+                    m_CharacterValidation = CharacterValidation.None;
+                }
+            }
+        }
         bool m_Focused;
         public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
