@@ -161,6 +161,10 @@ public static class Start
         Host.PlaceholderArrays["QuestInfoPopUpContent.m_txt_stage_reward"] = 2;
         Host.PlaceholderArrays["Deck.m_charaRootArry"] = 5;
         Host.PlaceholderArrays["Deck.m_FrcharaRootArry"] = 1;
+        // The raid board's search: HP and time sorts ascending and descending, and the joined-only sort.
+        Host.PlaceholderArrays["RaidSearchPop.btnHpSorts"] = 2;
+        Host.PlaceholderArrays["RaidSearchPop.btnTimeSorts"] = 2;
+        Host.PlaceholderArrays["RaidSearchPop.btnMyJoinSorts"] = 1;
         // The event tower: three map buttons (current, up, down), the quest detail beside the map, maps of ten floors
         // loaded as the scene starts.
         Host.Scenes["EventTowerMap"] = new[] { typeof(EventTowerMapScenePresenter) };

@@ -103,5 +103,43 @@ namespace Game.Tests
             fx.Await(done => GameApi.RaidInfo(RaidQuestId, "", "", 0, 0, 0, 1, b => { board = b; done(); }));
             Assert.Empty(board.datas);
         }
+
+        /// <summary>
+        /// The board ("raidinfo" on the area map) lists the live raids with their HP left; a sort
+        /// button searches again; a row's sally opens the raid quest's detail.
+        /// </summary>
+        [Fact]
+        public void RaidBoard_ListsTheLiveRaids_AndSallyOpensTheQuest()
+        {
+            GameFixture.StartToHome();
+            Player.Instance.Battle.SelectedQuestId = RaidQuestId;
+            Player.Instance.Battle.BattleGears = new ulong[] { Player.Instance.main_gear.uId, 0, 0 };
+            var hit = new List<Character_damage> { new Character_damage { uid = 1, damage = 50 } };
+            fx.Await(done => GameApi.QuestSingleStart(done, _ => done()));
+            fx.Await(done => GameApi.QuestSingleResult(Player.Instance.Battle.CurrentBattleId, 0, 0, null, hit, 10f, _ => done(), _ => done()));
+
+            SceneMan.Push("QuestSelect", "raidinfo");
+            Assert.True(Host.RunUntil(() => QuestSelectScenePresenter.i != null && QuestSelectScenePresenter.i.raidBoard.gameObject.activeSelf, 30f), "the board did not open");
+            RaidBoardPopUpContent board = QuestSelectScenePresenter.i.raidBoard;
+            Assert.True(Host.RunUntil(() => board.content.childCount == 1, 10f), "no raid row");
+            RaidCellView row = board.content.GetChild(0).GetComponent<RaidCellView>();
+            Assert.Equal("HP 70", row.txtHp.text);
+            Assert.Equal("ソート > HP昇順", board.txtSort.text);
+
+            Host.RunFor(2f);
+            Host.Click(board.btnSearch.gameObject);
+            Host.RunFor(0.5f);
+            Host.Click(board.searchPop.btnTimeSorts[1].gameObject);
+            Assert.True(Host.RunUntil(() => board.txtSort.text == "ソート > 残り時間降順", 10f), board.txtSort.text);
+            Assert.Equal(RaidQuest.SearchHp.none, board.searchPop.hp_sort);
+
+            var sally = board.content.GetChild(0).GetComponent<RaidCellView>().btnSally;
+            Host.RunFor(0.5f);
+            Host.Click(sally.gameObject);
+            Host.RunFor(0.5f);
+            QuestInfoPopUpContent detail = QuestSelectScenePresenter.i.m_detaile;
+            Assert.Equal(2, Player.Instance.Battle.SelectedAreaId);
+            Assert.True(Host.RunUntil(() => detail.gameObject.activeSelf && detail.GetQuest() != null && detail.GetQuest().id == RaidQuestId, 5f), "the quest detail did not open");
+        }
     }
 }
