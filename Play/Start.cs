@@ -147,7 +147,7 @@ public static class Start
             Child(root, "CanvasMap/Drag");
         };
         Host.Content["MapArea_1"] = area => MapPoints(area, 1, 2, 3);
-        Host.Content["MapArea_2"] = area => MapPoints(area, 4, 5);
+        Host.Content["MapArea_2"] = area => MapPoints(area, 4, 5, 6);
         Host.PlaceholderTypes["Quest3DMapIcon.glasses"] = typeof(MeshRenderer);
         Host.PlaceholderArrays["Quest3DMapIcon.glasses"] = 4;
         Host.PlaceholderArrays["ExpeditionIcon._icons"] = 2;
