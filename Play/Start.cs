@@ -165,6 +165,8 @@ public static class Start
         Host.PlaceholderArrays["RaidSearchPop.btnHpSorts"] = 2;
         Host.PlaceholderArrays["RaidSearchPop.btnTimeSorts"] = 2;
         Host.PlaceholderArrays["RaidSearchPop.btnMyJoinSorts"] = 1;
+        // An input field's placeholder text (the raid search sets it).
+        Host.PlaceholderTypes["InputField.m_Placeholder"] = typeof(UnityEngine.UI.Text);
         // The event tower: three map buttons (current, up, down), the quest detail beside the map, maps of ten floors
         // loaded as the scene starts.
         Host.Scenes["EventTowerMap"] = new[] { typeof(EventTowerMapScenePresenter) };
