@@ -20,6 +20,18 @@ namespace Game.Tests
         public readonly GameServer Server;
         public readonly string DataPath;
 
+        // Game statics a test may leave behind, back as a new process has them: the block a tap puts
+        // on every button (its countdown object goes with Reset) and the running tutorial steps.
+        static GameFixture()
+        {
+            Host.OnReset += () =>
+            {
+                typeof(OnClickButton).GetField("_gBlockTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
+                TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
+                TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            };
+        }
+
         public GameFixture()
         {
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
