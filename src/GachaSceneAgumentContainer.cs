@@ -1,8 +1,9 @@
 /// <summary>
-/// The argument of a scene opened again from another: whether it reloads (the exchange store
-/// going back to the gacha's draw-again).
+/// The draw performance scene's argument: whether it opens for a draw just made (a reload), and
+/// the gacha drawn.
 /// </summary>
 public class GachaSceneAgumentContainer
 {
 	public bool mIsSceneReLoad;
+	public GameApi.APIGachaInfo mGachaInfo;
 }

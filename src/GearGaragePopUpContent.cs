@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// The gear garage popup (PopUpMan.GearGaragePop): one of the player's gears at a time, its stats
 /// and its seven part slots. Tapping a slot offers the player's free parts of that type; the
 /// changes stay on a working copy until save, which assembles the gear on the server and fires
-/// _onChangeGear with the saved gear.
+/// _onChangeGear with the saved gear. The crew button opens the crew list on the gear's seats.
 /// </summary>
 public class GearGaragePopUpContent : MonoBehaviour
 {
@@ -46,7 +46,24 @@ public class GearGaragePopUpContent : MonoBehaviour
         _BtnPrev.SetOnClick(null, _ => Show(_GearIndex - 1));
         _BtnNext.SetOnClick(null, _ => Show(_GearIndex + 1));
         _BtnClose.SetOnClick(null, _ => PopUpMan.CloseLast());
+        _btnCharaChange.SetOnClick(null, _ => ChangeChara());
         m_tutorial.TutorialAction();
+    }
+
+    /// <summary>
+    /// Opens the crew list on this gear's five seats; once it has closed, the gear shows again.
+    /// </summary>
+    void ChangeChara()
+    {
+        PlayerPrefs.SetInt("_GarageCharaPop", 1);
+        PlayerPrefs.SetInt("Gearnam", _GearIndex);
+        PlayerPrefs.Save();
+        SingletonBehaviour<PopUpMan>.i.ShowCharaList(CharaListPopUpContents.Mode.Gear)._OnCloseDone = () =>
+        {
+            PlayerPrefs.SetInt("_GarageCharaPop", 0);
+            PlayerPrefs.Save();
+            Show(_GearIndex);
+        };
     }
 
     public void Init(int aGearIndex)

@@ -117,25 +117,25 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
-    /// A title, a message and a yes button, plus a no button when aNoLabel or aOnNo is given.
+    /// A title, a message and a yes button, plus a no button when sdwNoText or sdwNoClick is given.
     /// Each callback gets the popup and closes it itself; a missing yes callback just closes.
     /// aIsBlock keeps the buttons off until the popup has opened; aBg other than 0 sets the
     /// window's background sprite. closeButtonCallback, when given, adds a close button.
     /// </summary>
-    public CommonPopUp ShowConfirmationPopup(string aTitle, string aMsg, string aYesLabel, Action<PopUpBase> aOnYes, string aNoLabel = null, Action<PopUpBase> aOnNo = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
+    public CommonPopUp ShowConfirmationPopup(string title, string message, string sdwYesText, Action<PopUpBase> sdwYesClick, string sdwNoText = null, Action<PopUpBase> sdwNoClick = null, bool aIsBlock = false, ConfirmationPopupSize aSize = ConfirmationPopupSize.SMALL, int aBg = 0, Action closeButtonCallback = null)
     {
         var lPop = ShowPopUp(aSize);
-        lPop.SetTitle(aTitle);
-        lPop.SetBody(aMsg);
+        lPop.SetTitle(title);
+        lPop.SetBody(message);
         if (aBg != 0)
         {
             lPop.SetBG(aBg);
         }
-        if (aNoLabel != null || aOnNo != null)
+        if (sdwNoText != null || sdwNoClick != null)
         {
-            lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, aOnNo), aNoLabel, aIsBlock);
+            lPop.AddButton(PopUpBase.PopUpButtonType.No, () => CloseOrRun(lPop, sdwNoClick), sdwNoText, aIsBlock);
         }
-        lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, aOnYes), aYesLabel, aIsBlock);
+        lPop.AddButton(PopUpBase.PopUpButtonType.Yes, () => CloseOrRun(lPop, sdwYesClick), sdwYesText, aIsBlock);
         if (closeButtonCallback != null)
         {
             lPop.AddButton(PopUpBase.PopUpButtonType.Closed, closeButtonCallback, null, aIsBlock);
@@ -205,7 +205,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// The exchange (stone) store: the store popup (PopUpItemShop, marked by ItemShopPopupContent)
     /// with the billing items.
     /// </summary>
-    public PopUpBase ShowExchangeStore()
+    public PopUpBase ShowExchangeStore(bool aFlag = true)
     {
         var lPop = InstantiatePopUp<PopUpItemShop>("PopUp/PopUpItemShop");
         lPop.gameObject.GetOrAddComponent<ItemShopPopupContent>();
@@ -244,16 +244,6 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
         lPop.SetTitle("プレゼントボックス");
         lPop.SetContent("popup/PresentBoxPopUpContent");
         lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), null, false);
-        return lPop;
-    }
-
-    /// <summary>
-    /// A crew's detail popup; aOnClose runs when it has closed.
-    /// </summary>
-    public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)
-    {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUp");
-        lPop._OnCloseDone = aOnClose;
         return lPop;
     }
 
@@ -321,7 +311,8 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aTChara, Action aOnClose = null, bool aOkButtonFlag = false)
     {
-        var lPop = InstantiatePopUp<PopUpBase>("PopUp/CharacterDetailPopUpNew");
+        var lPop = InstantiatePopUp<CharacterDetailPopUpNew>("PopUp/CharacterDetailPopUpNew");
+        lPop.Init(aTChara, aOkButtonFlag);
         lPop._OnCloseDone = aOnClose;
         return lPop;
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Renderer and SpriteRenderer (Unity engine), written from their callers: data only,
+// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer and SpriteRenderer (Unity engine), written from their callers: data only,
 // nothing is drawn.
 
 namespace UnityEngine
@@ -24,6 +24,7 @@ namespace UnityEngine
             set { m_Material = value; }
         }
     }
+
 
     public sealed class SpriteRenderer : Renderer
     {
@@ -96,6 +97,12 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 
+        // The ray from the camera's position along its view (no projection is modelled).
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(transform.position, transform.rotation * Vector3.forward);
+        }
+
         public Rect pixelRect
         {
             get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
@@ -113,5 +120,6 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -66,11 +66,12 @@ namespace Game.Tests
             Assert.Equal("名前を入力してください", ok.GetComponentInChildren<Text>().text);
             Host.Type(input, "ばかもの");
             Tap(ok);
-            Assert.Equal("使えない言葉が含まれています", ok.GetComponentInChildren<Text>().text);
+            Assert.Equal("使用できない言葉が含まれています", ok.GetComponentInChildren<Text>().text);
+            Assert.Equal(pops, PopUpMan.i._popUpList.Count);
             Host.Type(input, "とても長い名前のプレイヤー");
             Tap(ok);
-            Assert.Equal("名前は10文字以下にしてください", ok.GetComponentInChildren<Text>().text);
-            Assert.Equal(pops, PopUpMan.i._popUpList.Count);
+            Assert.Contains("名前は10文字以下にしてください", Host.Tree());
+            TapYes();
 
             Host.Type(input, "アルファ");
             Tap(ok);
@@ -86,6 +87,12 @@ namespace Game.Tests
             Host.RunFor(0.5f);
             Assert.Null(UserProfilePopUp.i);
 
+            // The server holds the same rules.
+            string error = null;
+            fx.Await(done => GameApi.ChangeName("fool", _ => done(), e => { error = e; done(); }));
+            Assert.Equal("使用できない言葉が含まれています", error);
+            fx.Await(done => GameApi.ChangeName("", _ => done(), e => { error = e; done(); }));
+            Assert.Equal("名前を入力してください", error);
         }
 
         [Fact]

@@ -20,24 +20,17 @@ namespace Game.Tests
         public readonly GameServer Server;
         public readonly string DataPath;
 
-        // Game statics a test may leave behind, back as a new process has them: the block a tap puts
-        // on every button (its countdown object goes with Reset) and the running tutorial steps.
-        static GameFixture()
-        {
-            Host.OnReset += () =>
-            {
-                typeof(OnClickButton).GetField("_gBlockTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
-                TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
-                TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
-            };
-        }
-
         public GameFixture()
         {
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;
             Host.Reset();
+            // The tutorials' progress is the game's static state: each test starts with none.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
+            TutorialMan._runningIndividualTutorialType = TutorialMan.IndividualTutorialType.None;
+            TutorialMan._flaggedIndividualTutorialList.Clear();
+            TutorialMan._finishedIndividualTutorialList.Clear();
             Server = GameServer.Start(0);
             Host.ServerUrl = Server.BaseUrl;
         }
@@ -84,6 +77,8 @@ namespace Game.Tests
             // A tap blocks every button for 0.3 s on a countdown that Reset would drop.
             Host.RunFor(0.5f);
             Host.Reset();
+            // The tutorial's step is a static of the game that a test may have moved on: a fresh process has none.
+            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.None;
             Host.ServerUrl = null;
             Server.Stop();
             try

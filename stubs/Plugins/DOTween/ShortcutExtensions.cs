@@ -93,6 +93,12 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
+        // The mode's full-turn and axis variants are not told apart: the angles are tweened as above.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            return target.DORotate(endValue, duration);
+        }
+
         // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
 
         static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)
@@ -205,13 +211,6 @@ namespace DG.Tweening
             });
         }
 
-        // Rotate: the Euler angles go from the current ones to the end ones.
-
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            return DOTween.Make(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, Lerp3, Add3, target);
-        }
-
         // Shake and punch: offsets about the start that die away; the target ends where it started.
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
@@ -291,6 +290,12 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false)
         {
             return DOTween.Kill(target, complete);
+        }
+
+        /// <summary>Sends the target's tweens to their end (their OnComplete runs) and ends them.</summary>
+        public static int DOComplete(this Component target)
+        {
+            return DOTween.Kill(target, true);
         }
 
         // SpriteRenderer
