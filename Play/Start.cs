@@ -68,6 +68,7 @@ public static class Start
         Host.PlaceholderArrays["CampaignScenePresenter._btnTab"] = 3;
         Host.PlaceholderValues["CampaignScenePresenter._cellSize"] = 40f;
         Host.Scenes["TestScene"] = new[] { typeof(TestScene) };
+        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
         // The opening: its group plays the productions on the root in this order; the fade is the
         // last and ends the group.
         Host.Scenes["OpeningProduction"] = new[]
@@ -87,7 +88,17 @@ public static class Start
         Host.Scenes["Comic"] = new[] { typeof(ComicScenePresenter) };
         // A comic prefab's pages.
         Host.PlaceholderArrays["ComicProduction_Manager.m_pageList"] = 3;
-        Host.Scenes["QuestTPS"] = new[] { typeof(VGQuestTPSManager) };
+        // The quest result: a row per part slot (0..6), the gear's six stats (HP, attack, defense,
+        // mobility, conversion, luck), five crew gauges.
+        Host.Scenes["QuestBattleResult"] = new[] { typeof(QuestBattleResultScenePresenter) };
+        Host.PlaceholderArrays["QuestBattleResult.resultParts"] = 7;
+        Host.PlaceholderArrays["QuestBattleResult.gearStatus"] = 6;
+        Host.PlaceholderArrays["ResultParts.txtValues"] = 6;
+        Host.PlaceholderArrays["ResultParts.pType"] = 7;
+        foreach (string lArr in new[] { "_charaIcons", "_charaGauges", "_charaNames", "_charaLvupTxts" })
+        {
+            Host.PlaceholderArrays["CharaWindow." + lArr] = 5;
+        }
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;

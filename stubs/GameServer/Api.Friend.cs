@@ -1,5 +1,5 @@
-// Stand-in for the game's server: renaming, friends (requests, approval, removal) and the
-// supporters offered for a quest.
+// Stand-in for the game's server: friends (requests, approval, removal) and the supporters
+// offered for a quest.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator, Animation, AnimationClip and AnimationCurve (Unity engine), written from their
+// Stand-in for UnityEngine.Animator, AnimatorClipInfo, Animation and AnimationCurve (Unity engine), written from their
 // callers. No controller is modelled: an animator's base layer sits in one unnamed state, entered at time 0, playing a
-// blank clip (length 0, no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
+// blank clip (no events); triggers are kept, no transition takes them; curves evaluate for real (linear between keys).
 using System;
 
 namespace UnityEngine
@@ -25,8 +25,15 @@ namespace UnityEngine
     }
 
     /// <summary>A legacy animation: Play starts its clip; nothing is animated here.</summary>
-    public class Animation : Behaviour
+    public class Animation : Behaviour, System.Collections.IEnumerable
     {
+        /// <summary>The states of its clips (the default clip's at least).</summary>
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            AnimationState first = this[clip.name];
+            return new System.Collections.Generic.List<AnimationState>(m_States.Values).GetEnumerator();
+        }
+
         public bool isPlaying { get; private set; }
         public bool Play() { isPlaying = true; return true; }
 
