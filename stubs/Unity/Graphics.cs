@@ -25,6 +25,9 @@ namespace UnityEngine
         }
     }
 
+    public sealed class LineRenderer : Renderer
+    {
+    }
 
     public sealed class SpriteRenderer : Renderer
     {
