@@ -1,4 +1,3 @@
-using P2T;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -16,6 +16,11 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     /// </summary>
     public Dictionary<string, List<GameObject>> _SpineDic = new Dictionary<string, List<GameObject>>();
 
+    /// <summary>
+    /// The other models handed out, by key; each removes itself when destroyed (RemoveModelOnDestroy).
+    /// </summary>
+    public Dictionary<string, List<GameObject>> _ModelDic = new Dictionary<string, List<GameObject>>();
+
     public Sprite GetBgSprite(int aId)
     {
         return Resources.Load<Sprite>("Sprite/Bg/bg_" + aId);

@@ -62,6 +62,21 @@ public static class TransformExtension
         aTransform.localEulerAngles = lAngles;
     }
 
+    public static void AddLocalEulerAnglesZ(this Transform aTransform, float aZ)
+    {
+        var lAngles = aTransform.localEulerAngles;
+        lAngles.z += aZ;
+        aTransform.localEulerAngles = lAngles;
+    }
+
+    /// <summary>
+    /// The names from the root down to this transform, joined by '/'.
+    /// </summary>
+    public static string GetHierarchyPath(this Transform aTransform)
+    {
+        return aTransform.parent == null ? aTransform.name : aTransform.parent.GetHierarchyPath() + "/" + aTransform.name;
+    }
+
     public static void AddLocalPositionZ(this Transform aTransform, float aZ)
     {
         var lPos = aTransform.localPosition;

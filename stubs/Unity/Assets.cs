@@ -223,6 +223,9 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { }
+        // No frame is drawn, so there are no pixels to read or upload.
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
     }
 
     public sealed class Sprite : Object
@@ -260,6 +263,7 @@ namespace UnityEngine
         // Shader properties only matter to rendering, which is not done here.
         public void SetInt(string name, int value) { }
         public void SetFloat(string name, float value) { }
+        public void SetVector(string name, Vector4 value) { }
 
         // Texture offsets and scales are kept (code reads them back); nothing draws with them.
         readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();

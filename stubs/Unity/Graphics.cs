@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer and SpriteRenderer (Unity engine), written from their callers: data only,
+// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer, SpriteRenderer and ParticleSystemRenderer (Unity engine), written from their callers: data only,
 // nothing is drawn.
 
 namespace UnityEngine
@@ -26,6 +26,10 @@ namespace UnityEngine
     }
 
     public sealed class LineRenderer : Renderer
+    {
+    }
+
+    public sealed class ParticleSystemRenderer : Renderer
     {
     }
 

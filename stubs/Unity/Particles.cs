@@ -16,6 +16,12 @@ namespace UnityEngine
                 get { return m_System.m_StartColor; }
                 set { m_System.m_StartColor = value; }
             }
+
+            public bool loop
+            {
+                get { return m_System.m_Looping; }
+                set { m_System.m_Looping = value; }
+            }
         }
 
         [SerializeField] float m_Duration = 5f;

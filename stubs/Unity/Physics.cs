@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit and Collider (Unity engine), written from their
+// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit, Collider and Rigidbody (Unity engine), written from their
 // callers: the built-in layer names; no collider shape is modelled, so a raycast hits nothing.
 using System;
 
@@ -26,6 +26,14 @@ namespace UnityEngine
     }
 
     public class Collider : Component { }
+
+    public class Rigidbody : Component
+    {
+        [SerializeField] Vector3 m_Velocity;
+        [SerializeField] Vector3 m_AngularVelocity;
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
+    }
 
     public struct RaycastHit
     {

@@ -1,0 +1,8 @@
+/// <summary>
+/// The two skill pages SkillSwitchiMode switches between, in page order.
+/// </summary>
+public enum PageMode
+{
+    First,
+    Second,
+}
