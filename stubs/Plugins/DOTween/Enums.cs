@@ -17,6 +17,7 @@ namespace DG.Tweening
 
     public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
 
+    public enum SpiralMode { Expand, ExpandThenContract }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 }
 

@@ -42,6 +42,17 @@ namespace DG.Tweening
             duration = Math.Max(duration, at);
         }
 
+        /// <summary>Moves everything held later by d, making room at the start.</summary>
+        internal void Shift(float d)
+        {
+            foreach (Item item in items)
+            {
+                item.at += d;
+            }
+            lastAppendAt += d;
+            duration += d;
+        }
+
         internal override void Startup() { }
 
         internal override void Apply(float position, bool callbacks)
@@ -136,6 +147,23 @@ namespace DG.Tweening
                 return s;
             }
             s.AddTween(atPosition, t);
+            return s;
+        }
+
+        public static Sequence Prepend(this Sequence s, Tween t)
+        {
+            if (s == null || !s.active || t == null)
+            {
+                return s;
+            }
+            s.Shift(t.delay + t.FullDuration);
+            s.AddTween(0, t);
+            return s;
+        }
+
+        public static Sequence PrependInterval(this Sequence s, float interval)
+        {
+            s.Shift(Math.Max(0, interval));
             return s;
         }
 

@@ -301,6 +301,43 @@ namespace DG.Tweening
             });
         }
 
+        /// <summary>
+        /// Shakes the rotation around its start by up to strength degrees, vibrato times, dying out
+        /// (fadeOut) and ending at the start rotation.
+        /// </summary>
+        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            Vector3 start = default;
+            return DOTween.Custom(duration, target, () => start = target.localEulerAngles, (t, loop) =>
+            {
+                float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
+                float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
+                target.localEulerAngles = new Vector3(start.x + d, start.y + d, start.z + d);
+            });
+        }
+
+        /// <summary>
+        /// (DOTween Pro) Moves in a spiral about axis from the start position: the radius grows by
+        /// speed per second (ExpandThenContract: grows for the first half and shrinks back to the start
+        /// in the second), frequency turns per second, and depth per second along axis.
+        /// </summary>
+        public static Tweener DOSpiral(this Transform target, float duration, Vector3? axis = null, SpiralMode mode = SpiralMode.Expand, float speed = 1f, float frequency = 10f, float depth = 0f, bool snapping = false)
+        {
+            Vector3 start = default;
+            Vector3 n = (axis ?? Vector3.forward).normalized;
+            Vector3 u = Vector3.Cross(n, Math.Abs(n.y) < 0.99f ? Vector3.up : Vector3.right).normalized;
+            Vector3 v = Vector3.Cross(n, u);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                float time = t * duration;
+                float grow = mode == SpiralMode.ExpandThenContract && t > 0.5f ? (1f - t) * duration : time;
+                float r = speed * grow;
+                float a = time * frequency * 2f * (float)Math.PI;
+                Vector3 p = start + u * (r * (float)Math.Cos(a)) + v * (r * (float)Math.Sin(a)) + n * (depth * time);
+                target.localPosition = Snap(p, snapping);
+            });
+        }
+
         // Kill the tweens of a target
 
         public static int DOKill(this Component target, bool complete = false)

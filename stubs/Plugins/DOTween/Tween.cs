@@ -30,6 +30,7 @@ namespace DG.Tweening
         internal float fullPosition;
         internal int completedLoops;
         internal GameObject linkedTo;
+        internal TweenCallback onStart;
         internal TweenCallback onComplete;
         internal TweenCallback onKill;
 
@@ -55,6 +56,7 @@ namespace DG.Tweening
             }
             startupDone = true;
             Startup();
+            onStart?.Invoke();
         }
 
         /// <summary>
