@@ -100,6 +100,11 @@ public static class Start
         {
             Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
         }
+        // Union battle front: the gear slots, the ranking cylinder's three types (personal, union, in union).
+        Host.Scenes["Union"] = new[] { typeof(UnionBattleFrontScenePresenter) };
+        Host.PlaceholderArrays["UnionBattleFrontScenePresenter.positions"] = 5;
+        Host.PlaceholderArrays["FrontCylinder.list"] = 3;
+        Host.PlaceholderValues["FrontCylinder.cellviewSize"] = 300;
     }
 
     /// <summary>

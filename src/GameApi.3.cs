@@ -192,6 +192,8 @@ public partial class GameApi : GameApiBase
         aUser.MaxGvGConsecutiveWins = Opt(aDic, "max_gvg_consecutive_wins").ToInt();
         aUser.GvGSimRating = Opt(aDic, "gvg_sim_rating").ToInt();
         aUser.GvGSimRateRanking = Opt(aDic, "gvg_sim_rate_ranking").ToInt();
+        if (Opt(aDic, "main_gear_master_id") != null)
+            aUser.main_gear.Id = aDic["main_gear_master_id"].ToInt();
     }
 
     static object Opt(Dictionary<string, object> aDic, string aKey)
@@ -917,5 +919,97 @@ public partial class GameApi
             aData.before = aNow;
             aData.after = aNow;
         }
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The past terms of each successive ranking (m_ranking ids), newest first; the current term (0) is not listed.
+    /// </summary>
+    public static void GetUnionRankingTerm(List<int> aRankingIds, Action<Dictionary<int, List<UnionBattleFront.RankingTerm>>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["ranking_ids"] = aRankingIds.Cast<object>().ToList();
+        RequestWWWAtPost("/api/ranking/union_term", param, res =>
+        {
+            var dic = new Dictionary<int, List<UnionBattleFront.RankingTerm>>();
+            foreach (Dictionary<string, object> x in (List<object>)res["ranking_terms"])
+            {
+                dic[x["ranking_id"].ToInt()] = ((List<object>)x["terms"]).Cast<Dictionary<string, object>>()
+                    .Select(t => new UnionBattleFront.RankingTerm(t["term"].ToInt(), Util.UnixTime.FromUnixTime(t["released_at"].ToLong()), Util.UnixTime.FromUnixTime(t["expired_at"].ToLong()))).ToList();
+            }
+            if (on_ok != null)
+                on_ok(dic);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// One page (1-based, aCount rows) of a ranking's term (0: the current one), and the player's own row.
+    /// </summary>
+    public static void GetUnionRankingDetail(int aRankingId, int aTerm, int aPage, int aCount, Action<UnionBattleFront.RankingDetail> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["ranking_id"] = aRankingId;
+        param["term"] = aTerm;
+        param["page"] = aPage;
+        param["count"] = aCount;
+        RequestWWWAtPost("/api/ranking/union_detail", param, res =>
+        {
+            var dt = new UnionBattleFront.RankingDetail
+            {
+                RankingType = (UnionBattleFront.RankingType)res["ranking_type"].ToInt(),
+                term = res["term"].ToInt(),
+                releasedAt = Util.UnixTime.FromUnixTime(res["released_at"].ToLong()),
+                expiredAt = Util.UnixTime.FromUnixTime(res["expired_at"].ToLong()),
+                myRanking = ToRankingInfo(res["my_ranking"]),
+                lstRanking = ((List<object>)res["ranking"]).Select(x => ToRankingInfo(x)).ToList(),
+            };
+            if (on_ok != null)
+                on_ok(dt);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    static UnionBattleFront.RankingInfo ToRankingInfo(object aData)
+    {
+        var x = (Dictionary<string, object>)aData;
+        var info = new UnionBattleFront.RankingInfo { rank = x["rank"].ToInt(), point = x["point"].ToInt() };
+        if (Opt(x, "user") != null)
+            info.user = ToRankingUser(x["user"]);
+        if (Opt(x, "guild_id") != null)
+        {
+            info.guildId = x["guild_id"].ToULong();
+            info.guildName = x["guild_name"].ToString();
+            info.guildMaster = ToRankingUser(x["guild_master"]);
+            info.guildSubMaster = ToRankingUser(x["guild_sub_master"]);
+            info.guildOfficer = ToRankingUser(x["guild_officer"]);
+        }
+        return info;
+    }
+
+    // A role nobody holds comes as null: an empty name.
+    static UnionBattleFront.RankingUser ToRankingUser(object aData)
+    {
+        var x = aData as Dictionary<string, object>;
+        if (x == null)
+            return new UnionBattleFront.RankingUser();
+        return new UnionBattleFront.RankingUser
+        {
+            userId = x["user_id"].ToULong(),
+            userName = x["name"].ToString(),
+            user_lv = x["lv"].ToInt(),
+            userRole = (Def.Enum.GuildRole)x["role"].ToInt(),
+            user_main_chara = ((List<object>)x["main_chara"]).Select(c => c.ToInt()).ToList(),
+        };
     }
 }

@@ -223,6 +223,24 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     }
 
     /// <summary>
+    /// The profile of the user aUserId, once their details have come from the server.
+    /// </summary>
+    public void ShowUserProfile(ulong aUserId)
+    {
+        GameApi.GetUserDetails(aUserId, lUser => ShowUserProfile(lUser, null), null);
+    }
+
+    /// <summary>
+    /// The achievement list popup on the tab aCategory; aOnClose runs when it has closed.
+    /// </summary>
+    public PopUpBase ShowAchievementPopUp(int aCategory, Action aOnClose = null, Action aOnOpenDone = null, Action aOnReceive = null)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/AchievementPopUp");
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
+    }
+
+    /// <summary>
     /// A crew's detail popup; aOnClose runs when it has closed.
     /// </summary>
     public PopUpBase ShowCharaDetail(TChara aChara, Action aOnClose = null)

@@ -202,6 +202,20 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     }
 
     /// <summary>
+    /// A new instance of the gear model aAssetBundleId (the attribute picks no other model here),
+    /// handed to aOnLoaded once made.
+    /// </summary>
+    public GameObject GetGearModel(int aAssetBundleId, int aAttribute, Action<GameObject> aOnLoaded)
+    {
+        GameObject go = Instantiate(Resources.Load<GameObject>("GearModel/gear_" + aAssetBundleId));
+        if (aOnLoaded != null)
+        {
+            aOnLoaded(go);
+        }
+        return go;
+    }
+
+    /// <summary>
     /// An area battle result animation prefab (UnionMap/ under Resources).
     /// </summary>
     public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)

@@ -37,6 +37,11 @@ public class SceneBehaviour : MonoBehaviour, ICommmonUIState
     /// </summary>
     public object _argument;
 
+    /// <summary>
+    /// The argument as named values, when the scene was opened with them.
+    /// </summary>
+    public KeyValueList<string, object> _lstArgument { get { return _argument as KeyValueList<string, object>; } }
+
     public virtual string _uiName { get { return string.Empty; } }
     public virtual HeaderMode _headerMode { get { return HeaderMode.common; } }
     public virtual bool _showSideMenu { get { return false; } }

@@ -71,6 +71,14 @@ public class SceneMan : SingletonBehaviour<SceneMan>
         Push(name, argument);
     }
 
+    /// <summary>
+    /// Opens a scene over the current one (in the game, loaded additively); here it is pushed like any other.
+    /// </summary>
+    public static void PushAdditive(string name, object argument = null, bool pushOld = true, bool async = true, bool allowBack = true)
+    {
+        Push(name, argument, pushOld, async, allowBack);
+    }
+
     private IEnumerator Load(string aName)
     {
         bool faded = false;

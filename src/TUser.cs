@@ -117,6 +117,18 @@ public class TUser
     }
 
     /// <summary>
+    /// The main gear; for a user whose gears are not loaded (another user), a gear of the main gear's model.
+    /// </summary>
+    public TGear _mainGear
+    {
+        get
+        {
+            TGear gear = Gears.Find(a => a.uId == main_gear.uId);
+            return gear != null ? gear : new TGear(this) { uId = main_gear.uId, Id = main_gear.Id };
+        }
+    }
+
+    /// <summary>
     /// The crew in the main gear's first seat; for a user whose gears are not loaded (another
     /// user), the first crew held, else the first crew of the master.
     /// </summary>

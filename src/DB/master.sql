@@ -367,3 +367,10 @@ INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab
 INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (2, '名前を教えて。', '', '名前', 2, 'ComicProduction_InputName');
 INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (1, 1, 1, 1, 1, 100000, 100, 0, 20076);
 INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (2, 2, 1, 1, 1, 80000, 100, 0, 20076);
+CREATE TABLE m_ranking (id INTEGER, name TEXT, ranking_category INTEGER, is_guild INTEGER, is_successive INTEGER);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (1, '連合ランキング', 0, 1, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (2, '連合ランキング(前期)', 0, 1, 1);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (3, '個人ランキング', 1, 0, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (4, '個人ランキング(前期)', 1, 0, 1);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (5, '連合内ランキング', 0, 0, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (6, '連合内ランキング(前期)', 0, 0, 1);

@@ -98,6 +98,8 @@ namespace GameServerStandIn
                 { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/change_name", ChangeName },
                 { "/api/user/random_name", RandomName },
+                { "/api/ranking/union_term", UnionRankingTerm },
+                { "/api/ranking/union_detail", UnionRankingDetail },
             };
             AddBazaarRoutes();
         }
@@ -318,6 +320,7 @@ namespace GameServerStandIn
                 { "stamina", u.stamina }, { "max_stamina", u.max_stamina },
                 { "max_gear_count", u.max_gear_count }, { "max_chara_count", u.max_chara_count }, { "max_friend_count", u.max_friend_count },
                 { "cont_login_start_datetime", u.cont_login_start }, { "main_gear_id", u.main_gear_uid },
+                { "main_gear_master_id", u.gears.Where(g => g.uid == u.main_gear_uid).Select(g => g.id).FirstOrDefault() },
                 { "last_login", u.last_login }, { "registered", u.registered },
                 { "guild_id", u.guild_id }, { "guild_point", u.guild_point }, { "user_guild_point", u.user_guild_point },
                 { "user_rank", u.user_rank }, { "emblem_id", u.emblem_id }, { "max_gvg_consecutive_wins", u.max_gvg_consecutive_wins },

@@ -42,6 +42,7 @@ namespace UnityEngine
         public static void Log(object message) { Write(LogType.Log, Text(message)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message)); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace); }
     }

@@ -93,6 +93,11 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
+        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue.eulerAngles, duration, target);
+        }
+
         // Shake and punch: an offset that swings vibrato times and dies down, back at the start at the end
 
         static Tweener Swing(Func<Vector3> get, Action<Vector3> set, Vector3 strength, float duration, int vibrato, float elasticity, bool shake, object target)

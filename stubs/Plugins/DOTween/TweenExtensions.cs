@@ -57,6 +57,8 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        public static bool IsPlaying(this Tween t) { return t.active && t.isPlaying && !t.isComplete; }
+
         /// <summary>Jumps to the end, firing OnComplete.</summary>
         public static void Complete(this Tween t)
         {

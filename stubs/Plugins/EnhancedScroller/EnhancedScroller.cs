@@ -118,6 +118,30 @@ namespace EnhancedUI.EnhancedScroller
 
         public int NumberOfCells { get { return _delegate != null ? _delegate.GetNumberOfCells(this) : 0; } }
 
+        /// <summary>The last cell shown in the viewport (-1: none).</summary>
+        public int EndDataIndex { get { return _endIndex; } }
+
+        /// <summary>A jump (JumpToDataIndex with a tween) is under way.</summary>
+        public bool IsTweening { get { return _jumpTween != null; } }
+
+        /// <summary>The scroll rect's velocity (a drag's inertia; 0 while nothing moves it).</summary>
+        public Vector2 Velocity
+        {
+            get { Init(); return _scrollRect.velocity; }
+            set { Init(); _scrollRect.velocity = value; }
+        }
+
+        /// <summary>The cell at a scroll position (the first before 0, the last past the end).</summary>
+        public int GetCellViewIndexAtPosition(float position)
+        {
+            int i = 0;
+            while (i + 1 < _offsets.Count && _offsets[i + 1] <= position)
+            {
+                i++;
+            }
+            return i;
+        }
+
         protected virtual void Awake()
         {
             Init();

@@ -179,6 +179,24 @@ namespace UniRx
             return Rx.Where(source, predicate);
         }
 
+        /// <summary>A value, then none for dueTime of frame time.</summary>
+        public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+        {
+            return Rx.Defer(() =>
+            {
+                float last = float.NegativeInfinity;
+                return Rx.Where(source, _ =>
+                {
+                    if (Time.time - last < (float)dueTime.TotalSeconds)
+                    {
+                        return false;
+                    }
+                    last = Time.time;
+                    return true;
+                });
+            });
+        }
+
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector)
         {
             return Rx.Select(source, selector);

@@ -104,8 +104,34 @@ namespace UniRx.Triggers
         }
     }
 
+    /// <summary>Hands on each end of a drag on its object.</summary>
+    public class ObservableEndDragTrigger : MonoBehaviour, UnityEngine.EventSystems.IEndDragHandler
+    {
+        [NonSerialized] Subject<UnityEngine.EventSystems.PointerEventData> onEndDrag;
+
+        public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            onEndDrag?.OnNext(eventData);
+        }
+
+        public IObservable<UnityEngine.EventSystems.PointerEventData> OnEndDragAsObservable()
+        {
+            return onEndDrag ?? (onEndDrag = new Subject<UnityEngine.EventSystems.PointerEventData>());
+        }
+
+        void OnDestroy()
+        {
+            onEndDrag?.OnCompleted();
+        }
+    }
+
     public static class ObservableTriggerExtensions
     {
+        public static IObservable<UnityEngine.EventSystems.PointerEventData> OnEndDragAsObservable(this Component component)
+        {
+            return Gone(component) ? Observable.Empty<UnityEngine.EventSystems.PointerEventData>() : GetOrAdd<ObservableEndDragTrigger>(component.gameObject).OnEndDragAsObservable();
+        }
+
         static T GetOrAdd<T>(GameObject go) where T : Component
         {
             T t = go.GetComponent<T>();

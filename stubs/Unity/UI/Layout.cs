@@ -87,6 +87,8 @@ namespace UnityEngine.UI
         Vector2 m_PrevPosition;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        // No drag happens here, so the content moves only when set; the velocity is what callers set.
+        public Vector2 velocity { get; set; }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }

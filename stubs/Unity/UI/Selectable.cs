@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, Slider and InputField
+// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, Slider, InputField and Dropdown
 // (Unity engine), written from their callers: values and events; Button/Toggle react to pointer clicks (Host.Click)
 // only when active, enabled and interactable (CanvasGroups included).
 using System;
@@ -247,6 +247,51 @@ namespace UnityEngine.UI
             text = value;
             m_Focused = false;
             m_OnEndEdit.Invoke(m_Text);
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    // A list of text options and the chosen one: setting value (or typing an option's text on the console) tells
+    // onValueChanged.
+    public class Dropdown : Selectable
+    {
+        public class OptionData
+        {
+            public string text;
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+        }
+
+        [System.Serializable]
+        public class DropdownEvent : UnityEngine.Events.UnityEvent<int> { }
+
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        public System.Collections.Generic.List<OptionData> options = new System.Collections.Generic.List<OptionData>();
+        int m_Value;
+
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                int v = Math.Max(0, Math.Min(value, options.Count - 1));
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(m_Value);
+            }
+        }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            m_Value = 0;
+        }
+
+        public void AddOptions(System.Collections.Generic.List<string> texts)
+        {
+            foreach (string t in texts) options.Add(new OptionData(t));
         }
     }
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Events and GvG (J45, J46, J48–J50): the union battle front's rankings, the bet event, the
+    /// GvG-sim event home, the GvG field and the GvG-sim bot.
+    /// </summary>
+    public sealed class GvGTests : IDisposable
+    {
+        readonly GameFixture fx = new GameFixture();
+
+        public void Dispose()
+        {
+            fx.Dispose();
+        }
+
+        GameServerStandIn.User ServerUser(ulong aUid) { return fx.Server.State.FindUser(aUid); }
+
+        UnionBattleFrontScenePresenter OpenUnion(UnionBattleFront.FrontType aFront, UnionBattleFront.RankingType aType)
+        {
+            UnionBattleFrontScenePresenter.Push(aFront, aType);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Union" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
+            Host.RunFor(2f);
+            var union = (UnionBattleFrontScenePresenter)SceneMan.i._curLoadedScene;
+            // The scene's layout gives the list room for a page of rows.
+            ((RectTransform)union.rankingManager.scroller.transform).sizeDelta = new Vector2(600, 1000);
+            Host.RunFor(0.5f);
+            return union;
+        }
+
+        static string[] Rows(UnionBattleFront.FrontRankingManager aRanking, Func<UnionBattleFront.FrontRankingCellView, Text> aText)
+        {
+            return aRanking.scroller.GetComponentsInChildren<UnionBattleFront.FrontRankingCellView>()
+                .Where(c => c != aRanking.cellPrefab && c != aRanking.myCellView && c.gameObject.activeInHierarchy)
+                .Select(c => aText(c).text).ToArray();
+        }
+
+        [Fact]
+        public void UnionRanking_ListsGuildsByTheirMembersPoints()
+        {
+            GameFixture.StartToHome();
+            lock (fx.Server.Lock)
+            {
+                ServerUser(900000000105).guild_point = 2000;
+            }
+            var union = OpenUnion(UnionBattleFront.FrontType.ranking, UnionBattleFront.RankingType.guild);
+            var ranking = union.rankingManager;
+            Assert.Equal(new[] { "風の連合", "鉄の旅団" }, Rows(ranking, c => c.txtGuildName));
+            Assert.Equal(new[] { "1位", "2位" }, Rows(ranking, c => c.txtRank));
+            Assert.Equal(new[] { "2000", "1520" }, Rows(ranking, c => c.txtGuildPoint));
+            Assert.Equal("鉄の旅団", ranking.myCellView.txtGuildName.text);
+            Assert.Equal("2位", ranking.myCellView.txtRank.text);
+            Assert.Equal("ギルドマスター", ranking.myCellView.txtGuildLeaderName.text);
+            // The overview shows the player's own places; back from the rankings returns to it.
+            Assert.Equal("2位", union.topManager.txtGuildRank.text);
+            union._onClickBack();
+            Host.RunFor(1f);
+            Assert.True(union.topManager.gameObject.activeSelf);
+            Assert.False(ranking.gameObject.activeSelf);
+            Assert.Equal("Union", SceneMan.i._currentSceneName);
+        }
+
+        [Fact]
+        public void UnionRanking_PersonalPagesOnAndAPlayerWithoutAUnionIsNotPlaced()
+        {
+            GameFixture.StartToHome();
+            lock (fx.Server.Lock)
+            {
+                ServerUser(Player.Instance.uid).guild_id = 0;
+                for (int i = 0; i < 12; i++)
+                {
+                    var u = fx.Server.State.CreateUser(fx.Server.State.NewUid());
+                    u.name = "user" + i;
+                    u.guild_point = 1000 + i;
+                }
+            }
+            Player.Instance.guild_uid = 0;
+            var union = OpenUnion(UnionBattleFront.FrontType.ranking, UnionBattleFront.RankingType.personal);
+            var ranking = union.rankingManager;
+            Assert.Equal("連合に加入していません", union.topManager.txtGuildRank.text);
+            string[] first = Rows(ranking, c => c.txtUserName);
+            Assert.Equal(10, first.Length);
+            Assert.Equal("user11", first[0]);
+            Assert.Equal("user2", first[9]);
+            // The end of the first page asks for the next one.
+            ranking.AddData();
+            Host.RunFor(1f);
+            Assert.Equal(new[] { "user0", "ギルドマスター", "サブマスター", "風の長", "プレイヤー" }, ranking.dicRankingDetail[0][0].lstRanking.Skip(11).Take(5).Select(r => r.user.userName).ToArray());
+            Assert.Equal("16位", ranking.myCellView.txtRank.text);
+        }
+    }
+}
