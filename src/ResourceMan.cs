@@ -258,4 +258,20 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     {
         return Resources.Load<Material>("Material/Sky/sky_" + aId);
     }
+
+    /// <summary>
+    /// A banner image by its id, handed to aOnLoaded; aImage is the image it is for.
+    /// </summary>
+    public void GetBannerSpriteAsync(int aBannerId, Action<Sprite> aOnLoaded, Image aImage)
+    {
+        aOnLoaded(Resources.Load<Sprite>("Sprite/Banner/banner_" + aBannerId));
+    }
+
+    /// <summary>
+    /// The loading gear shown in an image until its picture arrives.
+    /// </summary>
+    public void SetLoadingGear(Image aImage)
+    {
+        aImage.sprite = Resources.Load<Sprite>("Sprite/Common/loading_gear");
+    }
 }

@@ -39,6 +39,23 @@ public class TUser
     /// The token this user's chat posts carry (the chat's way to reach the user's device).
     /// </summary>
     public string ChatToken = string.Empty;
+    public string guild_name = string.Empty;
+    /// <summary>
+    /// When the user registered, Unix seconds.
+    /// </summary>
+    public long Registered;
+    /// <summary>
+    /// Set on a supporter who is the player's friend.
+    /// </summary>
+    public bool IsFriend;
+
+    /// <summary>
+    /// The main gear; for a user whose gears are not loaded (another user), one of the main gear's model.
+    /// </summary>
+    public TGear _mainGear
+    {
+        get { return Gears.Find(a => a.uId == main_gear.uId) ?? new TGear(this) { uId = main_gear.uId, Id = main_gear.Id }; }
+    }
 
     /// <summary>
     /// Copies the base record (id, name, level, exp, coins, stones, stamina, garage size, main gear).
@@ -113,18 +130,6 @@ public class TUser
                 ret += gear._specIncludeCharaAndHq;
             }
             return ret;
-        }
-    }
-
-    /// <summary>
-    /// The main gear; for a user whose gears are not loaded (another user), a gear of the main gear's model.
-    /// </summary>
-    public TGear _mainGear
-    {
-        get
-        {
-            TGear gear = Gears.Find(a => a.uId == main_gear.uId);
-            return gear != null ? gear : new TGear(this) { uId = main_gear.uId, Id = main_gear.Id };
         }
     }
 

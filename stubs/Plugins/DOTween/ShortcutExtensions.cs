@@ -298,6 +298,12 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
+        /// <summary>Sends the target's tweens to their end (their OnComplete runs) and ends them.</summary>
+        public static int DOComplete(this Component target)
+        {
+            return DOTween.Kill(target, true);
+        }
+
         // SpriteRenderer
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
