@@ -45,6 +45,11 @@ public static class ButtonExtension
         GetClick(aButton).InitClick(aButton, onClick, obj, isTween, SoundMan.SeType.None);
     }
 
+    public static void SetOnClickNoTweenAndNoSound(this Button aButton, object obj = null, Action<object> onClick = null)
+    {
+        aButton.SetOnClickNoSound(obj, onClick, false);
+    }
+
     /// <summary>
     /// Works while a fade or the loading screen blocks the other buttons.
     /// </summary>

@@ -1125,3 +1125,142 @@ public partial class GameApi
         };
     }
 }
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The player's state in the GvG-sim (bet) event aEventId: points, grade, bet, today's bets and
+    /// points, wins in a row and the grade open to rank up to (0: none). aIsLobby: asked from the lobby.
+    /// </summary>
+    public static void EventGvgSimInfo(int aEventId, bool aIsLobby, Action<EventGvgSimUserInfoData> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["is_lobby"] = aIsLobby;
+        RequestWWWAtPost("/api/event/gvg_sim/info", param, res =>
+        {
+            var x = (Dictionary<string, object>)res["user_info"];
+            var data = new EventGvgSimUserInfoData
+            {
+                totalPoint = x["total_point"].ToInt(),
+                ranking = x["ranking"].ToInt(),
+                rankingId = x["ranking_id"].ToInt(),
+                betPoint = x["bet_point"].ToInt(),
+                betCount = x["bet_count"].ToInt(),
+                dailyPoint = x["daily_point"].ToInt(),
+                streaks = x["streaks"].ToInt(),
+                rankupId = x["rankup_id"].ToInt(),
+            };
+            if (on_ok != null)
+                on_ok(data);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Bets aBetPoint event points on the player's next GvG-sim battle (in place of the bet held; 0 takes it back).
+    /// </summary>
+    public static void EventGvgSimBet(int aEventId, int aBetPoint, Action<EventGvgSimBetResultData> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["bet_point"] = aBetPoint;
+        RequestWWWAtPost("/api/event/gvg_sim/bet", param, res =>
+        {
+            var data = new EventGvgSimBetResultData
+            {
+                totalPoint = res["total_point"].ToInt(),
+                betPoint = res["bet_point"].ToInt(),
+                result_message = res["result_message"].ToString(),
+                bet_odds_percent = res["bet_odds_percent"].ToInt(),
+            };
+            if (on_ok != null)
+                on_ok(data);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Moves the player up to the grade aRankupId of the event; answers the grade the player is in afterwards.
+    /// </summary>
+    public static void RankingRankup(int aEventId, int aRankupId, Action<int> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["rankup_id"] = aRankupId;
+        RequestWWWAtPost("/api/event/gvg_sim/rankup", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(res["ranking_id"].ToInt());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The player's GvG-sim entry: "state" (GvGStateType), and once matched the battle's "server_host",
+    /// "gvg_id" and "guild_id", "next_battle_time" and "seconds_until_start".
+    /// </summary>
+    public static void GetGvGSimurationEntryState(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/entry_state", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// Enters the player for the next GvG-sim battle.
+    /// </summary>
+    public static void RequestGvGSimurationEntry(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/entry", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// Confirms the player's last GvG-sim battle result: "result" (1 win, 2 loss), "get_point" (the bet's
+    /// payout, a lost bet negative) and "total_point".
+    /// </summary>
+    public static void GvGResult(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/result", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+}

@@ -3,6 +3,14 @@ using System.Collections.Generic;
 public static class ListExtension
 {
     /// <summary>
+    /// True for a null or empty list.
+    /// </summary>
+    public static bool IsNullOrEmpty<T>(this List<T> aList)
+    {
+        return aList == null || aList.Count == 0;
+    }
+
+    /// <summary>
     /// Removes and returns the first item; default when the list is empty.
     /// </summary>
     public static T Dequeue<T>(this List<T> aList)

@@ -35,4 +35,11 @@ public class RaidQuest
 		public string subscribe_user_name;
 		public string subscribe_guild_name;
 	}
+
+	/// <summary>
+	/// A page of the raid board (the raids a search finds).
+	/// </summary>
+	public class RaidBoardData
+	{
+	}
 }

@@ -55,6 +55,40 @@ public class SceneBehaviour : MonoBehaviour, ICommmonUIState
 
     public virtual bool _isLoadPreparationDone { get { return _LoadJobDone >= _LoadJob; } }
 
+    /// <summary>
+    /// Normal, or an event's screens (the GvG lobby while an event runs).
+    /// </summary>
+    public enum UIType
+    {
+        Normal,
+        Event,
+    }
+
+    public UIType _uiType = UIType.Normal;
+
+    /// <summary>
+    /// One more load job that LoadPreparation waits for (a part of the scene starting a request).
+    /// </summary>
+    public void Add_LaodJob()
+    {
+        _LoadJob++;
+    }
+
+    public void Add_LoadJobDone()
+    {
+        _LoadJobDone++;
+    }
+
+    readonly UniRx.ReactiveProperty<GvGStateType> _gvgState = new UniRx.ReactiveProperty<GvGStateType>(GvGStateType.None);
+
+    /// <summary>
+    /// The GvG lobby's state as its server last told it (None outside the lobby).
+    /// </summary>
+    public UniRx.ReactiveProperty<GvGStateType> GetState()
+    {
+        return _gvgState;
+    }
+
     protected virtual void Awake()
     {
     }

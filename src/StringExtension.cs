@@ -7,4 +7,12 @@ public static class StringExtension
     {
         return string.IsNullOrEmpty(aThis);
     }
+
+    /// <summary>
+    /// The number the text holds (invariant culture); other text throws.
+    /// </summary>
+    public static float ToFloat(this string aThis)
+    {
+        return float.Parse(aThis, System.Globalization.CultureInfo.InvariantCulture);
+    }
 }

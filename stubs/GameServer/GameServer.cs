@@ -108,6 +108,12 @@ namespace GameServerStandIn
                 { "/api/user/random_name", RandomName },
                 { "/api/ranking/union_term", UnionRankingTerm },
                 { "/api/ranking/union_detail", UnionRankingDetail },
+                { "/api/event/gvg_sim/info", EventGvgSimInfo },
+                { "/api/event/gvg_sim/bet", EventGvgSimBet },
+                { "/api/event/gvg_sim/rankup", EventGvgSimRankup },
+                { "/api/gvg_sim/entry_state", GvGSimEntryState },
+                { "/api/gvg_sim/entry", GvGSimEntry },
+                { "/api/gvg_sim/result", GvGSimResult },
             };
             AddBazaarRoutes();
         }

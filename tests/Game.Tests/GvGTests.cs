@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -92,6 +93,105 @@ namespace Game.Tests
             Host.RunFor(1f);
             Assert.Equal(new[] { "user0", "ギルドマスター", "サブマスター", "風の長", "プレイヤー" }, ranking.dicRankingDetail[0][0].lstRanking.Skip(11).Take(5).Select(r => r.user.userName).ToArray());
             Assert.Equal("16位", ranking.myCellView.txtRank.text);
+        }
+
+        static T Field<T>(object aObj, string aName)
+        {
+            return (T)aObj.GetType().GetField(aName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(aObj);
+        }
+
+        /// <summary>
+        /// The GvG lobby's event part as the lobby (not in the project) holds it: the lobby scene in the
+        /// matched state, the event checked and its UI shown.
+        /// </summary>
+        EventGVG LobbyEvent(int aPoints)
+        {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.GvGSim[Player.Instance.uid] = new GameServerStandIn.GvGSimUser { total_point = aPoints, ranking_id = 1 };
+            }
+            var lobby = new GameObject("GvGLobby").AddComponent<SceneBehaviour>();
+            var ev = new GameObject("EventGVG").AddComponent<EventGVG>();
+            typeof(EventGVG).GetField("gvgScene", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ev, lobby);
+            typeof(EventGVG).GetField("isLobby", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ev, true);
+            Assert.Equal(3001, ev.Check_Event());
+            Assert.True(Host.RunUntil(() => lobby._isLoadPreparationDone, 10f));
+            ev.Show_EventUI(true);
+            lobby.GetState().Value = GvGStateType.EndMatching;
+            ev.Set_UIBtnEnabled(true);
+            return ev;
+        }
+
+        void Bet(EventGVG aEvent, string aPoints)
+        {
+            Field<InputField>(aEvent, "inputFieldBet").text = aPoints;
+            // A tap blocks every button for a moment.
+            Host.RunFor(0.5f);
+            Host.Click(Field<Button>(aEvent, "btnBet").gameObject);
+            Host.RunFor(1f);
+        }
+
+        GameServerStandIn.GvGSimUser Sim { get { lock (fx.Server.Lock) { return fx.Server.GvGSim[Player.Instance.uid]; } } }
+
+        int ConfirmResult()
+        {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.GvGSimBattleEnd(ServerUser(Player.Instance.uid));
+            }
+            int get = 0;
+            fx.Await(done => GameApi.GvGResult(r => { get = r["get_point"].ToInt(); done(); }, done));
+            return get;
+        }
+
+        [Fact]
+        public void BetEvent_ABetIsTakenAndKept_AndAWinPaysItTimesTheOdds()
+        {
+            GameFixture.StartToHome();
+            var ev = LobbyEvent(1000);
+            Assert.Equal("1,000", ev.txtEventPoint.text);
+            Assert.Equal("本日の残りbet回数 5/5", Field<Text>(ev, "txtLimit").text);
+            Bet(ev, "300");
+            Assert.Equal(700, Sim.total_point);
+            Assert.Equal(300, Sim.bet_point);
+            Assert.Equal("700", ev.txtEventPoint.text);
+            Assert.Equal("300", Field<Text>(ev, "txtBetPoint").text);
+            Assert.Equal(1000, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.petp));
+
+            // The player's guild holds the most guild points: the battle is won.
+            int odds = Sim.bet_odds;
+            int get = ConfirmResult();
+            Assert.Equal(300 * odds / 10000, get);
+            Assert.Equal(700 + get, Sim.total_point);
+            ev.animEventBetResult.StartAnimation(get);
+            Host.RunFor(5f);
+            Assert.Equal(700 + get, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pegp));
+            Assert.Equal(0, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pebp));
+        }
+
+        [Fact]
+        public void BetEvent_ABetBeyondThePointsIsRefused_AndALostBetIsNotPaid()
+        {
+            GameFixture.StartToHome();
+            var ev = LobbyEvent(500);
+            Bet(ev, "800");
+            Assert.Equal(500, Sim.total_point);
+            Assert.Equal(0, Sim.bet_point);
+            Assert.Equal("0", Field<InputField>(ev, "inputFieldBet").text);
+
+            Bet(ev, "200");
+            Assert.Equal(300, Sim.total_point);
+            lock (fx.Server.Lock)
+            {
+                ServerUser(900000000105).guild_point = 5000;
+            }
+            int get = ConfirmResult();
+            Assert.Equal(-200, get);
+            Assert.Equal(300, Sim.total_point);
+            Assert.Equal(0, Sim.bet_point);
+            ev.animEventBetResult.StartAnimation(get);
+            Host.RunFor(5f);
+            Assert.Equal(300, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pegp));
         }
     }
 }

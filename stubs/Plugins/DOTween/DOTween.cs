@@ -92,6 +92,12 @@ namespace DG.Tweening
             return Make(() => getter(), v => setter(v), endValue, duration, Lerp, Add, null);
         }
 
+        /// <summary>An int tween: the value rounded from the eased float.</summary>
+        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return Make<float>(() => getter(), v => setter((int)Math.Round(v)), endValue, duration, Lerp, Add, null);
+        }
+
         /// <summary>A virtual tween: calls setter with a float going from startValue to endValue.</summary>
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {

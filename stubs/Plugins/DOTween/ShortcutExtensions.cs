@@ -254,6 +254,20 @@ namespace DG.Tweening
             }, (a, b) => a * b, target);
         }
 
+        /// <summary>LocalAxisAdd (or any mode beyond 360) turns by endValue's Euler angles from the start; Fast as above.</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            if (mode == RotateMode.Fast)
+            {
+                return DOLocalRotate(target, endValue, duration);
+            }
+            Quaternion start = default(Quaternion);
+            return DOTween.Custom(duration, target, () => start = target.localRotation, (t, loop) =>
+            {
+                target.localRotation = start * Quaternion.Euler(endValue * Mathf.Clamp01(t));
+            });
+        }
+
         // Scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
