@@ -114,6 +114,9 @@ namespace GameServerStandIn
                 { "/api/gvg_sim/entry_state", GvGSimEntryState },
                 { "/api/gvg_sim/entry", GvGSimEntry },
                 { "/api/gvg_sim/result", GvGSimResult },
+                { "/api/gacha/info", GachaInfo },
+                { "/api/gacha/draw", GachaDraw },
+                { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
         }
