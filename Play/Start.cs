@@ -125,6 +125,8 @@ public static class Start
         }
         // Union battle front: the gear slots, the ranking cylinder's three types (personal, union, in union).
         Host.Scenes["Union"] = new[] { typeof(UnionBattleFrontScenePresenter) };
+        // The GvG-sim (bet) event's home, opened with the event id (the lobby's event button).
+        Host.Scenes["EventGvgSim"] = new[] { typeof(EventGvgSimScenePresenter) };
         Host.PlaceholderArrays["UnionBattleFrontScenePresenter.positions"] = 5;
         Host.PlaceholderArrays["FrontCylinder.list"] = 3;
         Host.PlaceholderValues["FrontCylinder.cellviewSize"] = 300;

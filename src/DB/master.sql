@@ -410,7 +410,7 @@ INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (10, 1000, 1
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (11, 1000, 1002, 30);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (12, 1000, 1004, 20);
 INSERT INTO m_system_config (id, key, value) VALUES (101, 'gvg_sim.limit_bet_count_per_day', 5);
-INSERT INTO m_event (id, name, type, discription, description_url, scene_name, event_banner_id, gacha_id, option, availabled_from, availabled_to, enabled_from, enabled_to) VALUES (3001, '鋼廃の戦場', 3, '争奪戦シミュレーションの勝敗にポイントを賭けよう', '', 'EventGvgSim', 103, 0, '{}', '2020-01-01 00:00:00', '2099-12-24 23:59:59', '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_event (id, name, type, discription, description_url, scene_name, event_banner_id, gacha_id, option, availabled_from, availabled_to, enabled_from, enabled_to) VALUES (3001, '鋼廃の戦場', 3, '争奪戦シミュレーションの勝敗にポイントを賭けよう', '', 'EventGvgSim', 103, 300, '{}', '2020-01-01 00:00:00', '2099-12-24 23:59:59', '2020-01-01 00:00:00', '2099-12-31 23:59:59');
 INSERT INTO m_event_gvg_simuration (id, event_id, bet_limit, ranking_fixed_at, enabled_from, enabled_to) VALUES (1, 3001, 5, '2099-12-28 00:00:00', '2020-01-01 00:00:00', '2099-12-31 23:59:59');
 INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, odds_percentage, event_gvg_simuration_event_id, enabled_from, enabled_to) VALUES (1, 0, 0, 12, 15000, 3001, '2020-01-01 00:00:00', NULL);
 INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, odds_percentage, event_gvg_simuration_event_id, enabled_from, enabled_to) VALUES (2, 0, 12, -1, 20000, 3001, '2020-01-01 00:00:00', NULL);

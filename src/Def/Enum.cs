@@ -244,3 +244,16 @@ namespace Def.Enum
         GachaTenShot = 11,
     }
 }
+
+namespace Def.Enum
+{
+    /// <summary>
+    /// An event's kind: m_event.type.
+    /// </summary>
+    public enum EventType
+    {
+        None = 0,
+        Tower = 1,
+        GvgSim = 3,
+    }
+}

@@ -193,5 +193,34 @@ namespace Game.Tests
             Host.RunFor(5f);
             Assert.Equal(300, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pegp));
         }
+
+        [Fact]
+        public void EventHome_ShowsTheEventsPointsPlaceAndGrade_AndGoesOnToTheLobbyAndTheGacha()
+        {
+            GameFixture.StartToHome();
+            lock (fx.Server.Lock)
+            {
+                fx.Server.GvGSim[Player.Instance.uid] = new GameServerStandIn.GvGSimUser { total_point = 1200, ranking_id = 1 };
+                fx.Server.GvGSim[900000000101] = new GameServerStandIn.GvGSimUser { total_point = 3000, ranking_id = 1 };
+                fx.Server.GvGSim[900000000102] = new GameServerStandIn.GvGSimUser { total_point = 9000, ranking_id = 2 };
+            }
+            SceneMan.Push("EventGvgSim", 3001);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventGvgSim" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
+            Host.RunFor(1f);
+            var home = SceneMan.i._curLoadedScene;
+            Assert.Equal("1,200", Field<Text>(home, "totalPoint").text);
+            Assert.Equal("2", Field<Text>(home, "ranking").text);
+            Assert.Equal("ブロンズリーグ", Field<Text>(home, "txtRankingTitle").text);
+            Assert.Equal("2020/01/01 00:00～2099/12/24 23:59", Field<Text>(home, "duration").text);
+            Assert.True(Field<Button>(home, "btnEventGacha").gameObject.activeSelf);
+
+            Host.Click(Field<Button>(home, "btnGvgSiml").gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GvGLobby", 10f));
+            SceneMan.Pop();
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventGvgSim" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
+            Host.RunFor(1f);
+            Host.Click(Field<Button>(SceneMan.i._curLoadedScene, "btnEventGacha").gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha", 10f));
+        }
     }
 }
