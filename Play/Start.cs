@@ -127,6 +127,9 @@ public static class Start
         Host.Scenes["Union"] = new[] { typeof(UnionBattleFrontScenePresenter) };
         // The GvG-sim (bet) event's home, opened with the event id (the lobby's event button).
         Host.Scenes["EventGvgSim"] = new[] { typeof(EventGvgSimScenePresenter) };
+        // The GvG-sim bot (PLAY_SCENE=Bot, the user id as the argument): its message rows.
+        Host.Scenes["Bot"] = new[] { typeof(Bot) };
+        Host.PlaceholderTypes["Bot.m_cellviewPrefab"] = typeof(BotMsg);
         Host.PlaceholderArrays["UnionBattleFrontScenePresenter.positions"] = 5;
         Host.PlaceholderArrays["FrontCylinder.list"] = 3;
         Host.PlaceholderValues["FrontCylinder.cellviewSize"] = 300;

@@ -66,13 +66,14 @@ public partial class GameApi : GameApiBase
     public static LoginBonusInfo LoginBonus;
 
     /// <summary>
-    /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
+    /// Logs in as the saved user (the bot: its user; a new one when none is saved, whose id is then saved), fills
     /// Player.Instance from the answer and takes the master's name, version and address.
     /// </summary>
     public static void Login(Action on_ok, Action<string> on_ng = null)
     {
         var param = new Dictionary<string, object>();
-        ulong saved = RegisterUserId;
+        // The GvG-sim bot logs in as the user its argument names.
+        ulong saved = Bot.PlayerUid != 0 ? Bot.PlayerUid : RegisterUserId;
         param["user_id"] = saved == 0 ? null : (object)saved;
 
         RequestWWWAtPost("/api/user/login", param, res =>

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
@@ -158,6 +159,33 @@ namespace GameServerStandIn
             }
             s.state = 1;
             return new Dictionary<string, object> { { "state", s.state } };
+        }
+
+        /// <summary>
+        /// The GvG battle's channel ("rooms:gvg:" + the battle id). gvg_get_data (the battle open) pushes the
+        /// battle's data, its remaining time (none: the stand-in fights no rounds) and its end.
+        /// </summary>
+        Dictionary<string, object> GvGChannel(User u, string topic, string ev, JObject payload)
+        {
+            var s = SimUser(u, 0);
+            if (ev != "gvg_get_data")
+            {
+                throw new ApiError(404, "unknown event " + ev);
+            }
+            if (s.state != 3 || topic != "rooms:gvg:" + s.gvg_id)
+            {
+                throw new ApiError(7005, "バトルは開いていません");
+            }
+            var enemy = State.Guilds.Where(g => g.uid != u.guild_id)
+                .OrderByDescending(g => State.Users.Where(x => x.guild_id == g.uid).Sum(x => x.guild_point)).FirstOrDefault();
+            Broadcast(topic, "gvg_get_data-res", new Dictionary<string, object> { { "data", JsonConvert.SerializeObject(new Dictionary<string, object>
+                {
+                    { "GvgId", s.gvg_id }, { "SelfGuildId", u.guild_id }, { "EnemyGuildId", enemy == null ? 0 : enemy.uid },
+                }) } });
+            Broadcast(topic, "gvg_end_timer", new Dictionary<string, object> { { "data", JsonConvert.SerializeObject(new Dictionary<string, object> { { "Timer", 0 } }) } });
+            GvGSimBattleEnd(u);
+            Broadcast(topic, "gvg_end", new Dictionary<string, object> { { "data", JsonConvert.SerializeObject(new Dictionary<string, object> { { "Result", s.won ? 1 : 2 } }) } });
+            return new Dictionary<string, object>();
         }
 
         /// <summary>

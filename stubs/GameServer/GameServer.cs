@@ -119,6 +119,7 @@ namespace GameServerStandIn
                 { "/api/item/info", ItemInfo },
             };
             AddBazaarRoutes();
+            _channels["rooms:gvg:"] = GvGChannel;
         }
 
         /// <summary>

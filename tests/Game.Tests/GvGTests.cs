@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -221,6 +224,49 @@ namespace Game.Tests
             Host.RunFor(1f);
             Host.Click(Field<Button>(SceneMan.i._curLoadedScene, "btnEventGacha").gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha", 10f));
+        }
+
+        [Fact]
+        public void Bot_LogsInAsItsArgument_EntersFightsAndConfirmsTheResult_AgainstTheStandIn()
+        {
+            var psi = new ProcessStartInfo("dotnet", "Play.dll 700000000001")
+            {
+                WorkingDirectory = AppContext.BaseDirectory,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["PLAY_SCENE"] = "Bot";
+            psi.Environment["GAME_SERVER_URL"] = fx.Server.BaseUrl;
+            psi.Environment["PERSISTENT_DATA_PATH"] = Path.Combine(fx.DataPath, "bot");
+            using (var bot = Process.Start(psi))
+            {
+                bot.StandardInput.Write("wait 15\ntree Bot/m_scroller\nquit\n");
+                bot.StandardInput.Close();
+                string output = bot.StandardOutput.ReadToEnd();
+                Assert.True(bot.WaitForExit(60000));
+                Assert.Contains("GVGバトル終了", output);
+                Assert.Contains("GVGバトルリザルト", output);
+            }
+            lock (fx.Server.Lock)
+            {
+                Assert.NotNull(fx.Server.State.FindUser(700000000001));
+                var sim = fx.Server.GvGSim[700000000001];
+                Assert.Equal(1, sim.streaks);
+            }
+        }
+
+        [Fact]
+        public void Bot_ANonNumericArgumentStopsAtTheParameterError()
+        {
+            // The test host's own first argument is not a number.
+            Start.Boot();
+            SceneManager.LoadScene("Bot");
+            Host.RunFor(3f);
+            var bot = (Bot)UnityEngine.Object.FindObjectOfType(typeof(Bot));
+            Assert.Equal(new[] { "パラメーターエラー" }, bot.m_scroller.GetComponentsInChildren<BotMsg>().Where(m => m.gameObject.activeInHierarchy).Select(m => m.txt.text).ToArray());
+            Assert.Equal(0UL, Bot.PlayerUid);
         }
     }
 }
