@@ -130,6 +130,9 @@ public static class Start
         // The GvG-sim bot (PLAY_SCENE=Bot, the user id as the argument): its message rows.
         Host.Scenes["Bot"] = new[] { typeof(Bot) };
         Host.PlaceholderTypes["Bot.m_cellviewPrefab"] = typeof(BotMsg);
+        // The GvG field: the teams' gear controllers made from their template.
+        Host.Scenes["GvGField"] = new[] { typeof(GvGFieldScenePresenter), typeof(GvGFieldManager), typeof(DamageTextSpriteLoader) };
+        Host.PlaceholderTypes["GvGGearTeam._gearControllerPrefab"] = typeof(GvGGearModelController);
         Host.PlaceholderArrays["UnionBattleFrontScenePresenter.positions"] = 5;
         Host.PlaceholderArrays["FrontCylinder.list"] = 3;
         Host.PlaceholderValues["FrontCylinder.cellviewSize"] = 300;

@@ -1,7 +1,5 @@
 using DB;
 using DB.Master;
-using Battle;
-using BattleCommon;
 
 /// <summary>
 /// 奥義

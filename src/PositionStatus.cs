@@ -1,10 +1,5 @@
 using System;
 using UniRx;
-using Battle;
-using BattleCommon;
-using GvGAI;
-using Log;
-using GvGLogModel;
 
 public class PositionStatus
 {

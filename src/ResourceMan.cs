@@ -295,6 +295,45 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     }
 
     /// <summary>
+    /// The ground material of a battle background.
+    /// </summary>
+    public Material GetGroundMaterial(int aId)
+    {
+        return Resources.Load<Material>("Material/Ground/ground_" + aId);
+    }
+
+    /// <summary>
+    /// A new instance of an effect of the kind aType; aActive leaves it as loaded.
+    /// </summary>
+    public GameObject GetEffect(Def.Enum.ETCEffectType aType, bool aActive)
+    {
+        GameObject go = Instantiate(GetEffect(aType));
+        go.SetActive(aActive);
+        return go;
+    }
+
+    /// <summary>
+    /// A new instance of a gear model for the GvG field (its variation parts pick no other model
+    /// here), returned at once and handed to aOnLoaded on the next frame, as a load from its bundle
+    /// would; aOnError is not called (a blank model is always made).
+    /// </summary>
+    public GameObject GetGearModelGVG(int aAssetBundleId, int aAttribute, int[] aVariationParts, Action<GameObject> aOnLoaded, Action aOnError)
+    {
+        GameObject go = GetGearModel(aAssetBundleId, aAttribute, null);
+        if (aOnLoaded != null)
+        {
+            StartCoroutine(NextFrame(() => aOnLoaded(go)));
+        }
+        return go;
+    }
+
+    System.Collections.IEnumerator NextFrame(Action aAction)
+    {
+        yield return null;
+        aAction();
+    }
+
+    /// <summary>
     /// A banner image by its id, handed to aOnLoaded; aImage is the image it is for.
     /// </summary>
     public void GetBannerSpriteAsync(int aBannerId, Action<Sprite> aOnLoaded, Image aImage)

@@ -6,6 +6,15 @@ using UnityEngine;
 public class WheelRotate : MonoBehaviour
 {
     public float _Speed;
+    public bool _isAutoSpeed;
+
+    /// <summary>
+    /// Whether the wheel keeps its own speed (not the one its gear's move gives it).
+    /// </summary>
+    public void SetAutoSpeed(bool aAuto)
+    {
+        _isAutoSpeed = aAuto;
+    }
 
     void Update()
     {

@@ -6,5 +6,9 @@ namespace DB.Master
     public class m_special_skill : MasterBase<m_special_skill>
     {
         public int id;
+        /// <summary>
+        /// Its effect time on the GvG field, in milliseconds.
+        /// </summary>
+        public int delay_in_simulator;
     }
 }

@@ -416,3 +416,7 @@ INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, 
 INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, odds_percentage, event_gvg_simuration_event_id, enabled_from, enabled_to) VALUES (2, 0, 12, -1, 20000, 3001, '2020-01-01 00:00:00', NULL);
 INSERT INTO m_event_gvg_simuration_ranking (id, event_id, name, short_name, target_win_count, next_ranking_id, enabled_from, enabled_to) VALUES (1, 3001, 'ブロンズリーグ', 'ブロンズ', 2, 2, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
 INSERT INTO m_event_gvg_simuration_ranking (id, event_id, name, short_name, target_win_count, next_ranking_id, enabled_from, enabled_to) VALUES (2, 3001, 'シルバーリーグ', 'シルバー', 0, 0, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+ALTER TABLE m_special_skill ADD COLUMN delay_in_simulator INTEGER;
+CREATE TABLE m_special_skill_effect (id INTEGER, skill_id INTEGER, animation_id INTEGER, camera_id INTEGER);
+CREATE TABLE m_type_skill (id INTEGER, delay_in_simulator INTEGER);
+CREATE TABLE m_type_skill_effect (id INTEGER, skill_id INTEGER, animation_id INTEGER, camera_id INTEGER);

@@ -183,6 +183,8 @@ namespace Def.Enum
         OpeningProduction_BeamCharge,
         OpeningProduction_BeamRipple,
         OpeningProduction_BulletRipple,
+        GvGGearExplosion,
+        Repair,
     }
 
     /// <summary>
@@ -255,5 +257,29 @@ namespace Def.Enum
         None = 0,
         Tower = 1,
         GvgSim = 3,
+    }
+}
+
+namespace Def.Enum
+{
+    /// <summary>
+    /// A battle field's background kind.
+    /// </summary>
+    public enum StageBackgroundType
+    {
+        STAGE_NONE,
+        STAGE,
+    }
+
+    /// <summary>
+    /// The path a skill's shot takes, and the height of the gear it aims at.
+    /// </summary>
+    public enum SkillTrajectory
+    {
+        Horizontal,
+        Parabola,
+        Head,
+        Middle,
+        Foot,
     }
 }

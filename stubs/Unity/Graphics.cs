@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer and SpriteRenderer (Unity engine), written from their callers: data only,
+// Stand-in for UnityEngine.Camera, Renderer, MeshRenderer, SpriteRenderer and TextMesh (Unity engine), written from their callers: data only,
 // nothing is drawn.
 
 namespace UnityEngine
@@ -11,6 +11,18 @@ namespace UnityEngine
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
         [SerializeField] Material m_SharedMaterial;
         public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
+        // One material a renderer: the arrays hold it alone.
+        public Material[] sharedMaterials
+        {
+            get { return m_SharedMaterial == null ? new Material[0] : new[] { m_SharedMaterial }; }
+            set { m_SharedMaterial = value.Length > 0 ? value[0] : null; }
+        }
+
+        public Material[] materials
+        {
+            get { return new[] { material }; }
+            set { m_Material = value.Length > 0 ? value[0] : null; }
+        }
 
         [SerializeField] Material m_Material;
 
@@ -32,6 +44,13 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+    }
+
+    /// <summary>A text drawn in the world: its text only.</summary>
+    public sealed class TextMesh : Component
+    {
+        [SerializeField] string m_Text = string.Empty;
+        public string text { get { return m_Text; } set { m_Text = value; } }
     }
 
     /// <summary>A box in world space: centre and size.</summary>

@@ -16,11 +16,18 @@ namespace UnityEngine
                 get { return m_System.m_StartColor; }
                 set { m_System.m_StartColor = value; }
             }
+
+            public float startRotation
+            {
+                get { return m_System.m_StartRotation; }
+                set { m_System.m_StartRotation = value; }
+            }
         }
 
         [SerializeField] float m_Duration = 5f;
         [SerializeField] bool m_Looping = true;
         [SerializeField] internal Color m_StartColor = Color.white;
+        [SerializeField] internal float m_StartRotation;
         bool m_Playing;
         bool m_Paused;
         double m_StartedAt;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit and Collider (Unity engine), written from their
+// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit, Collider and BoxCollider (Unity engine), written from their
 // callers: the built-in layer names; no collider shape is modelled, so a raycast hits nothing.
 using System;
 
@@ -26,6 +26,14 @@ namespace UnityEngine
     }
 
     public class Collider : Component { }
+
+    /// <summary>A box collider: its box in world space is the unit box at its object, scaled.</summary>
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        public Bounds bounds { get { return new Bounds(transform.position + center, Vector3.Scale(size, transform.lossyScale)); } }
+    }
 
     public struct RaycastHit
     {

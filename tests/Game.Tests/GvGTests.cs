@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -267,6 +268,38 @@ namespace Game.Tests
             var bot = (Bot)UnityEngine.Object.FindObjectOfType(typeof(Bot));
             Assert.Equal(new[] { "パラメーターエラー" }, bot.m_scroller.GetComponentsInChildren<BotMsg>().Where(m => m.gameObject.activeInHierarchy).Select(m => m.txt.text).ToArray());
             Assert.Equal(0UL, Bot.PlayerUid);
+        }
+
+        [Fact]
+        public void Field_GaugesAndDamageTextsFollowTheModelsHp()
+        {
+            GameFixture.StartToHome();
+            var self = new PositionStatus(1, Player.Instance.uid, 1, 1000, 0, 0, new GvGPlayModel.GvGPlayPhoenixGearInfoModel { GearId = 104 });
+            var enemy = new PositionStatus(2, 900000000105, 3, 2000, 0, 0, new GvGPlayModel.GvGPlayPhoenixGearInfoModel { GearId = 104 });
+            var arg = new KeyValueList<string, object>();
+            arg["self"] = new List<PositionStatus> { self };
+            arg["enemy"] = new List<PositionStatus> { enemy };
+            SceneMan.Push("GvGField", arg);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GvGField" && GvGFieldManager.Instance != null, 15f));
+            Host.RunFor(3f);
+            var mine = GvGFieldManager.Instance._selfTeam._gearModelControllerList[1];
+            var theirs = GvGFieldManager.Instance._enemyTeam._gearModelControllerList[3];
+            Assert.True(mine._isAlive);
+            Assert.True(theirs._isAlive);
+            Assert.Equal(1f, theirs._hpGaugeCnavas._gaugeAnim._rate);
+
+            // A hit of 1500: the damage text shows its digits, the gauge falls to a quarter.
+            enemy.HP.Value = 500;
+            var digits = theirs._damageTextCanvas.GetComponentsInChildren<SpriteRenderer>().Where(x => x.sprite != null).Select(x => x.sprite.name).ToArray();
+            Assert.Equal(new[] { "NormalDamage_0", "NormalDamage_0", "NormalDamage_1", "NormalDamage_5" }, digits.Where(x => char.IsDigit(x[x.Length - 1])).OrderBy(x => x).ToArray());
+            Host.RunFor(1f);
+            Assert.Equal(500, theirs._hp);
+            Assert.Equal(0.25f, theirs._hpGaugeCnavas._gaugeAnim._rate, 3);
+            Assert.Equal(1f, mine._hpGaugeCnavas._gaugeAnim._rate);
+
+            self.HP.Value = 0;
+            Host.RunFor(1f);
+            Assert.Equal(0f, mine._hpGaugeCnavas._gaugeAnim._rate, 3);
         }
     }
 }

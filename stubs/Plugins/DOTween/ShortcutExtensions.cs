@@ -140,6 +140,11 @@ namespace DG.Tweening
             return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
         }
 
+        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f)
+        {
+            return Swing(() => target.localEulerAngles, v => target.localEulerAngles = v, new Vector3(strength, strength, strength), duration, vibrato, 1f, true, target);
+        }
+
         public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
         {
             return Swing(() => target.localPosition, v => target.localPosition = Snap(v, snapping), punch, duration, vibrato, elasticity, false, target);

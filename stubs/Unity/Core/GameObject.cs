@@ -88,7 +88,8 @@ namespace UnityEngine
             var l = new List<Component>();
             Engine.Collect(this, type, l, true, includeInactive, true);
             if (l.Count > 0) return l[0];
-            if (m_Placeholder && !m_Destroyed && (includeInactive || activeInHierarchy) && Engine.CanAutoAdd(type)) return AddComponent(type);
+            // Blank content stands for what the prefab holds, active or not.
+            if (m_Placeholder && !m_Destroyed && Engine.CanAutoAdd(type)) return AddComponent(type);
             return null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -213,6 +213,18 @@ namespace UnityEngine
             set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+
+        public enum Axis { Horizontal, Vertical }
+
+        /// <summary>Sets the width or height, keeping the anchors (the size delta takes what the anchors do not give).</summary>
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 parent = ParentRect().size;
+            int i = (int)axis;
+            Vector2 d = m_SizeDelta;
+            d[i] = size - parent[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+            m_SizeDelta = d;
+        }
         // The upper right corner relative to the upper right anchor; setting it keeps the lower left corner.
         public Vector2 offsetMax
         {

@@ -1,0 +1,13 @@
+namespace DB.Master
+{
+    /// <summary>
+    /// An effect of a type skill (skill_id): its animation and camera work.
+    /// </summary>
+    public class m_type_skill_effect : MasterBase<m_type_skill_effect>
+    {
+        public int id;
+        public int skill_id;
+        public int animation_id;
+        public int camera_id;
+    }
+}
