@@ -301,5 +301,39 @@ namespace Game.Tests
             Host.RunFor(1f);
             Assert.Equal(0f, mine._hpGaugeCnavas._gaugeAnim._rate, 3);
         }
+
+        static DB.Master.m_event_gvg_simuration_odds Odds(int aStart, int aEnd, int aOdds)
+        {
+            return new DB.Master.m_event_gvg_simuration_odds { day_of_week = 0, hour_start = aStart, hour_end = aEnd, odds_percentage = aOdds };
+        }
+
+        [Fact]
+        public void BetSchedule_DailyRowsWrapToTheNextDay_AndStopAtTheEventsEnd()
+        {
+            GameFixture.StartToHome();
+            var rows = new List<DB.Master.m_event_gvg_simuration_odds> { Odds(18, 21, 15000), Odds(21, -1, 20000), Odds(12, 18, 10000), Odds(20, 24, 30000) };
+            DateTime now = GameApiBase.NowServerTimeDateTime;
+            DateTime next = now.AddDays(1);
+            Func<DateTime, string> day = d => string.Format("{0:MM}/{0:dd}(毎日) ", d);
+
+            var schedule = new GameObject("BetSchedule").AddComponent<BetSchedule>();
+            schedule.eventInfo = new DB.Master.m_event { enabled_to = "2099-12-31 23:59:59" };
+            schedule.CreateSchedule(rows);
+            var lines = Field<System.Collections.Generic.List<GameObject>>(schedule, "scheduleList").Select(x => x.GetComponentInChildren<Text>().text).ToArray();
+            Assert.Equal(new[]
+            {
+                "本日 " + day(now) + "18:00～21:00 1.5倍！",
+                "本日 " + day(now) + "21:00～24:00 2倍！",
+                day(next) + "12:00～18:00 1倍！",
+                day(next) + "20:00～24:00 3倍！",
+                "今回のイベントはここまでです。",
+            }, lines);
+
+            // An event ending late tomorrow keeps tomorrow's rows that end by its last hour, and no more.
+            var ending = new GameObject("BetSchedule").AddComponent<BetSchedule>();
+            ending.eventInfo = new DB.Master.m_event { enabled_to = next.ToString("yyyy-MM-dd") + " 23:59:59" };
+            ending.CreateSchedule(rows);
+            Assert.Equal(3, Field<System.Collections.Generic.List<GameObject>>(ending, "scheduleList").Count);
+        }
     }
 }
