@@ -2,32 +2,37 @@ using System;
 using DB.Master;
 
 /// <summary>
-/// An event's screen: the event it was opened with (its id, or "eventId" among named arguments),
-/// its m_event row and the period it is held.
+/// The home of one event: the event id it was opened with (else the running event of its type),
+/// the event's master row and its period.
 /// </summary>
 public class EventScenePresenterBase : SceneBehaviour
 {
-    protected int eventId;
+    public int eventId;
     protected m_event eventMaster;
     protected DateTime eventAvailabledFrom;
     protected DateTime eventAvailabledTo;
 
     protected virtual Def.Enum.EventType _eventType { get { return Def.Enum.EventType.None; } }
 
-    public override Action _onClickBack { get { return () => SceneMan.Pop(); } }
-
     public override void LoadPreparation(object aArgument)
     {
         base.LoadPreparation(aArgument);
-        if (_lstArgument != null)
+        int id;
+        if (aArgument is int)
         {
-            eventId = _lstArgument["eventId"].ToInt();
+            eventId = (int)aArgument;
+        }
+        else if (aArgument != null && int.TryParse(aArgument.ToString(), out id))
+        {
+            eventId = id;
         }
         else
         {
-            eventId = aArgument.ToInt();
+            DateTime now = GameApiBase.NowServerTimeDateTime;
+            m_event running = MasterBase<m_event>.GetAll().Find(x => x.type == (int)_eventType && DateTime.Parse(x.availabled_from) <= now && now <= DateTime.Parse(x.availabled_to));
+            eventId = running != null ? running.id : 0;
         }
-        eventMaster = MasterBase<m_event>.Find(x => x.id == eventId && x.type == (int)_eventType);
+        eventMaster = MasterBase<m_event>.Instance.ById(eventId);
         eventAvailabledFrom = DateTime.Parse(eventMaster.availabled_from);
         eventAvailabledTo = DateTime.Parse(eventMaster.availabled_to);
     }

@@ -1,9 +1,10 @@
 /// <summary>
-/// イベントのユーザー情報 (サーバーの答え): 合計ポイント、順位 (0以下: 圏外)、挑戦中のランキング.
+/// The player in an event as the server reports it: points, rank, ranking tier, event items held.
 /// </summary>
 public class EventUserInfoData
 {
     public int totalPoint;
     public int ranking;
     public int rankingId;
+    public int mnyEventItem;
 }

@@ -1,5 +1,6 @@
 /// <summary>
-/// The draw performance scene's argument: whether it opens for a draw just made (a reload), and
+/// The argument of a scene opened again from another: whether it reloads (the exchange store
+/// going back to the gacha's draw-again; the draw performance opened for a draw just made), and
 /// the gacha drawn.
 /// </summary>
 public class GachaSceneAgumentContainer

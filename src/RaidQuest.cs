@@ -11,8 +11,16 @@ public class RaidQuest
 	public class RaidData
 	{
 		public int id;
+		public int quest_id;
+		/// <summary>
+		/// When the raid ends.
+		/// </summary>
 		public DateTime time;
 		public TUser requester;
+		/// <summary>
+		/// The boss's HP left, shared by everyone who joins.
+		/// </summary>
+		public int hp;
 	}
 
 	/// <summary>
@@ -37,9 +45,10 @@ public class RaidQuest
 	}
 
 	/// <summary>
-	/// A page of the raid board (the raids a search finds).
+	/// A page of the raid board (GameApi.RaidInfo).
 	/// </summary>
 	public class RaidBoardData
 	{
+		public RaidData[] datas = new RaidData[0];
 	}
 }

@@ -204,6 +204,16 @@ namespace Def.Enum
     }
 
     /// <summary>
+    /// The kind of an event (m_event.type).
+    /// </summary>
+    public enum EventType
+    {
+        None,
+        Tower,
+        GvgSim = 3,
+    }
+
+    /// <summary>
     /// The phase of the area battle (GvG) cycle, as the server's GvG cycle answer names it.
     /// </summary>
     public enum UnionCycleType
@@ -244,19 +254,6 @@ namespace Def.Enum
         None = 0,
         GachaOneShot = 10,
         GachaTenShot = 11,
-    }
-}
-
-namespace Def.Enum
-{
-    /// <summary>
-    /// An event's kind: m_event.type.
-    /// </summary>
-    public enum EventType
-    {
-        None = 0,
-        Tower = 1,
-        GvgSim = 3,
     }
 }
 

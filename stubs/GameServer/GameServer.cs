@@ -114,6 +114,10 @@ namespace GameServerStandIn
                 { "/api/gvg_sim/entry_state", GvGSimEntryState },
                 { "/api/gvg_sim/entry", GvGSimEntry },
                 { "/api/gvg_sim/result", GvGSimResult },
+                { "/api/expedition/cancel", ExpeditionCancel },
+                { "/api/expedition/return", ExpeditionReturn },
+                { "/api/expedition/shortcut", ExpeditionShortcut },
+                { "/api/event/tower_info", EventTowerInfo },
                 { "/api/gacha/info", GachaInfo },
                 { "/api/gacha/draw", GachaDraw },
                 { "/api/item/info", ItemInfo },
@@ -327,6 +331,16 @@ namespace GameServerStandIn
             }
             Status(answer)["mny_coin"] = Change(u.mny_coin, u.mny_coin - coin);
             u.mny_coin -= coin;
+        }
+
+        static void TakeStone(User u, ulong stone, Dictionary<string, object> answer)
+        {
+            if (u.mny_aura_stone < stone)
+            {
+                throw new ApiError(1002, "神光石が足りません");
+            }
+            Status(answer)["mny_aura_stone"] = Change(u.mny_aura_stone, u.mny_aura_stone - stone);
+            u.mny_aura_stone -= stone;
         }
 
         public Dictionary<string, object> UserDetail(User u)

@@ -44,14 +44,14 @@ namespace DG.Tweening
 
         // Move
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
-        }
-
         public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Axis(() => target.position, v => target.position = v, 2, endValue, duration, snapping, target);
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Vector(() => target.position, v => target.position = v, endValue, duration, snapping, target);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
@@ -247,6 +247,22 @@ namespace DG.Tweening
 
         // Rotate (normalized lerp of the rotations; the end is given in Euler angles)
 
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
+        {
+            return target.DOLocalRotate(endValue, duration);
+        }
+
+        /// <summary>Local position to endValue in numJumps hops of jumpPower height.</summary>
+        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        {
+            Vector3 start = default(Vector3);
+            return DOTween.Custom(duration, target, () => start = target.localPosition, (t, loop) =>
+            {
+                float hop = (float)Math.Abs(Math.Sin(t * Math.PI * Math.Max(1, numJumps))) * jumpPower;
+                target.localPosition = Snap(Lerp3(start, endValue, t) + new Vector3(0, t >= 1f ? 0 : hop, 0), snapping);
+            });
+        }
+
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.Make(() => target.localRotation, q => target.localRotation = q, Quaternion.Euler(endValue), duration, (a, b, t) =>
@@ -256,20 +272,6 @@ namespace DG.Tweening
                 float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
                 return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : b;
             }, (a, b) => a * b, target);
-        }
-
-        /// <summary>LocalAxisAdd (or any mode beyond 360) turns by endValue's Euler angles from the start; Fast as above.</summary>
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
-        {
-            if (mode == RotateMode.Fast)
-            {
-                return DOLocalRotate(target, endValue, duration);
-            }
-            Quaternion start = default(Quaternion);
-            return DOTween.Custom(duration, target, () => start = target.localRotation, (t, loop) =>
-            {
-                target.localRotation = start * Quaternion.Euler(endValue * Mathf.Clamp01(t));
-            });
         }
 
         // Scale

@@ -11,6 +11,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The end value is taken as an offset from the start.</summary>
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        {
+            t.isRelative = isRelative;
+            return t;
+        }
+
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             if (!t.startupDone)
@@ -82,13 +89,34 @@ namespace DG.Tweening
         }
 
         /// <summary>Jumps to the end (firing OnComplete when withCallbacks); nothing for a null tween.</summary>
-        public static void Complete(this Tween t, bool withCallbacks = true)
+        public static void Complete(this Tween t, bool withCallbacks)
         {
             if (t == null)
             {
                 return;
             }
             t.DoComplete(withCallbacks);
+        }
+
+        /// <summary>Plays again from the start (after its delay).</summary>
+        public static void Restart(this Tween t, bool includeDelay = true)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.Goto(0, false);
+            t.fullPosition = 0;
+            t.completedLoops = 0;
+            t.isComplete = false;
+            t.elapsedDelay = 0;
+            t.delayComplete = !includeDelay || t.delay <= 0;
+            if (!t.active)
+            {
+                t.active = true;
+                DOTween.Add(t);
+            }
+            t.isPlaying = true;
         }
 
         public static T Pause<T>(this T t) where T : Tween

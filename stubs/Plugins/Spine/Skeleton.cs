@@ -1,4 +1,5 @@
-// Stand-in for Spine (Spine.Skeleton, Spine.Unity.SkeletonAnimation, SkeletonAnimator, SkeletonExtensions), written from the game's callers.
+// Stand-in for Spine (Spine.Skeleton, Slot, Bone, ExposedList, Spine.Unity.SkeletonAnimation, SkeletonAnimator,
+// SkeletonExtensions), written from the game's callers. No skeleton data is loaded here: a skeleton has the slots added to it.
 using System;
 using UnityEngine;
 

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal Transform() { }
 
         internal virtual Vector3 GetLocalPosition() { return m_LocalPosition; }
-        internal virtual void SetLocalPosition(Vector3 v) { m_LocalPosition = v; }
+        internal virtual void SetLocalPositionCore(Vector3 v) { m_LocalPosition = v; }
         internal virtual void CopyFrom(Transform src)
         {
             m_LocalPosition = src.m_LocalPosition;
@@ -26,7 +26,7 @@ namespace UnityEngine
 
         // ---- local ----
 
-        public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
+        public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPositionCore(value); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
@@ -198,7 +198,7 @@ namespace UnityEngine
             Vector2 p = AnchorReference() + m_AnchoredPosition;
             return new Vector3(p.x, p.y, m_LocalPosition.z);
         }
-        internal override void SetLocalPosition(Vector3 v)
+        internal override void SetLocalPositionCore(Vector3 v)
         {
             m_AnchoredPosition = new Vector2(v.x, v.y) - AnchorReference();
             m_LocalPosition = new Vector3(v.x, v.y, v.z);
@@ -237,7 +237,7 @@ namespace UnityEngine
             }
         }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-        // The lower-left and upper-right corners' offsets from their anchors.
+        // The lower left corner relative to the lower left anchor; setting it keeps the upper right corner.
         public Vector2 offsetMin
         {
             get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
