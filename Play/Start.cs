@@ -134,6 +134,19 @@ public static class Start
         {
             Host.PlaceholderArrays["NewCharaListPopUpContents." + lSeats] = 5;
         }
+        // Union battle front: the gear slots, the ranking cylinder's three types (personal, union, in union).
+        Host.Scenes["Union"] = new[] { typeof(UnionBattleFrontScenePresenter) };
+        // The GvG-sim (bet) event's home, opened with the event id (the lobby's event button).
+        Host.Scenes["EventGvgSim"] = new[] { typeof(EventGvgSimScenePresenter) };
+        // The GvG-sim bot (PLAY_SCENE=Bot, the user id as the argument): its message rows.
+        Host.Scenes["Bot"] = new[] { typeof(Bot) };
+        Host.PlaceholderTypes["Bot.m_cellviewPrefab"] = typeof(BotMsg);
+        // The GvG field: the teams' gear controllers made from their template.
+        Host.Scenes["GvGField"] = new[] { typeof(GvGFieldScenePresenter), typeof(GvGFieldManager), typeof(DamageTextSpriteLoader) };
+        Host.PlaceholderTypes["GvGGearTeam._gearControllerPrefab"] = typeof(GvGGearModelController);
+        Host.PlaceholderArrays["UnionBattleFrontScenePresenter.positions"] = 5;
+        Host.PlaceholderArrays["FrontCylinder.list"] = 3;
+        Host.PlaceholderValues["FrontCylinder.cellviewSize"] = 300;
         // The crew detail's 23 voice buttons: standby 1-3, skill name, skill 1-3, ultimate name,
         // ultimate 1-3, win, lose, level up and hit 1-3 each.
         Host.PlaceholderArrays["CharacterDetailPopUpNew._TweenVoice"] = 23;

@@ -66,13 +66,14 @@ public partial class GameApi : GameApiBase
     public static LoginBonusInfo LoginBonus;
 
     /// <summary>
-    /// Logs in as the saved user (a new one when none is saved, whose id is then saved), fills
+    /// Logs in as the saved user (the bot: its user; a new one when none is saved, whose id is then saved), fills
     /// Player.Instance from the answer and takes the master's name, version and address.
     /// </summary>
     public static void Login(Action on_ok, Action<string> on_ng = null)
     {
         var param = new Dictionary<string, object>();
-        ulong saved = RegisterUserId;
+        // The GvG-sim bot logs in as the user its argument names.
+        ulong saved = Bot.PlayerUid != 0 ? Bot.PlayerUid : RegisterUserId;
         param["user_id"] = saved == 0 ? null : (object)saved;
 
         RequestWWWAtPost("/api/user/login", param, res =>
@@ -194,6 +195,8 @@ public partial class GameApi : GameApiBase
         aUser.MaxGvGConsecutiveWins = Opt(aDic, "max_gvg_consecutive_wins").ToInt();
         aUser.GvGSimRating = Opt(aDic, "gvg_sim_rating").ToInt();
         aUser.GvGSimRateRanking = Opt(aDic, "gvg_sim_rate_ranking").ToInt();
+        if (Opt(aDic, "main_gear_master_id") != null)
+            aUser.main_gear.Id = aDic["main_gear_master_id"].ToInt();
     }
 
     static object Opt(Dictionary<string, object> aDic, string aKey)
@@ -1318,6 +1321,237 @@ public partial class GameApi
             Debug.LogError(e.ToString());
             if (on_ng != null)
                 on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The past terms of each successive ranking (m_ranking ids), newest first; the current term (0) is not listed.
+    /// </summary>
+    public static void GetUnionRankingTerm(List<int> aRankingIds, Action<Dictionary<int, List<UnionBattleFront.RankingTerm>>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["ranking_ids"] = aRankingIds.Cast<object>().ToList();
+        RequestWWWAtPost("/api/ranking/union_term", param, res =>
+        {
+            var dic = new Dictionary<int, List<UnionBattleFront.RankingTerm>>();
+            foreach (Dictionary<string, object> x in (List<object>)res["ranking_terms"])
+            {
+                dic[x["ranking_id"].ToInt()] = ((List<object>)x["terms"]).Cast<Dictionary<string, object>>()
+                    .Select(t => new UnionBattleFront.RankingTerm(t["term"].ToInt(), Util.UnixTime.FromUnixTime(t["released_at"].ToLong()), Util.UnixTime.FromUnixTime(t["expired_at"].ToLong()))).ToList();
+            }
+            if (on_ok != null)
+                on_ok(dic);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// One page (1-based, aCount rows) of a ranking's term (0: the current one), and the player's own row.
+    /// </summary>
+    public static void GetUnionRankingDetail(int aRankingId, int aTerm, int aPage, int aCount, Action<UnionBattleFront.RankingDetail> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["ranking_id"] = aRankingId;
+        param["term"] = aTerm;
+        param["page"] = aPage;
+        param["count"] = aCount;
+        RequestWWWAtPost("/api/ranking/union_detail", param, res =>
+        {
+            var dt = new UnionBattleFront.RankingDetail
+            {
+                RankingType = (UnionBattleFront.RankingType)res["ranking_type"].ToInt(),
+                term = res["term"].ToInt(),
+                releasedAt = Util.UnixTime.FromUnixTime(res["released_at"].ToLong()),
+                expiredAt = Util.UnixTime.FromUnixTime(res["expired_at"].ToLong()),
+                myRanking = ToRankingInfo(res["my_ranking"]),
+                lstRanking = ((List<object>)res["ranking"]).Select(x => ToRankingInfo(x)).ToList(),
+            };
+            if (on_ok != null)
+                on_ok(dt);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    static UnionBattleFront.RankingInfo ToRankingInfo(object aData)
+    {
+        var x = (Dictionary<string, object>)aData;
+        var info = new UnionBattleFront.RankingInfo { rank = x["rank"].ToInt(), point = x["point"].ToInt() };
+        if (Opt(x, "user") != null)
+            info.user = ToRankingUser(x["user"]);
+        if (Opt(x, "guild_id") != null)
+        {
+            info.guildId = x["guild_id"].ToULong();
+            info.guildName = x["guild_name"].ToString();
+            info.guildMaster = ToRankingUser(x["guild_master"]);
+            info.guildSubMaster = ToRankingUser(x["guild_sub_master"]);
+            info.guildOfficer = ToRankingUser(x["guild_officer"]);
+        }
+        return info;
+    }
+
+    // A role nobody holds comes as null: an empty name.
+    static UnionBattleFront.RankingUser ToRankingUser(object aData)
+    {
+        var x = aData as Dictionary<string, object>;
+        if (x == null)
+            return new UnionBattleFront.RankingUser();
+        return new UnionBattleFront.RankingUser
+        {
+            userId = x["user_id"].ToULong(),
+            userName = x["name"].ToString(),
+            user_lv = x["lv"].ToInt(),
+            userRole = (Def.Enum.GuildRole)x["role"].ToInt(),
+            user_main_chara = ((List<object>)x["main_chara"]).Select(c => c.ToInt()).ToList(),
+        };
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The player's state in the GvG-sim (bet) event aEventId: points, grade, bet, today's bets and
+    /// points, wins in a row and the grade open to rank up to (0: none). aIsLobby: asked from the lobby.
+    /// </summary>
+    public static void EventGvgSimInfo(int aEventId, bool aIsLobby, Action<EventGvgSimUserInfoData> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["is_lobby"] = aIsLobby;
+        RequestWWWAtPost("/api/event/gvg_sim/info", param, res =>
+        {
+            var x = (Dictionary<string, object>)res["user_info"];
+            var data = new EventGvgSimUserInfoData
+            {
+                totalPoint = x["total_point"].ToInt(),
+                ranking = x["ranking"].ToInt(),
+                rankingId = x["ranking_id"].ToInt(),
+                betPoint = x["bet_point"].ToInt(),
+                betCount = x["bet_count"].ToInt(),
+                dailyPoint = x["daily_point"].ToInt(),
+                streaks = x["streaks"].ToInt(),
+                rankupId = x["rankup_id"].ToInt(),
+            };
+            if (on_ok != null)
+                on_ok(data);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Bets aBetPoint event points on the player's next GvG-sim battle (in place of the bet held; 0 takes it back).
+    /// </summary>
+    public static void EventGvgSimBet(int aEventId, int aBetPoint, Action<EventGvgSimBetResultData> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["bet_point"] = aBetPoint;
+        RequestWWWAtPost("/api/event/gvg_sim/bet", param, res =>
+        {
+            var data = new EventGvgSimBetResultData
+            {
+                totalPoint = res["total_point"].ToInt(),
+                betPoint = res["bet_point"].ToInt(),
+                result_message = res["result_message"].ToString(),
+                bet_odds_percent = res["bet_odds_percent"].ToInt(),
+            };
+            if (on_ok != null)
+                on_ok(data);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Moves the player up to the grade aRankupId of the event; answers the grade the player is in afterwards.
+    /// </summary>
+    public static void RankingRankup(int aEventId, int aRankupId, Action<int> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["event_id"] = aEventId;
+        param["rankup_id"] = aRankupId;
+        RequestWWWAtPost("/api/event/gvg_sim/rankup", param, res =>
+        {
+            if (on_ok != null)
+                on_ok(res["ranking_id"].ToInt());
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+}
+
+public partial class GameApi
+{
+    /// <summary>
+    /// The player's GvG-sim entry: "state" (GvGStateType), and once matched the battle's "server_host",
+    /// "gvg_id" and "guild_id", "next_battle_time" and "seconds_until_start".
+    /// </summary>
+    public static void GetGvGSimurationEntryState(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/entry_state", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// Enters the player for the next GvG-sim battle.
+    /// </summary>
+    public static void RequestGvGSimurationEntry(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/entry", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
+        });
+    }
+
+    /// <summary>
+    /// Confirms the player's last GvG-sim battle result: "result" (1 win, 2 loss), "get_point" (the bet's
+    /// payout, a lost bet negative) and "total_point".
+    /// </summary>
+    public static void GvGResult(Action<Dictionary<string, object>> on_ok, Action on_ng = null)
+    {
+        RequestWWWAtPost("/api/gvg_sim/result", new Dictionary<string, object>(), res =>
+        {
+            if (on_ok != null)
+                on_ok(res);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng();
         });
     }
 }

@@ -183,6 +183,8 @@ namespace Def.Enum
         OpeningProduction_BeamCharge,
         OpeningProduction_BeamRipple,
         OpeningProduction_BulletRipple,
+        GvGGearExplosion,
+        Repair,
     }
 
     /// <summary>
@@ -208,7 +210,7 @@ namespace Def.Enum
     {
         None,
         Tower,
-        GvgSim,
+        GvgSim = 3,
     }
 
     /// <summary>
@@ -252,5 +254,29 @@ namespace Def.Enum
         None = 0,
         GachaOneShot = 10,
         GachaTenShot = 11,
+    }
+}
+
+namespace Def.Enum
+{
+    /// <summary>
+    /// A battle field's background kind.
+    /// </summary>
+    public enum StageBackgroundType
+    {
+        STAGE_NONE,
+        STAGE,
+    }
+
+    /// <summary>
+    /// The path a skill's shot takes, and the height of the gear it aims at.
+    /// </summary>
+    public enum SkillTrajectory
+    {
+        Horizontal,
+        Parabola,
+        Head,
+        Middle,
+        Foot,
     }
 }

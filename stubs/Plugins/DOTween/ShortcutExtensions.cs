@@ -93,6 +93,11 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
+        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue.eulerAngles, duration, target);
+        }
+
         // The mode's full-turn and axis variants are not told apart: the angles are tweened as above.
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
@@ -133,6 +138,11 @@ namespace DG.Tweening
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
         {
             return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            return Swing(() => target.localEulerAngles, v => target.localEulerAngles = v, new Vector3(strength, strength, strength), duration, vibrato, 1f, true, target);
         }
 
         public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
@@ -298,21 +308,6 @@ namespace DG.Tweening
                 float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
                 float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
                 target.localScale = new Vector3(start.x + d, start.y + d, start.z + d);
-            });
-        }
-
-        /// <summary>
-        /// Shakes the rotation around its start by up to strength degrees, vibrato times, dying out
-        /// (fadeOut) and ending at the start rotation.
-        /// </summary>
-        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
-        {
-            Vector3 start = default;
-            return DOTween.Custom(duration, target, () => start = target.localEulerAngles, (t, loop) =>
-            {
-                float left = t >= 1f ? 0f : (fadeOut ? 1f - t : 1f);
-                float d = strength * left * (float)Math.Sin(t * vibrato * 2f * Math.PI);
-                target.localEulerAngles = new Vector3(start.x + d, start.y + d, start.z + d);
             });
         }
 
