@@ -17,10 +17,20 @@ namespace UnityEngine
                 set { m_System.m_StartColor = value; }
             }
 
+            // Turning looping off lets the cycle under way finish: the start moves to that cycle's start.
             public bool loop
             {
                 get { return m_System.m_Looping; }
-                set { m_System.m_Looping = value; }
+                set
+                {
+                    ParticleSystem p = m_System;
+                    if (p.m_Looping && !value && p.m_Duration > 0)
+                    {
+                        double played = Time.s_Time - p.m_StartedAt - p.m_PausedFor;
+                        p.m_StartedAt += System.Math.Floor(played / p.m_Duration) * p.m_Duration;
+                    }
+                    p.m_Looping = value;
+                }
             }
 
             public float startRotation
