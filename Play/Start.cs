@@ -59,6 +59,8 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
+        // The parts list's rows (two parts a row).
+        Host.PlaceholderTypes["PartsListPopupContents._CellView"] = typeof(PartsCellView);
         Host.Scenes["ItemStore"] = new[] { typeof(ItemStoreScenePresenter) };
         Host.Scenes["ExchangeStore"] = new[] { typeof(ExchangeStoreScenePresenter) };
         Host.PlaceholderTypes["PopUpItemShop.topContent"] = typeof(ItemShopCellView);

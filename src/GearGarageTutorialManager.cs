@@ -1,7 +1,4 @@
 using DG.Tweening;
-using Tutorial;
-using UI.GearGarage;
-using UI.NewCharaList;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -52,11 +49,11 @@ public class GearGarageTutorialManager : MonoBehaviour
             // the downward finger.
             if (string.IsNullOrEmpty(serif))
             {
-                tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, isOverlay: false, serif);
+                tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, false, serif);
             }
             else
             {
-                tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, serif);
+                tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, serif);
             }
             tutorialButton.MaskOn(() =>
             {
@@ -77,11 +74,11 @@ public class GearGarageTutorialManager : MonoBehaviour
         var tutorialButton = btn.gameObject.AddComponent<TutorialButtonMaskSwitch>();
         if (string.IsNullOrEmpty(serif))
         {
-            tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, isOverlay: false, serif);
+            tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, false, serif);
         }
         else
         {
-            tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, serif);
+            tutorialButton.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, serif);
         }
         tutorialButton.MaskOn(() =>
         {
@@ -103,11 +100,11 @@ public class GearGarageTutorialManager : MonoBehaviour
                 var tutorialButton1 = charaIcons[0].gameObject.AddComponent<TutorialButtonMaskSwitch>();
                 if (string.IsNullOrEmpty(serif_icon))
                 {
-                    tutorialButton1.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, isOverlay: false, serif_icon);
+                    tutorialButton1.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, false, serif_icon);
                 }
                 else
                 {
-                    tutorialButton1.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, serif_icon);
+                    tutorialButton1.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, serif_icon);
                 }
                 tutorialButton1.MaskOn(() =>
                 {
@@ -116,11 +113,11 @@ public class GearGarageTutorialManager : MonoBehaviour
                     var tutorialButton2 = CharaListPopUpContents.i._BtnTutorialOk._button.gameObject.AddComponent<TutorialButtonMaskSwitch>();
                     if (string.IsNullOrEmpty(serif_okButton))
                     {
-                        tutorialButton2.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, isOverlay: false, serif_okButton);
+                        tutorialButton2.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.None, false, serif_okButton);
                     }
                     else
                     {
-                        tutorialButton2.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, serif_okButton);
+                        tutorialButton2.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, serif_okButton);
                     }
                     tutorialButton2.MaskOn(() =>
                     {
@@ -199,7 +196,7 @@ public class GearGarageTutorialManager : MonoBehaviour
                                                                             {
                                                                                 //編成終了
                                                                                 var layer = CommonUIMan.i._BackButton.gameObject.AddComponent<TutorialButtonMaskSwitch>();
-                                                                                layer.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, "編成はこれで完了ね！");
+                                                                                layer.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, "編成はこれで完了ね！");
                                                                                 layer.MaskOn(() =>
                                                                                 {
                                                                                     TutorialMan.NextTutorial();
@@ -218,7 +215,7 @@ public class GearGarageTutorialManager : MonoBehaviour
     public void Back(string msg, System.Action Callback)
     {
         var layer = CommonUIMan.i._BackButton.gameObject.AddComponent<TutorialButtonMaskSwitch>();
-        layer.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, isOverlay: false, msg);
+        layer.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, msg);
         // This offset moves the finger away from the back button's own position, in UI units.
         layer.m_fingerPosOffset = new Vector2(-200f, -425f);
         layer.m_isOverlay = true;

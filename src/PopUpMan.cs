@@ -143,6 +143,14 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
         return lPop;
     }
 
+    /// <summary>
+    /// The confirmation as the garage calls it; priority 0 opens it on top as any popup.
+    /// </summary>
+    public CommonPopUp ShowConfirmationPopup(string title, string message, string sdwYesText, Action<PopUpBase> sdwYesClick, ConfirmationPopupSize size, int priority)
+    {
+        return ShowConfirmationPopup(title, message, sdwYesText, sdwYesClick, null, null, false, size);
+    }
+
     static void CloseOrRun(PopUpBase aPop, Action<PopUpBase> aOnClick)
     {
         if (aOnClick != null)
@@ -297,6 +305,20 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
         var lContent = lPop.gameObject.GetOrAddComponent<GearListPopupContents>();
         lContent.Init(aMode);
         lContent.WaitUntil(() => lContent._scroller.Delegate != null, () => lContent._scroller.ReloadData(aScrollPos));
+        return lPop;
+    }
+
+    /// <summary>
+    /// The parts list in aMode: aOnReload gives it its parts each time it reloads (its sort and
+    /// filter call Reload once it has opened), aOnClickParts gets the tapped PartsCell, aOnClickOk
+    /// (when given, with its OK button) the chosen part.
+    /// </summary>
+    public PopUpBase ShowPartsList(PartsListPopupContents.Mode aMode, Action<PartsListPopupContents> aOnReload, Action<object> aOnClickParts, Action<TParts> aOnClickOk = null)
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/PartsListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        var lContent = lPop.gameObject.GetOrAddComponent<PartsListPopupContents>();
+        lContent.Init(aOnReload, aOnClickParts, aMode, aOnClickOk);
         return lPop;
     }
 

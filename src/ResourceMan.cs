@@ -119,7 +119,10 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         if (aOnLoaded != null)
         {
+            if (aOnLoaded != null)
+        {
             aOnLoaded(go);
+        }
         }
         return go;
     }
@@ -307,5 +310,20 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     public void GetPrefab(string aPath, Action<GameObject> aOnLoaded)
     {
         aOnLoaded(Resources.Load<GameObject>(aPath));
+    }
+
+    /// <summary>
+    /// A new copy of the gear's model (its parts in those variations) on that layer; aOnLoaded gets
+    /// it once it is built.
+    /// </summary>
+    public GameObject GetGearModel(TGear aGear, int[] aPartsVariationArr, string aLayer, Action<GameObject> aOnLoaded)
+    {
+        GameObject go = Instantiate(Resources.Load<GameObject>("Gear/gear_" + aGear._mGear.assetbundle_id + "_" + string.Join("_", aPartsVariationArr)));
+        go.SetLayerRecursively(LayerMask.NameToLayer(aLayer), true);
+        if (aOnLoaded != null)
+        {
+            aOnLoaded(go);
+        }
+        return go;
     }
 }

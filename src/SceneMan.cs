@@ -63,6 +63,15 @@ public class SceneMan : SingletonBehaviour<SceneMan>
     }
 
     /// <summary>
+    /// Pop as the garage calls it; the common UI comes back with the scene under it in any case, so
+    /// backToCommon changes nothing here.
+    /// </summary>
+    public static void Pop(bool backToCommon)
+    {
+        Pop();
+    }
+
+    /// <summary>
     /// Pop that hands aArgument (when given) to the scene under the current one. Loading is always
     /// done behind the fade, so the other flags change nothing here.
     /// </summary>

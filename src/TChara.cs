@@ -49,6 +49,14 @@ public class TChara
     public bool _isSelected;
 
     /// <summary>
+    /// Takes the pick from the same crew member in another list (the crew list's copy).
+    /// </summary>
+    public void CopySlected(TChara aChara)
+    {
+        _isSelected = aChara._isSelected;
+    }
+
+    /// <summary>
     /// 0 when not picked as a training material, else its place in the picks (1 = first).
     /// </summary>
     public int _isSelectedAsMergeFeed;

@@ -70,6 +70,22 @@ public abstract class TweenBase : MonoBehaviour
         Run(null, !aForward);
     }
 
+    /// <summary>
+    /// Stops it and puts it at that fraction of its forward run (0 = the start value).
+    /// </summary>
+    public void SetNormarizedTime(float aTime)
+    {
+        if (_Tweener != null)
+        {
+            _Tweener.Kill();
+            _Tweener = null;
+        }
+        gRunning.Remove(this);
+        Tweener tweener = Play(false);
+        tweener.Goto(aTime * _Duration);
+        tweener.Kill();
+    }
+
     protected virtual void OnDisable()
     {
         gRunning.Remove(this);

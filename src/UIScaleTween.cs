@@ -29,6 +29,14 @@ public class UIScaleTween : MonoBehaviour
 
     public void ToScaleOriginal()
     {
+        ToScaleOriginal(null);
+    }
+
+    /// <summary>
+    /// aOnDone runs once, when this grow ends.
+    /// </summary>
+    public void ToScaleOriginal(System.Action aOnDone)
+    {
         transform.DOKill();
         transform.localScale = Vector3.zero;
         transform.DOScale(_OriginalScale, _Duration).OnComplete(() =>
@@ -36,6 +44,10 @@ public class UIScaleTween : MonoBehaviour
             if (_OnAnimationDone != null)
             {
                 _OnAnimationDone();
+            }
+            if (aOnDone != null)
+            {
+                aOnDone();
             }
         });
     }

@@ -64,6 +64,20 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Moves to that time (after the delay); with andPlay false it stays paused there.</summary>
+        public static void Goto(this Tween t, float to, bool andPlay = false)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.Goto(to, false);
+            if (!andPlay)
+            {
+                t.Pause();
+            }
+        }
+
         /// <summary>Jumps to the end, firing OnComplete.</summary>
         public static void Complete(this Tween t)
         {

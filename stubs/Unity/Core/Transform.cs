@@ -64,6 +64,12 @@ namespace UnityEngine
             Vector3 v = localPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
+        /// <summary>A vector through the scales and rotations of this transform and its parents (no position).</summary>
+        public Vector3 TransformVector(Vector3 v)
+        {
+            Vector3 w = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
+            return m_Parent == null ? w : m_Parent.TransformVector(w);
+        }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
