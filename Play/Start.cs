@@ -59,6 +59,7 @@ public static class Start
         Host.PlaceholderArrays["GearStatusView4.imgCharas"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgCharasMidle"] = 5;
         Host.PlaceholderArrays["GearStatusView4.imgParts"] = 7;
+        Host.Scenes["GearGarage"] = new[] { typeof(GearGarageScenePresenter) };
         // The parts list's rows (two parts a row).
         Host.PlaceholderTypes["PartsListPopupContents._CellView"] = typeof(PartsCellView);
         Host.Scenes["ItemStore"] = new[] { typeof(ItemStoreScenePresenter) };

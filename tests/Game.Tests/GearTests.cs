@@ -312,5 +312,51 @@ namespace Game.Tests
             Assert.NotNull(Player.Instance.Gears[0].GetAttachedChara(2));
             Assert.NotNull(Host.Find(seat3));
         }
+
+        [Fact]
+        public void GarageScene_OpensTheGarageOnTheStoredGear_AndBackLeavesAsGearFromSays()
+        {
+            GameFixture.StartToHome();
+            Assemble(105);
+            Assert.Equal(2, Player.Instance.Gears.Count);
+            PlayerPrefs.SetString("GearFrom", "Guild");
+            PlayerPrefs.SetInt("GearIndex", 1);
+            SceneMan.Push("GearGarage");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GearGarage" && Host.Find("Manager/GearGaragePopUp(Clone)/_TxtGearName") != null, GameFixture.MaxSeconds), "the garage did not open");
+            Host.RunFor(1f);
+            TGear gear = Player.Instance.Gears[1];
+            Assert.Equal(gear._mGear.name + gear._mGear.sub_name, Host.Find("Manager/GearGaragePopUp(Clone)/_TxtGearName").GetComponent<Text>().text);
+            // The index is used once: the next opening starts from the first gear.
+            Assert.Equal(0, PlayerPrefs.GetInt("GearIndex"));
+
+            Host.Click(Host.Find("CommonUIMan(Clone)/_BackButton"));
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && Home.Instance != null, GameFixture.MaxSeconds), "back did not return to the home");
+        }
+
+        [Fact]
+        public void PartsList_ShowsTwoPartsARow_FiltersByAttribute_AndHandsOnTheTappedPart()
+        {
+            GameFixture.StartToHome();
+            object tapped = null;
+            SingletonBehaviour<PopUpMan>.i.ShowPartsList(PartsListPopupContents.Mode.parts_list, list => list.SetList(Player.Instance.Parts), o => tapped = o);
+            Assert.True(Host.RunUntil(() => PartsListPopupContents.i != null && PartsListPopupContents.i._scroller.Delegate != null, GameFixture.MaxSeconds), "the list did not load");
+            ((RectTransform)PartsListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
+            Host.RunFor(0.5f);
+            int all = Player.Instance.Parts.Count;
+            Assert.Equal((all + 1) / 2, PartsListPopupContents.i._scroller.NumberOfCells);
+
+            // The filter: attribute "水" (attribute 1) keeps the Blazer's parts only.
+            Host.Click(PartsListPopupContents.i.GetComponentInChildren<SortFilter2>()._BtnSortFilter.gameObject);
+            ClickPopupButton("属性: 全て");
+            ClickPopupButton("水");
+            int water = Player.Instance.Parts.Count(p => p._mGear.attribute == 1);
+            Assert.InRange(water, 1, all - 1);
+            Assert.Equal((water + 1) / 2, PartsListPopupContents.i._scroller.NumberOfCells);
+
+            var row = PartsListPopupContents.i._scroller.ScrollRect.content.GetComponentsInChildren<PartsCellView>().OrderBy(c => c.cellIndex).First();
+            Host.Click(row.GetComponentsInChildren<Button>().First().gameObject);
+            var cell = Assert.IsType<PartsCell>(tapped);
+            Assert.Equal(1, cell._tParts._mGear.attribute);
+        }
     }
 }
