@@ -326,4 +326,13 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         return go;
     }
+
+    /// <summary>
+    /// The gear's model as GetGearModel gives it, its parts kept as separate objects (the models
+    /// here are never merged into one mesh, so it is the same model).
+    /// </summary>
+    public GameObject GetGearModelNoCombine(TGear aGear, int[] aPartsVariationArr, string aLayer, Action<GameObject> aOnLoaded)
+    {
+        return GetGearModel(aGear, aPartsVariationArr, aLayer, aOnLoaded);
+    }
 }

@@ -62,6 +62,13 @@ public static class TransformExtension
         aTransform.localEulerAngles = lAngles;
     }
 
+    public static void SetLocalEulerAnglesY(this Transform aTransform, float aY)
+    {
+        var lAngles = aTransform.localEulerAngles;
+        lAngles.y = aY;
+        aTransform.localEulerAngles = lAngles;
+    }
+
     public static void AddLocalPositionZ(this Transform aTransform, float aZ)
     {
         var lPos = aTransform.localPosition;
@@ -72,6 +79,11 @@ public static class TransformExtension
     public static void SetLocalScale(this Transform aTransform, Vector3 aScale)
     {
         aTransform.localScale = aScale;
+    }
+
+    public static void SetLocalScale(this Transform aTransform, float aX, float aY, float aZ)
+    {
+        aTransform.localScale = new Vector3(aX, aY, aZ);
     }
 
     /// <summary>

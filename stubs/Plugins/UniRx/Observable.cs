@@ -61,6 +61,11 @@ namespace UniRx
         {
             return source.Subscribe(new Observer<T>(onNext, Rethrow, Nop));
         }
+
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted)
+        {
+            return source.Subscribe(new Observer<T>(onNext, Rethrow, onCompleted));
+        }
     }
 
     public static class DisposableExtensions
@@ -187,6 +192,37 @@ namespace UniRx
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector)
         {
             return Rx.Select(source, selector);
+        }
+
+        public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector)
+        {
+            return Rx.SelectMany(source, selector);
+        }
+
+        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other)
+        {
+            return Rx.TakeUntil(source, other);
+        }
+
+        /// <summary>Subscribes again each time the source completes, until the component is destroyed.</summary>
+        public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, Component target)
+        {
+            return Rx.Create<T>(o =>
+            {
+                var current = new System.Reactive.Disposables.SerialDisposable();
+                Action subscribe = null;
+                subscribe = () =>
+                {
+                    if (target == null)
+                    {
+                        o.OnCompleted();
+                        return;
+                    }
+                    current.Disposable = source.Subscribe(new Observer<T>(o.OnNext, o.OnError, subscribe));
+                };
+                subscribe();
+                return current;
+            });
         }
 
         public static IObservable<T> Take<T>(this IObservable<T> source, int count)
