@@ -240,6 +240,20 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     }
 
     /// <summary>
+    /// A new instance of the gear model aAssetBundleId (the attribute picks no other model here),
+    /// handed to aOnLoaded once made.
+    /// </summary>
+    public GameObject GetGearModel(int aAssetBundleId, int aAttribute, Action<GameObject> aOnLoaded)
+    {
+        GameObject go = Instantiate(Resources.Load<GameObject>("GearModel/gear_" + aAssetBundleId));
+        if (aOnLoaded != null)
+        {
+            aOnLoaded(go);
+        }
+        return go;
+    }
+
+    /// <summary>
     /// An area battle result animation prefab (UnionMap/ under Resources).
     /// </summary>
     public void GetUnionMapPrefab(string aName, Action<GameObject> aOnLoaded)
@@ -286,6 +300,45 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     public Material GetSkyMaterial(int aId)
     {
         return Resources.Load<Material>("Material/Sky/sky_" + aId);
+    }
+
+    /// <summary>
+    /// The ground material of a battle background.
+    /// </summary>
+    public Material GetGroundMaterial(int aId)
+    {
+        return Resources.Load<Material>("Material/Ground/ground_" + aId);
+    }
+
+    /// <summary>
+    /// A new instance of an effect of the kind aType; aActive leaves it as loaded.
+    /// </summary>
+    public GameObject GetEffect(Def.Enum.ETCEffectType aType, bool aActive)
+    {
+        GameObject go = Instantiate(GetEffect(aType));
+        go.SetActive(aActive);
+        return go;
+    }
+
+    /// <summary>
+    /// A new instance of a gear model for the GvG field (its variation parts pick no other model
+    /// here), returned at once and handed to aOnLoaded on the next frame, as a load from its bundle
+    /// would; aOnError is not called (a blank model is always made).
+    /// </summary>
+    public GameObject GetGearModelGVG(int aAssetBundleId, int aAttribute, int[] aVariationParts, Action<GameObject> aOnLoaded, Action aOnError)
+    {
+        GameObject go = GetGearModel(aAssetBundleId, aAttribute, null);
+        if (aOnLoaded != null)
+        {
+            StartCoroutine(NextFrame(() => aOnLoaded(go)));
+        }
+        return go;
+    }
+
+    System.Collections.IEnumerator NextFrame(Action aAction)
+    {
+        yield return null;
+        aAction();
     }
 
     /// <summary>

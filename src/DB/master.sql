@@ -366,6 +366,13 @@ CREATE TABLE m_quest_ai_simplified (id INTEGER, ai_id INTEGER, effect_id INTEGER
 INSERT INTO m_quest_ai_simplified (id, ai_id, effect_id, probability) VALUES (1, 1, 0, 100);
 INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (1, 1, 1, 1, 1, 100000, 100, 0, 20076);
 INSERT INTO m_command_skill_effect (id, skill_id, target_type, effect_type, calc_type, power, lv_correction, duration, animation_id) VALUES (2, 2, 1, 1, 1, 80000, 100, 0, 20076);
+CREATE TABLE m_ranking (id INTEGER, name TEXT, ranking_category INTEGER, is_guild INTEGER, is_successive INTEGER);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (1, '連合ランキング', 0, 1, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (2, '連合ランキング(前期)', 0, 1, 1);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (3, '個人ランキング', 1, 0, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (4, '個人ランキング(前期)', 1, 0, 1);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (5, '連合内ランキング', 0, 0, 0);
+INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (6, '連合内ランキング(前期)', 0, 0, 1);
 INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (1, '荒野で目を覚ました[UserName]は、ギア乗りの少女に出会う。', '', '出会い', 0, 'Comic1_1');
 INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (2, '名前を教えて。', '', '名前', 2, 'ComicProduction_InputName');
 INSERT INTO m_billing_shop_item (id, name, description, price, disp_order, shop_type, purchase_limit_count, purchase_limit_reset_type, purchaseable_term_type, purchaseable_term_days, product_name, ios_product_id, android_product_id, event_id, banner_url, banner_img_id, icon_url) VALUES (1, '神光石 60個', '神光石60個のパック', 120, 1, 0, 0, 0, 0, 0, 'stone60', 'stone60.ios', 'stone60.android', 0, '', 0, 'billing_stone60');
@@ -435,3 +442,14 @@ INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (9, 50, 1004
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (10, 1000, 1001, 50);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (11, 1000, 1002, 30);
 INSERT INTO m_gacha_lot (id, gacha_id, character_id, weight) VALUES (12, 1000, 1004, 20);
+INSERT INTO m_system_config (id, key, value) VALUES (101, 'gvg_sim.limit_bet_count_per_day', 5);
+INSERT INTO m_event (id, name, type, discription, description_url, scene_name, event_banner_id, gacha_id, option, availabled_from, availabled_to, enabled_from, enabled_to) VALUES (3001, '鋼廃の戦場', 3, '争奪戦シミュレーションの勝敗にポイントを賭けよう', '', 'EventGvgSim', 103, 300, '{}', '2020-01-01 00:00:00', '2099-12-24 23:59:59', '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_event_gvg_simuration (id, event_id, bet_limit, ranking_fixed_at, enabled_from, enabled_to) VALUES (1, 3001, 5, '2099-12-28 00:00:00', '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, odds_percentage, event_gvg_simuration_event_id, enabled_from, enabled_to) VALUES (1, 0, 0, 12, 15000, 3001, '2020-01-01 00:00:00', NULL);
+INSERT INTO m_event_gvg_simuration_odds (id, day_of_week, hour_start, hour_end, odds_percentage, event_gvg_simuration_event_id, enabled_from, enabled_to) VALUES (2, 0, 12, -1, 20000, 3001, '2020-01-01 00:00:00', NULL);
+INSERT INTO m_event_gvg_simuration_ranking (id, event_id, name, short_name, target_win_count, next_ranking_id, enabled_from, enabled_to) VALUES (1, 3001, 'ブロンズリーグ', 'ブロンズ', 2, 2, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+INSERT INTO m_event_gvg_simuration_ranking (id, event_id, name, short_name, target_win_count, next_ranking_id, enabled_from, enabled_to) VALUES (2, 3001, 'シルバーリーグ', 'シルバー', 0, 0, '2020-01-01 00:00:00', '2099-12-31 23:59:59');
+ALTER TABLE m_special_skill ADD COLUMN delay_in_simulator INTEGER;
+CREATE TABLE m_special_skill_effect (id INTEGER, skill_id INTEGER, animation_id INTEGER, camera_id INTEGER);
+CREATE TABLE m_type_skill (id INTEGER, delay_in_simulator INTEGER);
+CREATE TABLE m_type_skill_effect (id INTEGER, skill_id INTEGER, animation_id INTEGER, camera_id INTEGER);

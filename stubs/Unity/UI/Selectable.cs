@@ -262,6 +262,7 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
+            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
