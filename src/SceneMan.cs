@@ -63,6 +63,15 @@ public class SceneMan : SingletonBehaviour<SceneMan>
     }
 
     /// <summary>
+    /// Pop as the garage calls it; the common UI comes back with the scene under it in any case, so
+    /// backToCommon changes nothing here.
+    /// </summary>
+    public static void Pop(bool backToCommon)
+    {
+        Pop();
+    }
+
+    /// <summary>
     /// Pop that hands aArgument (when given) to the scene under the current one. Loading is always
     /// done behind the fade, so the other flags change nothing here.
     /// </summary>
@@ -91,6 +100,14 @@ public class SceneMan : SingletonBehaviour<SceneMan>
             i._Stack.RemoveAt(i._Stack.Count - 1);
         }
         Push(name, argument);
+    }
+
+    /// <summary>
+    /// Opens a scene over the current one (in the game, loaded additively); here it is pushed like any other.
+    /// </summary>
+    public static void PushAdditive(string name, object argument = null, bool pushOld = true, bool async = true, bool allowBack = true)
+    {
+        Push(name, argument, pushOld, async, allowBack);
     }
 
     private IEnumerator Load(string aName)

@@ -16,11 +16,34 @@ namespace UnityEngine
                 get { return m_System.m_StartColor; }
                 set { m_System.m_StartColor = value; }
             }
+
+            // Turning looping off lets the cycle under way finish: the start moves to that cycle's start.
+            public bool loop
+            {
+                get { return m_System.m_Looping; }
+                set
+                {
+                    ParticleSystem p = m_System;
+                    if (p.m_Looping && !value && p.m_Duration > 0)
+                    {
+                        double played = Time.s_Time - p.m_StartedAt - p.m_PausedFor;
+                        p.m_StartedAt += System.Math.Floor(played / p.m_Duration) * p.m_Duration;
+                    }
+                    p.m_Looping = value;
+                }
+            }
+
+            public float startRotation
+            {
+                get { return m_System.m_StartRotation; }
+                set { m_System.m_StartRotation = value; }
+            }
         }
 
         [SerializeField] float m_Duration = 5f;
         [SerializeField] bool m_Looping = true;
         [SerializeField] internal Color m_StartColor = Color.white;
+        [SerializeField] internal float m_StartRotation;
         bool m_Playing;
         bool m_Paused;
         double m_StartedAt;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit and Collider (Unity engine), written from their
+// Stand-in for UnityEngine.LayerMask, Physics, Ray, RaycastHit, Collider, BoxCollider and Rigidbody (Unity engine), written from their
 // callers: the built-in layer names; no collider shape is modelled, so a raycast hits nothing.
 using System;
 
@@ -26,6 +26,22 @@ namespace UnityEngine
     }
 
     public class Collider : Component { }
+
+    /// <summary>A box collider: its box in world space is the unit box at its object, scaled.</summary>
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        public Bounds bounds { get { return new Bounds(transform.position + center, Vector3.Scale(size, transform.lossyScale)); } }
+    }
+
+    public class Rigidbody : Component
+    {
+        [SerializeField] Vector3 m_Velocity;
+        [SerializeField] Vector3 m_AngularVelocity;
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
+    }
 
     public struct RaycastHit
     {

@@ -57,6 +57,7 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
@@ -64,6 +65,22 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Moves to that time (after the delay); with andPlay false it stays paused there.</summary>
+        public static void Goto(this Tween t, float to, bool andPlay = false)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            t.Goto(to, false);
+            if (!andPlay)
+            {
+                t.Pause();
+            }
+        }
+
+        public static bool IsPlaying(this Tween t) { return t.active && t.isPlaying && !t.isComplete; }
+
         /// <summary>Jumps to the end, firing OnComplete.</summary>
         public static void Complete(this Tween t)
         {
