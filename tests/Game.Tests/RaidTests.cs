@@ -68,7 +68,8 @@ namespace Game.Tests
 
         /// <summary>
         /// The boss's HP is shared: a lost battle's damage stays off it and the next battle joins the
-        /// same raid; a raid whose time runs out with HP left is lost and pays no coins.
+        /// same raid; a raid whose time runs out with HP left is lost and pays no coins, and its result
+        /// (ResultRaid) shows the HP left.
         /// </summary>
         [Fact]
         public void RaidHp_IsShared_AndARaidOutOfTimeIsLost()
@@ -100,6 +101,13 @@ namespace Game.Tests
             fx.Await(done => GameApi.RaidReward(info.id, info.raid_reward_id, r => { result = r; done(); }));
             Assert.Equal(100, result.raidresult.helpers.Single().damage);
             Assert.Equal(coin, ServerCoin());
+            // As MapPoint's raid icon goes on: the area map hands the result to the result scene.
+            result.resultType = BattleResultData.BattleResultType.raid_lose;
+            SceneMan.Push("QuestSelect", result, true, true);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestBattleResult", 30f), "the result did not open");
+            ResultRaid raidView = null;
+            Assert.True(Host.RunUntil(() => (raidView = (ResultRaid)UnityEngine.Object.FindObjectOfType(typeof(ResultRaid))) != null && raidView.gameObject.activeInHierarchy, 10f), "no raid result");
+            Assert.Equal("HP 20", raidView.GetComponentsInChildren<RaidCellView>().Single(c => c.name.EndsWith("(Clone)")).txtHp.text);
             fx.Await(done => GameApi.RaidInfo(RaidQuestId, "", "", 0, 0, 0, 1, b => { board = b; done(); }));
             Assert.Empty(board.datas);
         }
