@@ -194,6 +194,18 @@ public static class Start
         }
         Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
         Host.Scenes["FirstGacha"] = new[] { typeof(FirstGachaScenePresenter) };
+        // The material storage: its list's cell holds two material slots, each with the material's name.
+        Host.Scenes["MaterialStorage"] = new[] { typeof(MaterialStorageScenePresenter) };
+        Host.PlaceholderTypes["MaterialListPopupContents._CellView"] = typeof(MaterialCellView);
+        Host.PlaceholderSetup["MaterialListPopupContents._CellView"] = cell =>
+        {
+            foreach (string slot in new[] { "Material0", "Material1" })
+            {
+                Child(cell, slot).AddComponent<UISysMMaterialRoot>();
+                Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
+                Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
+            }
+        };
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using Cute;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -16,7 +16,7 @@ public static class GameObjectExtension
     /// <summary>
     /// This object and its children on aLayer; aIncludeInactive also the inactive children.
     /// </summary>
-    public static void SetLayerRecursively(this GameObject aGo, int aLayer, bool aIncludeInactive)
+    public static void SetLayerRecursively(this GameObject aGo, int aLayer, bool aIncludeInactive = true)
     {
         aGo.layer = aLayer;
         foreach (Transform lChild in aGo.transform)

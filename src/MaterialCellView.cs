@@ -1,7 +1,5 @@
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;
-using UI.GearFactory;
-using UI;
 
 /// <summary>
 /// Scroller cell showing two materials per row. The second slot is hidden when its item is null.

@@ -25,6 +25,12 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
 
     public List<PopUpBase> _popUpList = new List<PopUpBase>();
 
+    /// <summary>
+    /// The user's quests with their clear state, loaded by the material storage for the
+    /// favourite materials' quest popup.
+    /// </summary>
+    public List<QuestInfo> QuestInfoList;
+
     bool _MaintenancePopUpFlag;
 
     /// <summary>
@@ -306,6 +312,32 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
     {
         return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
+    }
+
+    /// <summary>
+    /// The user's materials (MaterialListPopupContents); the list loads when its slide-in tween
+    /// has run.
+    /// </summary>
+    public PopUpBase ShowMaterialList()
+    {
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/MaterialListPopUp");
+        lPop.gameObject.GetOrAddComponent<TweenPos>();
+        lPop.gameObject.GetOrAddComponent<MaterialListPopupContents>();
+        return lPop;
+    }
+
+    /// <summary>
+    /// The quests of the favourite materials, with the quest list's clear state; aOnClose runs
+    /// when it has closed.
+    /// </summary>
+    public CommonPopUp ShowFavMaterialQuest(Action aOnClose)
+    {
+        var lPop = ShowMediumPopUp();
+        lPop.SetTitle("お気に入り素材のクエスト");
+        lPop.QuestInfoList = QuestInfoList;
+        lPop.AddButton(PopUpBase.PopUpButtonType.Close, () => lPop.Close(0.2f), null, false);
+        lPop._OnCloseDone = aOnClose;
+        return lPop;
     }
 
     /// <summary>

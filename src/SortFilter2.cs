@@ -48,7 +48,7 @@ public class SortFilter2 : MonoBehaviour
     /// Sets the groups of the list saved under aKey, takes back the choices saved for it and hands
     /// them on to aOnChange at once and after each new choice. aPos is where the choice opens.
     /// </summary>
-    public void Init(string aKey, List<SortFilterInfo> aInfoList, Action<List<int>, List<int>> aOnChange, Vector3 aPos)
+    public void Init(string aKey, List<SortFilterInfo> aInfoList, Action<List<int>, List<int>> aOnChange, Vector3 aPos = default(Vector3))
     {
         _Key = aKey;
         _InfoList = aInfoList;

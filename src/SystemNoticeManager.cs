@@ -13,14 +13,23 @@ public class SystemNoticeManager : SingletonBehaviour<SystemNoticeManager>
     }
 
     /// <summary>
-    /// Shows aMessage at aPosition for aSeconds and returns the notice node.
+    /// Shows aMessage at aPosition for aSeconds and returns the notice node; with aKeep it stays
+    /// until HideNotice.
     /// </summary>
-    public GameObject ShowNotice(PositionType aPosition, string aMessage, float aSeconds)
+    public GameObject ShowNotice(PositionType aPosition, string aMessage, float aSeconds, bool aKeep = false)
     {
         var lNode = new GameObject("Notice" + aPosition, typeof(RectTransform));
         lNode.transform.SetParent(transform, false);
         lNode.AddComponent<Text>().text = aMessage;
-        Destroy(lNode, aSeconds);
+        if (!aKeep)
+        {
+            Destroy(lNode, aSeconds);
+        }
         return lNode;
+    }
+
+    public void HideNotice(GameObject aNode)
+    {
+        Destroy(aNode);
     }
 }

@@ -68,16 +68,16 @@ public class UISysMMaterialIsFavorite : UISysMMaterialBase
 /// <summary>
 /// UISysMMaterialを管理するUISysRoot
 /// </summary>
-public class UISysRMMaterial : UISysRoot<m_material>
+public class UISysMMaterialRoot : UISysRoot<m_material>
 {
 
 }
 
 /// <summary>
-/// UISysRMMaterialをTypeで管理するUISysTRoot
+/// UISysMMaterialRootをTypeで管理するUISysTRoot
 /// </summary>
-[RequireComponent(typeof(UISysRMMaterial))]
-public class UISysTRMMaterial : UISysTRoot_Old<product_material, UISysRMMaterial, m_material>
+[RequireComponent(typeof(UISysMMaterialRoot))]
+public class UISysTRMMaterial : UISysTRoot<product_material, UISysMMaterialRoot, m_material>
 {
 	/// <summary>
 	/// Each product_material row is shown through its m_material.

@@ -183,7 +183,8 @@ namespace UnityEngine
                     }
                     if (Host.PlaceholderSizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Vector2 size) && child.transform is RectTransform rt) rt.sizeDelta = size;
                     f.SetValue(target, t == typeof(GameObject) ? (object)child : c);
-                    if (Host.PlaceholderSetup.TryGetValue(f.DeclaringType.Name + "." + f.Name, out Action<GameObject> setup)) setup(child);
+                    // Keyed by the holder's own class first (a base class's template that each list fills its own way).
+                    if (Host.PlaceholderSetup.TryGetValue(target.GetType().Name + "." + f.Name, out Action<GameObject> setup) || Host.PlaceholderSetup.TryGetValue(key, out setup)) setup(child);
                 }
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && nesting < 3 && (chain == null || !chain.Contains(t)))
                 {
