@@ -197,6 +197,25 @@ public static class Start
         }
         Host.Scenes["GachaResult"] = new[] { typeof(GachaResultScenePresenter) };
         Host.Scenes["FirstGacha"] = new[] { typeof(FirstGachaScenePresenter) };
+        // The parts factory popup: the bazaar button, the two recipe tabs (materials, parts), a material row of two
+        // slots (name and stock over the recipe's count) and a parts row (the parts list's row).
+        Host.Content["PartsFactoryPopUp"] = pop => Child(pop, "PartsInfo/PartsInfoLarge/btnBazaar").AddComponent<ButtonInstantiater>();
+        Host.PlaceholderArrays["PartsFactoryPopupContents._BtnRecipeArr"] = 2;
+        Host.PlaceholderTypes["PartsFactoryPopupContents._CellViewMaterial"] = typeof(MaterialCellView);
+        Host.PlaceholderTypes["PartsFactoryPopupContents._CellViewParts"] = typeof(PartsCellView);
+        Host.PlaceholderSetup["PartsFactoryPopupContents._CellViewMaterial"] = cell =>
+        {
+            foreach (string slot in new[] { "Material0", "Material1" })
+            {
+                Child(cell, slot).AddComponent<UISysMMaterialRoot>();
+                Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
+                Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
+                Child(cell, slot + "/Count").AddComponent<UnityEngine.UI.Text>();
+                Child(cell, slot + "/Count").AddComponent<UISysMMaterialCount>();
+            }
+        };
+        // The parts storage: the scene CustomizePartsPopUpContent pushes.
+        Host.Scenes["PartsList"] = new[] { typeof(PartsStorageScenePresenter) };
         // The material storage: its list's cell holds two material slots, each with the material's name.
         Host.Scenes["MaterialStorage"] = new[] { typeof(MaterialStorageScenePresenter) };
         Host.PlaceholderTypes["MaterialListPopupContents._CellView"] = typeof(MaterialCellView);

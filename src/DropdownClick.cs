@@ -1,6 +1,4 @@
-using Cute;
 using DB.Master;
-using Network;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1320,4 +1320,52 @@ public partial class GameApi
                 on_ng(e.ToString());
         });
     }
+
+    /// <summary>
+    /// Makes the part gear_parts_id from its recipe's materials. The answer's price and materials
+    /// (update_status, update_material) and the new part (add_parts) are applied; on_ok gets the part.
+    /// </summary>
+    public static void PartsCreate(int gear_parts_id, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["gear_parts_id"] = gear_parts_id;
+        RequestWWWAtPost("/api/parts/create", param, res =>
+        {
+            UpdateStatus(res);
+            var added = new List<TParts>();
+            AddPart(res, added);
+            if (on_ok != null)
+                on_ok(added);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Makes the part gear_parts_id from the player's parts of uids, which go; the price and the
+    /// new part are applied as for PartsCreate.
+    /// </summary>
+    public static void PartsComposition(int gear_parts_id, List<ulong> uids, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["gear_parts_id"] = gear_parts_id;
+        param["parts"] = uids.ConvertAll(x => (object)x);
+        RequestWWWAtPost("/api/parts/composition", param, res =>
+        {
+            UpdateStatus(res);
+            Player.Instance.Parts.RemoveAll(x => uids.Contains(x.uId));
+            var added = new List<TParts>();
+            AddPart(res, added);
+            if (on_ok != null)
+                on_ok(added);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UIWidgets;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using DB;

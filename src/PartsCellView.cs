@@ -35,4 +35,19 @@ public class PartsCellView : EnhancedScrollerCellView
 		aCell.SetParts(aTParts);
 		aButton.SetOnClick(aCell, aOnClick);
 	}
+
+	/// <summary>
+	/// The factory's parts recipe row: two parts asked for (their UISysMPartsRoot slots); the
+	/// second slot is hidden when its part is null.
+	/// </summary>
+	public void SetPartsMergeRequiredParts(DB.Master.m_gear_parts aMParts, DB.Master.m_gear_parts aMParts2)
+	{
+		var uisysParts = GetComponentsInChildren<UISysMPartsRoot>(true);
+		uisysParts[0]._data = aMParts;
+		uisysParts[1].gameObject.SetActive(aMParts2 != null);
+		if (aMParts2 != null)
+		{
+			uisysParts[1]._data = aMParts2;
+		}
+	}
 }

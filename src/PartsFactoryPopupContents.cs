@@ -5,7 +5,6 @@ using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using MiniJSON;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>

@@ -319,7 +319,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// filter call Reload once it has opened), aOnClickParts gets the tapped PartsCell, aOnClickOk
     /// (when given, with its OK button) the chosen part.
     /// </summary>
-    public PopUpBase ShowPartsList(PartsListPopupContents.Mode aMode, Action<PartsListPopupContents> aOnReload, Action<object> aOnClickParts, Action<TParts> aOnClickOk = null)
+    public PopUpBase ShowPartsList(PartsListPopupContents.Mode aMode, Action<PartsListPopupContents> aOnReload, Action<object> aOnClickParts = null, Action<TParts> aOnClickOk = null)
     {
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/PartsListPopUp");
         lPop.gameObject.GetOrAddComponent<TweenPos>();
@@ -333,7 +333,56 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
     /// </summary>
     public PopUpBase ShowPartsFactory(DB.Master.m_gear_parts aMParts)
     {
-        return InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
+        var lPop = InstantiatePopUp<PopUpBase>("PopUp/PartsFactoryPopUp");
+        lPop.gameObject.GetOrAddComponent<UISysMPartsRoot>();
+        var lContent = lPop.gameObject.GetOrAddComponent<PartsFactoryPopupContents>();
+        lContent.SetParts(aMParts);
+        lContent.ReloadScroll();
+        return lPop;
+    }
+
+    /// <summary>
+    /// Makes aMParts from its recipe's materials: refused when a material is short, else asked
+    /// once and made on the server; aOnDone runs when the part is made.
+    /// </summary>
+    public CommonPopUp ShowPartsCreateFromMaterial(DB.Master.m_gear_parts aMParts, Action aOnDone)
+    {
+        if (!aMParts._haveAllRequiredMaterial)
+        {
+            return ShowInfomationPopUp(ConfirmationPopupSize.SMALL, "素材が足りません");
+        }
+        return ShowConfirmationPopup("パーツ作成", "素材からパーツを作成しますか？", "作成", lPop =>
+        {
+            lPop.Close(0.2f);
+            GameApi.PartsCreate(aMParts.id, _ => ShowInfomationPopUp(ConfirmationPopupSize.SMALL, "パーツを作成しました", aOnDone),
+                lError => ShowInfomationPopUp(ConfirmationPopupSize.SMALL, lError, null, true));
+        }, "キャンセル", lPop => lPop.Close(0.2f));
+    }
+
+    /// <summary>
+    /// Makes aMParts from the parts its composition asks for (a free one of each): refused when one
+    /// is short, else asked once and made on the server; aOnDone runs when the part is made.
+    /// </summary>
+    public CommonPopUp ShowPartsCreateFromParts(DB.Master.m_gear_parts aMParts, Action aOnDone)
+    {
+        if (!aMParts._haveAllRequiredParts)
+        {
+            return ShowInfomationPopUp(ConfirmationPopupSize.SMALL, "パーツが足りません");
+        }
+        var lFree = Player.Instance.Parts.FindAll(a => !a._isEquipped && !a.IsBazaar);
+        var lUids = new List<ulong>();
+        foreach (var lRequired in aMParts._requiredPartsList)
+        {
+            var lPart = lFree.Find(a => a.Id == lRequired.id);
+            lFree.Remove(lPart);
+            lUids.Add(lPart.uId);
+        }
+        return ShowConfirmationPopup("パーツ作成", "パーツからパーツを作成しますか？", "作成", lPop =>
+        {
+            lPop.Close(0.2f);
+            GameApi.PartsComposition(aMParts.id, lUids, _ => ShowInfomationPopUp(ConfirmationPopupSize.SMALL, "パーツを作成しました", aOnDone),
+                lError => ShowInfomationPopUp(ConfirmationPopupSize.SMALL, lError, null, true));
+        }, "キャンセル", lPop => lPop.Close(0.2f));
     }
 
     /// <summary>

@@ -113,6 +113,8 @@ namespace GameServerStandIn
                 { "/api/gacha/info", GachaInfo },
                 { "/api/gacha/draw", GachaDraw },
                 { "/api/item/info", ItemInfo },
+                { "/api/parts/create", PartsCreate },
+                { "/api/parts/composition", PartsComposition },
             };
             AddBazaarRoutes();
         }

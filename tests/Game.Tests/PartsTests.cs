@@ -8,7 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Parts and materials: the material storage (J34) and the result's exp gauges (J36).
+    /// Parts and materials: the parts factory (J31), the parts storage (J33), the material storage
+    /// (J34) and the result's exp gauges (J36).
     /// </summary>
     public sealed class PartsTests : IDisposable
     {
@@ -27,6 +28,86 @@ namespace Game.Tests
             var list = ((MaterialListPopupContents)UnityEngine.Object.FindObjectOfType(typeof(MaterialListPopupContents)));
             return list._scroller.ScrollRect.content.GetComponentsInChildren<MaterialCellView>().OrderBy(c => c.cellIndex)
                 .SelectMany(c => c.GetComponentsInChildren<UISysMMaterialName>()).Select(n => n._text.text).ToList();
+        }
+
+        /// <summary>
+        /// Taps the button of that label on the top popup once it has opened.
+        /// </summary>
+        static void ClickPopupButton(string aLabel)
+        {
+            Func<Button> find = () => SingletonBehaviour<PopUpMan>.i._popUpList.Last().GetComponentsInChildren<Button>()
+                .FirstOrDefault(b => b.GetComponentInChildren<Text>() != null && b.GetComponentInChildren<Text>().text == aLabel);
+            Assert.True(Host.RunUntil(() => find() != null && SingletonBehaviour<PopUpMan>.i._lastPopupStat == PopUpBase.Stat.opend, GameFixture.MaxSeconds), "no button " + aLabel);
+            Host.RunFor(0.3f);
+            Host.Click(find().gameObject);
+            Host.RunFor(0.5f);
+        }
+
+        /// <summary>
+        /// Opens the parts factory on part 10400 as a part's widget does, and taps its create button.
+        /// </summary>
+        static void CreateFromFactory()
+        {
+            GameFixture.StartToHome();
+            var factory = SingletonBehaviour<PopUpMan>.i.ShowPartsFactory(DB.Master.m_gear_parts.Instance.ById(10400));
+            Assert.True(Host.RunUntil(() => SingletonBehaviour<PopUpMan>.i._lastPopupStat == PopUpBase.Stat.opend, GameFixture.MaxSeconds));
+            // The material tab lists the recipe: 2 plates, 1 cog, with the stock.
+            Assert.Contains("鉄板", Host.Tree("Manager"));
+            Host.RunFor(0.5f);
+            Host.Click(Host.Find("Manager/PartsFactoryPopUp(Clone)/_BtnCreate/_Prefab(Clone)"));
+        }
+
+        [Fact]
+        public void PartsFactoryMakesAPartFromItsRecipesMaterials()
+        {
+            CreateFromFactory();
+            int before = Player.Instance.Parts.Count(p => p.Id == 10400);
+            Assert.Contains("10/2", Host.Tree("Manager"));
+            ulong coin = Player.Instance.Coin.Value;
+            ClickPopupButton("作成");
+            Assert.True(Host.RunUntil(() => Host.Tree("Manager").Contains("パーツを作成しました"), GameFixture.MaxSeconds), "no part made");
+            Assert.Equal(8, Player.Instance.Materials.Find(m => m.Id == 901001).Count);
+            Assert.Equal(4, Player.Instance.Materials.Find(m => m.Id == 901002).Count);
+            Assert.True(Player.Instance.Coin.Value < coin);
+            lock (fx.Server.Lock)
+            {
+                var user = fx.Server.State.FindUser(Player.Instance.uid);
+                Assert.Equal(before + 1, user.parts.Count(p => p.id == 10400));
+                Assert.Equal(8, user.materials[901001]);
+                Assert.Equal(Player.Instance.Coin.Value, user.mny_coin);
+            }
+            Assert.Equal(before + 1, Player.Instance.Parts.Count(p => p.Id == 10400));
+            // The factory's row shows the new stock once the popup has closed.
+            ClickPopupButton("閉じる");
+            Assert.Contains("8/2", Host.Tree("Manager"));
+        }
+
+        [Fact]
+        public void PartsFactoryRefusesWhenAMaterialIsShort()
+        {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Template.user.materials[901002] = 0;
+            }
+            CreateFromFactory();
+            Assert.True(Host.RunUntil(() => Host.Tree("Manager").Contains("素材が足りません"), GameFixture.MaxSeconds), "no refusal");
+            Assert.DoesNotContain("素材からパーツを作成しますか？", Host.Tree("Manager"));
+            lock (fx.Server.Lock)
+            {
+                Assert.Equal(10, fx.Server.State.FindUser(Player.Instance.uid).materials[901001]);
+            }
+        }
+
+        [Fact]
+        public void PartsStorageListsTheFreePartsTwoARow()
+        {
+            GameFixture.StartToHome();
+            int free = Player.Instance.Parts.Count(p => !p._isEquipped && !p.IsBazaar);
+            Assert.True(free < Player.Instance.Parts.Count, "the seed has no equipped part");
+            SceneMan.Push("PartsList");
+            Assert.True(Host.RunUntil(() => PartsListPopupContents.i != null && PartsListPopupContents.i._scroller.NumberOfCells > 0, GameFixture.MaxSeconds), "no parts list");
+            Assert.Equal((free + 1) / 2, PartsListPopupContents.i._scroller.NumberOfCells);
+            Assert.Contains("フロントアーマー Lv1", Host.Tree("Manager/PartsListPopUp(Clone)/Container"));
         }
 
         [Fact]

@@ -280,6 +280,7 @@ namespace UnityEngine.UI
                 int v = Math.Max(0, Math.Min(value, options.Count - 1));
                 if (v == m_Value) return;
                 m_Value = v;
+                RefreshShownValue();
                 onValueChanged.Invoke(m_Value);
             }
         }
@@ -293,6 +294,15 @@ namespace UnityEngine.UI
         public void AddOptions(System.Collections.Generic.List<string> texts)
         {
             foreach (string t in texts) options.Add(new OptionData(t));
+            RefreshShownValue();
+        }
+
+        // The caption shows the chosen option's text.
+        public Text captionText;
+
+        public void RefreshShownValue()
+        {
+            if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text;
         }
     }
 }
