@@ -106,6 +106,14 @@ namespace GameServerStandIn
                 { "/api/gvg/union_result", UnionResult },
                 { "/api/dictionary/info", DictionaryInfo },
                 { "/api/user/random_name", RandomName },
+                { "/api/ranking/union_term", UnionRankingTerm },
+                { "/api/ranking/union_detail", UnionRankingDetail },
+                { "/api/event/gvg_sim/info", EventGvgSimInfo },
+                { "/api/event/gvg_sim/bet", EventGvgSimBet },
+                { "/api/event/gvg_sim/rankup", EventGvgSimRankup },
+                { "/api/gvg_sim/entry_state", GvGSimEntryState },
+                { "/api/gvg_sim/entry", GvGSimEntry },
+                { "/api/gvg_sim/result", GvGSimResult },
                 { "/api/expedition/cancel", ExpeditionCancel },
                 { "/api/expedition/return", ExpeditionReturn },
                 { "/api/expedition/shortcut", ExpeditionShortcut },
@@ -117,6 +125,7 @@ namespace GameServerStandIn
                 { "/api/parts/composition", PartsComposition },
             };
             AddBazaarRoutes();
+            _channels["rooms:gvg:"] = GvGChannel;
         }
 
         /// <summary>
@@ -345,6 +354,7 @@ namespace GameServerStandIn
                 { "stamina", u.stamina }, { "max_stamina", u.max_stamina },
                 { "max_gear_count", u.max_gear_count }, { "max_chara_count", u.max_chara_count }, { "max_friend_count", u.max_friend_count },
                 { "cont_login_start_datetime", u.cont_login_start }, { "main_gear_id", u.main_gear_uid },
+                { "main_gear_master_id", u.gears.Where(g => g.uid == u.main_gear_uid).Select(g => g.id).FirstOrDefault() },
                 { "last_login", u.last_login }, { "registered", u.registered },
                 { "guild_id", u.guild_id }, { "guild_name", State.FindGuild(u.guild_id)?.name ?? string.Empty }, { "guild_point", u.guild_point }, { "user_guild_point", u.user_guild_point },
                 { "user_rank", u.user_rank }, { "emblem_id", u.emblem_id }, { "max_gvg_consecutive_wins", u.max_gvg_consecutive_wins },

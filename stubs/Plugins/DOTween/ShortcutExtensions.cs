@@ -93,6 +93,11 @@ namespace DG.Tweening
             return Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         }
 
+        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
+        {
+            return Rotate(() => target.rotation, q => target.rotation = q, endValue.eulerAngles, duration, target);
+        }
+
         // The mode's full-turn and axis variants are not told apart: the angles are tweened as above.
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
@@ -133,6 +138,11 @@ namespace DG.Tweening
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
         {
             return Swing(() => target.localPosition, v => target.localPosition = v, strength, duration, vibrato, 1f, true, target);
+        }
+
+        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f)
+        {
+            return Swing(() => target.localEulerAngles, v => target.localEulerAngles = v, new Vector3(strength, strength, strength), duration, vibrato, 1f, true, target);
         }
 
         public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
