@@ -119,6 +119,7 @@ public partial class GameApi : GameApiBase
                 player.guild_uid = player.Guild.uid;
             }
             LoadFriend(res);
+            TutorialMan._firstTutorialStep = (TutorialMan.FirstTutorialStep)res["first_tutorial_step"].ToInt();
 
             LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)

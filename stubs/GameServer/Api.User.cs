@@ -58,6 +58,7 @@ namespace GameServerStandIn
                 { "expedition_info", u.expeditions.Select(e => (object)ExpeditionView(e)).ToList() },
                 { "guild_detail", guild == null ? null : GuildDetail(guild) },
                 { "login_bonus", bonus },
+                { "first_tutorial_step", u.first_tutorial_step },
                 { "master", new Dictionary<string, object> { { "name", MasterData.Name }, { "version", Master.Version }, { "url", MasterUrl } } },
             }.Concat(FriendLists(u)).ToDictionary(kv => kv.Key, kv => kv.Value);
         }

@@ -39,8 +39,7 @@ namespace Game.Tests
                 fx.Server.State.Template.user.exp = 2495;
             }
             GameFixture.StartToHome();
-            // A player past the first tutorial, no feature tutorial waiting.
-            TutorialMan._firstTutorialStep = TutorialMan.FirstTutorialStep.Finish;
+            // The seed's player is past the first tutorial (the login brings its step back); no feature tutorial waiting.
             TutorialMan._flaggedIndividualTutorialList.Clear();
             ulong stone = Player.Instance.Stone.Value;
             Player.Instance.Battle.SelectedQuestId = 1;
