@@ -648,10 +648,10 @@ public partial class GameApi : GameApiBase
         param["uid"] = uid;
         RequestWWWAtPost(path, param, res =>
         {
-            UpdateStatus(res);
+            var data = ResultUser(res);
             EndExpedition(uid);
             if (on_ok != null)
-                on_ok(new BattleResultData());
+                on_ok(data);
         }, (e) =>
         {
             Debug.LogError(e.ToString());
@@ -1050,24 +1050,10 @@ public partial class GameApi
         param["clear_time"] = clear_time;
         RequestWWWAtPost("/api/quest/single_result", param, res =>
         {
-            var user = new UpUserInfo();
-            user.lv.before = user.lv.after = Player.Instance.Lv.Value;
-            user.exp.before = user.exp.after = Player.Instance.Exp;
-            user.coin.before = user.coin.after = (int)Player.Instance.Coin.Value;
-            if (res.ContainsKey("update_status") && res["update_status"] != null)
-            {
-                var status = (Dictionary<string, object>)res["update_status"];
-                SetUpdate(user.lv, status, "lv", user.lv.before);
-                SetUpdate(user.exp, status, "exp", user.exp.before);
-                SetUpdate(user.coin, status, "mny_coin", user.coin.before);
-            }
-            UpdateStatus(res);
-            var data = new BattleResultData();
+            var data = ResultUser(res);
             data.resultType = BattleResultData.BattleResultType.normal;
             data.quest = MasterBase<m_quest>.Instance.ById(res["quest_id"].ToInt());
             data.gear = Player.Instance.Gears.Find(g => g.uId == res["gear_uid"].ToULong());
-            data.update_user = user;
-            data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
             data.update_parts = UpdateParts(res, data.gear);
             data.Reward = new RewardInfo();
             data.FirstClearStone = Opt(res, "first_clear_stone").ToInt();
@@ -1081,6 +1067,30 @@ public partial class GameApi
             if (on_ng != null)
                 on_ng(e.ToString());
         });
+    }
+
+    /// <summary>
+    /// A result with the user's lv, exp and coin before and after the answer's "update_status"
+    /// (applied here) and its crews' changes.
+    /// </summary>
+    static BattleResultData ResultUser(Dictionary<string, object> res)
+    {
+        var user = new UpUserInfo();
+        user.lv.before = user.lv.after = Player.Instance.Lv.Value;
+        user.exp.before = user.exp.after = Player.Instance.Exp;
+        user.coin.before = user.coin.after = (int)Player.Instance.Coin.Value;
+        if (res.ContainsKey("update_status") && res["update_status"] != null)
+        {
+            var status = (Dictionary<string, object>)res["update_status"];
+            SetUpdate(user.lv, status, "lv", user.lv.before);
+            SetUpdate(user.exp, status, "exp", user.exp.before);
+            SetUpdate(user.coin, status, "mny_coin", user.coin.before);
+        }
+        UpdateStatus(res);
+        var data = new BattleResultData();
+        data.update_user = user;
+        data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
+        return data;
     }
 
     /// <summary>

@@ -248,6 +248,16 @@ namespace Game.Tests
             Assert.Empty(Player.Instance.ExpeditionInfos);
             Assert.Equal(coin + 100, Player.Instance.Coin.Value);
             Assert.Equal(materials + 2, Player.Instance.Materials.Find(m => m.Id == 901001).Count);
+
+            // The result's summary shows the coin paid, and its OK goes back to the area.
+            var result = ((QuestBattleResultScenePresenter)UnityEngine.Object.FindObjectOfType(typeof(QuestBattleResultScenePresenter)))._result;
+            Assert.True(Host.RunUntil(() => result.btnOK.gameObject.activeInHierarchy && FadeMan.i._fade == 0f, 30f), "the gear phase did not end");
+            Host.Click(result.btnOK.gameObject);
+            Host.RunFor(2f);
+            Assert.True(result.btnOK.gameObject.activeInHierarchy, "the summary did not end");
+            Assert.Equal("100", result.resultLast.txtCoin.text);
+            Host.Click(result.btnOK.gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestSelect", 10f), "the result did not go back to the area");
         }
     
 
