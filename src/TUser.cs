@@ -50,11 +50,11 @@ public class TUser
     public bool IsFriend;
 
     /// <summary>
-    /// The main gear; a blank one for a user whose gears are not loaded (another user).
+    /// The main gear; for a user whose gears are not loaded (another user), one of the main gear's model.
     /// </summary>
     public TGear _mainGear
     {
-        get { return Gears.Find(a => a.uId == main_gear.uId) ?? new TGear(this); }
+        get { return Gears.Find(a => a.uId == main_gear.uId) ?? new TGear(this) { uId = main_gear.uId, Id = main_gear.Id }; }
     }
 
     /// <summary>
