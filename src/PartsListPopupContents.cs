@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>
