@@ -120,6 +120,7 @@ public partial class GameApi : GameApiBase
                 player.guild_uid = player.Guild.uid;
             }
             LoadFriend(res);
+            TutorialMan._firstTutorialStep = (TutorialMan.FirstTutorialStep)res["first_tutorial_step"].ToInt();
 
             LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
@@ -653,10 +654,10 @@ public partial class GameApi : GameApiBase
         param["uid"] = uid;
         RequestWWWAtPost(path, param, res =>
         {
-            UpdateStatus(res);
+            var data = ResultUser(res);
             EndExpedition(uid);
             if (on_ok != null)
-                on_ok(new BattleResultData());
+                on_ok(data);
         }, (e) =>
         {
             Debug.LogError(e.ToString());
@@ -1082,24 +1083,10 @@ public partial class GameApi
         param["clear_time"] = clear_time;
         RequestWWWAtPost("/api/quest/single_result", param, res =>
         {
-            var user = new UpUserInfo();
-            user.lv.before = user.lv.after = Player.Instance.Lv.Value;
-            user.exp.before = user.exp.after = Player.Instance.Exp;
-            user.coin.before = user.coin.after = (int)Player.Instance.Coin.Value;
-            if (res.ContainsKey("update_status") && res["update_status"] != null)
-            {
-                var status = (Dictionary<string, object>)res["update_status"];
-                SetUpdate(user.lv, status, "lv", user.lv.before);
-                SetUpdate(user.exp, status, "exp", user.exp.before);
-                SetUpdate(user.coin, status, "mny_coin", user.coin.before);
-            }
-            UpdateStatus(res);
-            var data = new BattleResultData();
+            var data = ResultUser(res);
             data.resultType = BattleResultData.BattleResultType.normal;
             data.quest = MasterBase<m_quest>.Instance.ById(res["quest_id"].ToInt());
             data.gear = Player.Instance.Gears.Find(g => g.uId == res["gear_uid"].ToULong());
-            data.update_user = user;
-            data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
             data.update_parts = UpdateParts(res, data.gear);
             data.Reward = new RewardInfo();
             data.FirstClearStone = Opt(res, "first_clear_stone").ToInt();
@@ -1113,6 +1100,30 @@ public partial class GameApi
             if (on_ng != null)
                 on_ng(e.ToString());
         });
+    }
+
+    /// <summary>
+    /// A result with the user's lv, exp and coin before and after the answer's "update_status"
+    /// (applied here) and its crews' changes.
+    /// </summary>
+    static BattleResultData ResultUser(Dictionary<string, object> res)
+    {
+        var user = new UpUserInfo();
+        user.lv.before = user.lv.after = Player.Instance.Lv.Value;
+        user.exp.before = user.exp.after = Player.Instance.Exp;
+        user.coin.before = user.coin.after = (int)Player.Instance.Coin.Value;
+        if (res.ContainsKey("update_status") && res["update_status"] != null)
+        {
+            var status = (Dictionary<string, object>)res["update_status"];
+            SetUpdate(user.lv, status, "lv", user.lv.before);
+            SetUpdate(user.exp, status, "exp", user.exp.before);
+            SetUpdate(user.coin, status, "mny_coin", user.coin.before);
+        }
+        UpdateStatus(res);
+        var data = new BattleResultData();
+        data.update_user = user;
+        data.update_chara = UpdateChara(res) ?? new List<UpCharaInfo>();
+        return data;
     }
 
     /// <summary>
@@ -1346,6 +1357,54 @@ public partial class GameApi
             var list = GetViewChara(res);
             if (on_ok != null)
                 on_ok(list);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Makes the part gear_parts_id from its recipe's materials. The answer's price and materials
+    /// (update_status, update_material) and the new part (add_parts) are applied; on_ok gets the part.
+    /// </summary>
+    public static void PartsCreate(int gear_parts_id, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["gear_parts_id"] = gear_parts_id;
+        RequestWWWAtPost("/api/parts/create", param, res =>
+        {
+            UpdateStatus(res);
+            var added = new List<TParts>();
+            AddPart(res, added);
+            if (on_ok != null)
+                on_ok(added);
+        }, (e) =>
+        {
+            Debug.LogError(e.ToString());
+            if (on_ng != null)
+                on_ng(e.ToString());
+        });
+    }
+
+    /// <summary>
+    /// Makes the part gear_parts_id from the player's parts of uids, which go; the price and the
+    /// new part are applied as for PartsCreate.
+    /// </summary>
+    public static void PartsComposition(int gear_parts_id, List<ulong> uids, Action<List<TParts>> on_ok, Action<string> on_ng = null)
+    {
+        var param = new Dictionary<string, object>();
+        param["gear_parts_id"] = gear_parts_id;
+        param["parts"] = uids.ConvertAll(x => (object)x);
+        RequestWWWAtPost("/api/parts/composition", param, res =>
+        {
+            UpdateStatus(res);
+            Player.Instance.Parts.RemoveAll(x => uids.Contains(x.uId));
+            var added = new List<TParts>();
+            AddPart(res, added);
+            if (on_ok != null)
+                on_ok(added);
         }, (e) =>
         {
             Debug.LogError(e.ToString());

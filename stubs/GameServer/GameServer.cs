@@ -123,6 +123,8 @@ namespace GameServerStandIn
                 { "/api/item/info", ItemInfo },
                 { "/api/raid/info", RaidInfo },
                 { "/api/raid/reward", RaidReward },
+                { "/api/parts/create", PartsCreate },
+                { "/api/parts/composition", PartsComposition },
             };
             AddBazaarRoutes();
             _channels["rooms:gvg:"] = GvGChannel;
