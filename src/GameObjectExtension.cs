@@ -42,4 +42,12 @@ public static class GameObjectExtension
         lList.RemoveAll(a => a.gameObject == aGo);
         return lList;
     }
+
+    /// <summary>
+    /// The T components of the children in order, not of this object itself.
+    /// </summary>
+    public static T[] GetComponentsInChildrenSelf<T>(this GameObject aGo, bool aIncludeInactive = false) where T : Component
+    {
+        return aGo.GetComponentsInChildrenExcludeMySelfList<T>(aIncludeInactive).ToArray();
+    }
 }

@@ -5,8 +5,6 @@ using DG.Tweening;
 using UnityEngine.UI;
 using System;
 using DB;
-using Master;
-using UnityEngine.Animations;
 
 /// <summary>
 /// Plays the crafting animation: icons gather, doors open, icons fly in, zoom and shake, then a

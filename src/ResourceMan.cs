@@ -190,6 +190,11 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         aImage.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
     }
 
+    public void SetGearPartsIconSpriteRenderer(DB.Master.m_gear_parts aParts, SpriteRenderer aRenderer)
+    {
+        aRenderer.sprite = Resources.Load<Sprite>("Sprite/PartsIcon/parts_icon_" + aParts.id);
+    }
+
     /// <summary>
     /// The icon of a gear's part of that type and variation.
     /// </summary>

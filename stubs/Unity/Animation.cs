@@ -95,6 +95,12 @@ namespace UnityEngine
             m_Entered = Time.s_Time - normalizedTime;
         }
 
+        // No blending: enters the state at the offset at once.
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
+        {
+            Play(StringToHash(stateName), layer, normalizedTimeOffset);
+        }
+
         public static int StringToHash(string name)
         {
             int h = 0;
