@@ -78,6 +78,11 @@ public static class MonoBehaviourExtension
         return Run(aMono, DoUntil(aDo, aOnDone));
     }
 
+    public static void Log(this MonoBehaviour aMono)
+    {
+        Debug.Log(aMono);
+    }
+
     private static IEnumerator Run(MonoBehaviour aMono, IEnumerator aRoutine)
     {
         aMono.StartCoroutine(aRoutine);

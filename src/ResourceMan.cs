@@ -381,10 +381,10 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     }
 
     /// <summary>
-    /// A new copy of the gear's model (its parts in those variations) on that layer; aOnLoaded gets
+    /// A new copy of the gear's model (its parts in those variations) on that layer (Default if none); aOnLoaded gets
     /// it once it is built.
     /// </summary>
-    public GameObject GetGearModel(TGear aGear, int[] aPartsVariationArr, string aLayer, Action<GameObject> aOnLoaded)
+    public GameObject GetGearModel(TGear aGear, int[] aPartsVariationArr, string aLayer = "Default", Action<GameObject> aOnLoaded = null)
     {
         GameObject go = Instantiate(Resources.Load<GameObject>("Gear/gear_" + aGear._mGear.assetbundle_id + "_" + string.Join("_", aPartsVariationArr)));
         go.SetLayerRecursively(LayerMask.NameToLayer(aLayer), true);

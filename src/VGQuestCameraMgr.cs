@@ -22,6 +22,14 @@ public class VGQuestCameraMgr : MonoBehaviour
         return _positions.Count - 1;
     }
 
+    /// <summary>
+    /// True when the camera is gone (never set, or destroyed).
+    /// </summary>
+    public static bool IsNull(Camera aCamera)
+    {
+        return aCamera == null;
+    }
+
     public void HitCam(int aLockNum, int aType, float aTime)
     {
         Transform cam = VGQuestTPSManager.i._camera.transform;

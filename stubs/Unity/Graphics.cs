@@ -9,6 +9,7 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
+        public bool enabled { get; set; } = true;
         [SerializeField] Material m_SharedMaterial;
         public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
         // One material a renderer: the arrays hold it alone.
@@ -122,6 +123,16 @@ namespace UnityEngine
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
+
+        // A world point in pixels (z: its depth before the camera), as a 60-degree perspective
+        // camera (or an orthographic one) on the whole screen sees it.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float half = m_Orthographic ? m_OrthographicSize : p.z * (float)System.Math.Tan(30f * Mathf.Deg2Rad);
+            float h = Screen.height * m_Rect.height, w = Screen.width * m_Rect.width;
+            return new Vector3(Screen.width * m_Rect.x + w * 0.5f + p.x / half * h * 0.5f, Screen.height * m_Rect.y + h * 0.5f + p.y / half * h * 0.5f, p.z);
+        }
 
         // The ray from the camera's position along its view (no projection is modelled).
         public Ray ScreenPointToRay(Vector3 position)

@@ -54,5 +54,15 @@ namespace UniRx.Toolkit
             OnBeforeReturn(instance);
             q.Enqueue(instance);
         }
+
+        // Forgets the kept instances; aDestroy destroys their objects too.
+        public void Clear(bool aDestroy)
+        {
+            while (q != null && q.Count > 0)
+            {
+                T instance = q.Dequeue();
+                if (aDestroy && instance != null) Object.Destroy(instance.gameObject);
+            }
+        }
     }
 }

@@ -35,6 +35,8 @@ namespace UnityEngine
     {
         [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
         public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
+        [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
     }
 
     public class Outline : Shadow
