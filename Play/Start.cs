@@ -141,6 +141,11 @@ public static class Start
         Host.Scenes["Union"] = new[] { typeof(UnionBattleFrontScenePresenter) };
         // The GvG-sim (bet) event's home, opened with the event id (the lobby's event button).
         Host.Scenes["EventGvgSim"] = new[] { typeof(EventGvgSimScenePresenter) };
+        // The GvG lobby: its event part (the bet) and its layout on the lobby's root.
+        Host.Scenes["GvGLobby"] = new[] { typeof(GvGLobbyScenePresenter), typeof(GvGLobby_AnchorPosSetter), typeof(EventGVG) };
+        Host.PlaceholderValues["EventGVG.isLobby"] = true;
+        Host.PlaceholderSelf.Add("EventGVG.gvgScene");
+        Host.PlaceholderSelf.Add("EventGVG.anchorPosSetter");
         // The GvG-sim bot (PLAY_SCENE=Bot, the user id as the argument): its message rows.
         Host.Scenes["Bot"] = new[] { typeof(Bot) };
         Host.PlaceholderTypes["Bot.m_cellviewPrefab"] = typeof(BotMsg);

@@ -41,7 +41,7 @@ namespace GameServerStandIn
             GvGSimUser s;
             if (!GvGSim.TryGetValue(u.uid, out s))
             {
-                s = new GvGSimUser();
+                s = new GvGSimUser { total_point = State.Template.gvg_sim_point };
                 var first = Master.Row("SELECT id FROM m_event_gvg_simuration_ranking WHERE event_id = @e ORDER BY id", ("@e", eventId));
                 s.ranking_id = first == null ? 0 : MasterData.Int(first, "id");
                 GvGSim[u.uid] = s;

@@ -186,6 +186,8 @@ namespace GameServerStandIn
         public List<SeedGear> gears = new List<SeedGear>();
         // Master part ids of spare parts.
         public List<int> parts = new List<int>();
+        // The GvG-sim (bet) event's points a player starts with.
+        public int gvg_sim_point;
     }
 
     public class SeedGear

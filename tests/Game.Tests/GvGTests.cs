@@ -105,8 +105,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The GvG lobby's event part as the lobby (not in the project) holds it: the lobby scene in the
-        /// matched state, the event checked and its UI shown.
+        /// The GvG lobby's event part as the event home's lobby button opens it: the event checked and its
+        /// UI shown, the player entered and matched.
         /// </summary>
         EventGVG LobbyEvent(int aPoints)
         {
@@ -114,16 +114,11 @@ namespace Game.Tests
             {
                 fx.Server.GvGSim[Player.Instance.uid] = new GameServerStandIn.GvGSimUser { total_point = aPoints, ranking_id = 1 };
             }
-            var lobby = new GameObject("GvGLobby").AddComponent<SceneBehaviour>();
-            var ev = new GameObject("EventGVG").AddComponent<EventGVG>();
-            typeof(EventGVG).GetField("gvgScene", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ev, lobby);
-            typeof(EventGVG).GetField("isLobby", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ev, true);
-            Assert.Equal(3001, ev.Check_Event());
-            Assert.True(Host.RunUntil(() => lobby._isLoadPreparationDone, 10f));
-            ev.Show_EventUI(true);
-            lobby.GetState().Value = GvGStateType.EndMatching;
-            ev.Set_UIBtnEnabled(true);
-            return ev;
+            SceneMan.Push("GvGLobby", 3001);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GvGLobby" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
+            Host.RunFor(1f);
+            Assert.Equal(GvGStateType.EndMatching, SceneMan.i._curLoadedScene.GetState().Value);
+            return SceneMan.i._curLoadedScene.GetComponent<EventGVG>();
         }
 
         void Bet(EventGVG aEvent, string aPoints)
@@ -219,8 +214,9 @@ namespace Game.Tests
             Assert.True(Field<Button>(home, "btnEventGacha").gameObject.activeSelf);
 
             Host.Click(Field<Button>(home, "btnGvgSiml").gameObject);
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GvGLobby", 10f));
-            SceneMan.Pop();
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "GvGLobby" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 10f));
+            Host.RunFor(1f);
+            Host.Click(Field<Button>(SceneMan.i._curLoadedScene.GetComponent<EventGVG>(), "btnToEventTop").gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventGvgSim" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
             Host.RunFor(1f);
             Host.Click(Field<Button>(SceneMan.i._curLoadedScene, "btnEventGacha").gameObject);
