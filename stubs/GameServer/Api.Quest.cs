@@ -22,24 +22,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A quest is open when no quest opens it (the first of a chain), or a cleared quest lists
-        /// it among the quests it opens (unlock_quest_id1..5).
+        /// A quest is released when it is quest 1 (the first, as the area map takes it) or one of its
+        /// neighbours (unlock_quest_id1..5) is cleared.
         /// </summary>
-        bool IsUnlocked(User u, Dictionary<string, object> quest, List<Dictionary<string, object>> all)
+        bool IsUnlocked(User u, Dictionary<string, object> quest)
         {
-            int id = MasterData.Int(quest, "id");
-            var openers = all.Where(q => UnlockIds(q).Contains(id)).ToList();
-            return openers.Count == 0 || openers.Any(q => u.quests.Exists(c => c.id == MasterData.Int(q, "id")));
+            return MasterData.Int(quest, "id") == 1 || UnlockIds(quest).Any(id => u.quests.Exists(c => c.id == id));
         }
 
         /// <summary>
         /// Every quest with whether the player cleared it (its missions, best time), and the areas
-        /// open to them: an area is open when one of its (non-event) quests is open.
+        /// open to them: an area is open when one of its (non-event) quests is released.
         /// </summary>
         Dictionary<string, object> QuestClearList(User u, JObject body)
         {
             var all = Master.Rows("SELECT * FROM m_quest WHERE IFNULL(event_id, 0) = 0 ORDER BY id");
-            var open = all.Where(q => IsUnlocked(u, q, all)).ToList();
+            var open = all.Where(q => IsUnlocked(u, q)).ToList();
             var infos = Master.Rows("SELECT id FROM m_quest ORDER BY id").Select(q => MasterData.Int(q, "id"))
                 .Select(id => new { id, clear = u.quests.Find(c => c.id == id) });
             return new Dictionary<string, object>

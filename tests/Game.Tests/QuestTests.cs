@@ -108,6 +108,11 @@ namespace Game.Tests
         public void WorldMap_OpensTheFirstArea_NotALockedOne()
         {
             StartLoggedIn();
+            // A player who has cleared nothing: quest 1 is released.
+            lock (fx.Server.Lock)
+            {
+                ServerUser.quests.Clear();
+            }
             var map = OpenWorldMap();
             Assert.Equal(new[] { 1 }, Player.Instance.OpenArea);
             var cells = Field<QuestMapCell[]>(map, "mapCells");
@@ -146,6 +151,11 @@ namespace Game.Tests
             Assert.True(cells[1].btnSortie.gameObject.activeSelf);
             Assert.Equal("港町の跡", Field<PrefabLoader>(map, "_AniNewArea")._GoLoaded.transform.FindChildRecursively("text_AreaName").GetComponent<Text>().text);
             Assert.True(Host.RunUntil(() => Player.Instance.Battle.NewOpenAreaIds.Count == 0 && cells[1].prefabOutLine.GetComponentInChildren<Animation>(true).isPlaying, 5f), "the unlock did not play");
+
+            // On area 2's map quest 4 is open: its neighbour quest 3 (area 1) is cleared.
+            OpenArea(2);
+            Assert.Equal(PointStatusType.Try, Point(4).Status);
+            Assert.Equal(PointStatusType.Lock, Point(6).Status);
         }
 
         [Fact]
