@@ -17,6 +17,8 @@ public class QuestSelectScenePresenter : SceneBehaviour
     public MapArea mapArea;
     public GameObject GearModel;
     public RaidBoardPopUpContent raidBoard;
+    // The camera the quest detail's scenario replays draw on.
+    public Camera m_scenarioCamera;
     [SerializeField]
     QuestSelectTutorialManager m_tutorial;
 
@@ -112,6 +114,7 @@ public class QuestSelectScenePresenter : SceneBehaviour
             return;
         }
 
+        m_detaile.ScenarioCamera = m_scenarioCamera;
         mapArea = Instantiate(_mapAreaPrefab, transform).GetComponent<MapArea>();
         OnClickQuest.Subscribe(id => OnClickQuestPoint(id, null)).AddTo(this);
         mapArea.OnInited.Subscribe(_ =>

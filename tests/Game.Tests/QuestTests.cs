@@ -185,6 +185,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DetailScenarioReplay_ClosesAfterItsLastLine()
+        {
+            StartLoggedIn();
+            OpenArea(1);
+            Host.Click(OpenDetail(1).m_btn_scenario1._button.gameObject);
+            var box = (OpeningProduction_TextBox)UnityEngine.Object.FindObjectOfType(typeof(OpeningProduction_TextBox));
+            Assert.NotNull(box);
+            for (int n = 0; n < 5 && box != null; n++)
+            {
+                Host.RunFor(2f);
+                if (box != null)
+                {
+                    Host.Click(box.transform.Find("m_textSkipButton").gameObject);
+                }
+            }
+            Assert.True(box == null, "the scenario did not close");
+        }
+
+        [Fact]
         public void Start_ReachesTheBattlePush_WithTheGearShown()
         {
             StartLoggedIn();
