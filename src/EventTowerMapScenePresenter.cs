@@ -22,7 +22,7 @@ public class EventTowerUserInfoData : EventUserInfoData
 public class EventTowerMapScenePresenter : EventScenePresenterBase
 {
     private int _charaflag = 1;
-    public int _currentNum = 1;
+    public int _currentNum = 0;
 
     /// <summary>
     /// The common header is hidden while the quest info popup is showing.

@@ -415,6 +415,8 @@ namespace Game.Tests
             Host.RunFor(2f);
             MapView view = Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
             Assert.Equal(0, view.CurrentMap);
+            // The crew shown is the first gear's (index 0, where the gear arrows start).
+            Assert.Same(Player.Instance.Gears[0].AttachCharaEx[0], EventTowerMapScenePresenter.i.m_charaRootArry[0]._data);
             var floors = view.GetComponentsInChildren<EventMapArea>().Single(a => a.transform.parent == Field<VerticalLayoutGroup>(view, "mapContent").transform).Mpm;
             Assert.Equal("1F", floors[0].GetComponentInChildren<Text>().text);
             Assert.True(floors[0].interactable);
