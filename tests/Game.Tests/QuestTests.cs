@@ -108,6 +108,11 @@ namespace Game.Tests
         public void WorldMap_OpensTheFirstArea_NotALockedOne()
         {
             StartLoggedIn();
+            // A player who has cleared nothing: quest 1 is released.
+            lock (fx.Server.Lock)
+            {
+                ServerUser.quests.Clear();
+            }
             var map = OpenWorldMap();
             Assert.Equal(new[] { 1 }, Player.Instance.OpenArea);
             var cells = Field<QuestMapCell[]>(map, "mapCells");
@@ -146,6 +151,11 @@ namespace Game.Tests
             Assert.True(cells[1].btnSortie.gameObject.activeSelf);
             Assert.Equal("港町の跡", Field<PrefabLoader>(map, "_AniNewArea")._GoLoaded.transform.FindChildRecursively("text_AreaName").GetComponent<Text>().text);
             Assert.True(Host.RunUntil(() => Player.Instance.Battle.NewOpenAreaIds.Count == 0 && cells[1].prefabOutLine.GetComponentInChildren<Animation>(true).isPlaying, 5f), "the unlock did not play");
+
+            // On area 2's map quest 4 is open: its neighbour quest 3 (area 1) is cleared.
+            OpenArea(2);
+            Assert.Equal(PointStatusType.Try, Point(4).Status);
+            Assert.Equal(PointStatusType.Lock, Point(6).Status);
         }
 
         [Fact]
@@ -172,6 +182,25 @@ namespace Game.Tests
             Assert.Equal("6", detail.m_txt_stage_cost.text);
             Assert.Equal("歯車\nバベルの鍵\n", detail.m_txt_stage_reward[0].text);
             Assert.Equal("進捗　0/3", detail.m_txt_stage_achievement.text);
+        }
+
+        [Fact]
+        public void DetailScenarioReplay_ClosesAfterItsLastLine()
+        {
+            StartLoggedIn();
+            OpenArea(1);
+            Host.Click(OpenDetail(1).m_btn_scenario1._button.gameObject);
+            var box = (OpeningProduction_TextBox)UnityEngine.Object.FindObjectOfType(typeof(OpeningProduction_TextBox));
+            Assert.NotNull(box);
+            for (int n = 0; n < 5 && box != null; n++)
+            {
+                Host.RunFor(2f);
+                if (box != null)
+                {
+                    Host.Click(box.transform.Find("m_textSkipButton").gameObject);
+                }
+            }
+            Assert.True(box == null, "the scenario did not close");
         }
 
         [Fact]
@@ -386,6 +415,8 @@ namespace Game.Tests
             Host.RunFor(2f);
             MapView view = Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
             Assert.Equal(0, view.CurrentMap);
+            // The crew shown is the first gear's (index 0, where the gear arrows start).
+            Assert.Same(Player.Instance.Gears[0].AttachCharaEx[0], EventTowerMapScenePresenter.i.m_charaRootArry[0]._data);
             var floors = view.GetComponentsInChildren<EventMapArea>().Single(a => a.transform.parent == Field<VerticalLayoutGroup>(view, "mapContent").transform).Mpm;
             Assert.Equal("1F", floors[0].GetComponentInChildren<Text>().text);
             Assert.True(floors[0].interactable);
