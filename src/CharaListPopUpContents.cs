@@ -35,12 +35,13 @@ public partial class NewCharaListPopUpContents
 
 		SetCallBack();
 		_ScrollTweenPos.gameObject.SetActive(true);
+		// 強化するクルーを選ぶまでボタンは出さない（ギア編成では出さない）、前回の選択は持ち越さない
+		_BtnTraining.gameObject.SetActive(false);
+		_BtnLimitBreak.gameObject.SetActive(false);
+		_BtnAutoSelect.gameObject.SetActive(false);
+		Player.Instance.Charas.ForEach(c => { c._isSelected = false; c._isSelectedAsMergeFeed = 0; c.New_isLimitBreakMergeFeed = false; });
 		if (_Mode == Mode.select_merge_target)
 		{
-			// 強化するクルーを選ぶまでボタンは出さない
-			_BtnTraining.gameObject.SetActive(false);
-			_BtnLimitBreak.gameObject.SetActive(false);
-			_BtnAutoSelect.gameObject.SetActive(false);
 			_TCharaRootRight.gameObject.SetActive(false);
 			// ギア編成の枠と保存はクルーストレージでは使わない
 			_BtnEnd.gameObject.SetActive(false);

@@ -38,6 +38,11 @@ namespace Game.Tests
         void OpenStorage()
         {
             GameFixture.StartToHome();
+            PushStorage();
+        }
+
+        void PushStorage()
+        {
             SceneMan.Push("CharaMerge");
             Assert.True(Host.RunUntil(() => NewCharaListPopUpContents.i && Cells().Length > 0, 15f), "the crew list did not open");
             list = NewCharaListPopUpContents.i;
@@ -99,6 +104,13 @@ namespace Game.Tests
         public void Training_TwoMaterials_RaiseTheLevel_AndRemoveThem_OnServerAndScreen()
         {
             OpenStorage();
+            // Leaving during material selection (Mira picked) keeps no pick for the next visit.
+            Tap(Cells()[2]);
+            Tap(list._BtnTraining);
+            Tap(Cells()[4]);
+            Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !NewCharaListPopUpContents.i, 10f));
+            PushStorage();
             Assert.Contains("ベル Lv3/5", CellText(2));
             TChara lBell = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 3);
             ulong lCoin = Player.Instance.Coin.Value;
@@ -228,6 +240,7 @@ namespace Game.Tests
             Assert.Equal(lGear, list.GetComponentInChildren<UISysTGearRoot>()._data);
             TChara lSion = Player.Instance.Charas.First(c => c.Id == 1003);
             Assert.Null(lSion._AttachedGear);
+            Assert.DoesNotContain(new[] { list._BtnTraining, list._BtnLimitBreak, list._BtnAutoSelect }, b => b.gameObject.activeSelf);
 
             // Sion waits, then sits in the third seat.
             Tap(Cells()[4]);
