@@ -30,12 +30,23 @@ public class GearFactoryScenePresenter : SceneBehaviour
     float _ScrollPos;
 
     public override string _uiName { get { return "ファクトリー"; } }
+    public override bool _showSideMenu { get { return true; } }
+    public override Action _onClickBack { get { return () => SceneMan.Push("HomeNew"); } }
 
     protected override void Awake()
     {
         base.Awake();
         i = this;
         _GoProductionPanel.SetActive(false);
+    }
+
+    protected override void OnDestroy()
+    {
+        // The gear list and the parts factory (and what they opened) close with the scene.
+        if (PopUpMan.i)
+        {
+            PopUpMan.CloseAll();
+        }
     }
 
     public override void OnLoaded(object aArgument, Action aOnFadeInDone = null)

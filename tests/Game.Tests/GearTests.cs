@@ -175,6 +175,10 @@ namespace Game.Tests
             {
                 Assert.Single(fx.Server.State.FindUser(Player.Instance.uid).gears);
             }
+            // Back goes home, and the factory's gear list goes with the scene.
+            ClickPopupButton("確認");
+            Host.Click(Host.Find("CommonUIMan(Clone)/_BackButton"));
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !GearListPopupContents.i, 10f), "the factory's list stayed");
         }
     
         [Fact]
