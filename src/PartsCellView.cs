@@ -33,7 +33,10 @@ public class PartsCellView : EnhancedScrollerCellView
 			return;
 		}
 		aCell.SetParts(aTParts);
-		aButton.SetOnClick(aCell, aOnClick);
+		if (aOnClick != null)
+		{
+			aButton.SetOnClick(aCell, aOnClick);
+		}
 	}
 
 	/// <summary>

@@ -108,6 +108,13 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => PartsListPopupContents.i != null && PartsListPopupContents.i._scroller.NumberOfCells > 0, GameFixture.MaxSeconds), "no parts list");
             Assert.Equal((free + 1) / 2, PartsListPopupContents.i._scroller.NumberOfCells);
             Assert.Contains("フロントアーマー Lv1", Host.Tree("Manager/PartsListPopUp(Clone)/Container"));
+            // The storage hands a tap to no handler: tapping a part throws nothing.
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            Host.Click(Host.Find("Manager/PartsListPopUp(Clone)/Container/_CellView(Clone)/_BtnL"));
+            Application.logMessageReceived -= log;
+            Assert.Empty(exceptions);
         }
 
         [Fact]
