@@ -235,7 +235,8 @@ public static class Start
         };
         // The parts storage: the scene CustomizePartsPopUpContent pushes.
         Host.Scenes["PartsList"] = new[] { typeof(PartsStorageScenePresenter) };
-        // The material storage: its list's cell holds two material slots, each with the material's name.
+        // The material storage: its list's cell holds two material slots, each with the material's name, stock
+        // and favourite mark.
         Host.Scenes["MaterialStorage"] = new[] { typeof(MaterialStorageScenePresenter) };
         Host.PlaceholderTypes["MaterialListPopupContents._CellView"] = typeof(MaterialCellView);
         Host.PlaceholderSetup["MaterialListPopupContents._CellView"] = cell =>
@@ -245,6 +246,11 @@ public static class Start
                 Child(cell, slot).AddComponent<UISysMMaterialRoot>();
                 Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
                 Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
+                Child(cell, slot + "/Count").AddComponent<UnityEngine.UI.Text>();
+                Child(cell, slot + "/Count").AddComponent<UISysMMaterialCount>();
+                Child(cell, slot + "/Favorite").AddComponent<UnityEngine.UI.Image>();
+                Child(cell, slot + "/Favorite").AddComponent<UnityEngine.UI.Button>();
+                Child(cell, slot + "/Favorite").AddComponent<UISysMMaterialIsFavorite>();
             }
         };
     }

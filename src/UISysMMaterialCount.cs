@@ -2,7 +2,7 @@ using DB.Master;
 
 /// <summary>
 /// One recipe line's material: the player's stock over the count the recipe asks
-/// (red when short).
+/// (red when short); the stock alone where no recipe is given (the material storage).
 /// </summary>
 public class UISysMMaterialCount : UISysMMaterialBase
 {
@@ -11,7 +11,12 @@ public class UISysMMaterialCount : UISysMMaterialBase
 	public override void UpdateUI()
 	{
 		int lHave = _data._haveCount;
-		int lReq = _MaterialReq != null ? _MaterialReq.quantity : 0;
+		if (_MaterialReq == null)
+		{
+			_text.text = lHave.ToString();
+			return;
+		}
+		int lReq = _MaterialReq.quantity;
 		_text.text = lHave < lReq ? "<color=red>" + lHave + "</color>/" + lReq : lHave + "/" + lReq;
 	}
 }

@@ -129,11 +129,17 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => ((MaterialListPopupContents)UnityEngine.Object.FindObjectOfType(typeof(MaterialListPopupContents))) != null && MaterialNames().Count > 0, GameFixture.MaxSeconds), "no material list");
             Assert.Equal(new[] { "鉄板", "歯車", "ガーディアン設計図" }, MaterialNames());
             Assert.NotNull(SingletonBehaviour<PopUpMan>.i.QuestInfoList);
+            Assert.Contains("Count \"10\"", Host.Tree("Manager/MaterialListPopUp(Clone)/Container"));
+            // 歯車 marked favourite by a tap on its mark.
+            Host.Click(Host.Find("Manager/MaterialListPopUp(Clone)/Container/_CellView(Clone)/Material1/Favorite"));
 
             // The filter's second choice: the master's materials the user has none of.
             ((MaterialListPopupContents)UnityEngine.Object.FindObjectOfType(typeof(MaterialListPopupContents))).GetComponentInChildren<SortFilter2>().Select(0, 1);
             Host.RunFor(0.2f);
             Assert.Equal(new[] { "合金" }, MaterialNames());
+            ((MaterialListPopupContents)UnityEngine.Object.FindObjectOfType(typeof(MaterialListPopupContents))).GetComponentInChildren<SortFilter2>().Select(0, 2);
+            Host.RunFor(0.2f);
+            Assert.Equal(new[] { "歯車" }, MaterialNames());
         }
 
         [Fact]
