@@ -44,6 +44,13 @@ public static class Start
         // The friend popup: its four tabs (FriendPopUpContent.TabKind).
         Host.PlaceholderTypes["FriendPopUp"] = typeof(FriendPopUpContent);
         Host.PlaceholderArrays["FriendPopUpContent.m_tabButtons"] = 4;
+        // A user list's row template is not a live row; a row's user root shows the user's name.
+        Host.PlaceholderSetup["UserListPopUpContent.m_cellPrefab"] = cell => cell.SetActive(false);
+        Host.PlaceholderSetup["UserListCellView.m_tUserRoot"] = root =>
+        {
+            Child(root, "Name").AddComponent<UnityEngine.UI.Text>();
+            Child(root, "Name").AddComponent<UISysTUserName>();
+        };
         // A present row's reward icons.
         Host.PlaceholderArrays["PresentNode.pis"] = 4;
         Host.PlaceholderTypes["GearListPopupContents._CellView"] = typeof(GearCellView);
@@ -129,6 +136,14 @@ public static class Start
         Host.PlaceholderSizes["DataBaseScenePresenter.m_scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["PictureBookCell.m_scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["BazzarSelectPerts.m_partsScroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["PopupObjList.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["GachaListScenePresenter.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["PresentBoxPopUpContent._scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["UserListPopUpContent.m_scroller"] = new Vector2(540f, 960f);
+        Host.Content["GearListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);
+        Host.Content["PartsListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);
+        // The union rankings between the header and the player's own row.
+        Host.PlaceholderSizes["FrontRankingManager.scroller"] = new Vector2(540f, 800f);
         // Crew storage: the crew list popup's rows of five crews, its seats and presets.
         Host.Scenes["CharaMerge"] = new[] { typeof(CharaListScenePresenter) };
         Host.PlaceholderTypes["NewCharaListPopUpContents._CellView"] = typeof(CharaCellView);

@@ -153,6 +153,7 @@ public class SceneMan : SingletonBehaviour<SceneMan>
             yield return new WaitUntil(() => aScene == null || aScene._isLoadPreparationDone);
         }
         LoadingMan.i._sceneLoadProgress = 1f;
+        LoadingMan.i.HideLoadingTips();
         if (aScene == null)
         {
             FadeMan.i.StartFadeIn();

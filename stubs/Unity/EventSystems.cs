@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems (Unity engine), written from its callers: event data, the handler
-// interfaces, ExecuteEvents and EventSystem. Pointer events only come from Host.Click.
+// interfaces, ExecuteEvents and EventSystem. Pointer events only come from Host.Click, the end of a drag from Host.Scroll.
 using System;
 using System.Collections.Generic;
 
@@ -47,6 +47,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 

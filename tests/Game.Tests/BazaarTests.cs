@@ -140,20 +140,23 @@ namespace Game.Tests
             Assert.Equal("出品数：0", Host.Find("Bazaar/txtMyBazaarCount").GetComponent<Text>().text);
             other.Dispose();
 
-            // Sell another, then cancel it from the player's listings: the part comes back.
+            // Sell two more, then cancel one from the player's listings (both listed): the part comes back.
             TParts second = Sell(0);
+            Tap(PopUpButton("OK"));
+            Sell(0);
             Tap(PopUpButton("OK"));
             Assert.DoesNotContain(ServerUser(me).parts, p => p.uid == second.uId);
             Tap(Host.Find("Bazaar/btnMyList/_Prefab(Clone)"));
-            BazaarOpenCellView mine = PopUpMan.i._popUpList.Last().GetComponentInChildren<BazaarOpenCellView>();
-            Assert.Equal(second.uId, ((TParts)mine.NodeObjInfo).uId);
+            BazaarOpenCellView[] rows = PopUpMan.i._popUpList.Last().GetComponentsInChildren<BazaarOpenCellView>();
+            Assert.Equal(2, rows.Length);
+            BazaarOpenCellView mine = rows.Single(r => ((TParts)r.NodeObjInfo).uId == second.uId);
             Tap(BuyButton(mine));
             Tap(PopUpButton("キャンセルする"));
             Assert.Equal("キャンセルしました。", PopUpBody());
             Assert.Contains(ServerUser(me).parts, p => p.uid == second.uId);
             lock (fx.Server.Lock)
             {
-                Assert.DoesNotContain(fx.Server.State.Bazaar, l => l.user_id == me);
+                Assert.Single(fx.Server.State.Bazaar, l => l.user_id == me);
             }
             Assert.False(Player.Instance.Parts.Find(p => p.uId == second.uId).IsBazaar);
         }

@@ -99,6 +99,9 @@ namespace Game.Tests
             var friends = (FriendPopUpContent)UnityEngine.Object.FindObjectOfType(typeof(FriendPopUpContent));
             Assert.NotNull(friends);
             Assert.Equal(1, friends.GetNumberOfCells(null));
+            // The row template is not a live row; a row names its user.
+            Assert.False(friends.m_cellPrefab.gameObject.activeInHierarchy);
+            Assert.Contains("ギルドマスター", Host.Tree("FriendPopUp(Clone)/m_scroller"));
             Button[] tabs = friends.GetComponentsInChildren<Button>().Where(b => b.name.StartsWith("m_tabButtons")).ToArray();
 
             // Requests received: approve the first, reject the second.
@@ -147,7 +150,7 @@ namespace Game.Tests
             // A friend's chat button opens the chat with that friend.
             Tap(tabs[(int)FriendPopUpContent.TabKind.FriendList].gameObject);
             Assert.Equal("チャット", Cell(friends, Apprentice).m_noButton.GetComponentInChildren<Text>().text);
-            Tap(Cell(friends, Apprentice).m_noButton._button.gameObject);
+            Tap(Cell(friends, Apprentice).m_noButton.transform.Find("_Prefab(Clone)").gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Chat", GameFixture.MaxSeconds));
         }
 

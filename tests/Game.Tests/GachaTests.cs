@@ -79,7 +79,7 @@ namespace Game.Tests
             // Newest id first; the story gacha (1000) and, past the tutorial, the tutorial's (1) are not listed.
             Assert.Equal(new[] { 300, 100, 50 }, list.m_gachaInfoList.Select(a => a.id));
             string tree = Host.Tree("GachaList");
-            Assert.Contains("banner_300", tree);
+            Assert.All(new[] { "banner_300", "banner_100", "banner_50" }, b => Assert.Contains(b, tree));
             Assert.Contains("常設ガチャ", tree);
 
             Tap("GachaList/m_scroller/Container/m_cellViewPrefab(Clone)");
@@ -107,6 +107,7 @@ namespace Game.Tests
             Assert.Contains(Player.Instance.Charas, c => c.uId == drawn.Uid && c.Id == drawn.Id);
             Host.RunFor(1f);
             Assert.Empty(PopUpMan.i._popUpList);
+            Assert.True(LoadingTips.i == null, "the loading tips stay on");
         }
 
         [Fact]

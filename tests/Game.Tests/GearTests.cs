@@ -70,8 +70,6 @@ namespace Game.Tests
             Assert.Equal(2, Player.Instance.Gears.Count);
 
             SingletonBehaviour<PopUpMan>.i.ShowGearList(GearListPopupContents.Mode.garage, 0f);
-            // A viewport tall enough for every row.
-            ((RectTransform)GearListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
             Assert.True(Host.RunUntil(() => GearListPopupContents.i != null && GearListPopupContents.i._scroller.NumberOfCells > 0, GameFixture.MaxSeconds));
             Host.RunFor(0.5f);
             // Rank: the higher rarity first; the empty slots up to the garage's 10 follow.
@@ -111,8 +109,6 @@ namespace Game.Tests
         /// </summary>
         void ChooseAndStartProduction(string aName)
         {
-            ((RectTransform)GearListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
-            GearListPopupContents.i._scroller.ReloadData(0f);
             var cell = GearListPopupContents.i._scroller.ScrollRect.content.GetComponentsInChildren<GearCellView>().First(c => c._MGear.name == aName);
             Host.Click(Host.Find("Manager/GearListPopUp(Clone)/Container").transform.GetChild(cell.transform.GetSiblingIndex()).Find("_BtnSelect").gameObject);
             Host.RunFor(0.5f);
@@ -340,7 +336,6 @@ namespace Game.Tests
             object tapped = null;
             SingletonBehaviour<PopUpMan>.i.ShowPartsList(PartsListPopupContents.Mode.parts_list, list => list.SetList(Player.Instance.Parts), o => tapped = o);
             Assert.True(Host.RunUntil(() => PartsListPopupContents.i != null && PartsListPopupContents.i._scroller.Delegate != null, GameFixture.MaxSeconds), "the list did not load");
-            ((RectTransform)PartsListPopupContents.i._scroller.transform).sizeDelta = new Vector2(600f, 1400f);
             Host.RunFor(0.5f);
             int all = Player.Instance.Parts.Count;
             Assert.Equal((all + 1) / 2, PartsListPopupContents.i._scroller.NumberOfCells);

@@ -31,11 +31,7 @@ namespace Game.Tests
             UnionBattleFrontScenePresenter.Push(aFront, aType);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Union" && SceneMan.i._curLoadedScene != null && SceneMan.i._curLoadedScene._isLoadPreparationDone, 15f));
             Host.RunFor(2f);
-            var union = (UnionBattleFrontScenePresenter)SceneMan.i._curLoadedScene;
-            // The scene's layout gives the list room for a page of rows.
-            ((RectTransform)union.rankingManager.scroller.transform).sizeDelta = new Vector2(600, 1000);
-            Host.RunFor(0.5f);
-            return union;
+            return (UnionBattleFrontScenePresenter)SceneMan.i._curLoadedScene;
         }
 
         static string[] Rows(UnionBattleFront.FrontRankingManager aRanking, Func<UnionBattleFront.FrontRankingCellView, Text> aText)
@@ -88,12 +84,10 @@ namespace Game.Tests
             var union = OpenUnion(UnionBattleFront.FrontType.ranking, UnionBattleFront.RankingType.personal);
             var ranking = union.rankingManager;
             Assert.Equal("連合に加入していません", union.topManager.txtGuildRank.text);
-            string[] first = Rows(ranking, c => c.txtUserName);
-            Assert.Equal(10, first.Length);
-            Assert.Equal("user11", first[0]);
-            Assert.Equal("user2", first[9]);
-            // The end of the first page asks for the next one.
-            ranking.AddData();
+            Assert.Equal("user11", Rows(ranking, c => c.txtUserName)[0]);
+            Assert.Equal(10, ranking.dicRankingDetail[0][0].lstRanking.Count);
+            // Scrolled to the end of the first page, the list asks for the next one.
+            Host.Scroll(ranking.scroller.gameObject, 1f);
             Host.RunFor(1f);
             Assert.Equal(new[] { "user0", "ギルドマスター", "サブマスター", "風の長", "プレイヤー" }, ranking.dicRankingDetail[0][0].lstRanking.Skip(11).Take(5).Select(r => r.user.userName).ToArray());
             Assert.Equal("16位", ranking.myCellView.txtRank.text);

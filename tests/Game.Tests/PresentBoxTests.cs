@@ -42,6 +42,7 @@ namespace Game.Tests
             var box = (PresentBoxPopUpContent)UnityEngine.Object.FindObjectOfType(typeof(PresentBoxPopUpContent));
             Text total = box.transform.Find("_txtCount").GetComponent<Text>();
             Assert.Equal("全" + count + "件", total.text);
+            Assert.Equal(count, box.GetComponentsInChildren<PresentNode>().Count(n => n.NodeObjInfo != null));
             PresentNode first = box.GetComponentsInChildren<PresentNode>().First(n => n.NodeObjInfo != null);
             Assert.Equal("はじめてのコイン", first.txtTitle.text);
             Assert.Contains("x1000", Host.Tree("Manager/CommonPopUpMedium(Clone)"));

@@ -1,5 +1,5 @@
 // Stand-in for touch input and the Unity player's window (Unity engine): the stand-in-only console of Host
-// (Find, Tree, Click, Type, Settle, Console). Paths name objects from a loaded scene root down by name, taking the
+// (Find, Tree, Click, Scroll, Type, Settle, Console). Paths name objects from a loaded scene root down by name, taking the
 // first active match at each level that has the rest of the path below it.
 using System;
 using System.Collections.Generic;
@@ -115,6 +115,22 @@ namespace UnityEngine
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
         }
 
+        // A finger's drag on a scroll view: its ScrollRect moves to position (0 the top or left end, 1 the bottom or
+        // right end; the ScrollRect reports the move at its LateUpdate) and the drag ends.
+        public static void Scroll(GameObject go, float position)
+        {
+            ScrollRect rect = null;
+            if (go != null) foreach (Component c in go.m_Components) if (c is ScrollRect r && !r.m_Destroyed) rect = r;
+            if (rect == null || !rect.isActiveAndEnabled)
+            {
+                Debug.LogWarning("Scroll: '" + (go == null ? "" : go.name) + "' has no active ScrollRect");
+                return;
+            }
+            if (rect.vertical) rect.verticalNormalizedPosition = 1f - position;
+            else rect.horizontalNormalizedPosition = position;
+            ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.endDragHandler);
+        }
+
         public static void Type(GameObject go, string text)
         {
             if (go == null) return;
@@ -210,6 +226,15 @@ namespace UnityEngine
                     else Type(go, Unquote(rest));
                     return true;
                 }
+                case "scroll":
+                {
+                    string path = NextToken(ref rest);
+                    GameObject go = Find(path);
+                    if (go == null) output.WriteLine("not found: " + path);
+                    else if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float p)) Scroll(go, p);
+                    else output.WriteLine("scroll <path> <position>");
+                    return true;
+                }
                 case "wait":
                     if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s)) RunFor(s);
                     else output.WriteLine("wait <seconds>");
@@ -224,7 +249,7 @@ namespace UnityEngine
                 return true;
             }
             var names = new List<string>(Commands.Keys);
-            output.WriteLine("commands: tree [path] | click <path> | type <path> <text> | wait <seconds> | quit" + (names.Count > 0 ? " | " + string.Join(" | ", names) : ""));
+            output.WriteLine("commands: tree [path] | click <path> | type <path> <text> | scroll <path> <position> | wait <seconds> | quit" + (names.Count > 0 ? " | " + string.Join(" | ", names) : ""));
             return true;
         }
 
