@@ -140,6 +140,7 @@ public static class Start
         Host.PlaceholderSizes["GachaListScenePresenter.m_scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["PresentBoxPopUpContent._scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["UserListPopUpContent.m_scroller"] = new Vector2(540f, 960f);
+        // The gear and parts lists scroll on their popup's own object.
         Host.Content["GearListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);
         Host.Content["PartsListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);
         // The union rankings between the header and the player's own row.

@@ -5,9 +5,9 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Opens scenes as a stack of names and arguments. Each scene is loaded behind a fade; its
-/// SceneBehaviour gets LoadPreparation, is waited for until its load jobs are done, gets the
-/// common UI it asks for, then OnLoaded. A scene loaded without SceneMan (the first one) is taken
-/// as the bottom of the stack.
+/// SceneBehaviour gets LoadPreparation, is waited for until its load jobs are done (then the
+/// loading tips go), gets the common UI it asks for, then OnLoaded. A scene loaded without
+/// SceneMan (the first one) is taken as the bottom of the stack.
 /// </summary>
 public class SceneMan : SingletonBehaviour<SceneMan>
 {
