@@ -51,6 +51,8 @@ public class StageTimer : MonoBehaviour {
 
 	void Update()
 	{
+		// Stands still while the battle does not run (paused, or the gear driving up).
+		if (!VGQuestTPSManager.i.run) return;
 		_time.Value -= Time.deltaTime;
 		// The last frame can push the value below 0, so the display is clamped. "N" shows two
 		// decimals, e.g. 9.5 becomes "9.50".

@@ -201,11 +201,16 @@ public class VGQuestTPSManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops or resumes the battle: enemies, the player's gear and the shots in flight.
+    /// Stops or resumes the battle: enemies (their attack and escape clocks count while active),
+    /// the player's gear, the stage timer and the shots in flight.
     /// </summary>
     public void Pause(bool aPause)
     {
         run = !aPause;
+        foreach (VGQuestEnemyBase enemy in _enemyGenerator._laneEnemyInfo)
+        {
+            enemy._active = !aPause && !enemy.IsDead;
+        }
         foreach (VGQuestEffect effect in _effectMgr._effects_self.ToArray())
         {
             effect.Pause = aPause;
@@ -240,6 +245,9 @@ public class VGQuestTPSManager : MonoBehaviour
         _waveMgr._waveCount++;
         _txtWave.text = "WAVE " + _waveMgr._waveCount + "/" + _waveMgr._maxWaveCount;
         _enemyGenerator.Generate(_waves[_waveMgr._waveCount - 1]);
+        // The enemies' panels show this wave's enemies; a tap on one makes it the target.
+        _panelMan.CloseEnemy();
+        _panelMan.OpenEnemy();
         _player.transform.SetLocalPositionZ(_player.transform.localPosition.z - 30f);
         _players.MovePlayers(1.5f, Ease.OutQuad, () =>
         {

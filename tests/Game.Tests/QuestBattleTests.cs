@@ -79,7 +79,6 @@ namespace Game.Tests
         public void Hud_PanelTapTargets_PauseStops_AndDebugNextWaveAdvancesToTheWin()
         {
             VGQuestTPSManager mgr = StartBattle(2);
-            mgr._panelMan.OpenEnemy();
             var views = mgr._panelMan._enemyTeamPanel._viewrs;
             Assert.Equal(2, views.Count);
             Tap(views[1].GetComponent<VGQuestBattlePanelView>()._btnIcon);
@@ -92,7 +91,10 @@ namespace Game.Tests
             Assert.False(mgr.run);
             int enemyHp = mgr._enemyGenerator._laneEnemyInfo[1]._status.hp.Value;
             int playerHp = mgr._player.status._hp.Value;
-            Host.RunFor(5f);
+            // Paused past the enemies' escape (15 s) and the stage timer (50 s), the battle stays as it is.
+            Host.RunFor(50f);
+            Assert.True(mgr.IsCheckBattleState(VGQuestTPSManager.State.battle));
+            Assert.Equal(1, mgr._waveMgr._waveCount);
             Assert.Equal(enemyHp, mgr._enemyGenerator._laneEnemyInfo[1]._status.hp.Value);
             Assert.Equal(playerHp, mgr._player.status._hp.Value);
             Tap(mgr._pauseButton);
