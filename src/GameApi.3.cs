@@ -312,7 +312,9 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// A part: uid, id, lv (Spec) of max_lv (MaxSpec), exp, hq, and its stats with the HQ bonus.
+    /// A part: uid, id, lv of max_lv, exp, hq, and its stats with the HQ bonus. Spec and MaxSpec carry
+    /// the part's evaluation (its stats' sum and its level), as the screens read them (Lv = Spec minus
+    /// m_gear_parts._evaluation).
     /// </summary>
     static TParts ParsePart(Dictionary<string, object> dic, TUser owner)
     {
@@ -329,6 +331,8 @@ public partial class GameApi : GameApiBase
         part.LuckIncludeHqBonus = Opt(dic, "luck").ToInt();
         part.MobilityIncludeHqBonus = Opt(dic, "mobility").ToInt();
         part.ConversionIncludeHqBonus = Opt(dic, "conversion").ToInt();
+        part.Spec += part._totalPartsStatus;
+        part.MaxSpec += part._totalPartsStatus;
         return part;
     }
 

@@ -111,7 +111,7 @@ public class GearGaragePopUpContent : MonoBehaviour
             SingletonBehaviour<PopUpMan>.i.ShowInfomationPopUp(PopUpMan.ConfirmationPopupSize.SMALL, "交換できるパーツがありません。");
             return;
         }
-        string[] lLabels = lFree.ConvertAll(a => a._mParts._partsTypeName + " Lv" + a.Spec + " HP" + a.HpIncludeHqBonus + " 攻撃" + a.AttackIncludeHqBonus).ToArray();
+        string[] lLabels = lFree.ConvertAll(a => a._mParts._partsTypeName + " Lv" + (a.Spec - a._mParts._evaluation) + " HP" + a.HpIncludeHqBonus + " 攻撃" + a.AttackIncludeHqBonus).ToArray();
         SingletonBehaviour<PopUpMan>.i.ShowSingleSelection("パーツ交換", lLabels, lIndex =>
         {
             _Edit.AttachPartsEx[aSlot] = lFree[lIndex];

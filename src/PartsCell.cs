@@ -26,6 +26,6 @@ public class PartsCell : MonoBehaviour
         _tParts = aTParts;
         nextVer = 0;
         _MPartsRoot._data = aTParts != null ? aTParts._mParts : null;
-        _TxtName.text = aTParts != null ? aTParts._mParts._partsTypeName + " Lv" + aTParts.Spec : "未選択";
+        _TxtName.text = aTParts != null ? aTParts._mParts._partsTypeName + " Lv" + (aTParts.Spec - aTParts._mParts._evaluation) : "未選択";
     }
 }

@@ -54,6 +54,8 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => result.btnOK.gameObject.activeInHierarchy && FadeMan.i._fade == 0f, 30f), "the gear phase did not end");
             var ts = TimeSpan.FromSeconds((int)clearTime);
             Assert.Equal(string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds), result.txtHeaderTime.text);
+            // The gear's seven parts at their level, 1.
+            Assert.All(result.resultParts, p => Assert.Equal("Lv.1", p.txtLv.text));
 
             Tap(result.btnOK);
             Assert.Equal(2, result.Phase.Value);
