@@ -1049,7 +1049,7 @@ public partial class GameApi
 {
     /// <summary>
     /// Starts a battle of the selected quest with the first battle gear: the server takes the
-    /// quest's stamina and names the battle (Player.Battle.CurrentBattleId, CurrentBattleMetaNum).
+    /// quest's stamina (and a tower floor's key) and names the battle (Player.Battle.CurrentBattleId, CurrentBattleMetaNum).
     /// </summary>
     public static void QuestSingleStart(Action on_ok, Action<string> on_ng = null)
     {

@@ -60,8 +60,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Starts a battle of a quest with one of the user's gears: takes the quest's stamina and
-        /// names the battle.
+        /// Starts a battle of a quest with one of the user's gears: takes the quest's stamina (and a
+        /// tower floor's item, the tower's key, which the floor's start asks for) and names the battle.
         /// </summary>
         Dictionary<string, object> QuestSingleStart(User u, JObject body)
         {
@@ -82,9 +82,21 @@ namespace GameServerStandIn
             {
                 throw new ApiError(6003, "行動力が足りません");
             }
+            var tower = Master.Row("SELECT * FROM m_event_tower WHERE event_id = $e", ("$e", MasterData.Int(quest, "event_id")));
+            int itemId = MasterData.Int(tower, "consume_item_id"), cost = MasterData.Int(tower, "consume_item_quantity");
+            u.items.TryGetValue(itemId, out int have);
+            if (have < cost)
+            {
+                throw new ApiError(6004, "アイテムが足りません");
+            }
             var answer = Answer();
             Status(answer)["stamina"] = Change(u.stamina, u.stamina - stamina);
             u.stamina -= stamina;
+            if (cost > 0)
+            {
+                u.items[itemId] = have - cost;
+                answer["update_item"] = new List<object> { new Dictionary<string, object> { { "id", itemId }, { "count", have - cost } } };
+            }
             var battle = new QuestBattle { battle_id = State.NewSmallUid(), quest_id = questId, gear_uid = gearUid, raid_id = JoinRaid(u, quest) };
             u.battles.Add(battle);
             answer["battle_id"] = battle.battle_id;

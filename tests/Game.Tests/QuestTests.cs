@@ -403,11 +403,16 @@ namespace Game.Tests
             Host.RunFor(1f);
 
             Player.Instance.Stamina.Value = 10;
+            lock (fx.Server.Lock) { ServerUser.stamina = 10; }
             Host.Click(detail.m_btn_start._button.gameObject);
             Host.RunFor(1f);
             Assert.Contains("バベルの鍵を1個消費します。", PopUps());
             TapPopUp(CommonPopUp.YES_BUTTON_TEXT);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestTPS", 5f), "the floor did not start");
+            // The start takes the key it asked for.
+            Assert.True(Host.RunUntil(() => VGQuestTPSManager.i != null && VGQuestTPSManager.i.run, 20f), "the battle did not start");
+            lock (fx.Server.Lock) { Assert.Equal(4, ServerUser.items[80300001]); }
+            Assert.Equal(4, Player.Instance.Items.Find(a => a.Id == 80300001).Count);
             Assert.Equal("EventTowerMap", VGQuestTPSManager._backSceneName);
             Assert.Equal(1, VGQuestTPSManager._backSceneArgument);
             Assert.Equal(100101, Player.Instance.Battle.SelectedQuestId);
