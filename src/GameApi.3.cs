@@ -312,17 +312,16 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// A part: uid, id, lv of max_lv, exp, hq, and its stats with the HQ bonus. Spec and MaxSpec carry
-    /// the part's evaluation (its stats' sum and its level), as the screens read them (Lv = Spec minus
-    /// m_gear_parts._evaluation).
+    /// A part: uid, id, spec (Spec: its evaluation, m_gear_parts._evaluation plus its level, as the
+    /// screens read it) of max_spec (MaxSpec), exp, hq, and its stats with the HQ bonus.
     /// </summary>
     static TParts ParsePart(Dictionary<string, object> dic, TUser owner)
     {
         var part = new TParts(owner);
         part.uId = dic["uid"].ToULong();
         part.Id = dic["id"].ToInt();
-        part.Spec = Opt(dic, "lv").ToInt();
-        part.MaxSpec = Opt(dic, "max_lv").ToInt();
+        part.Spec = Opt(dic, "spec").ToInt();
+        part.MaxSpec = Opt(dic, "max_spec").ToInt();
         part.Exp = Opt(dic, "exp").ToInt();
         part.HQ = Opt(dic, "hq").ToInt();
         part.HpIncludeHqBonus = Opt(dic, "hp").ToInt();
@@ -331,8 +330,6 @@ public partial class GameApi : GameApiBase
         part.LuckIncludeHqBonus = Opt(dic, "luck").ToInt();
         part.MobilityIncludeHqBonus = Opt(dic, "mobility").ToInt();
         part.ConversionIncludeHqBonus = Opt(dic, "conversion").ToInt();
-        part.Spec += part._totalPartsStatus;
-        part.MaxSpec += part._totalPartsStatus;
         return part;
     }
 

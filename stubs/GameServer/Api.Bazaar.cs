@@ -52,7 +52,7 @@ namespace GameServerStandIn
         }
 
         // Newest first; page 1 is the first; a count of 0 or less is one page of all.
-        static Dictionary<string, object> BazaarPage(List<Listing> list, int page, int count)
+        Dictionary<string, object> BazaarPage(List<Listing> list, int page, int count)
         {
             list = list.OrderByDescending(l => l.date).ThenByDescending(l => l.uid).ToList();
             if (count <= 0)

@@ -372,11 +372,13 @@ namespace GameServerStandIn
             };
         }
 
-        static Dictionary<string, object> PartView(Part p)
+        Dictionary<string, object> PartView(Part p)
         {
+            // A part's evaluation (spec) is its master stats' sum plus its level.
+            int spec = MasterData.Int(Master.Row("SELECT hp + attack + defense + luck + mobility + conversion AS e FROM m_gear_parts WHERE id = $id", ("$id", p.id)), "e");
             return new Dictionary<string, object>
             {
-                { "uid", p.uid }, { "id", p.id }, { "lv", p.lv }, { "max_lv", p.max_lv }, { "exp", p.exp }, { "hq", p.hq },
+                { "uid", p.uid }, { "id", p.id }, { "lv", p.lv }, { "max_lv", p.max_lv }, { "spec", spec + p.lv }, { "max_spec", spec + p.max_lv }, { "exp", p.exp }, { "hq", p.hq },
                 { "hp", p.hp }, { "attack", p.attack }, { "defense", p.defense }, { "luck", p.luck },
                 { "mobility", p.mobility }, { "conversion", p.conversion },
             };
