@@ -312,15 +312,16 @@ public partial class GameApi : GameApiBase
     }
 
     /// <summary>
-    /// A part: uid, id, lv (Spec) of max_lv (MaxSpec), exp, hq, and its stats with the HQ bonus.
+    /// A part: uid, id, spec (Spec: its evaluation, m_gear_parts._evaluation plus its level, as the
+    /// screens read it) of max_spec (MaxSpec), exp, hq, and its stats with the HQ bonus.
     /// </summary>
     static TParts ParsePart(Dictionary<string, object> dic, TUser owner)
     {
         var part = new TParts(owner);
         part.uId = dic["uid"].ToULong();
         part.Id = dic["id"].ToInt();
-        part.Spec = Opt(dic, "lv").ToInt();
-        part.MaxSpec = Opt(dic, "max_lv").ToInt();
+        part.Spec = Opt(dic, "spec").ToInt();
+        part.MaxSpec = Opt(dic, "max_spec").ToInt();
         part.Exp = Opt(dic, "exp").ToInt();
         part.HQ = Opt(dic, "hq").ToInt();
         part.HpIncludeHqBonus = Opt(dic, "hp").ToInt();
@@ -1045,7 +1046,7 @@ public partial class GameApi
 {
     /// <summary>
     /// Starts a battle of the selected quest with the first battle gear: the server takes the
-    /// quest's stamina and names the battle (Player.Battle.CurrentBattleId, CurrentBattleMetaNum).
+    /// quest's stamina (and a tower floor's key) and names the battle (Player.Battle.CurrentBattleId, CurrentBattleMetaNum).
     /// </summary>
     public static void QuestSingleStart(Action on_ok, Action<string> on_ng = null)
     {
