@@ -19,15 +19,39 @@ public static class Start
             typeof(ConfigInfo), typeof(FrameMan), typeof(Fps), typeof(ARInputMan), typeof(SystemNoticeManager),
             typeof(FireBaseMan), typeof(PrivateChatMan),
         };
+        // The managers' popups and the common UI sit on canvases drawn by the popup and the main camera.
+        Host.Content["Manager"] = root => root.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = new Vector2(540f, 960f);
+        Host.PlaceholderSetup["CameraMan._PopupCam"] = cam => cam.transform.root.GetComponent<Canvas>().worldCamera = cam.GetComponent<Camera>();
+        Host.Content["CommonUIMan"] = SceneCanvas;
         Host.Scenes["Title"] = new[] { typeof(TitleScenePresenter) };
         Host.Scenes["Chat"] = new[] { typeof(ChatScenePresenter) };
         Host.PlaceholderTypes["ChatScenePresenter._ChatCell"] = typeof(ChatCellView);
         Host.PlaceholderTypes["ChatScenePresenter._GroupChatRoomCell"] = typeof(GroupChatRoomCellView);
         Host.PlaceholderTypes["ChatScenePresenter._PrivateChatRoomCell"] = typeof(PrivateChatRoomCellView);
         Host.Scenes["HomeNew"] = new[] { typeof(Home) };
+        // The home's eight menu buttons each carry the tutorial's highlight switch, its finger and balloon pointing down at
+        // the button; the home's canvas.
+        foreach (string lButton in new[] { "_questButton", "_friendButton", "_domeButton", "_teamEditButton", "_gachaButton", "_guildButton", "_achievementButton", "_unionButton" })
+        {
+            Host.PlaceholderRefs["HomeTutorialManager." + lButton] = lButton;
+            Host.PlaceholderSetup["HomeTutorialManager." + lButton] = HighlightDown;
+        }
+        Host.Content["HomeNew"] = SceneCanvas;
+        Host.Scenes["Movie"] = new[] { typeof(MovieScenePresenter) };
         Host.Scenes["BaseTown"] = new[] { typeof(BaseTownScenePresenter) };
         // The town's facility buttons: button i is FacilityType i + 1, from Garage to ExchangeStore.
         Host.PlaceholderArrays["BaseTownScenePresenter._BtnArr"] = (int)Def.Enum.FacilityType.max - 1;
+        // The town tutorial's highlight switches sit on the facility buttons, the go and the upgrade button; the town's canvas.
+        foreach (var lSwitch in new[] { ("_questGateButton", "_BtnArr[10]"), ("_gearFactory", "_BtnArr[1]"), ("_partsBazaar", "_BtnArr[9]"),
+            ("_trainingCenter", "_BtnArr[4]"), ("_gearGarage", "_BtnArr[0]"), ("_controllTower", "_BtnArr[14]"), ("_moveButton", "_BtnGoTo"), ("_upgradeButton", "_BtnUpgrade") })
+        {
+            Host.PlaceholderRefs["BaseTownTutorialManager." + lSwitch.Item1] = lSwitch.Item2;
+            if (lSwitch.Item2.StartsWith("_BtnArr"))
+            {
+                Host.PlaceholderSetup["BaseTownTutorialManager." + lSwitch.Item1] = HighlightDown;
+            }
+        }
+        Host.Content["BaseTown"] = SceneCanvas;
         Host.Scenes["Shop"] = new[] { typeof(ShopScenePresenter) };
         Host.PlaceholderTypes["ShopScenePresenter._itemCellView"] = typeof(ShopCellView);
         Host.PlaceholderTypes["BuyPopUp._itemCellView"] = typeof(GetItemCellView);
@@ -105,6 +129,11 @@ public static class Start
         // Quests: the world map's cells are areas 1 and 2 (cell i is area i + 1).
         Host.Scenes["QuestMap"] = new[] { typeof(QuestMapScenePresenter) };
         Host.PlaceholderArrays["QuestMapScenePresenter.mapCells"] = 2;
+        // The map tutorial's highlight switch sits on area 1's sortie button; the map's canvas.
+        Host.PlaceholderRefs["QuestMapSceneTutorialManager.m_area1Button"] = "mapCells[0]/btnSortie";
+        Host.PlaceholderSetup["QuestMapSceneTutorialManager.m_area1Button"] = HighlightDown;
+        Host.PlaceholderRefs["QuestMapSceneTutorialManager.m_dragCamera"] = "_dragCamera";
+        Host.Content["QuestMap"] = SceneCanvas;
         // GvG mode: the auction pins (possible, bidding, capture, none) and the battle pin.
         Host.PlaceholderArrays["GVGMapMan._pinSprites"] = 5;
         Host.PlaceholderTypes["GVGMapMan._prefabGVGContets"] = typeof(GVGMapContent);
@@ -162,6 +191,13 @@ public static class Start
             Child(root, "CanvasMap/imgMapGrid").AddComponent<UnityEngine.UI.Image>();
             Child(root, "CanvasMap/Drag");
         };
+        // The area map tutorial's go and friend buttons are the quest detail's.
+        Host.PlaceholderRefs["QuestSelectTutorialManager._goButtonInstantiater"] = "m_detaile/m_btn_start";
+        Host.PlaceholderRefs["QuestSelectTutorialManager._goFriend"] = "m_detaile/m_deck_1/btnFrind";
+        // The supporters' row template is a prefab, outside the list (the tutorial highlights the first row); a row's
+        // body button is the row's own.
+        Host.PlaceholderAssets.Add("SupportListPopUpContent.m_cellPrefab");
+        Host.PlaceholderSelf.Add("UserListCellView.m_btnBody");
         Host.Content["MapArea_1"] = area => MapPoints(area, 1, 2, 3);
         Host.Content["MapArea_2"] = area => MapPoints(area, 4, 5, 6);
         Host.PlaceholderTypes["Quest3DMapIcon.glasses"] = typeof(MeshRenderer);
@@ -200,6 +236,7 @@ public static class Start
         Host.Scenes["GachaList"] = new[] { typeof(GachaListScenePresenter) };
         Host.PlaceholderTypes["GachaListScenePresenter.m_cellViewPrefab"] = typeof(GachaListCell);
         Host.Scenes["Gacha"] = new[] { typeof(GachaScenePresenter2) };
+        Host.Content["Gacha"] = SceneCanvas;
         // A gacha's panel (GachaInfo) with its three latest draws.
         Host.PlaceholderTypes["GachaScenePresenter2.goGachaInfoPrefab"] = typeof(GachaInfo);
         Host.PlaceholderArrays["GachaInfo.m_gachaHistoryNode"] = 3;
@@ -250,6 +287,23 @@ public static class Start
     }
 
     /// <summary>
+    /// A tutorial highlight switch whose finger and balloon point down at its button.
+    /// </summary>
+    static void HighlightDown(GameObject button)
+    {
+        button.GetComponent<TutorialButtonMaskSwitch>().Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Down, false, string.Empty);
+    }
+
+    /// <summary>
+    /// A scene's screen canvas: drawn by the main camera, scaled from the 540 x 960 screen.
+    /// </summary>
+    static void SceneCanvas(GameObject root)
+    {
+        root.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = new Vector2(540f, 960f);
+        root.GetComponent<Canvas>().worldCamera = CameraMan.i._MainCam;
+    }
+
+    /// <summary>
     /// The object at that path below parent, made where missing.
     /// </summary>
     static GameObject Child(GameObject parent, string path)
@@ -289,7 +343,8 @@ public static class Start
         GameServerStandIn.GameServer server = null;
         if (string.IsNullOrEmpty(Host.ServerUrl))
         {
-            server = GameServerStandIn.GameServer.Start(0);
+            // The server keeps its users in the data folder between runs.
+            server = GameServerStandIn.GameServer.Start(0, System.IO.Path.Combine(Application.persistentDataPath, "server.json"));
             Host.ServerUrl = server.BaseUrl;
         }
         FillScenes();

@@ -86,8 +86,8 @@ public class ComicScenePresenter : SceneBehaviour
 
     public override void LoadPreparation(object aArgument)
     {
-        // The typed console's push hands the comic's name.
-        var type = aArgument is ComicType ? (ComicType)aArgument : (ComicType)System.Enum.Parse(typeof(ComicType), aArgument.ToString());
+        // The typed console's push hands the comic's name; the tower map a ToComicData.
+        var type = aArgument is ComicType ? (ComicType)aArgument : aArgument is ToComicData ? ((ToComicData)aArgument).comicType : (ComicType)System.Enum.Parse(typeof(ComicType), aArgument.ToString());
         var comic = m_comic.Find(x => x.comic_type == (int)type);
         _manager = Instantiate(Resources.Load<GameObject>("Comic/" + comic.comic_prefab_name), transform, false).GetComponent<ComicProduction_Manager>();
         _pageAdvanceButton.SetOnClick(null, _ =>

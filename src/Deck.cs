@@ -22,7 +22,7 @@ public class Deck : MonoBehaviour
     public Subject<int> OnClickChara = new Subject<int>();
 
     /// <summary>
-    /// Shows the gear's crew; the friend button picks a supporter from the supporters' list, the
+    /// Shows the gear's crew; the friend button (btnFrind, or btnFrindAs) picks a supporter from the supporters' list, the
     /// change button opens the garage on this gear, whose choice goes to onChangeGear.
     /// </summary>
     public void Set(TGear aGear)
@@ -37,7 +37,7 @@ public class Deck : MonoBehaviour
                 seat.SetOnClick(i, n => OnClickChara.OnNext((int)n));
             }
         }
-        btnFrind._button.SetOnClick(_ =>
+        Action<object> pickSupporter = _ =>
         {
             var pop = SingletonBehaviour<PopUpMan>.i.ShowSupportListPopUp(supportUser);
             pop.OnClick.Subscribe(user =>
@@ -45,7 +45,10 @@ public class Deck : MonoBehaviour
                 SetSupportUser(user, aGear);
                 PopUpMan.CloseLast();
             }).AddTo(pop);
-        });
+        };
+        btnFrind._button.SetOnClick(pickSupporter);
+        // The friend button as the tutorial highlights it.
+        btnFrindAs.SetOnClick(pickSupporter);
         btnChange._button.SetOnClick(_ =>
         {
             SingletonBehaviour<PopUpMan>.i.GearGaragePop(index)._onChangeGear = gear =>

@@ -101,6 +101,8 @@ public partial class GameApi : GameApiBase
             {
                 player.main_gear.uId = GetValue(res, "main_gear", "uid").ToULong();
                 player.main_gear.Id = GetValue(res, "main_gear", "id").ToInt();
+                // The next battle's gear is the main gear until the quest detail picks another.
+                player.Battle.BattleGears[0] = player.main_gear.uId;
             }
             foreach (Dictionary<string, object> x in (List<object>)res["user_item"])
             {
@@ -196,6 +198,7 @@ public partial class GameApi : GameApiBase
         aUser.MaxGvGConsecutiveWins = Opt(aDic, "max_gvg_consecutive_wins").ToInt();
         aUser.GvGSimRating = Opt(aDic, "gvg_sim_rating").ToInt();
         aUser.GvGSimRateRanking = Opt(aDic, "gvg_sim_rate_ranking").ToInt();
+        aUser.MainCharaId = Opt(aDic, "main_chara_id").ToInt();
         if (Opt(aDic, "main_gear_master_id") != null)
             aUser.main_gear.Id = aDic["main_gear_master_id"].ToInt();
     }

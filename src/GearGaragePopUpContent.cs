@@ -24,7 +24,7 @@ public class GearGaragePopUpContent : MonoBehaviour
     [SerializeField] Button _BtnSave;
     [SerializeField] Button _BtnPrev;
     [SerializeField] Button _BtnNext;
-    [SerializeField] Button _BtnClose;
+    public Button _BtnClose;
     [SerializeField] GearGaragePopUpTutorialManager m_tutorial;
 
     int _GearIndex;

@@ -40,7 +40,7 @@ public class GearGaragePopUpTutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After step 1 there is no branch, so later calls do nothing in this flow.
+	/// After step 3 there is no branch, so later calls do nothing in this flow.
 	/// </summary>
 	private void TeamEditTutorialAction()
 	{
@@ -70,6 +70,30 @@ public class GearGaragePopUpTutorialManager : MonoBehaviour
 			TutorialButtonMaskSwitch tutorialButtonMaskSwitch1 = GearGaragePopUpContent.i._btnCharaChange.gameObject.AddComponent<TutorialButtonMaskSwitch>();
 			tutorialButtonMaskSwitch1.Set(TutorialFinger.Direction.Up, TutorialFinger.Direction.Down, false, "ここを押して\n乗せ換えてね。");
 			tutorialButtonMaskSwitch1.MaskOn(() => this.NextTeamEditTutorial(), true);
+		}
+		else if (this.firstCharaEditTutorialStep == 2)
+		{
+			// Once the crew list shows its crews, its end button saves the seats and closes it, as
+			// the garage scene's tutorial (GearGarageTutorialManager) has the list's OK pressed.
+			CharaCellView._OnCharaTweenDone = () =>
+			{
+				CharaCellView._OnCharaTweenDone = null;
+				TutorialButtonMaskSwitch tutorialButtonMaskSwitch2 = CharaListPopUpContents.i._BtnEnd.gameObject.AddComponent<TutorialButtonMaskSwitch>();
+				tutorialButtonMaskSwitch2.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, "これで大丈夫なら\n決定ボタンを押して。");
+				tutorialButtonMaskSwitch2.MaskOn(() => this.NextTeamEditTutorial(), true);
+			};
+		}
+		else if (this.firstCharaEditTutorialStep == 3)
+		{
+			// The popup's close button ends the step, as the scene's back button does.
+			GearGaragePopUpContent.i._BtnClose.enabled = true;
+			TutorialButtonMaskSwitch tutorialButtonMaskSwitch3 = GearGaragePopUpContent.i._BtnClose.gameObject.AddComponent<TutorialButtonMaskSwitch>();
+			tutorialButtonMaskSwitch3.Set(TutorialFinger.Direction.Down, TutorialFinger.Direction.Up, false, "編成はこれで完了ね！");
+			tutorialButtonMaskSwitch3.MaskOn(() =>
+			{
+				TutorialMan.NextTutorial();
+				CommonUIMan.i.AllEnableButton();
+			}, true);
 		}
 	}
 

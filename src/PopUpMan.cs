@@ -303,6 +303,7 @@ public class PopUpMan : SingletonBehaviour<PopUpMan>
         var lPop = InstantiatePopUp<PopUpBase>("PopUp/SupportListPopUp");
         var lContent = lPop.gameObject.GetOrAddComponent<SupportListPopUpContent>();
         lContent._popUpBase = lPop;
+        lContent.Initialize();
         lContent.Set(aSelectUser);
         return lContent;
     }

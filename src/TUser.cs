@@ -32,6 +32,8 @@ public class TUser
     public int GvGSimRating;
     public int GvGSimRateRanking;
     public Uidlink main_gear = new Uidlink();
+    // The crew in the main gear's first seat as the server names it (another user's, whose gears are not loaded).
+    public int MainCharaId;
     public List<TChara> Charas = new List<TChara>();
     public List<TGear> Gears = new List<TGear>();
     public List<TParts> Parts = new List<TParts>();
@@ -135,7 +137,7 @@ public class TUser
 
     /// <summary>
     /// The crew in the main gear's first seat; for a user whose gears are not loaded (another
-    /// user), the first crew held, else the first crew of the master.
+    /// user), the first crew held, else the one the server names, else the first crew of the master.
     /// </summary>
     public TChara _mainGearMainChara
     {
@@ -146,6 +148,10 @@ public class TUser
             if (chara == null && Charas.Count > 0)
             {
                 chara = Charas[0];
+            }
+            if (chara == null && MainCharaId != 0)
+            {
+                chara = new TChara(this) { Id = MainCharaId };
             }
             if (chara == null)
             {

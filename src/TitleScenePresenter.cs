@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The title scene: logs in, brings the master up to date, updates the asset-bundle info, then
-/// goes on to the home.
+/// goes on to the tutorial's step while one is on, else to the home.
 /// </summary>
 public class TitleScenePresenter : SceneBehaviour
 {
@@ -43,7 +43,18 @@ public class TitleScenePresenter : SceneBehaviour
     private void UpdateAssetBundleInfo()
     {
         AssetBundleMan.PrepareAssetBundleFolder();
-        SingletonBehaviour<AssetBundleMan>.i.UpdateAssetBundleInfoAll(GoHomeOrLoginBonus);
+        SingletonBehaviour<AssetBundleMan>.i.UpdateAssetBundleInfoAll(() =>
+        {
+            // A new user (no step yet) starts the first-play tutorial; one in it goes on at the saved step.
+            if (TutorialMan.CheckTutorial())
+            {
+                TutorialMan.TutorialAction();
+            }
+            else
+            {
+                GoHomeOrLoginBonus();
+            }
+        });
     }
 
     /// <summary>

@@ -154,12 +154,19 @@ public class VGQuestTPSManager : MonoBehaviour
         _stageTimer.OnTimeOut = () => ChangeBattleState(State.game_over);
         _pauseButton.SetOnClick(_ => Pause(run));
 
-        GameApi.QuestSingleStart(() =>
+        Action begin = () =>
         {
             _stageTimer.enabled = true;
             ChangeBattleState(State.battle);
             NextWave();
-        }, err =>
+        };
+        // The demo is neither started nor ended on the server.
+        if (_tutorial)
+        {
+            begin();
+            return;
+        }
+        GameApi.QuestSingleStart(begin, err =>
         {
             SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("確認", "クエストを開始できませんでした。\n" + err, "OK", p =>
             {
@@ -269,7 +276,12 @@ public class VGQuestTPSManager : MonoBehaviour
         }
         if (_tutorial)
         {
-            SceneMan.Push("QuestBattleResult", new BattleResultData { quest = _quest, resultType = BattleResultData.BattleResultType.normal });
+            // The demo pays nothing: the result shows the gear and the player as they are.
+            var user = new UpUserInfo();
+            user.lv.before = user.lv.after = Player.Instance.Lv.Value;
+            user.exp.before = user.exp.after = Player.Instance.Exp;
+            SceneMan.Push("QuestBattleResult", new BattleResultData { quest = _quest, resultType = BattleResultData.BattleResultType.normal,
+                gear = Player.Instance.Gears.Find(g => g.uId == Player.Instance.Battle.BattleGears[0]), update_user = user, update_chara = new List<UpCharaInfo>() });
             return;
         }
         GameApi.QuestSingleResult(Player.Instance.Battle.CurrentBattleId, aWin ? 1 : 0, 0, null, _player._trueDamage, _clearTime, data =>

@@ -73,6 +73,9 @@ INSERT INTO m_character (id, name, description, en_name, type, attribute, battle
 INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (1002, 'ベル', 'ベル crew', 'Bell', 1, 2, 2, 2, 1, 5, 200, 1180, 40, 236, 30, 128, 20, 118, 24, 122, 16, 114);
 INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (1003, 'シオン', 'シオン crew', 'Sion', 1, 3, 1, 3, 1, 5, 300, 1770, 60, 354, 45, 192, 30, 177, 36, 183, 24, 171);
 INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (1004, 'ミラ', 'ミラ crew', 'Mira', 1, 1, 2, 4, 1, 5, 400, 2360, 80, 472, 60, 256, 40, 236, 48, 244, 32, 228);
+INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (3, 'デモクルーA', 'the first-play demo battle''s crew', 'Demo crew A', 1, 1, 1, 0, 1, 1, 100, 590, 20, 118, 15, 64, 10, 59, 12, 61, 8, 57);
+INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (111, 'デモクルーB', 'the first-play demo battle''s crew', 'Demo crew B', 1, 2, 1, 0, 1, 1, 100, 590, 20, 118, 15, 64, 10, 59, 12, 61, 8, 57);
+INSERT INTO m_character (id, name, description, en_name, type, attribute, battle_style, rarity, development_type, max_rank, min_hp, max_hp, min_attack, max_attack, min_defense, max_defense, min_luck, max_luck, min_mobility, max_mobility, min_conversion, max_conversion) VALUES (122, 'デモクルーC', 'the first-play demo battle''s crew', 'Demo crew C', 1, 3, 1, 0, 1, 1, 100, 590, 20, 118, 15, 64, 10, 59, 12, 61, 8, 57);
 INSERT INTO m_command_skill (id, name, quest_description, required_point, usage_interval_in_quest) VALUES (1, 'ラッシュ', 'Three quick hits', 30, 10);
 INSERT INTO m_command_skill (id, name, quest_description, required_point, usage_interval_in_quest) VALUES (2, 'ガード', 'Raises defense', 20, 15);
 INSERT INTO m_special_skill (id) VALUES (1);
@@ -81,6 +84,9 @@ INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_ra
 INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (3, 1003, 1, 1, 1);
 INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (4, 1004, 1, 2, 1);
 INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (5, 1004, 2, 1, 3);
+INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (6, 3, 1, 1, 1);
+INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (7, 111, 1, 2, 1);
+INSERT INTO m_character_skill (id, character_id, skill_type, skill_id, unlock_rank) VALUES (8, 122, 1, 1, 1);
 INSERT INTO m_character_exp (id, rarity, lv, required_exp, add_exp) VALUES (11, 1, 1, 0, 50);
 INSERT INTO m_character_exp (id, rarity, lv, required_exp, add_exp) VALUES (12, 1, 2, 100, 50);
 INSERT INTO m_character_exp (id, rarity, lv, required_exp, add_exp) VALUES (13, 1, 3, 200, 50);
@@ -293,6 +299,7 @@ INSERT INTO m_quest (id, type, area_id, symbol_id, is_boss, name, description, d
 INSERT INTO m_quest (id, type, area_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, unlock_quest_id2, mission_id1, mission_id2, mission_id3, expedition_time, reward_group_id1) VALUES (4, 1, 2, '港の廃墟', 'Harbour ruins', 4, 10, 180, 18, 180, 1, 5, 6, 1, 2, 3, 1800, 4);
 INSERT INTO m_quest (id, type, area_id, symbol_id, is_boss, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, unlock_quest_id1, mission_id1, mission_id2, mission_id3, expedition_time, reward_group_id1) VALUES (5, 1, 2, 1, 1, '沈んだ灯台', 'Sunken lighthouse', 5, 12, 220, 22, 220, 3, 0, 1, 2, 3, 2400, 5);
 INSERT INTO m_quest (id, type, area_id, symbol_id, is_boss, is_raid, raid_time_limit, boss_id, name, description, difficulty, consume_stamina, exp, player_exp, coin, stage_id, mission_id1, mission_id2, mission_id3) VALUES (6, 1, 2, 1, 1, 1, 135, 1, '灯台の大守護者', 'Raid: the lighthouse guardian', 5, 10, 200, 20, 500, 3, 1, 2, 3);
+INSERT INTO m_quest (id, type, area_id, name, description, difficulty, stage_id) VALUES (99999, 1, 0, '初陣', 'The first-play demo battle', 1, 1);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (1, 1, 1, 1, 0, 100);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (2, 1, 2, 3, 901001, 2);
 INSERT INTO m_login_bonus (id, type, days, possession_type, possession_id, quantity) VALUES (3, 1, 3, 1, 0, 300);
@@ -376,6 +383,17 @@ INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALU
 INSERT INTO m_ranking (id, name, ranking_category, is_guild, is_successive) VALUES (6, '連合内ランキング(前期)', 0, 0, 1);
 INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (1, '荒野で目を覚ました[UserName]は、ギア乗りの少女に出会う。', '', '出会い', 0, 'Comic1_1');
 INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (2, '名前を教えて。', '', '名前', 2, 'ComicProduction_InputName');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (3, '', '', '出会い（続き）', 1, 'Comic1_2');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (4, '', '', 'ガチャの前に', 3, 'Comic11');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (5, '', '', '出撃ゲートへ', 4, 'Comic12');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (6, '', '', 'クエストの後で', 5, 'Comic10');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (7, '', '', 'ファクトリー解放', 6, 'Comic13');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (8, '', '', 'トレーニングセンター解放', 7, 'Comic15');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (9, '', '', 'これから', 8, 'Comic16');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (10, '', '', 'バザー解放', 9, 'Comic29');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (11, '', '', '連合解放', 10, 'Comic_ReleaseGuild');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (12, '', '', 'ガレージ解放', 11, 'Comic_Garage');
+INSERT INTO m_comic (id, story, comic_url, comic_title, comic_type, comic_prefab_name) VALUES (13, '', '', 'バベル踏破', 12, 'Comic_AfterEventTower_1001');
 INSERT INTO m_billing_shop_item (id, name, description, price, disp_order, shop_type, purchase_limit_count, purchase_limit_reset_type, purchaseable_term_type, purchaseable_term_days, product_name, ios_product_id, android_product_id, event_id, banner_url, banner_img_id, icon_url) VALUES (1, '神光石 60個', '神光石60個のパック', 120, 1, 0, 0, 0, 0, 0, 'stone60', 'stone60.ios', 'stone60.android', 0, '', 0, 'billing_stone60');
 INSERT INTO m_billing_shop_item (id, name, description, price, disp_order, shop_type, purchase_limit_count, purchase_limit_reset_type, purchaseable_term_type, purchaseable_term_days, product_name, ios_product_id, android_product_id, event_id, banner_url, banner_img_id, icon_url) VALUES (2, '神光石 300個', '神光石300個のパック', 600, 2, 0, 0, 0, 0, 0, 'stone300', 'stone300.ios', 'stone300.android', 0, '', 0, 'billing_stone300');
 INSERT INTO m_billing_shop_item_detail (id, shop_item_id, description, possession_type, possession_id, quantity) VALUES (1, 1, '神光石', 1, 1, 60);

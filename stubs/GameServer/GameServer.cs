@@ -34,11 +34,16 @@ namespace GameServerStandIn
         Thread _thread;
 
         /// <summary>
-        /// Starts serving on 127.0.0.1; port 0 picks a free one.
+        /// Starts serving on 127.0.0.1; port 0 picks a free one. With a state file, the state is kept
+        /// there between runs (and taken from it when it exists) instead of starting from the seed.
         /// </summary>
-        public static GameServer Start(int port = 0)
+        public static GameServer Start(int port = 0, string statePath = null)
         {
             var server = new GameServer();
+            if (statePath != null)
+            {
+                server.State.Load(statePath);
+            }
             server.Listen(port);
             return server;
         }
@@ -224,6 +229,7 @@ namespace GameServerStandIn
                 lock (Lock)
                 {
                     answer = Handle(path, ctx.Request.Headers[UserIdHeader], body);
+                    State.Save();
                 }
                 answer["server_time"] = State.Now;
                 SendJson(ctx, 200, answer);
@@ -361,6 +367,8 @@ namespace GameServerStandIn
                 { "guild_id", u.guild_id }, { "guild_name", State.FindGuild(u.guild_id)?.name ?? string.Empty }, { "guild_point", u.guild_point }, { "user_guild_point", u.user_guild_point },
                 { "user_rank", u.user_rank }, { "emblem_id", u.emblem_id }, { "max_gvg_consecutive_wins", u.max_gvg_consecutive_wins },
                 { "gvg_sim_rating", u.gvg_sim_rating }, { "gvg_sim_rate_ranking", u.gvg_sim_rate_ranking },
+                // The crew a supporter lends: the main gear's first seat, else the first crew held.
+                { "main_chara_id", (u.charas.Find(c => c.gear_uid == u.main_gear_uid && c.gear_order == 0) ?? u.charas.FirstOrDefault())?.id ?? 0 },
             };
         }
 

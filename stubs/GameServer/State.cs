@@ -218,15 +218,17 @@ namespace GameServerStandIn
     /// </summary>
     public class State
     {
-        public SeedPlayer Template;
+        [JsonIgnore] public SeedPlayer Template;
         public List<User> Users = new List<User>();
         public List<Guild> Guilds = new List<Guild>();
         public List<Invite> Invites = new List<Invite>();
         public GvG GvG = new GvG();
         public List<Listing> Bazaar = new List<Listing>();
-        ulong _nextUid = 100000000001;
-        int _nextSmallUid = 1000;
+        [JsonProperty] ulong _nextUid = 100000000001;
+        [JsonProperty] int _nextSmallUid = 1000;
         readonly MasterData _master;
+        // The file the state is kept in between runs (Play's data folder); null keeps it in memory only.
+        string _savePath;
 
         public State(string seedPath, MasterData master)
         {
@@ -247,6 +249,26 @@ namespace GameServerStandIn
             foreach (var u in Users)
             {
                 u.registered = u.last_login = Now;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the state in that file from now on, taking the state kept there by an earlier run.
+        /// </summary>
+        public void Load(string path)
+        {
+            _savePath = path;
+            if (File.Exists(path))
+            {
+                JsonConvert.PopulateObject(File.ReadAllText(path), this, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+            }
+        }
+
+        public void Save()
+        {
+            if (_savePath != null)
+            {
+                File.WriteAllText(_savePath, JsonConvert.SerializeObject(this));
             }
         }
 

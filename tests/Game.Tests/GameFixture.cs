@@ -32,6 +32,8 @@ namespace Game.Tests
             TutorialMan._flaggedIndividualTutorialList.Clear();
             TutorialMan._finishedIndividualTutorialList.Clear();
             Server = GameServer.Start(0);
+            // A new player of the seed is at the first play's start; tests start past it unless they set it back to 0.
+            Server.State.Template.user.first_tutorial_step = (int)TutorialMan.FirstTutorialStep.Finish;
             Host.ServerUrl = Server.BaseUrl;
         }
 

@@ -29,12 +29,20 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> PlaceholderChildren = new Dictionary<string, int>();
         // "Type.field" of a serialized value the scene or prefab sets (a cell height, say) -> that value.
         public static readonly Dictionary<string, object> PlaceholderValues = new Dictionary<string, object>();
-        // "Type.field" of a reference the scene points at the component's own object (a popup's root).
+        // "Type.field" of a reference the scene points at the component's own object (a popup's root, a row's own button).
         public static readonly HashSet<string> PlaceholderSelf = new HashSet<string>();
         // "Type.field" of a reference to an object that sits elsewhere in the scene, not inside the referrer: its
         // placeholder holds content as deep as a scene root's (the tower map's quest detail).
         public static readonly HashSet<string> PlaceholderRoots = new HashSet<string>();
-        // "Type.field" -> the settings the scene gives the placeholder made for that field (run when it is made).
+        // "Type.field" of a reference the scene points at an object made before it elsewhere in the scene (a tutorial's
+        // highlight switch on the button it highlights) -> that object's path from the scene's root; it gets the
+        // referenced component where it has none.
+        public static readonly Dictionary<string, string> PlaceholderRefs = new Dictionary<string, string>();
+        // "Type.field" (the holder's own class, or the declaring one) of a reference to a prefab asset (a list's cell
+        // template): its placeholder is a prefab outside the scene, as a loaded one is, not a child of the referrer.
+        public static readonly HashSet<string> PlaceholderAssets = new HashSet<string>();
+        // "Type.field" -> the settings the scene gives the placeholder made for that field (run when it is made), or the
+        // object Host.PlaceholderRefs points it at.
         public static readonly Dictionary<string, Action<GameObject>> PlaceholderSetup = new Dictionary<string, Action<GameObject>>();
         // Prefab or scene name -> what it holds that code reads (components, children with their settings), added to
         // the blank prefab when it is made, or to the scene's root before its components.

@@ -159,7 +159,7 @@ namespace UnityEngine
                 }
                 else if (owner != null && Host.PlaceholderSelf.Contains(f.DeclaringType.Name + "." + f.Name))
                 {
-                    f.SetValue(target, t == typeof(GameObject) ? (object)owner : owner.GetComponent(t));
+                    f.SetValue(target, t == typeof(GameObject) ? (object)owner : owner.GetComponent(t) ?? owner.AddComponent(t));
                 }
                 else if (t == typeof(GameObject) || Carried(f, t, target.GetType()) != null || t == typeof(Transform))
                 {
@@ -171,6 +171,21 @@ namespace UnityEngine
                     // (the crew detail's voice buttons under their panel).
                     int n = 0;
                     string key = f.DeclaringType.Name + "." + f.Name;
+                    if (Host.PlaceholderAssets.Contains(target.GetType().Name + "." + f.Name) || Host.PlaceholderAssets.Contains(key))
+                    {
+                        f.SetValue(target, Placeholders.Make(f.Name, t == typeof(GameObject) ? null : Carried(f, t, target.GetType())));
+                        continue;
+                    }
+                    if (Host.PlaceholderRefs.TryGetValue(key, out string refPath))
+                    {
+                        Transform to = owner.transform.root.Find(refPath);
+                        if (to != null)
+                        {
+                            f.SetValue(target, t == typeof(GameObject) ? (object)to.gameObject : to.gameObject.GetComponent(t) ?? to.gameObject.AddComponent(t));
+                            if (Host.PlaceholderSetup.TryGetValue(key, out Action<GameObject> set)) set(to.gameObject);
+                            continue;
+                        }
+                    }
                     bool holder = Host.PlaceholderArrays.TryGetValue(key, out n);
                     // An object elsewhere in the scene (Host.PlaceholderRoots) holds its content as deep as a root.
                     int childDepth = Host.PlaceholderRoots.Contains(key) ? 0 : depth + 1;
