@@ -21,7 +21,13 @@ public static class Start
         };
         // The managers' popups and the common UI sit on canvases drawn by the popup and the main camera.
         Host.Content["Manager"] = root => root.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = new Vector2(540f, 960f);
-        Host.PlaceholderSetup["CameraMan._PopupCam"] = cam => cam.transform.root.GetComponent<Canvas>().worldCamera = cam.GetComponent<Camera>();
+        Host.PlaceholderSetup["CameraMan._PopupCam"] = cam =>
+        {
+            if (cam.transform.root.GetComponent<Canvas>() != null)
+            {
+                cam.transform.root.GetComponent<Canvas>().worldCamera = cam.GetComponent<Camera>();
+            }
+        };
         Host.Content["CommonUIMan"] = SceneCanvas;
         Host.Scenes["Title"] = new[] { typeof(TitleScenePresenter) };
         Host.Scenes["Chat"] = new[] { typeof(ChatScenePresenter) };

@@ -34,7 +34,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Every quest with whether the player cleared it (its missions, best time), and the areas
-        /// open to them: an area is open when one of its (non-event) quests is open.
+        /// open to them: an area is open when one of its (non-event) quests is open; the first play's
+        /// demo quest has no area.
         /// </summary>
         Dictionary<string, object> QuestClearList(User u, JObject body)
         {
@@ -55,7 +56,7 @@ namespace GameServerStandIn
                         RaidFields(u, q.id, info);
                         return (object)info;
                     }).ToList() },
-                { "open_area", open.Select(q => (object)MasterData.Int(q, "area_id")).Distinct().ToList() },
+                { "open_area", open.Select(q => (object)MasterData.Int(q, "area_id")).Where(a => (int)a != 0).Distinct().ToList() },
             };
         }
 

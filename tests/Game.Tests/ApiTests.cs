@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.All(gear._partsUidList, uid => Assert.Contains(p.Parts, x => x.uId == uid));
             Assert.Equal(2, gear._attachCharaCount);
             Assert.Same(gear, gear.GetAttachedChara(0)._AttachedGear);
-            Assert.Equal(3, p.Items.Count);
+            Assert.Equal(5, p.Items.Count);
             Assert.Equal(17, p.Facilitys.Count);
             Assert.Equal("鉄の旅団", p.Guild.name);
             Assert.Single(p.FriendPlayer);

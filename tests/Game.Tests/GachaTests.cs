@@ -227,11 +227,12 @@ namespace Game.Tests
             Assert.Equal(stones, ServerUser.mny_aura_stone);
             Assert.Equal((int)TutorialMan.FirstTutorialStep.FirstGachaEnd, ServerUser.first_tutorial_step);
 
-            // The performance's end comes back to FirstGacha, which goes on to the opening movie.
+            // The performance's end comes back to FirstGacha, which goes on to the opening movie; with no video here
+            // the movie ends at once and the opening follows.
             PlayThroughPerformance();
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Movie", GameFixture.MaxSeconds));
-            Assert.Equal(TutorialMan.FirstTutorialStep.OpeningMovie, TutorialMan._firstTutorialStep);
-            Assert.Equal((int)TutorialMan.FirstTutorialStep.OpeningMovie, ServerUser.first_tutorial_step);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "OpeningProduction", GameFixture.MaxSeconds));
+            Assert.Equal(TutorialMan.FirstTutorialStep.OpeningProduction, TutorialMan._firstTutorialStep);
+            Assert.Equal((int)TutorialMan.FirstTutorialStep.OpeningProduction, ServerUser.first_tutorial_step);
         }
 
         [Fact]
@@ -313,6 +314,7 @@ namespace Game.Tests
             lock (fx.Server.Lock)
             {
                 ServerUser.mny_coin = 500;
+                ServerUser.items[80200001] = 0;
             }
             fx.Await(done => GameApi.GachaChara(50, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
             Assert.Equal("コインが足りません", error);

@@ -71,7 +71,7 @@ namespace Game.Tests
                 Host.RunFor(0.5f);
                 Host.Click(bonus.transform.Find("btnBg").gameObject);
             }
-            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew", 60f), "the start did not reach HomeNew");
+            Assert.True(Host.RunUntil(() => Home.Instance != null && SceneMan.i._currentSceneName == "HomeNew" && Home.Instance._isSceneOpenEventDone, 60f), "the start did not reach HomeNew");
         }
 
         public void Dispose()

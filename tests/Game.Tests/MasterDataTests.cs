@@ -28,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void Tables_LoadInTableOrder_AndByIdGivesAnEmptyRowWhenMissing()
         {
-            Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, m_character.GetAll().Select(a => a.id));
+            Assert.Equal(new[] { 1001, 1002, 1003, 1004, 3, 111, 122 }, m_character.GetAll().Select(a => a.id));
             Assert.Same(m_character.GetAll(), m_character.GetAll());
             Assert.NotSame(m_character.GetAll(), m_character.GetAll(true));
             Assert.Equal("ベル", m_character.Instance.ById(1002).name);

@@ -30,7 +30,7 @@ namespace Game.Tests
             Assert.NotEqual(0UL, Player.Instance.uid);
             Assert.True(GameMaster.Instance.IsOpen);
             Assert.Equal(GameMaster.SqliteRemoteFilePath, GameMaster.SqliteLocalFilePath);
-            Assert.Equal(4, m_character.GetAll().Count);
+            Assert.Equal(7, m_character.GetAll().Count);
             DateTime written = File.GetLastWriteTimeUtc(GameMaster.SqliteLocalFilePath);
 
             Host.Reset();
