@@ -249,6 +249,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HomeStepGacha1_HighlightsTheGachaButton_WhoseTapOpensTheDraw()
+        {
+            StartLoggedIn(TutorialMan.FirstTutorialStep.Gacha1);
+            TutorialMan.TutorialAction();
+            Assert.True(Host.RunUntil(() => Home.Instance != null && Home.Instance._isSceneOpenEventDone, GameFixture.MaxSeconds), "the home did not open");
+            Host.RunFor(2f);
+            Tap("TutorialFukidashi(Clone)/m_nextButton");
+            Assert.True(Host.RunUntil(() => Host.Find("MaskCanvas/ButtonParent/_gachaButton") != null, GameFixture.MaxSeconds), "the gacha button is not highlighted");
+
+            Tap("MaskCanvas/ButtonParent/_gachaButton");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds), "the draw screen did not open");
+        }
+
+        [Fact]
         public void TenDraws_PickByTheWeights_AndGiveTheExtras()
         {
             StartLoggedIn();

@@ -185,6 +185,11 @@ namespace Game.Tests
                     return fx.Server.State.FindUser(Player.Instance.uid).first_tutorial_step == (int)TutorialMan.FirstTutorialStep.Finish;
                 }
             }, 10f), "the step was not saved");
+
+            // Every comic the code starts has its row; the tower map hands its comic as a ToComicData.
+            Assert.All((ComicScenePresenter.ComicType[])Enum.GetValues(typeof(ComicScenePresenter.ComicType)), t => Assert.NotNull(DB.Master.m_comic.Find(x => x.comic_type == (int)t)));
+            ComicScenePresenter.StartComic(new ComicScenePresenter.ToComicData(ComicScenePresenter.ComicType.Comic_AfterEventTower_1001, "EventTowerMap", "1"));
+            Assert.True(Host.RunUntil(() => ComicScenePresenter.Instance != comic && ComicScenePresenter.Instance != null && ComicScenePresenter.Instance._manager != null, 10f), "the tower's comic did not open");
         }
 
         [Fact]
