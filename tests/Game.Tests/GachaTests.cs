@@ -228,11 +228,12 @@ namespace Game.Tests
             Assert.Equal(stones, ServerUser.mny_aura_stone);
             Assert.Equal((int)TutorialMan.FirstTutorialStep.FirstGachaEnd, ServerUser.first_tutorial_step);
 
-            // The performance's end comes back to FirstGacha, which goes on to the opening movie.
+            // The performance's end comes back to FirstGacha, which goes on to the opening movie; with no video here
+            // the movie ends at once and the opening follows.
             PlayThroughPerformance();
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Movie", GameFixture.MaxSeconds));
-            Assert.Equal(TutorialMan.FirstTutorialStep.OpeningMovie, TutorialMan._firstTutorialStep);
-            Assert.Equal((int)TutorialMan.FirstTutorialStep.OpeningMovie, ServerUser.first_tutorial_step);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "OpeningProduction", GameFixture.MaxSeconds));
+            Assert.Equal(TutorialMan.FirstTutorialStep.OpeningProduction, TutorialMan._firstTutorialStep);
+            Assert.Equal((int)TutorialMan.FirstTutorialStep.OpeningProduction, ServerUser.first_tutorial_step);
         }
 
         [Fact]
@@ -246,6 +247,20 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => ServerUser.first_tutorial_step == (int)TutorialMan.FirstTutorialStep.Gacha2, GameFixture.MaxSeconds));
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds));
             Assert.Null(GachaScenePresenter2.Instance._argument);
+        }
+
+        [Fact]
+        public void HomeStepGacha1_HighlightsTheGachaButton_WhoseTapOpensTheDraw()
+        {
+            StartLoggedIn(TutorialMan.FirstTutorialStep.Gacha1);
+            TutorialMan.TutorialAction();
+            Assert.True(Host.RunUntil(() => Home.Instance != null && Home.Instance._isSceneOpenEventDone, GameFixture.MaxSeconds), "the home did not open");
+            Host.RunFor(2f);
+            Tap("TutorialFukidashi(Clone)/m_nextButton");
+            Assert.True(Host.RunUntil(() => Host.Find("MaskCanvas/ButtonParent/_gachaButton") != null, GameFixture.MaxSeconds), "the gacha button is not highlighted");
+
+            Tap("MaskCanvas/ButtonParent/_gachaButton");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "Gacha" && GachaScenePresenter2.Instance != null, GameFixture.MaxSeconds), "the draw screen did not open");
         }
 
         [Fact]
@@ -314,6 +329,7 @@ namespace Game.Tests
             lock (fx.Server.Lock)
             {
                 ServerUser.mny_coin = 500;
+                ServerUser.items[80200001] = 0;
             }
             fx.Await(done => GameApi.GachaChara(50, DrawType.MoneyDrawOne, 0, 1, _ => done(), e => { error = e; done(); }));
             Assert.Equal("コインが足りません", error);
