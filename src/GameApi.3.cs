@@ -104,6 +104,17 @@ public partial class GameApi : GameApiBase
                 // The next battle's gear is the main gear until the quest detail picks another.
                 player.Battle.BattleGears[0] = player.main_gear.uId;
             }
+            // The expeditions out since an earlier run, read as the expedition's registration reads one.
+            foreach (Dictionary<string, object> x in (List<object>)res["expedition_info"])
+            {
+                player.ExpeditionInfos.Add(new ExpeditionInfo
+                {
+                    uid = x["uid"].ToInt(),
+                    quest = MasterBase<m_quest>.GetAll(false).Find(y => y.id == x["id"].ToInt()),
+                    gear = player.Gears.Find(y => y.uId == x["gear_uid"].ToULong()),
+                    time = Util.UnixTime.FromUnixTime(x["unix_time"].ToLong()),
+                });
+            }
             foreach (Dictionary<string, object> x in (List<object>)res["user_item"])
             {
                 player.Items.Add(new TItem { Id = x["id"].ToInt(), Count = x["count"].ToInt() });

@@ -253,6 +253,10 @@ namespace Game.Tests
             Host.RunFor(1f);
             Assert.False(returned);
             Assert.Single(ServerUser.expeditions);
+            // A later start's login brings the expedition back onto the player's list.
+            fx.Login();
+            Assert.Equal(e.uid, Player.Instance.ExpeditionInfos.Single().uid);
+            gear = Player.Instance.Gears.Find(g => g.uId == gear.uId);
 
             string error = null;
             GameServerStandIn.State.ClockOffset = 601;
