@@ -134,6 +134,7 @@ public partial class GameApi : GameApiBase
             }
             LoadFriend(res);
             TutorialMan._firstTutorialStep = (TutorialMan.FirstTutorialStep)res["first_tutorial_step"].ToInt();
+            TutorialMan._finishedIndividualTutorialList = ((List<object>)res["finished_tutorials"]).Select(x => (TutorialMan.IndividualTutorialType)x.ToInt()).ToList();
 
             LoginBonus = null;
             if (res.ContainsKey("login_bonus") && res["login_bonus"] != null)
@@ -238,7 +239,13 @@ public partial class GameApi : GameApiBase
             if (status.ContainsKey("max_stamina"))
                 player.MaxStamina = GetValue(status, "max_stamina", "after").ToInt();
             if (status.ContainsKey("lv"))
+            {
+                int before = player.Lv.Value;
                 player.Lv.Value = GetValue(status, "lv", "after").ToInt();
+                // Every level-up checks the features it unlocks (TutorialMan.CheckIndividualTutorialRelease).
+                if (player.Lv.Value > before)
+                    TutorialMan.CheckIndividualTutorialRelease();
+            }
             if (status.ContainsKey("exp"))
                 player.Exp = GetValue(status, "exp", "after").ToInt();
         }

@@ -59,6 +59,7 @@ namespace GameServerStandIn
                 { "guild_detail", guild == null ? null : GuildDetail(guild) },
                 { "login_bonus", bonus },
                 { "first_tutorial_step", u.first_tutorial_step },
+                { "finished_tutorials", u.finished_tutorials.Cast<object>().ToList() },
                 { "master", new Dictionary<string, object> { { "name", MasterData.Name }, { "version", Master.Version }, { "url", MasterUrl } } },
             }.Concat(FriendLists(u)).ToDictionary(kv => kv.Key, kv => kv.Value);
         }

@@ -32,8 +32,10 @@ namespace Game.Tests
             TutorialMan._flaggedIndividualTutorialList.Clear();
             TutorialMan._finishedIndividualTutorialList.Clear();
             Server = GameServer.Start(0);
-            // A new player of the seed is at the first play's start; tests start past it unless they set it back to 0.
+            // A new player of the seed is at the first play's start; tests start past it (and its quest's level-up) unless they set it back to 0.
             Server.State.Template.user.first_tutorial_step = (int)TutorialMan.FirstTutorialStep.Finish;
+            Server.State.Template.user.lv = 5;
+            Server.State.Template.user.exp = 1800;
             Host.ServerUrl = Server.BaseUrl;
         }
 

@@ -31,12 +31,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WonBattle_ResultShowsExpLevelUpAndFirstClear_ThenGoesBackToTheArea()
+        public void WonBattle_ResultShowsExpLevelUpAndFirstClear_ThenTheUnlockedFeature()
         {
             lock (fx.Server.Lock)
             {
                 fx.Server.State.Template.user.lv = 5;
                 fx.Server.State.Template.user.exp = 2495;
+                fx.Server.State.Template.user.finished_tutorials.Add((int)TutorialMan.IndividualTutorialType.Garage);
             }
             GameFixture.StartToHome();
             // The seed's player is past the first tutorial (the login brings its step back); no feature tutorial waiting.
@@ -65,15 +66,18 @@ namespace Game.Tests
             Assert.Equal("2505", result.resultLast.txtUserExp.text);
             Assert.True(result.resultLast.goUserLvUp.activeSelf);
             Assert.Equal(6, Player.Instance.Lv.Value);
+            // The level-up flags the features open at it that the player has not finished (the login brought those back).
+            Assert.Contains(TutorialMan.IndividualTutorialType.TrainingCenter, TutorialMan._flaggedIndividualTutorialList);
+            Assert.DoesNotContain(TutorialMan.IndividualTutorialType.Garage, TutorialMan._flaggedIndividualTutorialList);
 
             Tap(result.btnOK);
             Assert.Equal(3, result.Phase.Value);
             Assert.Equal("5", result.resultBonus.txtStone.text);
             Assert.Equal(stone + 5, Player.Instance.Stone.Value);
 
-            // The quest's closing lines, tapped through, then the way back to the area.
+            // The quest's closing lines, tapped through, then the first feature the level-up opened is announced.
             Tap(result.btnOK);
-            for (int i = 0; i < 20 && SceneMan.i._currentSceneName == "QuestBattleResult"; i++)
+            for (int i = 0; i < 20 && !Host.Tree("Manager").Contains("ファクトリー\\nが解放されました！"); i++)
             {
                 var box = (OpeningProduction_TextBox)UnityEngine.Object.FindObjectOfType(typeof(OpeningProduction_TextBox));
                 if (box != null)
@@ -82,7 +86,7 @@ namespace Game.Tests
                 }
                 Host.RunFor(2f);
             }
-            Assert.Equal("QuestSelect", SceneMan.i._currentSceneName);
+            Assert.Contains("ファクトリー\\nが解放されました！", Host.Tree("Manager"));
         }
     }
 }
