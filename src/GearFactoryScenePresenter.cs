@@ -42,6 +42,7 @@ public class GearFactoryScenePresenter : SceneBehaviour
 
     protected override void OnDestroy()
     {
+        base.OnDestroy();
         // The gear list and the parts factory (and what they opened) close with the scene.
         if (PopUpMan.i)
         {
