@@ -34,6 +34,9 @@ public static class Start
         Host.PlaceholderTypes["ChatScenePresenter._ChatCell"] = typeof(ChatCellView);
         Host.PlaceholderTypes["ChatScenePresenter._GroupChatRoomCell"] = typeof(GroupChatRoomCellView);
         Host.PlaceholderTypes["ChatScenePresenter._PrivateChatRoomCell"] = typeof(PrivateChatRoomCellView);
+        // The chat's icon select: rows of five crews, and its text-size toggles (15, 17, 19).
+        Host.PlaceholderTypes["ChatIconSelect._Cell"] = typeof(CharaCellView);
+        Host.Content["ChatIconSelectPopUp"] = pop => { foreach (string size in new[] { "15", "17", "19" }) Child(pop, "Toggle" + size).AddComponent<UnityEngine.UI.Toggle>(); };
         Host.Scenes["HomeNew"] = new[] { typeof(Home) };
         // The home's eight menu buttons each carry the tutorial's highlight switch, its finger and balloon pointing down at
         // the button; the home's canvas.
@@ -175,6 +178,9 @@ public static class Start
         Host.PlaceholderSizes["GachaListScenePresenter.m_scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["PresentBoxPopUpContent._scroller"] = new Vector2(540f, 960f);
         Host.PlaceholderSizes["UserListPopUpContent.m_scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["ChatScenePresenter._Scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["ChatIconSelect._Scroller"] = new Vector2(540f, 960f);
+        Host.PlaceholderSizes["NewCharaListPopUpContents._ScrollTweenPos"] = new Vector2(540f, 960f);
         // The gear and parts lists scroll on their popup's own object.
         Host.Content["GearListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);
         Host.Content["PartsListPopUp"] = pop => ((RectTransform)pop.transform).sizeDelta = new Vector2(540f, 960f);

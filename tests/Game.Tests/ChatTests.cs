@@ -31,9 +31,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PostInTheAllRoom_ReachesTheRoomsListener_AndTheChatView()
+        public void PostsInTheAllRoom_ReachTheRoomsListener_AndAreListedInOrder_WithTheChosenIcon()
         {
-            StartLoggedIn();
+            GameFixture.StartToHome();
 
             ChatScenePresenter.OpenSceneChat();
             Assert.True(Host.RunUntil(() => ChatScenePresenter.i != null && SceneMan.i._currentSceneName == "Chat", GameFixture.MaxSeconds));
@@ -41,18 +41,30 @@ namespace Game.Tests
             Assert.Equal(ChatScenePresenter.TabMode.all, ChatScenePresenter._tabMode);
             Assert.Equal("all", FireBaseMan.i._chatRoomId);
 
-            ChatScenePresenter chat = ChatScenePresenter.i;
-            Host.Type(chat._InputField.gameObject, "こんにちは");
-            Host.Click(Host.Find("Chat/_BtnPost/_Prefab(Clone)"));
+            // The icon select's second crew becomes the icon of the player's posts.
+            Host.Click(Host.Find("Chat/_BtnSetting/_Prefab(Clone)"));
+            Host.RunFor(1f);
+            Host.Click(Host.Find("Manager/ChatIconSelectPopUp(Clone)/_Scroller/Container/_Cell(Clone)/_BtnCharas[1]"));
+            Host.RunFor(1f);
 
-            Assert.True(Host.RunUntil(() => FireBaseMan.i._DataList.Count == 1, GameFixture.MaxSeconds), "the room's listener did not bring the post back");
+            ChatScenePresenter chat = ChatScenePresenter.i;
+            string[] posts = { "こんにちは", "よろしく", "またね" };
+            foreach (string text in posts)
+            {
+                Host.Type(chat._InputField.gameObject, text);
+                Host.Click(Host.Find("Chat/_BtnPost/_Prefab(Clone)"));
+                int count = FireBaseMan.i._DataList.Count;
+                Assert.True(Host.RunUntil(() => FireBaseMan.i._DataList.Count == count + 1, GameFixture.MaxSeconds), "the room's listener did not bring the post back");
+                Host.RunFor(2f);
+            }
             FireBaseChatData post = FireBaseMan.i._DataList[0];
             Assert.Equal("こんにちは", post._Msg);
             Assert.Equal(Player.Instance.uid, post._FromUserId);
             Assert.Equal(Player.Instance.Name, post._FromUserName);
-            Assert.Equal(1, chat.GetNumberOfCells(null));
-            Host.RunFor(0.5f);
-            Assert.Contains("こんにちは", Host.Tree("Chat/_Scroller"));
+            Assert.Equal(3, chat.GetNumberOfCells(null));
+            string list = Host.Tree("Chat/_Scroller");
+            Assert.True(list.IndexOf(posts[0]) >= 0 && list.IndexOf(posts[0]) < list.IndexOf(posts[1]) && list.IndexOf(posts[1]) < list.IndexOf(posts[2]), list);
+            Assert.True(list.Contains("chara_icon_01002"), list);
             Assert.Equal(string.Empty, chat._InputField.text);
         }
 

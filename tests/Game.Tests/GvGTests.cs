@@ -21,6 +21,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            GameServerStandIn.State.ClockOffset = 0;
             fx.Dispose();
         }
 
@@ -138,10 +139,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BetEvent_ABetIsTakenAndKept_AndAWinPaysItTimesTheOdds()
+        public void BetEvent_ABetIsTakenAndKept_AndAWinPaysItTimesTheOddsTheLobbyShows()
         {
+            // An afternoon: the master's second odds row (12:00 to 24:00, 2 times) holds the hour.
+            GameServerStandIn.State.ClockOffset = (13 - DateTime.Now.Hour + 24) % 24 * 3600;
             GameFixture.StartToHome();
             var ev = LobbyEvent(1000);
+            Assert.Contains("12:00～24:00 ポイント 2 倍中！", Field<Text>(ev, "txtMagf").text);
             Assert.Equal("1,000", ev.txtEventPoint.text);
             Assert.Equal("本日の残りbet回数 5/5", Field<Text>(ev, "txtLimit").text);
             Bet(ev, "300");
@@ -152,9 +156,8 @@ namespace Game.Tests
             Assert.Equal(1000, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.petp));
 
             // The player's guild holds the most guild points: the battle is won.
-            int odds = Sim.bet_odds;
             int get = ConfirmResult();
-            Assert.Equal(300 * odds / 10000, get);
+            Assert.Equal(600, get);
             Assert.Equal(700 + get, Sim.total_point);
             ev.animEventBetResult.StartAnimation(get);
             Host.RunFor(5f);
