@@ -284,11 +284,14 @@ public partial class NewCharaListPopUpContents
 		_GoFeedInfo.SetActive(lFeeds.Count > 0);
 		_TxtFeedCnt.text = lFeeds.Count + "/" + MERGE_FEED_MAX;
 		int lGain = 0;
-		if (!ToClickedLimitBreakButton)
+		// As the server counts them: materials all of the crew's own kind (the limit-break button's) are a limit
+		// break, any others a training where each gives its exp.
+		bool lLimitBreak = lFeeds.Count > 0 && lFeeds.TrueForAll(c => c.Id == _TCharaRootLeft._data.Id);
+		if (!lLimitBreak)
 		{
 			lFeeds.ForEach(c => lGain += m_character_exp.GetMCharacterExpByLv(c._mChara.rarity, c.Lv).add_exp);
 		}
-		_CharaMergeExpBar.SetData(_TCharaRootLeft._data, lGain, ToClickedLimitBreakButton ? lFeeds.Count : 0);
+		_CharaMergeExpBar.SetData(_TCharaRootLeft._data, lGain, lLimitBreak ? lFeeds.Count : 0);
 	}
 
 	/// <summary>
@@ -352,7 +355,7 @@ public partial class NewCharaListPopUpContents
 			{
 				lTarget.MaxLv = info.max_lv.after;
 			}
-			string lMsg = ToClickedLimitBreakButton
+			string lMsg = info.max_lv != null
 				? "限界突破しました\nランク" + lTarget.Rank + "　Lv上限 " + lMaxLvBefore + " → " + lTarget.MaxLv
 				: "トレーニングしました\nLv " + lLvBefore + " → " + lTarget.Lv;
 			SingletonBehaviour<PopUpMan>.i.ShowInfomationPopUp(PopUpMan.ConfirmationPopupSize.SMALL, lMsg);

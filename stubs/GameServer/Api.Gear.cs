@@ -138,9 +138,10 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Feeds crews to a base crew: a feed of the same crew (id) is a limit break, raising the
-        /// base's rank (up to m_character.max_rank) and its top level by MaxLvPerRank; the other
-        /// feeds' m_character_exp.add_exp (by their rarity and level) goes to the base, whose level
+        /// Feeds crews to a base crew: feeds all of the same crew (id), as crew storage's limit-break
+        /// button picks them, are a limit break, each raising the base's rank (up to
+        /// m_character.max_rank) and its top level by MaxLvPerRank; any other feeds are a training:
+        /// each one's m_character_exp.add_exp (by its rarity and level) goes to the base, whose level
         /// follows required_exp up to its top level. The feeds are removed and each costs
         /// MergeCoinPerFeed coins. Crews riding a gear cannot be fed, nor exp given at the top level.
         /// </summary>
@@ -159,8 +160,8 @@ namespace GameServerStandIn
             {
                 throw new ApiError(5002, "ギアに乗っているクルーは素材にできません");
             }
-            var limitBreaks = feeds.Where(f => f.id == baseChara.id).ToList();
-            var expFeeds = feeds.Where(f => f.id != baseChara.id).ToList();
+            var limitBreaks = feeds.All(f => f.id == baseChara.id) ? feeds : new List<Chara>();
+            var expFeeds = feeds.Except(limitBreaks).ToList();
             int maxRank = MasterData.Int(Master.Row("SELECT max_rank FROM m_character WHERE id = $id", ("$id", baseChara.id)), "max_rank");
             if (baseChara.rank + limitBreaks.Count > maxRank)
             {

@@ -121,24 +121,32 @@ namespace Game.Tests
             Assert.DoesNotContain("ベル Lv3", CellText(2));
             TChara lAlto = Player.Instance.Charas.First(c => c.Id == 1001 && c.Lv == 1);
             TChara lSion = Player.Instance.Charas.First(c => c.Id == 1003);
+            TChara lBell2 = Player.Instance.Charas.First(c => c.Id == 1002 && c.Lv == 2);
             Tap(Cells()[1]);
+            Tap(Cells()[2]);
             Tap(Cells()[3]);
-            Assert.Equal("2/10", Field<Text>("_TxtFeedCnt").text);
-            // 400 exp and 50 + 150 from the materials: Lv4 (600).
-            Assert.Equal("Lv3 → 4/5", Field<GameObject>("_GoExpBar").transform.Find("_TxtLv").GetComponent<Text>().text);
+            Assert.Equal("3/10", Field<Text>("_TxtFeedCnt").text);
+            // 400 exp and 50 + 100 + 150 from the materials (a second Bell among them gives its exp, not a
+            // limit break): Lv4 (600).
+            Transform lExpBar = Field<GameObject>("_GoExpBar").transform;
+            Assert.Equal("Lv3 → 4/5", lExpBar.Find("_TxtLv").GetComponent<Text>().text);
+            Assert.Equal("EXP +300", lExpBar.Find("_TxtExp").GetComponent<Text>().text);
 
             Tap(list._BtnOk);
             Assert.Equal("トレーニングしました\nLv 3 → 4", TopPopupBody());
             Assert.Equal(4, ServerChara(lBell.uId).lv);
-            Assert.Equal(600, ServerChara(lBell.uId).exp);
+            Assert.Equal(700, ServerChara(lBell.uId).exp);
+            Assert.Equal(1, ServerChara(lBell.uId).rank);
+            Assert.Equal(5, ServerChara(lBell.uId).max_lv);
             Assert.Null(ServerChara(lAlto.uId));
             Assert.Null(ServerChara(lSion.uId));
+            Assert.Null(ServerChara(lBell2.uId));
             Assert.DoesNotContain(lAlto, Player.Instance.Charas);
-            Assert.Equal(lCoin - 200, Player.Instance.Coin.Value);
+            Assert.Equal(lCoin - 300, Player.Instance.Coin.Value);
             CloseTopPopup();
-            // Back to picking the crew to train: the list shows all four left, Bell at Lv4.
+            // Back to picking the crew to train: the list shows all three left, Bell at Lv4.
             Assert.Contains("ベル Lv4/5 [選択]", CellText(1));
-            Assert.Equal(4, Cells().Length);
+            Assert.Equal(3, Cells().Length);
             // Back goes home, and the list goes with the scene.
             Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !NewCharaListPopUpContents.i, 10f), "the list stayed after leaving crew storage");
