@@ -292,37 +292,35 @@ public static class Start
         Host.PlaceholderArrays["PartsFactoryPopupContents._BtnRecipeArr"] = 2;
         Host.PlaceholderTypes["PartsFactoryPopupContents._CellViewMaterial"] = typeof(MaterialCellView);
         Host.PlaceholderTypes["PartsFactoryPopupContents._CellViewParts"] = typeof(PartsCellView);
-        Host.PlaceholderSetup["PartsFactoryPopupContents._CellViewMaterial"] = cell =>
-        {
-            foreach (string slot in new[] { "Material0", "Material1" })
-            {
-                Child(cell, slot).AddComponent<UISysMMaterialRoot>();
-                Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
-                Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
-                Child(cell, slot + "/Count").AddComponent<UnityEngine.UI.Text>();
-                Child(cell, slot + "/Count").AddComponent<UISysMMaterialCount>();
-            }
-        };
+        Host.PlaceholderSetup["PartsFactoryPopupContents._CellViewMaterial"] = cell => MaterialSlots(cell, false);
         // The parts storage: the scene CustomizePartsPopUpContent pushes.
         Host.Scenes["PartsList"] = new[] { typeof(PartsStorageScenePresenter) };
         // The material storage: its list's cell holds two material slots, each with the material's name, stock
         // and favourite mark.
         Host.Scenes["MaterialStorage"] = new[] { typeof(MaterialStorageScenePresenter) };
         Host.PlaceholderTypes["MaterialListPopupContents._CellView"] = typeof(MaterialCellView);
-        Host.PlaceholderSetup["MaterialListPopupContents._CellView"] = cell =>
+        Host.PlaceholderSetup["MaterialListPopupContents._CellView"] = cell => MaterialSlots(cell, true);
+    }
+
+    /// <summary>
+    /// A material cell's two slots, each with the material's name and stock, and its favourite mark where asked.
+    /// </summary>
+    static void MaterialSlots(GameObject cell, bool favorite)
+    {
+        foreach (string slot in new[] { "Material0", "Material1" })
         {
-            foreach (string slot in new[] { "Material0", "Material1" })
+            Child(cell, slot).AddComponent<UISysMMaterialRoot>();
+            Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
+            Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
+            Child(cell, slot + "/Count").AddComponent<UnityEngine.UI.Text>();
+            Child(cell, slot + "/Count").AddComponent<UISysMMaterialCount>();
+            if (favorite)
             {
-                Child(cell, slot).AddComponent<UISysMMaterialRoot>();
-                Child(cell, slot + "/Name").AddComponent<UnityEngine.UI.Text>();
-                Child(cell, slot + "/Name").AddComponent<UISysMMaterialName>();
-                Child(cell, slot + "/Count").AddComponent<UnityEngine.UI.Text>();
-                Child(cell, slot + "/Count").AddComponent<UISysMMaterialCount>();
                 Child(cell, slot + "/Favorite").AddComponent<UnityEngine.UI.Image>();
                 Child(cell, slot + "/Favorite").AddComponent<UnityEngine.UI.Button>();
                 Child(cell, slot + "/Favorite").AddComponent<UISysMMaterialIsFavorite>();
             }
-        };
+        }
     }
 
     /// <summary>
