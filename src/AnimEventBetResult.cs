@@ -75,6 +75,8 @@ public class AnimEventBetResult : MonoBehaviour {
     private Vector3 posStartCoinLeft;
     private Vector3 posStartCoinRight;
     private Vector3 posStartCoinCenter;
+    private Quaternion rotStartCoinLeft;
+    private Quaternion rotStartCoinRight;
     private Vector3 scaleStartWin;
 
     private Vector3 posPointArea;
@@ -90,6 +92,8 @@ public class AnimEventBetResult : MonoBehaviour {
         posStartCoinLeft = rectCoinLeft.localPosition;
         posStartCoinRight = rectCoinRight.localPosition;
         posStartCoinCenter = rectCoinCentert.localPosition;
+        rotStartCoinLeft = rectCoinLeft.localRotation;
+        rotStartCoinRight = rectCoinRight.localRotation;
         scaleStartWin = imgWinLose.rectTransform.localScale;
 
         posPointArea = rectPointArea.localPosition;
@@ -219,12 +223,15 @@ public class AnimEventBetResult : MonoBehaviour {
         rectCoinLeft.localPosition = posStartCoinLeft;
         rectCoinRight.localPosition = posStartCoinRight;
         rectCoinCentert.localPosition = posStartCoinCenter;
+        rectCoinLeft.localRotation = rotStartCoinLeft;
+        rectCoinRight.localRotation = rotStartCoinRight;
         rectPointArea.localScale = new Vector3(1, 0, 1);
         imgPoint.rectTransform.localScale = new Vector3(1, 0, 1);
         txtPoint.rectTransform.localScale = new Vector3(1, 0, 1);
         imgWinLose.rectTransform.localScale = scaleStartWin;
         imgWinLose.SetAlpha(0);
         imgTouchScreen.SetAlpha(0);
+        btnTouchScreen.enabled = false;
         // The tap button is enabled only in OnComplete, so loopTween is set whenever a tap runs
         // this.
         loopTween.Kill(false);
