@@ -839,8 +839,15 @@ public class AssetBundleMan : SingletonBehaviour<AssetBundleMan>
                         SingletonBehaviour<AssetBundleMan>.i.DownloadReqByIndividual(_Category, _AssetBundleName);
                         SingletonBehaviour<AssetBundleMan>.i.StartDownload(() =>
                        {
-                           _Loading = false;
-                           LoadAsync(null);
+                           if (_Have)
+                           {
+                               _Loading = false;
+                               LoadAsync(null);
+                           }
+                           else
+                           {
+                               CoroutineMngr.WaitForFrames(1, () => OnLoadDone(null));
+                           }
                        });
                     }
 
@@ -1158,6 +1165,8 @@ public class AssetBundleMan : SingletonBehaviour<AssetBundleMan>
         if (!aCategoryCheckDic.ContainsKey(lCat.ToString()))
         {
             Debug.LogError(lCat + " error");
+            SingletonBehaviour<LoadingMan>.i.HideMiniLoading(false,"AssetBundleMan.UpdateAssetBundleInfoAllSub()");
+            aOnDone();
             return;
         }
 
@@ -1351,6 +1360,7 @@ public class AssetBundleMan : SingletonBehaviour<AssetBundleMan>
         if (!aCategoryCheckDic.ContainsKey(lCat.ToString()))
         {
             Debug.Log(lCat + " error");
+            SingletonBehaviour<LoadingMan>.i.HideMiniLoading(false, "AssetBundleMan.UpdateAssetBundleInfoAllSubAsync()");
             if (aOnDone != null)
             {
                 aOnDone();

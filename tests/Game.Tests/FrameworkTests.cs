@@ -121,6 +121,12 @@ namespace Game.Tests
             Assert.Equal(1f, AssetBundleMan.i._downloadProgress);
             Assert.True(File.Exists(anime));
             Assert.False(File.Exists(voice));
+
+            // A bundle downloaded but waiting to be saved later still answers a load (with nothing yet).
+            AssetBundleMan.i.SetSaveLater();
+            AssetBundleMan.i.DownloadReqByCategory(Def.Enum.ABCategory.Voice);
+            fx.Await(done => AssetBundleMan.i.StartDownload(done));
+            fx.Await(done => AssetBundleMan.i.LoadAssetBundleAsync(Def.Enum.ABCategory.Voice, "voice_01001_standby_0", ab => done()));
         }
 
         [Fact]
