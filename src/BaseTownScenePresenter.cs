@@ -837,7 +837,7 @@ public class BaseTownScenePresenter : SceneBehaviour
         {
             case Def.Enum.FacilityType.Factory:
                 targetBadgeType = (int)Define.AchievementTargetType.LABO;
-                checkList = this.apiAchievementDatas.Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
+                checkList = (this.apiAchievementDatas ?? new List<AchievementInfoData>()).Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
                 if (checkList.Count > 0)
                 {
                     this.imgGoToAchievement.gameObject.SetActive(true);
@@ -845,7 +845,7 @@ public class BaseTownScenePresenter : SceneBehaviour
                 break;
             case Def.Enum.FacilityType.Garage:
                 targetBadgeType = (int)Define.AchievementTargetType.GEAR;
-                checkList = this.apiAchievementDatas.Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
+                checkList = (this.apiAchievementDatas ?? new List<AchievementInfoData>()).Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
                 if (checkList.Count > 0)
                 {
                     this.imgGoToAchievement.gameObject.SetActive(true);
@@ -857,7 +857,7 @@ public class BaseTownScenePresenter : SceneBehaviour
                 break;
             case Def.Enum.FacilityType.TrainingCenter:
                 targetBadgeType = (int)Define.AchievementTargetType.BUDDY;
-                checkList = this.apiAchievementDatas.Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
+                checkList = (this.apiAchievementDatas ?? new List<AchievementInfoData>()).Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
                 if (checkList.Count > 0)
                 {
                     this.imgGoToAchievement.gameObject.SetActive(true);
@@ -893,7 +893,7 @@ public class BaseTownScenePresenter : SceneBehaviour
                 break;
             case Def.Enum.FacilityType.GvgGate:
                 targetBadgeType = (int)Define.AchievementTargetType.GVG;
-                checkList = this.apiAchievementDatas.Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
+                checkList = (this.apiAchievementDatas ?? new List<AchievementInfoData>()).Where(x => x.Master.badge_target_type == targetBadgeType && x.is_done == false).ToList();
                 if (checkList.Count > 0)
                 {
                     this.imgGoToAchievement.gameObject.SetActive(true);
