@@ -246,6 +246,7 @@ public class BattleLogMgr : MonoBehaviour
 
     public GameObject[] numSpriteGrid;
     public GameObject _logObj;
+    private int numSpriteFrame = -1;
 
 
 
@@ -444,9 +445,6 @@ public class BattleLogMgr : MonoBehaviour
 
     public void LogShow(int message, Transform target, int size, Vector3 offset, Color color, LogType logType = LogType.up)
     {
-        //Logの親オブジェクトのポジションを移動させる。
-        _logObj.transform.position = new Vector3(target.transform.position.x - 0.5f, target.transform.position.y + 7, target.transform.position.z);
-
         //グローバル変数に受け渡し
         Value = message;
 
@@ -458,23 +456,36 @@ public class BattleLogMgr : MonoBehaviour
             // Each character must be a key in dicSprite; a negative value's '-' is not a key there
             // and throws on lookup.
             string format = message.ToString();
-            if (numSpriteGrid != null)
+            Vector3 logPos = new Vector3(target.transform.position.x - 0.5f, target.transform.position.y + 7, target.transform.position.z);
+            int start = 0;
+            if (numSpriteGrid != null && numSpriteFrame == Time.frameCount)
             {
-                //前のオブジェクトが残っていた時削除する
-                foreach (GameObject item in numSpriteGrid)
+                start = numSpriteGrid.Length;
+            }
+            else
+            {
+                //Logの親オブジェクトのポジションを移動させる。
+                _logObj.transform.position = logPos;
+                if (numSpriteGrid != null)
                 {
-                    Destroy(item);
+                    //前のオブジェクトが残っていた時削除する
+                    foreach (GameObject item in numSpriteGrid)
+                    {
+                        Destroy(item);
+                    }
+                    numSpriteGrid = null;
                 }
             }
-            numSpriteGrid = new GameObject[format.Length];
-            for (int i = 0; i < numSpriteGrid.Length; i++)
+            numSpriteFrame = Time.frameCount;
+            Array.Resize(ref numSpriteGrid, start + format.Length);
+            for (int i = start; i < numSpriteGrid.Length; i++)
             {
                 numSpriteGrid[i] = Instantiate(show_sprite);
                 numSpriteGrid[i].transform.SetParent(_logObj.transform);
                 // Digits are spaced by width from left to right, so a value of 123 puts its digits
                 // at x = 0, width and 2 * width.
-                numSpriteGrid[i].transform.localPosition = new Vector3(i * width, 0);
-                numSpriteGrid[i].GetComponent<SpriteRenderer>().sprite = dicSprite[format[i]];
+                numSpriteGrid[i].transform.position = logPos + _logObj.transform.TransformVector(new Vector3((i - start) * width, 0));
+                numSpriteGrid[i].GetComponent<SpriteRenderer>().sprite = dicSprite[format[i - start]];
             }
             
             effect.SetCamera(_cam, target);

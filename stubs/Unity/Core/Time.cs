@@ -22,6 +22,7 @@ namespace UnityEngine
         }
 
         public static float time { get { return (float)s_Time; } }
+        public static int frameCount { get { return s_FrameCount; } }
         /// <summary>The rate game time passes at: deltaTime is the frame time times this.</summary>
         public static float timeScale = 1f;
 
