@@ -46,6 +46,8 @@ public class BazaarCoinSettingContents : MonoBehaviour
 
 	private readonly ReactiveProperty<int> _price = new ReactiveProperty<int>(0);
 
+	private readonly CompositeDisposable sellSubs = new CompositeDisposable();
+
     public void Init(TParts _parts)
     {
 		this.parts = _parts;
@@ -94,8 +96,10 @@ public class BazaarCoinSettingContents : MonoBehaviour
 		}).AddTo(this);
 
 
+		sellSubs.AddTo(this);
 		btnSell._button.SetOnClick(null, _ =>
 		{
+			sellSubs.Clear();
 			// Sells at the price last copied onto the part.
 			BazaarPhoenixMgr.Instance.Sell(_parts.uId, _parts.BazaarPrice);
 
@@ -116,21 +120,21 @@ public class BazaarCoinSettingContents : MonoBehaviour
 
 					SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション", "出品しました。", "OK", (pop) => PopUpMan.CloseAll(), null);
 				})
-				.AddTo(this);
+				.AddTo(sellSubs);
 
 			BazaarPhoenixMgr.Instance
 				.OnSellError
 				.Subscribe(msg => {
 					SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション", msg, "OK", (pop) => PopUpMan.CloseAll(), null);
 				})
-				.AddTo(this);
+				.AddTo(sellSubs);
 
 			BazaarPhoenixMgr.Instance
 				.OnError
 				.Subscribe(msg => {
 					SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション", msg, "OK", (pop) => PopUpMan.CloseAll(), null);
 				})
-				.AddTo(this);
+				.AddTo(sellSubs);
 		});
 
 		_price
