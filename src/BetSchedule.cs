@@ -78,18 +78,17 @@ public class BetSchedule : MonoBehaviour
             // Keeps the current server time of day and shifts only the date.
             DateTime tmpTime = time.AddDays(tmp);
 
-            // Returning ends the whole method, so the closing notice and the height update below
-            // are skipped as well.
+            // Leaving the loop still runs the closing notice and the height update below.
             if (schedule_given[i].enabled_to != null && tmpTime > DateTime.Parse(schedule_given[i].enabled_to))
             {
-                return;
+                break;
             }
 
             if (eventInfo.enabled_to != null)
             {
                 if (tmpTime > DateTime.Parse(eventInfo.enabled_to))
                 {
-                    return;
+                    break;
                 }
 
                 // On the event's last day, a row stays only if its whole window ends by the
@@ -98,11 +97,11 @@ public class BetSchedule : MonoBehaviour
                 {
                     if (schedule_given[i].hour_start > DateTime.Parse(eventInfo.enabled_to).Hour)
                     {
-                        return;
+                        break;
                     }
                     else if (schedule_given[i].hour_end > DateTime.Parse(eventInfo.enabled_to).Hour)
                     {
-                        return;
+                        break;
                     }
                 }
             }

@@ -322,11 +322,11 @@ namespace Game.Tests
                 "今回のイベントはここまでです。",
             }, lines);
 
-            // An event ending late tomorrow keeps tomorrow's rows that end by its last hour, and no more.
+            // An event ending late tomorrow keeps tomorrow's rows that end by its last hour, and no more, then the closing notice.
             var ending = new GameObject("BetSchedule").AddComponent<BetSchedule>();
             ending.eventInfo = new DB.Master.m_event { enabled_to = next.ToString("yyyy-MM-dd") + " 23:59:59" };
             ending.CreateSchedule(rows);
-            Assert.Equal(3, Field<System.Collections.Generic.List<GameObject>>(ending, "scheduleList").Count);
+            Assert.Equal(lines.Take(3).Append(lines[4]), Field<System.Collections.Generic.List<GameObject>>(ending, "scheduleList").Select(x => x.GetComponentInChildren<Text>().text));
         }
     }
 }
