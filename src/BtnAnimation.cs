@@ -176,8 +176,8 @@ public class BtnAnimation : MonoBehaviour
 
     }
     /// <summary>
-    /// Unity calls OnEnable before Start, so on the first enable the sequences built from OnEnable
-    /// are made before cg is looked up here.
+    /// Unity calls OnEnable before Start, so OnEnable looks up cg itself before it builds the
+    /// sequences on the first enable.
     /// </summary>
     void Start()
     {
@@ -188,8 +188,9 @@ public class BtnAnimation : MonoBehaviour
     {
         // Skips when a run is in progress or a show/hide is already built. showType goes back to
         // NONE only when a tween completes.
-        if (playOnAwake && stateType != StateType.PLAYING && showType == ShowType.NONE)
+        if (playOnAwake && Application.isPlaying && stateType != StateType.PLAYING && showType == ShowType.NONE)
         {
+            CheckCanvasGroup();
             SetBTNAnim(ShowType.SHOW);
             // PlayBTNAnim is looked up by name, so renaming it breaks this call without a compile
             // error. It runs 0.3 seconds after the sequences are built.
@@ -1228,8 +1229,13 @@ public class BtnAnimation : MonoBehaviour
 
     public void SetSequences()
     {
+        List<Tween> paused = DOTween.PausedTweens();
         for (int i = 0; i < btnAnimSequence.Length; i++)
         {
+            if (paused != null && paused.Contains(btnAnimSequence[i]))
+            {
+                btnAnimSequence[i].Kill();
+            }
             btnAnimSequence[i] = DOTween.Sequence();
             // DOTween starts new sequences on its own, so they are paused here and started by
             // PlayBTNAnim. A completed sequence is killed by DOTween's default setting, which is

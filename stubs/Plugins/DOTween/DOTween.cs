@@ -141,5 +141,12 @@ namespace DG.Tweening
             }
             return n;
         }
+
+        /// <summary>The running tweens that are paused, or null when there are none.</summary>
+        public static List<Tween> PausedTweens()
+        {
+            List<Tween> paused = tweens.FindAll(t => t.active && !t.isSequenced && !t.isPlaying);
+            return paused.Count == 0 ? null : paused;
+        }
     }
 }
