@@ -90,6 +90,12 @@ public class ButtonLock : MonoBehaviour
             }
             imgLock.gameObject.SetActive(false);
             txtLock.gameObject.SetActive(false);
+            btnTarget.interactable = true;
+            btnTarget.enabled = true;
+            if (GvgbtnTarget != null)
+            {
+                GvgbtnTarget.gameObject.SetActive(true);
+            }
         }
     }
 }
