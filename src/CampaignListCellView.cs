@@ -70,8 +70,7 @@ public class CampaignListCellView : EnhancedScrollerCellView
             SingletonBehaviour<ResourceMan>.i.GetBannerSpriteAsync(_campaignInfo._BannerId, (spr) =>
             {
                 _campaignInfo.CampaignImage = spr;
-                m_CampaignInfo.CampaignImage = spr;
-                if (m_CampaignImage)
+                if (m_CampaignImage && m_CampaignInfo == _campaignInfo)
                 {
                     m_CampaignImage.sprite = spr;
                 }
