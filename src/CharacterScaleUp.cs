@@ -177,9 +177,9 @@ public class CharacterScaleUp : MonoBehaviour
             transform.DOScale(new Vector3(m_scaleUpMax, m_scaleUpMax, m_scaleUpMax), 0.2f);
         }
 
-        // World position is compared with the limits, while gestures change localPosition.
+        // Local position is compared with the limits, as gestures change localPosition.
         Vector3
-          pos = transform.position;
+          pos = transform.localPosition;
         bool IsCorrect = false;
 
         float posAnimX = 0.0f;
@@ -230,7 +230,7 @@ public class CharacterScaleUp : MonoBehaviour
             }
 
             // SetRelative adds the offsets to the current position rather than moving to them.
-            transform.DOMove(new Vector3(posAnimX, posAnimY, transform.localPosition.z), 0.2f).SetRelative();
+            transform.DOLocalMove(new Vector3(posAnimX, posAnimY, transform.localPosition.z), 0.2f).SetRelative();
         }
     }
 
