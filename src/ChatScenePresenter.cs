@@ -343,7 +343,7 @@ public class ChatScenePresenter : SceneBehaviour, IEnhancedScrollerDelegate
 		TweenTabColor(0);
 
 		// 入力中のチャット内容を保存
-		this.UpdateAsObservable().Select(a => Input.inputString).DistinctUntilChanged().Subscribe(a =>
+		this.UpdateAsObservable().Select(a => _InputField.text).DistinctUntilChanged().Subscribe(a =>
 			{
 				if(_InputField.isFocused && ! _EditDone ){
 					Debug.Log("save on change");
