@@ -30,8 +30,8 @@ public class ComicProduction_GVG3DProduction : ComicProduction_Base
         });
         m_animator = GetComponent<Animator>();
         Text closeButtonText = closeButton.gameObject.GetComponentInChildren<Text>();
-        UITextFormatter buttonTextFormatter = closeButtonText.GetComponent<UITextFormatter>();
-        if (closeButtonText != null || buttonTextFormatter == null)
+        UITextFormatter buttonTextFormatter = closeButtonText != null ? closeButtonText.GetComponent<UITextFormatter>() : null;
+        if (closeButtonText != null && buttonTextFormatter == null)
         {
             buttonTextFormatter = closeButtonText.gameObject.AddComponent<UITextFormatter>();
             buttonTextFormatter._Format = UITextFormatter.Format.num_white_s;
