@@ -101,8 +101,8 @@ namespace DB
 
 
             /// <summary>
-            /// Variation 1 parts only. A rebuild done in this getter also drops parts whose
-            /// _evaluationMax is 40 or more.
+            /// Variation 1 parts only. A rebuild done in this getter uses the same filter as
+            /// PreBuild.
             /// </summary>
             public List<m_gear_parts> _mGearExcludeCustomPartsList
             {
@@ -118,7 +118,7 @@ namespace DB
                             _tmp[i]._ListIndex = i;
                         }
 
-                        this._MGearExcludeCustomPartsListI = m_gear_parts.GetAll().FindAll(a => a.gear_id == this.id && a.variation == 1 && a._evaluationMax < 40).ConvertAll(a => a._ListIndex);
+                        this._MGearExcludeCustomPartsListI = m_gear_parts.GetAll().FindAll(a => a.gear_id == this.id && a.variation == 1).ConvertAll(a => a._ListIndex);
                         this._MGearExcludeCustomPartsListF = true;
                     }
 
@@ -134,10 +134,10 @@ namespace DB
             {
                 get
                 {
-                    // A blueprint is a material whose decimal id starts with "902" and ends with
-                    // the digits of assetbundle_id.
+                    // A blueprint is a material whose decimal id starts with "902" and whose
+                    // remaining digits equal assetbundle_id.
                     List<TMaterial> fixedList = Player.Instance.Materials.FindAll(a => a.Id.ToString().StartsWith("902"));
-                    TMaterial blueprint = fixedList.Find(a => a.Id.ToString().EndsWith(this.assetbundle_id.ToString()));
+                    TMaterial blueprint = fixedList.Find(a => { int n; return int.TryParse(a.Id.ToString().Substring(3), out n) && n == this.assetbundle_id; });
                     return blueprint != null;
                 }
             }
