@@ -958,14 +958,14 @@ public class EventGVG : EventBase
 		{
 			// An empty or null enabled_to means the row lasts until the event ends. Rows already
 			// past their end are skipped.
-			if (eventGvGSimurationOdds_schedule[i].enabled_to == string.Empty || eventGvGSimurationOdds_schedule[i].enabled_to == null)
+			if (eventGvGSimurationOdds_schedule[i % schedule_count].enabled_to == string.Empty || eventGvGSimurationOdds_schedule[i % schedule_count].enabled_to == null)
 
 			{
 				gvgDueTime = eventAvaliabledTo;
 			}
 			else
 			{
-				gvgDueTime = DateTime.Parse(eventGvGSimurationOdds_schedule[i].enabled_to);
+				gvgDueTime = DateTime.Parse(eventGvGSimurationOdds_schedule[i % schedule_count].enabled_to);
 			}
 			if (gvgDueTime < GameApiBase.NowServerTimeDateTime)
 			{
@@ -975,9 +975,13 @@ public class EventGVG : EventBase
 			// 参照する倍率スケジュールのイベント期間が有効であり、かつ参照する倍率スケジュールの曜日が本日である場合
 			if (eventGvGSimurationOdds_schedule[i % schedule_count].day_of_week != 0) // 指定された曜日がないデータじゃない場合
 			{
-				if (today == eventGvGSimurationOdds_schedule[i].day_of_week || today + 7 == eventGvGSimurationOdds_schedule[i].day_of_week)
+				if (i < schedule_count && (today == eventGvGSimurationOdds_schedule[i].day_of_week || today + 7 == eventGvGSimurationOdds_schedule[i].day_of_week))
 				{
 					tempCount = i;
+					if (!eventGvGSimurationOdds_dic.ContainsKey(i - tempCount))
+					{
+						eventGvGSimurationOdds_dic[i - tempCount] = new List<m_event_gvg_simuration_odds>();
+					}
 					eventGvGSimurationOdds_dic[i - tempCount].Add(eventGvGSimurationOdds_schedule[i % schedule_count]);
 					continue;
 				}
@@ -986,13 +990,17 @@ public class EventGVG : EventBase
 			// 参照する倍率スケジュールのイベント期間が有効であり、かつ参照する倍率スケジュールの曜日が本日以外の場合 
 			if(eventGvGSimurationOdds_schedule[i % schedule_count].day_of_week != 0)
 			{
+				if (!eventGvGSimurationOdds_dic.ContainsKey(i - tempCount))
+				{
+					eventGvGSimurationOdds_dic[i - tempCount] = new List<m_event_gvg_simuration_odds>();
+				}
 				eventGvGSimurationOdds_dic[i - tempCount].Add(eventGvGSimurationOdds_schedule[i % schedule_count]);
 			}
 		}
 
 		// Groups with one row are added as they are. Larger groups are first sorted by hour_start,
 		// ascending.
-		for (int i = 0; i < eventGvGSimurationOdds_dic.Count; i++)
+		foreach (int i in eventGvGSimurationOdds_dic.Keys.OrderBy(x => x).ToList())
 		{
 			if (eventGvGSimurationOdds_dic[i].Count == 1)
 			{

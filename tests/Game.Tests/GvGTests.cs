@@ -163,6 +163,11 @@ namespace Game.Tests
             Host.RunFor(5f);
             Assert.Equal(700 + get, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pegp));
             Assert.Equal(0, PlayerPrefs.GetInt(AnimEventBetResult.PlayerPrefsKey.pebp));
+
+            // Rows for set weekdays (1-7, Sunday 7), today's not first, are sorted and today's is kept.
+            int today = ((int)GameApiBase.NowServerTimeDateTime.DayOfWeek + 6) % 7 + 1;
+            var todays = Odds(0, 24, 30000, today);
+            Assert.Contains(todays, ev.SortSchedule(new List<DB.Master.m_event_gvg_simuration_odds> { Odds(0, 24, 15000, today % 7 + 1), todays }));
         }
 
         [Fact]
@@ -295,9 +300,9 @@ namespace Game.Tests
             Assert.Equal(0f, mine._hpGaugeCnavas._gaugeAnim._rate, 3);
         }
 
-        static DB.Master.m_event_gvg_simuration_odds Odds(int aStart, int aEnd, int aOdds)
+        static DB.Master.m_event_gvg_simuration_odds Odds(int aStart, int aEnd, int aOdds, int aDay = 0)
         {
-            return new DB.Master.m_event_gvg_simuration_odds { day_of_week = 0, hour_start = aStart, hour_end = aEnd, odds_percentage = aOdds };
+            return new DB.Master.m_event_gvg_simuration_odds { day_of_week = aDay, hour_start = aStart, hour_end = aEnd, odds_percentage = aOdds };
         }
 
         [Fact]
