@@ -10,6 +10,7 @@ public class GachaChildEffectStarter : GachaEffectBase{
 
 	public override void AnimationStart()
 	{
+		gameObject.SetActive(true);
 		StartCoroutine(AnimationCoroutine());
 	}
 
