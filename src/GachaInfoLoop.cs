@@ -404,7 +404,8 @@ public class GachaInfo : MonoBehaviour
 		// Remaining time is the gap in seconds between the end timestamp and now.
 		long reflectionTime = info.enebled_to - Util.UnixTime.Now(); 
 		mTextTimeLimit.text = "開催期間 : " + Util.UnixTime.FromUnixTime(info.enablet_from).ToString("yyyy/MM/dd") + "～"+ Util.UnixTime.FromUnixTime(info.enebled_to).ToString("MM/dd");
-		mTextTimeLimitNow.text = "残り " + Util.UnixTime.FromUnixTime(reflectionTime).ToString("d日とHH時間");
+		TimeSpan remainSpan = TimeSpan.FromSeconds(reflectionTime);
+		mTextTimeLimitNow.text = "残り " + string.Format("{0}日と{1:00}時間", (int)remainSpan.TotalDays, remainSpan.Hours);
 
 		// An end date in year 2030 replaces the period text with the banner name and clears the
 		// countdown.
