@@ -68,8 +68,9 @@ public class GachaListCell : EnhancedScrollerCellView
             if (minfo.enablet_from > 0)
             {
                 long reflectionTime = minfo.enebled_to - Util.UnixTime.Now();
+                TimeSpan reflectionSpan = Util.UnixTime.FromUnixTime(reflectionTime) - Util.UnixTime.FromUnixTime(0);
                 mTextTimeLimit.gameObject.SetActive(true);
-                mTextTimeLimit.text = "開催期間 : " + Util.UnixTime.FromUnixTime(minfo.enablet_from).ToString("yyyy/MM/dd") + "～" + Util.UnixTime.FromUnixTime(minfo.enebled_to).ToString("MM/dd") + "\n<color=red>残り " + Util.UnixTime.FromUnixTime(reflectionTime).ToString("d日とHH時間") + "</color>";
+                mTextTimeLimit.text = "開催期間 : " + Util.UnixTime.FromUnixTime(minfo.enablet_from).ToString("yyyy/MM/dd") + "～" + Util.UnixTime.FromUnixTime(minfo.enebled_to).ToString("MM/dd") + "\n<color=red>残り " + reflectionSpan.Days + "日と" + reflectionSpan.Hours.ToString("00") + "時間" + "</color>";
 
                 // Later checks overwrite earlier text: a non-zero limit_time shows only the
                 // countdown to limit_time, and an end year of 2030 shows the description instead.
@@ -81,7 +82,8 @@ public class GachaListCell : EnhancedScrollerCellView
                     DateTime limitTime = Util.UnixTime.FromUnixTime(minfo.limit_time);
                     DateTime nowTime = Util.UnixTime.FromUnixTime(Util.UnixTime.Now());
 
-                    mTextTimeLimit.text = "<color=#FF3232FF>残り " + Util.UnixTime.FromUnixTime(timeSpan).ToString("d日とHH時間") + "</color>";
+                    TimeSpan limitSpan = Util.UnixTime.FromUnixTime(timeSpan) - Util.UnixTime.FromUnixTime(0);
+                    mTextTimeLimit.text = "<color=#FF3232FF>残り " + limitSpan.Days + "日と" + limitSpan.Hours.ToString("00") + "時間" + "</color>";
                 }
                 if (Util.UnixTime.FromUnixTime(minfo.enebled_to).ToString("yyyy") == "2030")
                 {
@@ -117,6 +119,7 @@ public class GachaListCell : EnhancedScrollerCellView
 
             // The badge turns on if tickets are owned for either the one-draw or the ten-draw type
             // in the mask.
+            mBachi.gameObject.SetActive(false);
             foreach (GachaDrawType drawType in drawTypeList)
             {
                 switch (drawType)

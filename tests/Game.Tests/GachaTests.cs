@@ -81,6 +81,9 @@ namespace Game.Tests
             string tree = Host.Tree("GachaList");
             Assert.All(new[] { "banner_300", "banner_100", "banner_50" }, b => Assert.Contains(b, tree));
             Assert.Contains("常設ガチャ", tree);
+            // Gacha 50 (ends 2029-12-31) shows the days that remain, not a day of the month.
+            GachaListCell cell = Host.Find("GachaList").GetComponentsInChildren<GachaListCell>().Single(c => c.mId == 50);
+            Assert.Contains("残り " + (list.m_gachaInfoList[2].enebled_to - Util.UnixTime.Now()) / 86400 + "日と", cell.mTextTimeLimit.text);
 
             Tap("GachaList/m_scroller/Container/m_cellViewPrefab(Clone)");
             Assert.True(Host.RunUntil(() => GachaScenePresenter2.Instance != null && GachaScenePresenter2.Instance.gachaInfos.Count == 3, GameFixture.MaxSeconds));
