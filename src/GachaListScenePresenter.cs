@@ -79,7 +79,9 @@ public class GachaListScenePresenter : SceneBehaviour, EnhancedUI.EnhancedScroll
 			.ThrottleFirst(TimeSpan.FromSeconds(0.5f))
 			.Subscribe(id => {
 				m_gachaInfoList.Remove(m_gachaInfoList.Find(a => a.id == 1000));
-				m_gachaInfoList.Remove(m_gachaInfoList.Find(a => a.id == 1));
+				if (!TutorialMan.CheckTutorial()) {
+					m_gachaInfoList.Remove(m_gachaInfoList.Find(a => a.id == 1));
+				}
 				Debug.Log("GachaID" +m_gachaInfoList[cellIndex].id);
 				SceneMan.Push("Gacha",m_gachaInfoList[cellIndex].id,allowBack:true);
 			}).AddTo(this);
