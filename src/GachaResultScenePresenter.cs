@@ -31,6 +31,7 @@ public class GachaResultScenePresenter : SceneBehaviour
         // The cast throws InvalidCastException if the argument is not a List<int>.
         charaID = (List<int>)this._argument;
         for (int i = 0; i != _flameMask.Length; i++) {
+            if (spineChara == null) break;
             float height = spineChara.transform.localPosition.y;
             // The height comes from the mask's parent RectTransform. x is always 0.
             height = _flameMask[i].parent.GetComponent<RectTransform>().localPosition.y;
