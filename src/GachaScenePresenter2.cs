@@ -152,7 +152,7 @@ public class GachaScenePresenter2 : SceneBehaviour
                     m_gachaInfoList.Remove(m_gachaInfoList.Find(a => a.id == 1));
                 }
                 //期間が切れたガチャを周回対象から外す
-                m_gachaInfoList.Remove(m_gachaInfoList.FindAll(a => a.limit_time != 0).Find(a => a.limit_time < UnixTime.Now()));
+                m_gachaInfoList.RemoveAll(a => a.limit_time != 0 && a.limit_time < UnixTime.Now());
 
             },
             (string error) =>
@@ -390,17 +390,18 @@ public class GachaScenePresenter2 : SceneBehaviour
     /// </summary>
     private void SetArgument(int val)
     {
+        int panel = current.Value;
         for (int i = 0; i < m_gachaInfoList.Count; i++)
         {
             Debug.Log("全部のIDを出力" + m_gachaInfoList[i].id);
             if (val == m_gachaInfoList[i].id)
             {
-                val = i+1;
-                Debug.Log(val);
+                panel = i+1;
+                Debug.Log(panel);
                 break;
             }
         }
         move = 0;
-        current.Value = val;
+        current.Value = panel;
     }
 }
