@@ -36,7 +36,7 @@ public class GaragePartsCellView : EnhancedScrollerCellView
             _focus[i].SetActive(parts[i] != null && parts[i]._isEquipped == is_selected_parts);
             if (parts[i] == null)
             {
-                return;
+                continue;
             }
             _tPartsRoot[i]._data = parts[i];
             // The slot index is the click argument, so the handler reads that slot at click time.
