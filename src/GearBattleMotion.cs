@@ -211,13 +211,15 @@ public class GearBattleMotion : AbstructGearBattleMotion {
 	{
 		// Fires once after 0.5 s, sets every child WheelRotate to _speed, then disposes itself,
 		// which ends the interval. AddTo also ends it if the component is destroyed first.
-		disposable.Disposable = Observable.Interval(System.TimeSpan.FromSeconds(0.5))
+		disposable.Dispose();
+		var holder = disposable = new SingleAssignmentDisposable();
+		holder.Disposable = Observable.Interval(System.TimeSpan.FromSeconds(0.5))
 			.Subscribe(l => {
 				List<WheelRotate> gArr = gameObject.GetComponentsInChildrenList<WheelRotate>();
 				for(int i = 0;i < gArr.Count; i++){
 					gArr[i]._Speed = _speed;
 				}
-				disposable.Dispose();
+				holder.Dispose();
 		}).AddTo(this);
 	}
 
