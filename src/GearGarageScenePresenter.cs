@@ -253,6 +253,7 @@ public class GearGarageScenePresenter : SceneBehaviour
                         // Returns to the scene name stored under "SidGearFrom".
                         SceneMan.Push(PlayerPrefs.GetString("SidGearFrom"), null, true, true);
                     }
+                    return;
                 }
 
                 // With the gear list open, closes it and pushes _From again, passing _Arg when
