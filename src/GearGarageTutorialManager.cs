@@ -276,6 +276,7 @@ public class GearGarageTutorialManager : MonoBehaviour
                          () =>
                          {
                             TutorialMan._garageBool = true;
+                            CommonUIMan.i.AllEnableButton();
                          });
                 });
             });
