@@ -35,7 +35,7 @@ public class ButtonCellView : EnhancedNode
 
 
 
-    void OnEnable()
+    void Awake()
 	{
 		// AddTo(this) disposes the subscription when this GameObject is destroyed, not when it is
 		// disabled. Data other than a string throws InvalidCastException.

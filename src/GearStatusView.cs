@@ -49,9 +49,15 @@ public class GearStatusView : EnhancedNode
 
 
 
+    IDisposable m_setDataSubscription;
+
     void OnEnable()
     {
-        OnSetObjData.Subscribe(obj =>
+        if (m_setDataSubscription != null)
+        {
+            m_setDataSubscription.Dispose();
+        }
+        m_setDataSubscription = OnSetObjData.Subscribe(obj =>
         {
             if (obj != null)
             {
@@ -74,6 +80,10 @@ public class GearStatusView : EnhancedNode
                 imgCharas[i].gameObject.SetActive(true);
                 SingletonBehaviour<ResourceMan>.i.SetCharaIcon(gear.GetAttachedChara(i).Id, imgCharas[i]);
             }
+            else
+            {
+                imgCharas[i].gameObject.SetActive(false);
+            }
         }
 
         txtGearName.text = gear._mGear.name;
@@ -81,6 +91,11 @@ public class GearStatusView : EnhancedNode
         txtSkillPower.text = gear._totalAttack.ToString();
         txtDeffence.text = gear._totalDefense.ToString();
         txtLucky.text = gear._totalLuck.ToString();
+
+        foreach (var txt in txtPeats)
+        {
+            txt.text = string.Empty;
+        }
 
         foreach (var item in gear.AttachPartsEx)
         {

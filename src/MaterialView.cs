@@ -13,7 +13,7 @@ public class MaterialView : EnhancedNode
     [SerializeField]
     UIMaterial[] materials;
 
-    void OnEnable()
+    void Awake()
     {
         OnSetObjData.Subscribe(obj =>
         {

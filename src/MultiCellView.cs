@@ -9,7 +9,7 @@ using UniRx;
 /// </summary>
 public class MultiCellView : EnhancedNode
 {
-    void OnEnable()
+    void Awake()
     {
         OnSetObjData.Subscribe(obj =>
         {

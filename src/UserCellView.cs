@@ -18,7 +18,7 @@ public class UserCellView : EnhancedNode
     [SerializeField]
     Text txtMsg;
 
-    void OnEnable()
+    void Awake()
     {
 
         OnSetObjData.Subscribe(dataHashtable =>
