@@ -56,9 +56,15 @@ public class GearStatusView4 : EnhancedNode
 
     int m_currentTabnum;
 
+    IDisposable m_setDataSubscription;
+
     void OnEnable()
     {
-        OnSetObjData.Subscribe(obj =>
+        if (m_setDataSubscription != null)
+        {
+            m_setDataSubscription.Dispose();
+        }
+        m_setDataSubscription = OnSetObjData.Subscribe(obj =>
         {
             if (obj != null)
             {
