@@ -22,6 +22,7 @@ public class GetItemCellView : EnhancedScrollerCellView
     {
         // Quantity is written first so that gold can append "G". For example, 500 becomes "500G".
         _txtQuantity.text = data.quantity.ToString();
+        _imgIcon.enabled = true;
 
         switch ((Def.Enum.PossessionType)data.possession_type)
         {
@@ -68,9 +69,11 @@ public class GetItemCellView : EnhancedScrollerCellView
 				ResourceMan.i.SetSmallCharaIcon(charaItem.id,_imgIcon);
 				_txtName.text = charaItem.name.ToString();
 				break;
-            // EventPoint sets no icon or name, so a reused cell keeps the previous row's icon and
-            // name.
+            // EventPoint hides the icon and clears the name, so a reused cell shows nothing from the
+            // previous row.
             case Def.Enum.PossessionType.EventPoint:
+                _imgIcon.enabled = false;
+                _txtName.text = string.Empty;
                 break;
         }
     }
