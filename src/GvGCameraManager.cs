@@ -238,7 +238,7 @@ public class GvGCameraManager : MonoBehaviour
 		public void ResetDefaultCameraWorkdBackPos()
 		{
 				var tmpPos = _defaultCameraWorkCenter_Back.position;
-				tmpPos.x = _defaultCameraWorkTargetFirstPos_Back.x;
+				tmpPos.x = _defaultCameraWorkCenterFirstPos_Back.x;
 				_defaultCameraWorkCenter_Back.position = tmpPos;
 		}
 
