@@ -41,7 +41,7 @@ public class GvGEffectGenerator : MonoBehaviour
         }
 
         /// <summary>
-        /// The callback is cleared after it runs, so it fires at most once per use even if
+        /// The callback is cleared before it runs, so it fires at most once per use even if
         /// EffectEnd is called again. Early exits below call EffectEnd, so the caller's onDone
         /// still runs when the unit has no model.
         /// </summary>
@@ -51,8 +51,9 @@ public class GvGEffectGenerator : MonoBehaviour
             gameObject.SetActive(false);
             if (_onDone != null)
             {
-                _onDone();
+                var onDone = _onDone;
                 _onDone = null;
+                onDone();
             }
         }
 
