@@ -69,7 +69,10 @@ public class LoadingMan : SingletonBehaviour<LoadingMan>
 
 	public void QuestLoaded()
 	{
-		DestroyImmediate(_QuestStart.gameObject);
+		if (_QuestStart)
+		{
+			DestroyImmediate(_QuestStart.gameObject);
+		}
 	}
 
 	/// <summary>
