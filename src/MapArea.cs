@@ -49,7 +49,6 @@ public class MapArea : MonoBehaviour
 
         if (imgMapGrid)
         {
-            imgMapGrid.sprite = null;
             imgMapGrid = null;
         }
         OnInited = null;
@@ -231,14 +230,14 @@ public class MapArea : MonoBehaviour
                     if (mst.unlock_quest_id1 != 0)
                     {
                         // An uncleared quest becomes Try when any of its listed ids is cleared.
-                        // Each cleared id adds the point to unLockPoints again, so the point can
-                        // appear more than once.
+                        // The point is added to unLockPoints only once, however many ids are
+                        // cleared.
                         var quest_list = infos.Where(x => x.id == mst.unlock_quest_id1).FirstOrDefault();
                         if (quest_list != null && quest_list.is_cleared)
                         {
                             // アンロック対象
                             point.Status = PointStatusType.Try;
-                            unLockPoints.Add(point);
+                            if (!unLockPoints.Contains(point)) unLockPoints.Add(point);
                         }
                     }
                     if (mst.unlock_quest_id2 != 0)
@@ -248,7 +247,7 @@ public class MapArea : MonoBehaviour
                         {
                             // アンロック対象
                             point.Status = PointStatusType.Try;
-                            unLockPoints.Add(point);
+                            if (!unLockPoints.Contains(point)) unLockPoints.Add(point);
                         }
                     }
                     if (mst.unlock_quest_id3 != 0)
@@ -258,7 +257,7 @@ public class MapArea : MonoBehaviour
                         {
                             // アンロック対象
                             point.Status = PointStatusType.Try;
-                            unLockPoints.Add(point);
+                            if (!unLockPoints.Contains(point)) unLockPoints.Add(point);
                         }
                     }
                     if (mst.unlock_quest_id4 != 0)
@@ -268,7 +267,7 @@ public class MapArea : MonoBehaviour
                         {
                             // アンロック対象
                             point.Status = PointStatusType.Try;
-                            unLockPoints.Add(point);
+                            if (!unLockPoints.Contains(point)) unLockPoints.Add(point);
                         }
                     }
                     if (mst.unlock_quest_id5 != 0)
@@ -278,7 +277,7 @@ public class MapArea : MonoBehaviour
                         {
                             // アンロック対象
                             point.Status = PointStatusType.Try;
-                            unLockPoints.Add(point);
+                            if (!unLockPoints.Contains(point)) unLockPoints.Add(point);
                         }
                     }
                 }// クリアしてしまった場合
