@@ -390,7 +390,7 @@ public class MapPoint : EditorUpdateBehaviour
 			}
 			else
 			{
-				_camTr.DOMove(_move, aTime);
+				var camTween = _camTr.DOMove(_move, aTime);
 				//ギヤのオブジェクトがあるだけ（ギヤ１機など　前提のもの)
 				if (_gearModel)
 				{
@@ -402,6 +402,10 @@ public class MapPoint : EditorUpdateBehaviour
 					{
 						GearMove(() =>{ aOnDone(); }, aTime);
 					}
+				}
+				else
+				{
+					camTween.OnComplete(()=> { if (aOnDone != null) aOnDone(); });
 				}
 			}
 		}
