@@ -833,6 +833,13 @@ public class MapView : MonoBehaviour
 				Player.Instance.Battle.SelectedQuestId = quest.id;
 				Player.Instance.Battle.SelectedAreaId = quest.area_id;
 
+				int stamina = quest.consume_stamina;
+				if (Player.Instance.Stamina.Value < stamina)
+				{
+					SingletonBehaviour<PopUpMan>.i.UseRecovery(true, true);
+					return;
+				}
+
 				if (!Player.Instance.HasKey("isDontPopupQuestItemConfirm_event" + eventId))
 				{
 					var cp = SingletonBehaviour<PopUpMan>.i.ShowSmallPopUp();
@@ -853,12 +860,14 @@ public class MapView : MonoBehaviour
 							Player.Instance.Save();
 						}
 						cp.Close();
+						evegstp = evegstp + 1;
 						QuestStartCheck();
 
 					});
 				}
 				else
 				{
+					evegstp = evegstp + 1;
 					QuestStartCheck();
 				}
 

@@ -452,6 +452,39 @@ namespace Game.Tests
             Assert.Equal(1, VGQuestTPSManager._backSceneArgument);
             Assert.Equal(100101, Player.Instance.Battle.SelectedQuestId);
         }
+
+        [Fact]
+        public void TowerFloor_ReopenedAfterAGearChange_StillChecksStamina_AndStarts()
+        {
+            lock (fx.Server.Lock)
+            {
+                fx.Server.State.Template.user.stamina = 3;
+                fx.Server.State.Template.user.items[80300001] = 5;
+            }
+            StartLoggedIn();
+            SceneMan.Push("EventTowerMap", 1);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventTowerMap" && EventTowerMapScenePresenter.i != null, GameFixture.MaxSeconds));
+            Host.RunFor(2f);
+            MapView view = Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
+            Host.Click(view.GetComponentsInChildren<EventMapArea>().Single(a => a.transform.parent == Field<VerticalLayoutGroup>(view, "mapContent").transform).Mpm[0].gameObject);
+            Host.RunFor(1f);
+            // The garage's way back after a gear change reopens the floor's popup with the gear chosen there.
+            var root = new GameObject("gear").AddComponent<UISysTGearRoot>();
+            root._data = Player.Instance.Gears[0];
+            EventTowerMapScenePresenter.i.MapViewInitEventTower(root);
+            Host.Click(view.popupQuestInfoContent.m_btn_start._button.gameObject);
+            Host.RunFor(1f);
+            Assert.Contains(PopUpMan.i._popUpList, p => p != null && p.name.StartsWith("StaminaRecoveryPopUp"));
+            PopUpMan.CloseAll();
+            Host.RunFor(1f);
+
+            Player.Instance.Stamina.Value = 10;
+            lock (fx.Server.Lock) { ServerUser.stamina = 10; }
+            Host.Click(view.popupQuestInfoContent.m_btn_start._button.gameObject);
+            Host.RunFor(1f);
+            TapPopUp(CommonPopUp.YES_BUTTON_TEXT);
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestTPS", 5f), "the floor did not start");
+        }
     
 
         [Fact]
