@@ -124,6 +124,15 @@ public class MaterialMixCreatePresenter : MonoBehaviour
     public void StartCreateParts(DB.Master.m_material[] needMats,Action action = null)
     {
         this._action = action;
+        for (var i = 0; i < this._needMatImages.Length; i++)
+        {
+            this._needMatImages[i].localPosition = new Vector2(0, -600.0f);
+            this._needMatImages[i].localScale = new Vector2(1.0f, 1.0f);
+        }
+        this._bg_img.localScale = new Vector2(1.0f, 1.0f);
+        this._bg_img.localPosition = new Vector2(0, 0);
+        // Stops a run already in progress so two runs never drive the same images.
+        this.StopAllCoroutines();
         // Capped at 6 because the position patterns and the sequence array hold six entries. An
         // empty array still animates one icon.
         this._NeedMatCount = Mathf.Clamp(needMats.Length, 1, 6);
