@@ -263,8 +263,8 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 					// The rarity sort runs last and is stable, so rarity decides first and the id
 					// order above breaks ties. Example with sort 0 and candidates (id 5, r1), (id
 					// 2, r3), (id 9, r3): sorting by id gives 2, 5, 9, and sorting by rarity gives
-					// 2, 9, 5.
-					charaList = charaList.OrderByDescending(h => h._mChara.rarity).ToList();
+					// 5, 2, 9.
+					charaList = charaList.OrderBy(h => h._mChara.rarity).ToList();
 
 					this.SelectCharaAuto(charaList);
 					//JumpToDataIndex

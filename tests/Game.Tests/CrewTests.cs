@@ -104,10 +104,14 @@ namespace Game.Tests
         public void Training_TwoMaterials_RaiseTheLevel_AndRemoveThem_OnServerAndScreen()
         {
             OpenStorage();
-            // Leaving during material selection (Mira picked) keeps no pick for the next visit.
+            // Leaving during material selection (Mira, Alto and Sion picked) keeps no pick for the next visit.
             Tap(Cells()[2]);
             Tap(list._BtnTraining);
             Tap(Cells()[4]);
+            // Auto-select adds the lowest rarity first: Alto Lv1 (rarity 1), then Sion (rarity 3).
+            Tap(list._BtnAutoSelect);
+            TapPopupButton(PopUpBase.PopUpButtonType.Yes);
+            Assert.Equal(new[] { 1001, 1003 }, Player.Instance.Charas.Where(c => c._isSelectedAsMergeFeed > 1).OrderBy(c => c._isSelectedAsMergeFeed).Select(c => c.Id));
             Host.Click(CommonUIMan.i.transform.Find("_BackButton").gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "HomeNew" && !NewCharaListPopUpContents.i, 10f));
             PushStorage();
