@@ -793,8 +793,8 @@ public class NewGachaPerformanceScenePresenter : SceneBehaviour
     private void SceneEnd()
     {
         GachaSceneContainer gachaAgument = new GachaSceneContainer();
-        // mGachaInfo is assigned only from a reload argument. This line needs it to be non-null.
-        gachaAgument.mGachaNum = mGachaInfo.id;
+        // mGachaInfo is assigned only from a reload argument. Without it the default gacha number is kept.
+        if (mGachaInfo != null) gachaAgument.mGachaNum = mGachaInfo.id;
         gachaAgument.mFromSceneName = "GachaPerformance";
         SceneMan.Push("Gacha", gachaAgument);
     }
