@@ -35,12 +35,17 @@ public class NodeScroll : EnhancedUI.EnhancedScroller.EnhancedScrollerCellView
 
 
     // Five chara slots, so _chara needs at least five entries; a slot with no attached chara gets
-    // no icon set.
+    // no icon set and is made transparent.
     for (int i = 0; i < 5; i++)
     {
       if (_gear.GetAttachedChara(i) != null)
       {
+        _chara[i].color = _Alpha;
         SingletonBehaviour<ResourceMan>.i.SetSmallCharaIcon(_gear.GetAttachedChara(i).Id, _chara[i]);
+      }
+      else
+      {
+        _chara[i].color = _nonAlpha;
       }
     }
     _uid = _gear.uId;
