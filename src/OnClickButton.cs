@@ -18,6 +18,7 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	private bool _Tween;
 	private float _Timer;
 	private bool _Once;
+	private bool _LongClickFired;
 	/// <summary>
 	/// Shared by every button, so a new press restarts the long-press countdown for all of them.
 	/// </summary>
@@ -179,6 +180,12 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
+		if (_LongClickFired)
+		{
+			_LongClickFired = false;
+			return;
+		}
+
 		if (IgnoreChek())
 		{
 			return;
@@ -241,6 +248,7 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	{
 		// Long press fires after a fixed 0.5 s hold, not after _Timer.
 		gLongClikTimer = 0.5f;
+		_LongClickFired = false;
 
 		// IgnoreChek is evaluated when the hold completes, not at press. A long press plays no
 		// sound and sets no block timer.
@@ -262,6 +270,11 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 					if (IgnoreChek())
 					{
 						return;
+					}
+
+					if (_OnLongClick.Count > 0)
+					{
+						_LongClickFired = true;
 					}
 
 					for (int i = 0; i < _OnLongClick.Count; i++)
@@ -398,7 +411,7 @@ public class OnClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	/// </summary>
 	public static bool CheckMiniLoadingBlock()
 	{
-		if (MiniLoading.i._BlockBtn)
+		if (MiniLoading.i && MiniLoading.i._BlockBtn)
 		{
 			Debug.Log("button ignore by loading");
 			return true;
