@@ -45,11 +45,14 @@ public class OpeningProduction_ObjectActiveChange : ProductionBase
 		base.Skip();
 
 		// There is no tween, so Skip performs the same switch immediately.
-		m_firstActive = new bool[m_target.Length];
+		bool record = m_firstActive == null;
+		if (record)
+			m_firstActive = new bool[m_target.Length];
 
 		for (int i = 0; i < m_target.Length; i++)
 		{
-			m_firstActive[i] = m_target[i].activeInHierarchy;
+			if (record)
+				m_firstActive[i] = m_target[i].activeInHierarchy;
 			m_target[i].gameObject.SetActive(m_isActive);
 		}
 
