@@ -104,9 +104,12 @@ public class OpeningProduction_TeamIconInactivetor : ProductionBase
 
 		for (int i = 0; i < m_icon.Length; i++)
 		{
-			// Uses m_seq from Animation. Every icon is hidden at once, and the callback fires
+			// Uses m_seq from Animation, if it has run. Every icon is hidden at once, and the callback fires
 			// after the last.
-			m_seq[i].Kill();
+			if (m_seq != null && m_seq[i] != null)
+			{
+				m_seq[i].Kill();
+			}
 
 			m_icon[i].gameObject.SetActive(false);
 
