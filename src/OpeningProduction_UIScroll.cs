@@ -31,7 +31,8 @@ public class OpeningProduction_UIScroll : ProductionBase
             .Append(
             m_ui.DOAnchorPos(m_moveValue, m_duration)
             .SetRelative()
-            );
+            )
+            .OnComplete(() => { if (callback != null) callback(); CallBack(); });
     }
 
     public override void ResetValue()
@@ -52,6 +53,7 @@ public class OpeningProduction_UIScroll : ProductionBase
         if (m_seq != null)
         {
             m_seq.Kill();
+            m_ui.anchoredPosition = m_firstPos;
         }
         m_ui.DOAnchorPos(m_moveValue, 0f).SetRelative();
     }
