@@ -39,6 +39,7 @@ public class PictureBookCell : MonoBehaviour, IEnhancedScrollerDelegate {
     private Button btnArrowL;
 
     private List<TParts> Partslist = new List<TParts>();
+    private CompositeDisposable buyDisposables = new CompositeDisposable();
     private Button btnYes;
     private Button btnNo;
 
@@ -67,6 +68,7 @@ public class PictureBookCell : MonoBehaviour, IEnhancedScrollerDelegate {
     void Start()
     {
         m_scroller.Delegate = this;
+        buyDisposables.AddTo(this);
         // SetParent keeps the world transform, so the container's local scale can drift under the
         // viewport. It is reset to one here and again after every reload.
         contenter = m_scroller.transform.Find("Container");
@@ -169,11 +171,19 @@ public class PictureBookCell : MonoBehaviour, IEnhancedScrollerDelegate {
         // フィルターの切替
         filter_gear_id.Skip(1).Subscribe(page => {
                 // リロード
-                UIReload();
+                if (this.page.Value != 1) {
+                    this.page.Value = 1;
+                } else {
+                    UIReload();
+                }
         }).AddTo(this);
         filter_parts_type.Skip(1).Subscribe(page => {
                 // リロード
-                UIReload();
+                if (this.page.Value != 1) {
+                    this.page.Value = 1;
+                } else {
+                    UIReload();
+                }
         }).AddTo(this);
 
         // 更新ボタン
@@ -335,26 +345,27 @@ public class PictureBookCell : MonoBehaviour, IEnhancedScrollerDelegate {
     /// </summary>
     void BuyParts(TParts parts,int use_aura_stone)
     {
+        buyDisposables.Clear();
         BazaarPhoenixMgr.Instance.Buy(parts.BazaarUid, use_aura_stone);
         BazaarPhoenixMgr.Instance.OnBuyDone.Subscribe(_ => 
         {
             SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション", "購入完了しました。", "OK", (pop) => {
                 PopUpMan.CloseAll();
             });
-        }).AddTo(this);
+        }).AddTo(buyDisposables);
         BazaarPhoenixMgr.Instance.OnBuyError.Subscribe(msg => 
         {
             SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション",msg, "OK", (pop) => {
                 PopUpMan.CloseAll();
             });
-        }).AddTo(this);
+        }).AddTo(buyDisposables);
 
         BazaarPhoenixMgr.Instance.OnError.Subscribe(msg => 
         {
             SingletonBehaviour<PopUpMan>.i.ShowConfirmationPopup("インフォメーション",msg, "OK", (pop) => {
                 PopUpMan.CloseAll();
             });
-        }).AddTo(this);
+        }).AddTo(buyDisposables);
 
     }
 

@@ -227,6 +227,13 @@ namespace Game.Tests
             Assert.Equal(coin + need * 100 - 80000, ServerUser(me).mny_coin);
             Assert.Equal(coin + need * 100 - 80000, Player.Instance.Coin.Value);
             Assert.Contains(Player.Instance.Parts, p => p.uId == listing.uId);
+
+            // A second buy in the same visit shows its result once, not once per earlier buy.
+            Tap(PopUpButton("OK"));
+            Tap(BuyButton(Rows("Bazaar/goViewport/Container").Single(r => ((TParts)r.NodeObjInfo).BazaarPrice == 500)));
+            Tap(PopUpButton("はい"));
+            Tap(PopUpButton("はい"));
+            Assert.Single(PopUpMan.i._popUpList, p => p && p.GetComponentsInChildren<Text>().Any(t => t.text == "購入完了しました。"));
         }
     }
 }
