@@ -183,7 +183,7 @@ public class PopUpItemShop : PopUpBase
             cellview._price.text = item.price.ToString("C0");
 
             ObservableWWW
-            .GetWWW(url)
+            .GetWWW(item.banner_url)
             .Select(www => Sprite.Create(www.texture, this.m_rect, new Vector2(0, 0)))
             .Subscribe(x =>
             {
