@@ -507,6 +507,8 @@ public class NewProduction_GachaCharaIconGroup : ProductionBase
 
         for (int i = 0; i < m_charaIcon.Length; i++)
         {
+            if (m_charaIcon[i] == null)
+                continue;
             // A zero-length tween scales the card to nothing at once.
             m_charaIcon[i].transform.DOScale(new Vector3(0.0f, 0.0f, 0.0f), 0.0f);
             m_charaIcon[i].ResetValue();

@@ -459,6 +459,8 @@ public class Production_GachaCharaIconGroup : ProductionBase
 
         for (int i = 0; i < m_charaIcon.Length; i++)
         {
+            if (m_charaIcon[i] == null)
+                continue;
             // A zero-duration tween applies the zero scale at once.
             m_charaIcon[i].transform.DOScale(new Vector3(0, 0, 0), 0);
             m_charaIcon[i].ResetValue();
@@ -763,10 +765,9 @@ public class Production_GachaCharaIconGroup : ProductionBase
 
         if (icon)
         {
-            mIsOpenDetail = true;
             if (icon.mIsOpen)
             {
-                
+                mIsOpenDetail = true;
                 // The bottom buttons are changed while the detail is shown. FinPop below sets them
                 // again on close once enough cards are open.
                 m_manager.SetBottomButton(m_manager.m_sceneEndButton._button, false, true);
