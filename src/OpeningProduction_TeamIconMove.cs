@@ -178,6 +178,9 @@ public class OpeningProduction_TeamIconMove : ProductionBase
 
             if (m_seq != null) m_seq[i].Kill();
 
+            // The move is recomputed from where Animation started it, so a partway or finished move is not added to.
+            if (m_firstPos != null) m_icon[i].position = m_firstPos[i];
+
             Vector3 to = new Vector3(
 
               (m_target.position.x - m_icon[i].position.x) * m_moveRate,

@@ -28,6 +28,7 @@ public class Production_Move : ProductionBase
     public Transform[] m_content;
 
     List<Sequence> m_sequence = new List<Sequence>();
+    Coroutine m_animationCoroutine;
 
     public override void Initialize()
     {
@@ -50,9 +51,17 @@ public class Production_Move : ProductionBase
         }
 
         // Puts each transform back at its captured start before the new tweens begin.
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+        }
+        foreach (var v in m_sequence)
+        {
+            v.Kill();
+        }
         ResetValue();
 
-        StartCoroutine(AnimationCoroutine());
+        m_animationCoroutine = StartCoroutine(AnimationCoroutine());
     }
 
     public IEnumerator AnimationCoroutine()
@@ -95,13 +104,21 @@ public class Production_Move : ProductionBase
     public override void Skip()
     {
         base.Skip();
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+        }
         // Running tweens are killed first so they stop driving the transform before the
         // zero-length move.
         foreach (var v in m_sequence)
         {
             v.Kill();
         }
-        // With m_isRelative, the offset is applied from wherever each transform currently is.
+        // With m_isRelative, the offset is applied from each captured start position.
+        if (m_isRelative)
+        {
+            ResetValue();
+        }
         for (int i = 0; i < m_content.Length; i++)
         {
             if (m_isRelative)
