@@ -26,6 +26,7 @@ public class Production_Rotation : ProductionBase
     public Transform[] m_content;
 
     List<Sequence> m_sequence = new List<Sequence>();
+    private Coroutine m_animationCoroutine;
 
     public override void Initialize()
     {
@@ -45,9 +46,17 @@ public class Production_Rotation : ProductionBase
             }
         }
         // Restores the recorded rotations so each replay starts from the same orientation.
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+        }
+        foreach (var v in m_sequence)
+        {
+            v.Kill();
+        }
         ResetValue();
 
-        StartCoroutine(AnimationCoroutine());
+        m_animationCoroutine = StartCoroutine(AnimationCoroutine());
     }
 
     public IEnumerator AnimationCoroutine()
@@ -91,6 +100,11 @@ public class Production_Rotation : ProductionBase
     public override void Skip()
     {
         base.Skip();
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+            m_animationCoroutine = null;
+        }
         StartCoroutine(SkipCoroutine());
     }
 
@@ -101,7 +115,8 @@ public class Production_Rotation : ProductionBase
         {
             v.Kill();
         }
-        // With m_isRelative, m_endValue is added to each transform's current rotation.
+        ResetValue();
+        // With m_isRelative, m_endValue is added to each transform's recorded start rotation.
         for (int i = 0; i < m_content.Length; i++)
         {
             if (m_isRelative)
