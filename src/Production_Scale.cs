@@ -31,6 +31,8 @@ public class Production_Scale : ProductionBase
     [SerializeField]
     public bool m_resetValue = true;
 
+    private Coroutine m_animationCoroutine;
+
     public override void Initialize()
     {
         base.Initialize();
@@ -42,9 +44,17 @@ public class Production_Scale : ProductionBase
         base.Animation();
         // With m_resetValue on, every tween starts from m_startValue. With it off, each starts
         // from its current scale.
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+        }
+        foreach (var t in m_content)
+        {
+            t.DOKill();
+        }
         ResetValue();
 
-        StartCoroutine(AnimationCoroutine());
+        m_animationCoroutine = StartCoroutine(AnimationCoroutine());
     }
 
     public IEnumerator AnimationCoroutine()
@@ -79,6 +89,11 @@ public class Production_Scale : ProductionBase
     public override void Skip()
     {
         base.Skip();
+        if (m_animationCoroutine != null)
+        {
+            StopCoroutine(m_animationCoroutine);
+            m_animationCoroutine = null;
+        }
         // The coroutine has no wait before its final yield, so the snap happens during this call.
         StartCoroutine(SkipCoroutine());
     }
@@ -89,6 +104,10 @@ public class Production_Scale : ProductionBase
         // is added to the current scale.
         for (int i = 0; i < m_content.Length; i++)
         {
+            // Running tweens stop first; with m_resetValue the relative step is added to m_startValue once.
+            m_content[i].DOKill();
+            if (m_resetValue)
+                m_content[i].localScale = m_startValue;
             if (m_isRelative)
                 m_content[i].DOScale(m_endValue, 0).SetEase(m_ease).SetRelative<Tweener>();
             else
