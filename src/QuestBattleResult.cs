@@ -565,9 +565,14 @@ public partial class QuestBattleResult : MonoBehaviour {
         foreach (var parts in attachParts)
         {
             var tParts = Player.Instance.Parts.Where (x => parts.Value != null && x.uId == parts.Value.uId).FirstOrDefault ();
+            // An empty slot gets a blank (all-zero) entry, so ShowGear's lookups of types 0..6 still find one.
+            if (tParts == null)
+            {
+                if (!partsInfosDic.ContainsKey(parts.Key)) partsInfosDic[parts.Key] = new UpPartsInfo();
+                continue;
+            }
 
             // Keyed by part type; a second attached part of the same type would replace the first.
-            // Every attached slot must hold a part found in Player.Instance.Parts.
             int i = (int)tParts._mParts._partsType;
             partsInfosDic[i] = new UpPartsInfo();
             partsInfosDic[i].GearUid = gearUid;
