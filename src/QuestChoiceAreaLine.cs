@@ -35,7 +35,7 @@ public class QuestChoiceAreaLine : MonoBehaviour
       _AreaLine[i].transform.localPosition -= new Vector3(0,0,_lineMovePos);
       if( _AreaLine[i].transform.localPosition.z < -_LoopZ )
       {
-       _AreaLine[i].transform.localPosition += new Vector3(0,0,-_LoopZ);
+       _AreaLine[i].transform.localPosition += new Vector3(0,0,_LoopZ);
       }
     }
   }
