@@ -60,6 +60,10 @@ public class QuestMapCell : MonoBehaviour
         OnClick = new Subject<DB.Master.m_area>();
         btnSortie.SetOnClick(_ =>
         {
+            if (OnClick == null)
+            {
+                return;
+            }
             // All buttons are disabled before emitting, so a second tap cannot choose another
             // area.
             CommonUIMan.i.AllDisableButton();
