@@ -282,6 +282,8 @@ public class QuestMapScenePresenter : SceneBehaviour
 
                         }, () => {
                             Debug.Log("Request Union Result Error");
+                            SceneMan.Push("UnionResult");
+                            _LoadJobDone++;
                         });
                     }
                     break;
