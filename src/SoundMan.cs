@@ -866,7 +866,7 @@ public class SoundMan : SingletonBehaviour<SoundMan>
     }
 
     /// <summary>
-    /// Destroys matching SE components but leaves their entries in the list. One second later
+    /// Destroys matching SE components and removes their entries from the list. One second later
     /// RefreshAudioSourceList rebuilds the pools from the components still present.
     /// </summary>
     public void ReleaseAudioSourceSe(string given = "", bool byPrivateList = false)
@@ -877,17 +877,22 @@ public class SoundMan : SingletonBehaviour<SoundMan>
             {
                 foreach (SeType se in needChannel)
                 {
-                    if (_SeChannelList[i].clip.name == se.ToString())
+                    if (_SeChannelList[i].clip && _SeChannelList[i].clip.name == se.ToString())
                     {
                         Destroy(_SeChannelList[i]);
+                        _SeChannelList.RemoveAt(i);
+                        i--;
+                        break;
                     }
                 }
             }
             else
             {
-                if (_SeChannelList[i].clip.name == given)
+                if (_SeChannelList[i].clip && _SeChannelList[i].clip.name == given)
                 {
                     Destroy(_SeChannelList[i]);
+                    _SeChannelList.RemoveAt(i);
+                    i--;
                 }
             }
         }
@@ -901,7 +906,11 @@ public class SoundMan : SingletonBehaviour<SoundMan>
     /// </summary>
     public void RefreshAudioSourceList()
     {
-        _BgmChannel = new AudioSource();
+        if (!_BgmChannel)
+        {
+            _BgmChannel = gameObject.AddComponent<AudioSource>();
+            _BgmChannel.volume = _bgmVol;
+        }
         _VoiceChannelList = new List<AudioSource>();
         _SeChannelList = new List<AudioSource>();
         AudioSource[] refreshTarget = gameObject.GetComponents<AudioSource>();
@@ -922,7 +931,7 @@ public class SoundMan : SingletonBehaviour<SoundMan>
                     _SeChannelList.Add(refreshTarget[i]);
                 }
             }
-            else
+            else if (refreshTarget[i] != _BgmChannel)
             {
                 Destroy(refreshTarget[i]);
             }
@@ -959,7 +968,7 @@ public class SoundMan : SingletonBehaviour<SoundMan>
 
                 for (int j = i + 1; j < _SeChannelList.Count; j++)
                 {
-					if (_SeChannelList[j].clip.name == partOfName)
+					if (_SeChannelList[j].clip != null && _SeChannelList[j].clip.name == partOfName)
 					{
 						Destroy(_SeChannelList[j]);
                         _SeChannelList.Remove(_SeChannelList[j]);
@@ -996,6 +1005,8 @@ public class SoundMan : SingletonBehaviour<SoundMan>
                 if (!_SeChannelList[i].isPlaying)
                 {
                     Destroy(_SeChannelList[i]);
+                    _SeChannelList.RemoveAt(i);
+                    i--;
                 }
             }
 
@@ -1004,6 +1015,8 @@ public class SoundMan : SingletonBehaviour<SoundMan>
                 if (!_VoiceChannelList[i].isPlaying)
                 {
                     Destroy(_VoiceChannelList[i]);
+                    _VoiceChannelList.RemoveAt(i);
+                    i--;
                 }
             }
         }
