@@ -12,6 +12,7 @@ public class StageTimer : MonoBehaviour {
 	/// Seconds left. Reset to limit_time every time the component is enabled.
 	/// </summary>
 	FloatReactiveProperty _time = new FloatReactiveProperty(0);
+	CompositeDisposable _disposables = new CompositeDisposable();
 	public UnityAction OnTimeOut;
 	public float limit_time = 50f;
 	#endregion
@@ -28,13 +29,13 @@ public class StageTimer : MonoBehaviour {
 		_time.Where(x => x <= 10).Take(1).Subscribe(x => {
 			Debug.Log("残り時間10秒！");
 			_taggetCounter.color = Color.yellow;
-		}).AddTo(this);
+		}).AddTo(_disposables);
 
 		//残り時間が5秒になった時１回だけ呼ばれます。
 		_time.Where(x => x <= 5).Take(1).Subscribe(x => {
 			Debug.Log("残り時間5秒！");
 			_taggetCounter.color = Color.red;
-		}).AddTo(this);
+		}).AddTo(_disposables);
 
 		//残り時間が0秒になった時1回だけ呼ばれます。
 		_time.Where(x => x <= 0).Take(1).Subscribe(x => {
@@ -46,7 +47,7 @@ public class StageTimer : MonoBehaviour {
 			// Disabling stops Update, so the countdown halts, and OnDisable turns the text white
 			// again.
 			this.enabled = false;
-		}).AddTo(this);
+		}).AddTo(_disposables);
 	}
 
 	void Update()
@@ -61,6 +62,7 @@ public class StageTimer : MonoBehaviour {
 
 	void OnDisable()
 	{
+		_disposables.Clear();
 		_taggetCounter.color = Color.white;
 	}
 	#endregion

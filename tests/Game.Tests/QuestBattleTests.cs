@@ -59,6 +59,20 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void StageTimer_DisabledAndEnabledAgain_TimesOutOnce()
+        {
+            StageTimer timer = StartBattle(1)._stageTimer;
+            int timeOuts = 0;
+            timer.OnTimeOut += () => timeOuts++;
+            // Enabled again (as the battle's start does), it counts down afresh and times out once.
+            timer.limit_time = 0.5f;
+            timer.enabled = false;
+            timer.enabled = true;
+            Host.RunFor(1f);
+            Assert.Equal(1, timeOuts);
+        }
+
+        [Fact]
         public void DebugHpToOne_ThenAHit_LosesTheBattle_AndTheServerRecordsNoClear()
         {
             VGQuestTPSManager mgr = StartBattle(1);
