@@ -92,8 +92,9 @@ public class TGear : ICloneable
                 {
                     if(_charaUidList[j] != 0)
                     {
-                        SetAttachedChara(i, GetAttachedChara(j));
+                        TChara moved = GetAttachedChara(j);
                         SetAttachedChara(j, null);
+                        SetAttachedChara(i, moved);
                         break;
                     }
                     // Reaching the last slot without finding a rider means every slot from i
