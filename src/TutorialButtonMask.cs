@@ -97,7 +97,16 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
         else
         {
             //既存のインスタンスを破棄してから新たに生成する
-            GameObject.DestroyImmediate(AutoInstanceSingleton<TutorialButtonMask>.i.gameObject);
+            TutorialButtonMask oldMask = AutoInstanceSingleton<TutorialButtonMask>.i;
+            if (oldMask.maskCanvas != null)
+            {
+                GameObject.DestroyImmediate(oldMask.maskCanvas.gameObject);
+            }
+            if (oldMask.maskCamera != null)
+            {
+                GameObject.DestroyImmediate(oldMask.maskCamera.gameObject);
+            }
+            GameObject.DestroyImmediate(oldMask.gameObject);
 
             AutoInstanceSingleton<TutorialButtonMask>.i.MaskOn(rect, fingerPos, fukidashiPos, fingerOffset, fukidashiText, callback,
                 isCloseOnPush, isButtonInactive, isBlackPanel);
@@ -403,9 +412,10 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
         {
             m_beforeOrderInLayerOfChildCanvas[childCanvas[i]] = childCanvas[i].sortingOrder;
             // Child canvases get orders above the mask canvas, so they draw over the dim image;
-            // the i-th one gets MaskCanvasOrderInLayer + 1 + i.
-            childCanvas[i].sortingOrder = (MaskCanvasOrderInLayer + 1) + i;
+            // the i-th one gets MaskCanvasOrderInLayer - childCanvas.Length + 1 + i.
+            childCanvas[i].sortingOrder = (MaskCanvasOrderInLayer - childCanvas.Length + 1) + i;
         }
+        maskCanvas.sortingOrder = MaskCanvasOrderInLayer - childCanvas.Length;
 
         #endregion
 
@@ -425,6 +435,10 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
         // Mask_On in the same frame takes the not-masking path.
         CoroutineMngr.WaitForFrames(1, () =>
         {
+            if (parent == null)
+            {
+                return;
+            }
             #region touka_0.マスクするオブジェクト移動に伴って、親のHorizontalOrVerticalLayoutGroupを無効化
 
             foreach(HorizontalOrVerticalLayoutGroup horizontalOrVertical in m_horizontalOrVerticalLayoutGroup)
@@ -551,6 +565,11 @@ public class TutorialButtonMask : AutoInstanceSingleton<TutorialButtonMask>
 
             }
         }
+
+        m_scrollList.Clear();
+        m_horizontalOrVerticalLayoutGroup.Clear();
+        m_beforeLayerOfGameObject.Clear();
+        m_beforeOrderInLayerOfChildCanvas.Clear();
 
         #endregion
 
