@@ -195,9 +195,13 @@ public class TutorialButtonMaskSwitch : MonoBehaviour
 					}, true);
 				}
 			}
+			if (this.fukidashiPos == TutorialFinger.Direction.None && component != null)
+			{
+				component.enabled = true;
+			}
 			// The finger is parented under the bubble, so destroying the bubble also removes the
 			// finger.
-			if (this.fingerPos != TutorialFinger.Direction.None)
+			if (this.fingerPos != TutorialFinger.Direction.None && this.fukidashiPos != TutorialFinger.Direction.None)
 			{
 				this.m_finger = TutorialFinger.ShowFinger(this.m_fukidashi.transform, this.fingerPos, this.m_fingerPosOffset);
 				// Replaces the direction-based position from ShowFinger with the raw offset.
