@@ -276,7 +276,7 @@ public class UISysMPartsCustomPartsVer : UISysMPartsBase
 
             GameObject inst = Instantiate(_GoVer, _GoVer.transform.parent);
 
-            inst.SetActive(false);
+            inst.SetActive(true);
 
             _InstList.Add(inst);
 
@@ -1059,7 +1059,7 @@ public class UISysTPartsSelected : UISysTPartsBase
             _text.enabled = false;
         }
 
-        if (_data.IsBazaar)
+        if (_data != null && _data.IsBazaar)
         {
             _text.text = "出品中";
         }
