@@ -120,9 +120,13 @@ namespace UnionBattleFront
             // ロード
             if (!ContainsDetail(currentType, currentTerm)) {
                 // Fetches only the first page; later pages come from AddData.
+                int reqType = currentType;
+                int reqTerm = currentTerm;
                 GameApi.GetUnionRankingDetail(GetRankingId(), currentTerm, 1, GET_ITEM_SIZE, (dt) => {
                     SetRankingDetail(dt);
-                    ReloadRanking();
+                    if (reqType == currentType && reqTerm == currentTerm) {
+                        ReloadRanking();
+                    }
                 });
                 return;
             }
@@ -186,7 +190,12 @@ namespace UnionBattleFront
 
         public void AddData()
         {
+            int reqType = currentType;
+            int reqTerm = currentTerm;
             GameApi.GetUnionRankingDetail(GetRankingId(), currentTerm, GetCurrentPage() + 1, GET_ITEM_SIZE, (dt) => {
+                if (reqType != currentType || reqTerm != currentTerm) {
+                    return;
+                }
 
                 // A short page means the server has no more entries.
                 if (dt.lstRanking.Count < GET_ITEM_SIZE) {
