@@ -131,6 +131,7 @@ public class UserListCellView : EnhancedScrollerCellView
 
         var yesRect = m_yesButton.transform.GetChild(0).GetComponent<RectTransform>();
         var noRect = m_noButton.transform.GetChild(0).GetComponent<RectTransform>();
+        m_noButton._button.interactable = true;
         switch (tab)
         {
             case FriendPopUpContent.TabKind.FriendList:
