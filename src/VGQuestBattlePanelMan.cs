@@ -35,6 +35,7 @@ public class VGQuestBattlePanelMan : MonoBehaviour
         if (_currentPActive)
         {
             CloseSelf();
+            OpenSelf();
         }
         if (_currentEActive)
         {
