@@ -9,7 +9,7 @@ public class VGQuestBomb : MonoBehaviour
     public VGQuestPlayerGear _player;
     public Text _bombCount;
 
-    private IntReactiveProperty _bomb;
+    private IntReactiveProperty _bomb = new IntReactiveProperty();
 
     void Start()
     {
