@@ -9,7 +9,7 @@ public class VGQuestChain : MonoBehaviour
     public VGQuestEnemyGenerator _enemy_mgr;
     public Text _chain_text;
     
-    private IntReactiveProperty _chain;
+    private IntReactiveProperty _chain = new IntReactiveProperty();
     
     /// <summary>
     /// The text stays empty until the first nonzero chain value, and a drop back to zero leaves the
@@ -19,6 +19,8 @@ public class VGQuestChain : MonoBehaviour
     {
         _chain_text.text = string.Empty;
         
+        _enemy_mgr._chain.Subscribe(x => _chain.Value = x);
+        
         _enemy_mgr._chain.Where(x => x != 0).Subscribe(x =>
         {
             _chain_text.text = string.Empty + x;
@@ -26,7 +28,7 @@ public class VGQuestChain : MonoBehaviour
     }
 
     /// <summary>
-    /// _chain is never assigned here; the displayed value comes from _enemy_mgr._chain.
+    /// _chain mirrors _enemy_mgr._chain, which is also the source of the displayed value.
     /// </summary>
     public int GetChain()
     {
