@@ -5,7 +5,7 @@ public static class VGQuestDamagecalc
     //キャラクター収録スキルダメージ計算
     public static int CharacterEffect(int skillPower, int characterLevel, int levelCorrectionValue)
     {
-        int effectpower = skillPower * (characterLevel * (levelCorrectionValue / 10000));
+        int effectpower = (int)((long)skillPower * characterLevel * levelCorrectionValue / 10000);
 
         return effectpower;
     }
@@ -152,7 +152,7 @@ public static class VGQuestDamagecalc
         }
         else if (hit = dif < 100)
         {
-            hit = dif < Random.Range(0f, 100f);
+            hit = dif > Random.Range(0f, 100f);
             if (dif > 75)
             {
                 hit = true;
@@ -195,7 +195,7 @@ public static class VGQuestDamagecalc
     {
         bool Crit = false;
 
-        // Roll in 0..199. Ratio 0, 1, 2 or 3 sets the base threshold to 30, 50, 75 or 95, and the
+        // Roll in 0..199. Ratio 0, 1, 2 or 3 and above sets the base threshold to 30, 50, 75 or 95, and the
         // remainder / 1000 is added. 250 vs 100 gives 75.05, about 37.5%.
         float rand = UnityEngine.Random.Range(0, 200) ;
         //乗算値計算
@@ -219,7 +219,7 @@ public static class VGQuestDamagecalc
             float value = (75 + dif); if (value > rand) Crit = true;
         }
 
-        if (sa == 3)
+        if (sa >= 3)
         {
             float value = (95 + dif); if (value > rand) Crit = true;
         }
