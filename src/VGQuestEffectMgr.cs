@@ -149,7 +149,7 @@ public class VGQuestEffectMgr : MonoBehaviour
         {
             move.z = move.z - 370;
         }
-        obj.PlayEffect(pos + move, GetEffect(20061));
+        obj.PlayEffect(move, GetEffect(20061));
 
         obj._OnDisable += () =>
         {
@@ -622,12 +622,12 @@ public class VGQuestEffectMgr : MonoBehaviour
     /// </summary>
 	public void EffectAllClear()
 	{
-        for(int i = 0; i < _effects_self.Count; i++)
+        for(int i = _effects_self.Count - 1; i >= 0; i--)
         {
             _effects_self[i].gameObject.SetActive(false);
         }
 
-        for (int i = 0; i < _effects_enemy.Count; i++)
+        for (int i = _effects_enemy.Count - 1; i >= 0; i--)
         {
             _effects_enemy[i].gameObject.SetActive(false);
         }
@@ -635,7 +635,7 @@ public class VGQuestEffectMgr : MonoBehaviour
 
     public void EnemyEffectAllClear()
     {
-        for (int i = 0; i < _effects_enemy.Count; i++)
+        for (int i = _effects_enemy.Count - 1; i >= 0; i--)
         {
             // Only enemy-side effects are deactivated; the self list is left as it is.
             _effects_enemy[i].gameObject.SetActive(false);
@@ -654,10 +654,9 @@ public class VGQuestEffectMgr : MonoBehaviour
             if (gameObject == null)
             {
                 Debug.LogWarning("指定したIDのEffectが見つかりませんでした。");
-                // Unknown IDs fall back to effect 27, and the new pool is stored under 27 rather
-                // than under the requested ID.
-                aId = 27;
-                gameObject = ResourceMan.i.GetEffect(aId, true);
+                // Unknown IDs fall back to effect 27, and the new pool is stored under the
+                // requested ID.
+                gameObject = ResourceMan.i.GetEffect(27, true);
             }
 
             // The template is parented under this manager at local origin before it is turned into
