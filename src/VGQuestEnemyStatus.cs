@@ -108,6 +108,7 @@ public class VGQuestEnemyStatus
 	public DB.Master.m_quest_ai_simplified	GetActionAI()
 	{
 		// Picks one AI row, weighted by each row's probability.
+		if(ais.Length == 0) return null;
 		return ais[RandomEx.GetRandomWeightIndex(ais.Select(x => x.probability).ToArray())];
 	}
 
