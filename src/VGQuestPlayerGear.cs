@@ -106,8 +106,13 @@ public class VGQuestPlayerGear : MonoBehaviour
     {
         VGQuestEnemyBase enemy = VGQuestTPSManager.i._enemyGenerator.GetTarget();
         if (enemy == null || _effectIDs.Length == 0) return;
+        // A seat without a command skill (an empty one) passes its turn to the next seat that has one.
         int index = _skillIndex;
-        _skillIndex = (_skillIndex + 1) % _effectIDs.Length;
+        for (int n = 0; n < _effectIDs.Length && _effectIDs[index] == 0; n++)
+        {
+            index = (index + 1) % _effectIDs.Length;
+        }
+        _skillIndex = (index + 1) % _effectIDs.Length;
 
         int skillId = _effectIDs[index];
         DB.Master.m_command_skill_effect effect = MasterBase<DB.Master.m_command_skill_effect>.FindIgnoreNull(x => x.skill_id == skillId);

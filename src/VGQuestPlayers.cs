@@ -131,6 +131,7 @@ public class VGQuestPlayers : MonoBehaviour {
         for (var i1 = 0; i1 < _charas.Count; i1++) {
 
 			TChara cha = _playerGear.GetAttachedChara(i1);
+			_skill = 0;
 
 			// A null record is added when the uid is not among Player.Instance.Charas, which keeps
 			// _trueDamage index-aligned with _charas.

@@ -42,6 +42,8 @@ namespace Game.Tests
             int stamina;
             lock (fx.Server.Lock) { stamina = fx.Server.State.Template.user.stamina; }
             VGQuestTPSManager mgr = StartBattle(1);
+            // The seed gear's two riders bring skills 1 and 2; its three empty seats have none.
+            Assert.Equal(new[] { 1, 2, 0, 0, 0 }, mgr._player._effectIDs);
             lock (fx.Server.Lock) { Assert.Equal(stamina - 5, ServerUser.stamina); }
             Assert.Equal(1, mgr._waveMgr._maxWaveCount);
             Assert.Equal(2, mgr._enemyGenerator.GetEnemyInfoLength());
