@@ -12,14 +12,16 @@ public class VGQuestParabolaShot : VGQuestEffect, ICamEffect
 
     public float _flightTime = 1f;
 
+    Sequence _seq;
+
     public void Shot(Vector3 aStartPos, Transform aTarget, EffectPool aPool, Action aHitAction, int aShotCnt)
     {
         PlayEffect(aStartPos, aPool);
         Vector3 end = aTarget.position;
         Vector3 top = (aStartPos + end) * 0.5f + new Vector3(0, Vector3.Distance(aStartPos, end) * 0.25f, 0);
-        Sequence seq = DOTween.Sequence();
-        seq.Append(transform.DOPath(new[] { aStartPos, top, end }, _flightTime + aShotCnt * 0.1f, PathType.CatmullRom));
-        seq.OnComplete(() =>
+        _seq = DOTween.Sequence();
+        _seq.Append(transform.DOPath(new[] { aStartPos, top, end }, _flightTime + aShotCnt * 0.1f, PathType.CatmullRom));
+        _seq.OnComplete(() =>
         {
             if (aHitAction != null)
             {
@@ -33,5 +35,9 @@ public class VGQuestParabolaShot : VGQuestEffect, ICamEffect
     {
         base.OnReturn();
         CamMgr = null;
+        if (null != _seq)
+        {
+            _seq.Kill(false);
+        }
     }
 }

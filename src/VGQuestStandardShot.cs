@@ -107,5 +107,9 @@ public class VGQuestStandardShot : VGQuestEffect,ICamEffect {
         {
             _dis.Dispose();
         }
+        if (null != _seq)
+        {
+            _seq.Kill(false);
+        }
     }
 }
