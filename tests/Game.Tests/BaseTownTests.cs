@@ -8,7 +8,7 @@ using FacilityType = Def.Enum.FacilityType;
 namespace Game.Tests
 {
     /// <summary>
-    /// The town hub (J09), opened from the start as Play does: facilities, upgrade, going to one.
+    /// The town hub, opened from the start as Play does: facilities, upgrade, going to one.
     /// </summary>
     public sealed class BaseTownTests : IDisposable
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The parts bazaar (J18), scene "Bazaar": the market list, selling, buying and cancelling over
+    /// The parts bazaar, scene "Bazaar": the market list, selling, buying and cancelling over
     /// the realtime socket, and the market's rules.
     /// </summary>
     public sealed class BazaarTests : IDisposable

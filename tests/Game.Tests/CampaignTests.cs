@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The campaign list (J19): its tabs list the gachas, the events and the packs on sale with
+    /// The campaign list: its tabs list the gachas, the events and the packs on sale with
     /// their countdowns and states; a pack is on sale for a term after the player's registration.
     /// </summary>
     public sealed class CampaignTests : IDisposable

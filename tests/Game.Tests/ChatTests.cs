@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Chat (J12): the chat scene posts to a room on the Firebase stand-in and its listener brings
+    /// Chat: the chat scene posts to a room on the Firebase stand-in and its listener brings
     /// the post back to the scene; a guild join request pushes to the guild's master.
     /// </summary>
     public sealed class ChatTests : IDisposable

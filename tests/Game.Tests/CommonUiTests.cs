@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The common UI (J08): popups through PopUpMan, the header under CommonUIMan, UISys binders.
+    /// The common UI: popups through PopUpMan, the header under CommonUIMan, UISys binders.
     /// </summary>
     public sealed class CommonUiTests : System.IDisposable
     {

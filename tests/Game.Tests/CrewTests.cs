@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Crews (J25–J27): crew storage (training, limit break, lock and their refusals), a gear's
+    /// Crews: crew storage (training, limit break, lock and their refusals), a gear's
     /// seats, the crew detail. Opened from the start as Play does.
     /// The seed's crews, in the list's ID order: Alto Lv5 (rides the gear), Alto Lv1, Bell Lv3 exp
     /// 400 (rides the gear), Bell Lv2, Sion Lv1, Mira Lv1; all rank 1 with top level 5.

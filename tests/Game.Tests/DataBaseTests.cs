@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The picture book (J17), scene "DataBase": what the player owns against the master, by tab,
+    /// The picture book, scene "DataBase": what the player owns against the master, by tab,
     /// battle style and rarity row.
     /// </summary>
     public sealed class DataBaseTests : IDisposable

@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The framework the screens rest on (J03–J06): scenes, sound, asset bundles, app lifecycle,
+    /// The framework the screens rest on: scenes, sound, asset bundles, app lifecycle,
     /// with the managers' scene loaded as the start loads it.
     /// </summary>
     public sealed class FrameworkTests : IDisposable

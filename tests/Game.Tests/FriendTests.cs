@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Profile, rename and friends (J13): the header's profile button opens the player's profile;
+    /// Profile, rename and friends: the header's profile button opens the player's profile;
     /// its rename checks the name; its menu opens the friend popup, whose rows approve, reject,
     /// request, cancel and chat.
     /// </summary>

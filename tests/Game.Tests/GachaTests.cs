@@ -11,7 +11,7 @@ using DrawType = Def.Enum.GachaDrawType;
 namespace Game.Tests
 {
     /// <summary>
-    /// The gacha (J20–J24, the gacha steps of J51): the banner list, the draw screen and its draw,
+    /// The gacha (and the first play's gacha steps): the banner list, the draw screen and its draw,
     /// the draw performance, the result, and the rules of the server's draws.
     /// </summary>
     public sealed class GachaTests : IDisposable

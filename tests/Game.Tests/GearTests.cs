@@ -9,8 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Gears: the gear list with its sort and filter (J29), the gear factory (J30) and the garage
-    /// (J28).
+    /// Gears: the gear list with its sort and filter, the gear factory and the garage.
     /// </summary>
     public sealed class GearTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Events and GvG (J45, J46, J48–J50): the union battle front's rankings, the bet event, the
+    /// Events and GvG: the union battle front's rankings, the bet event, the
     /// GvG-sim event home, the GvG field and the GvG-sim bot.
     /// </summary>
     public sealed class GvGTests : IDisposable

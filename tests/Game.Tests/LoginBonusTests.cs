@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The login bonus (J16): the title opens it when the login granted a bonus, marks the days up
+    /// The login bonus: the title opens it when the login granted a bonus, marks the days up
     /// to today, shows today's reward and goes home on a tap; once a day.
     /// </summary>
     public sealed class LoginBonusTests : IDisposable

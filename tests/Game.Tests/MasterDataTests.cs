@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The master data (J02): the SQLite file the server builds from master.sql, downloaded and
+    /// The master data: the SQLite file the server builds from master.sql, downloaded and
     /// loaded through MasterMan and MasterBase, and the values derived from its rows.
     /// </summary>
     public sealed class MasterDataTests : System.IDisposable

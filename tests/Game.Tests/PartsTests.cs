@@ -8,8 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Parts and materials: the parts factory (J31), the parts storage (J33), the material storage
-    /// (J34) and the result's exp gauges (J36).
+    /// Parts and materials: the parts factory, the parts storage, the material storage
+    /// and the result's exp gauges.
     /// </summary>
     public sealed class PartsTests : IDisposable
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The present box (J15): its rows show each present's rewards; the selected ones or all of
+    /// The present box: its rows show each present's rewards; the selected ones or all of
     /// them are received into the player's holdings and leave the box.
     /// </summary>
     public sealed class PresentBoxTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The quest battle (J41, J42), started as the quest detail starts it: the quest and gear chosen
+    /// The quest battle, started as the quest detail starts it: the quest and gear chosen
     /// on Player.Battle, then VGQuestTPSManager.PushSceneToQuestTPS; it runs on the frame loop.
     /// </summary>
     public sealed class QuestBattleTests : IDisposable

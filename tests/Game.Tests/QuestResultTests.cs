@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The quest result (J43) after a won battle, as the battle opens it: the clear time, the
+    /// The quest result after a won battle, as the battle opens it: the clear time, the
     /// exp and level the server paid, the first-clear stones, and the way back to the area.
     /// </summary>
     public sealed class QuestResultTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quests (J37–J40): the world map, the area map, the quest detail with start and expedition,
+    /// Quests: the world map, the area map, the quest detail with start and expedition,
     /// and the event tower, as Play opens them.
     /// </summary>
     public sealed class QuestTests : IDisposable

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Raids (J44): a raid quest's battle opens a raid on the server with the boss's HP; the battles'
+    /// Raids: a raid quest's battle opens a raid on the server with the boss's HP; the battles'
     /// damage comes off it; a finished raid shows on the quest list (QuestInfo.raid_reward_id) and its
     /// reward is claimed with GameApi.RaidReward, as MapPoint's raid icon does.
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shop (J10): the goods of a tab, the purchase popup's count, price and holdings check,
+    /// The shop: the goods of a tab, the purchase popup's count, price and holdings check,
     /// and the purchase that takes the price and sends the goods to the present box.
     /// </summary>
     public sealed class ShopTests : IDisposable

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The start (J01), as Play runs it: managers, title, login, master, home; a new user's first play.
+    /// The start, as Play runs it: managers, title, login, master, home; a new user's first play.
     /// </summary>
     public sealed class StartTests : IDisposable
     {

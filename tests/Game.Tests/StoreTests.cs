@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The item and exchange stores (J11): the item store buys a shop item with in-game coins; the
+    /// The item and exchange stores: the item store buys a shop item with in-game coins; the
     /// exchange (billing) store lists its stone packs but grants nothing, as no payment is made.
     /// </summary>
     public sealed class StoreTests : IDisposable

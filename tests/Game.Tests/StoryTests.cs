@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Story and tutorials (J53–J57): the scenario dialogue box, the opening, the comics, the
+    /// Story and tutorials: the scenario dialogue box, the opening, the comics, the
     /// highlight toolkit and the tutorial debug menus.
     /// </summary>
     public sealed class StoryTests : IDisposable
