@@ -154,7 +154,7 @@ public class BaseTownTutorialManager : MonoBehaviour
 	{
 		if (_serifMask == null)
 		{
-			_serifMask = ((Component)_root).gameObject.AddComponent<TutorialButtonMaskSwitch>();
+			_serifMask = _root.gameObject.AddComponent<TutorialButtonMaskSwitch>();
 		}
 		_serifMask.fingerPos = TutorialFinger.Direction.None;
 		_serifMask.fukidashiPos = TutorialFinger.Direction.Down;
@@ -179,7 +179,7 @@ public class BaseTownTutorialManager : MonoBehaviour
 			BaseTownScenePresenter.Instance._openTweenDoneEvent = delegate
 			{
 				// A new mask component is added each time the open-tween hook fires.
-				TutorialButtonMaskSwitch tutorialButtonMaskSwitch = ((Component)_moveButton._button).gameObject.AddComponent<TutorialButtonMaskSwitch>();
+				TutorialButtonMaskSwitch tutorialButtonMaskSwitch = _moveButton._button.gameObject.AddComponent<TutorialButtonMaskSwitch>();
 				tutorialButtonMaskSwitch.fingerPos = TutorialFinger.Direction.Up;
 				if (!string.IsNullOrEmpty(serif_moveButton))
 				{
@@ -207,7 +207,7 @@ public class BaseTownTutorialManager : MonoBehaviour
 	/// </summary>
 	private void LateMask(string serif_facilityButton = "", string serif_moveButton = "", Action callback = null)
 	{
-		TutorialButtonMaskSwitch tutorialButtonMaskSwitch = ((Component)_moveButton._button).gameObject.AddComponent<TutorialButtonMaskSwitch>();
+		TutorialButtonMaskSwitch tutorialButtonMaskSwitch = _moveButton._button.gameObject.AddComponent<TutorialButtonMaskSwitch>();
 		tutorialButtonMaskSwitch.fingerPos = TutorialFinger.Direction.Up;
 		if (!string.IsNullOrEmpty(serif_facilityButton))
 		{
@@ -235,7 +235,7 @@ public class BaseTownTutorialManager : MonoBehaviour
 			TutorialMan.DisableSceneButton<BaseTownScenePresenter>(_upgradeButton.gameObject);
 			BaseTownScenePresenter.Instance._openTweenDoneEvent = delegate
 			{
-				TutorialButtonMaskSwitch tutorialButtonMaskSwitch = ((Component)_upgradeButton._button).gameObject.AddComponent<TutorialButtonMaskSwitch>();
+				TutorialButtonMaskSwitch tutorialButtonMaskSwitch = _upgradeButton._button.gameObject.AddComponent<TutorialButtonMaskSwitch>();
 				tutorialButtonMaskSwitch.fingerPos = TutorialFinger.Direction.Up;
 				if (!string.IsNullOrEmpty(serif_upgradeButton))
 				{

@@ -93,7 +93,6 @@ public class DataBaseCellView : EnhancedScrollerCellView
         var prefabSizeY = prefabRect.sizeDelta.y;
         // Example: a 40-high header and 200-high pages with 3 pages give 640. sizeDelta equals the
         // visible size only when anchors are not stretched.
-        var sizeY = sizeHeader.y + prefabSizeY * pageCount;
-        return sizeY;
+        return sizeHeader.y + prefabSizeY * pageCount;
     }
 }

@@ -50,7 +50,7 @@ public class GearGaragePopUpTutorialManager : MonoBehaviour
 			// react while the mask is up.
 			CommonUIMan.i.AllDisableButton(null);
 			Button[] componentsInChildren = GearGaragePopUpContent.i.gameObject.GetComponentsInChildren<Button>(true);
-			for (int i = 0; i < (int)componentsInChildren.Length; i++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
 				componentsInChildren[i].enabled = false;
 			}
@@ -103,7 +103,7 @@ public class GearGaragePopUpTutorialManager : MonoBehaviour
 		{
 			CommonUIMan.i.AllDisableButton(null);
 			Button[] componentsInChildren = GearGaragePopUpContent.i.gameObject.GetComponentsInChildren<Button>(true);
-			for (int i = 0; i < (int)componentsInChildren.Length; i++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
 				componentsInChildren[i].enabled = false;
 			}
@@ -137,7 +137,7 @@ public class GearGaragePopUpTutorialManager : MonoBehaviour
 		{
 			CommonUIMan.i.AllDisableButton(null);
 			Button[] componentsInChildren = GearGaragePopUpContent.i.gameObject.GetComponentsInChildren<Button>(true);
-			for (int i = 0; i < (int)componentsInChildren.Length; i++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
 				componentsInChildren[i].enabled = false;
 			}

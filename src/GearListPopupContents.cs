@@ -372,7 +372,7 @@ public class GearListPopupContents : PopupContentsListBase
 		Graphic[] componentsInChildren = this._BtnGearTab.GetComponentsInChildren<Graphic>();
 		Graphic[] graphicArray = this._BtnMaetialTab.GetComponentsInChildren<Graphic>();
 		Graphic[] componentsInChildren1 = this._BtnPartsTab.GetComponentsInChildren<Graphic>();
-		for (int i = 0; i < (int)componentsInChildren.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			switch (this._Mode)
 			{
@@ -393,7 +393,7 @@ public class GearListPopupContents : PopupContentsListBase
 				}
 			}
 		}
-		for (int j = 0; j < (int)graphicArray.Length; j++)
+		for (int j = 0; j < graphicArray.Length; j++)
 		{
 			switch (this._Mode)
 			{
@@ -414,7 +414,7 @@ public class GearListPopupContents : PopupContentsListBase
 				}
 			}
 		}
-		for (int k = 0; k < (int)componentsInChildren1.Length; k++)
+		for (int k = 0; k < componentsInChildren1.Length; k++)
 		{
 			switch (this._Mode)
 			{

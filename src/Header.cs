@@ -150,7 +150,7 @@ public class Header : MonoBehaviour {
 
                 float toAmo = 200 * ((float)stamina / (float)Player.Instance.MaxStamina);
 
-                if ((int)stamina > Player.Instance.MaxStamina) {
+                if (stamina > Player.Instance.MaxStamina) {
                     toAmo = 200;
                 }
 

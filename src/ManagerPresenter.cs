@@ -83,7 +83,7 @@ public class ManagerPresenter : SingletonBehaviour<ManagerPresenter>
             if (Player.Instance.Stamina.Value < Player.Instance.MaxStamina)
             {
 				//3分間隔で回復
-				int minute = (int)((Player.Instance.MaxStamina - Player.Instance.Stamina.Value) * 3 + 1);
+				int minute = (Player.Instance.MaxStamina - Player.Instance.Stamina.Value) * 3 + 1;
                 Debug.Log("全回復までの時間:" + minute + "分");
                 string title = String.Empty;
                 string message = String.Empty;

@@ -495,7 +495,7 @@ public class MapArea : MonoBehaviour
         GameObject load = Resources.Load<GameObject>(path);
         if (load != null)
         {
-            GameObject loadObj = Instantiate(load) as GameObject;
+            GameObject loadObj = Instantiate(load);
             if (loadObj != null)
             {
                 loadObj.transform.SetParent(transform);

@@ -59,7 +59,7 @@ public class MapPoint : EditorUpdateBehaviour
 	/// </summary>
 	void Awake()
 	{
-		(gameObject.GetComponentInChildren<Outline>() as Shadow).effectDistance = new Vector2(1,-1);
+		gameObject.GetComponentInChildren<Outline>().effectDistance = new Vector2(1,-1);
 		_Text 								= gameObject.GetComponentInChildren<Text>();
 		_Text.horizontalOverflow 			= HorizontalWrapMode.Overflow;
 		_Text.verticalOverflow 				= VerticalWrapMode.Overflow;

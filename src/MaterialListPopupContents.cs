@@ -106,7 +106,7 @@ public class MaterialListPopupContents : PopupContentsListBase
 
 	public override int GetNumberOfCells(EnhancedScroller scroller)
 	{
-		switch ((Mode)(int)_filterInfo[0])
+		switch ((Mode)_filterInfo[0])
 		{
 		case Mode.have:
 			// Each cell holds two materials, so this rounds up: 5 materials need 3 cells, and the
@@ -132,7 +132,7 @@ public class MaterialListPopupContents : PopupContentsListBase
 		materialCellView.gameObject.SetLayerRecursively(LayerMask.NameToLayer("POPUP"));
 		// Cell n shows items 2n and 2n+1. The second item is null when the count is odd.
 		int num = cellIndex * 2;
-		switch ((Mode)(int)_filterInfo[0])
+		switch ((Mode)_filterInfo[0])
 		{
 		case Mode.have:
 			{

@@ -30,7 +30,7 @@ public class MaterialView : EnhancedNode
                 {
                     foreach (var item in listTChara)
                     {
-                        var materialInfo = (DB.Master.m_material)(item as DB.Master.m_material);
+                        var materialInfo = item as DB.Master.m_material;
 
                         materials[i].SetData(materialInfo);
                         i++;

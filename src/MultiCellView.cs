@@ -24,7 +24,7 @@ public class MultiCellView : EnhancedNode
                 {
                     foreach (var item in listTChara)
                     {
-                        var chara = (TChara)(item as TChara);
+                        var chara = item as TChara;
                         // Items that are not TChara are skipped without using a button. Buttons
                         // past the last character keep their previous state.
                         if (chara != null)

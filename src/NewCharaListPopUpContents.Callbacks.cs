@@ -246,8 +246,7 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 						// A candidate must be on none of the player's gears, not already picked as
 						// feed or limit-break feed, unlocked, with 0 exp, rank 1 and rarity 1 to
 						// 3. Crew who fail any one check are never auto-picked.
-						bool result = !c._isAttachedOnMyGear && c._isSelectedAsMergeFeed == 0 && !c.New_isLimitBreakMergeFeed && !c._isLocked && c.Exp == 0 && c.Rank == 1 && (c._mChara.rarity == 1 || c._mChara.rarity == 2 || c._mChara.rarity == 3);
-						return result;
+						return !c._isAttachedOnMyGear && c._isSelectedAsMergeFeed == 0 && !c.New_isLimitBreakMergeFeed && !c._isLocked && c.Exp == 0 && c.Rank == 1 && (c._mChara.rarity == 1 || c._mChara.rarity == 2 || c._mChara.rarity == 3);
 					});
 					// The reverse is followed by full re-sorts. It only matters for crew with
 					// equal id, because LINQ OrderBy is stable and keeps their earlier order.

@@ -330,7 +330,7 @@ public partial class QuestBattleResult : MonoBehaviour {
                 var num = Player.Instance.Battle.SelectQuestInfo.current_clear_time;
                 // Only the minutes and seconds parts are shown, so 3725 seconds (1 h 2 m 5 s)
                 // displays as "02:05".
-                var ts = new TimeSpan(0, 0, (int)num);
+                var ts = new TimeSpan(0, 0, num);
                 txtHeaderTime.text = string.Format ("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
 
                 //新記録演出
@@ -422,7 +422,7 @@ public partial class QuestBattleResult : MonoBehaviour {
                 // it green at 720.
                 total += nowPartsInfo[numParts].GetStatusToIndex(numStatus).before;
             }
-            updateStatus[numStatus] = (float)total;
+            updateStatus[numStatus] = total;
             gearStatus[numStatus].text = total.ToString();
         }
 

@@ -95,8 +95,9 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
     }
 
     /// <summary>
-    /// The icon with three display flags. The only built caller (ChatCellView) sets none of them,
-    /// which is the plain icon above; what each flag changes is left to the callers that set one.
+    /// The icon with three display flags, drawn as the plain icon above whatever they say.
+    /// Built callers set aFlag1 (GearStatusView4), aFlag3 (GachaEffectCharacterIcon, LoginBonus,
+    /// FrontRankingCellView) or none (ChatCellView); what each flag changes is left to them.
     /// </summary>
     public void SetCharaIcon(int aCharaId, Image aImage, bool aFlag1, bool aFlag2 = false, bool aFlag3 = false)
     {
@@ -124,10 +125,7 @@ public class ResourceMan : SingletonBehaviour<ResourceMan>
         }
         if (aOnLoaded != null)
         {
-            if (aOnLoaded != null)
-        {
             aOnLoaded(go);
-        }
         }
         return go;
     }

@@ -288,8 +288,7 @@ public class SoundMan : SingletonBehaviour<SoundMan>
 
     AudioClip GetVoiceClip(int aCharaId, Def.Enum.VoiceType aVoiceType, int aVariant)
     {
-        AudioClip voiceAudioClip = ResourceMan.i.GetCharaVoice(aCharaId, aVoiceType, aVariant);
-        return voiceAudioClip;
+        return ResourceMan.i.GetCharaVoice(aCharaId, aVoiceType, aVariant);
     }
 
     /// <summary>

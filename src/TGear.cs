@@ -1023,7 +1023,6 @@ public class TParts : BazaarInfo
     public TParts Clone()
     {
         // Shallow copy: the owner and the cached master records are shared with the original.
-        var item = (TParts)MemberwiseClone();
-        return item;
+        return (TParts)MemberwiseClone();
     }
 }

@@ -56,8 +56,7 @@ public class TutorialFukidashi : MonoBehaviour
 	{
 		string path = "tutorial/TutorialFukidashi";
 		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
-		TutorialFukidashi component = gameObject.GetComponent<TutorialFukidashi>();
-		return component;
+		return gameObject.GetComponent<TutorialFukidashi>();
 	}
 
 	public void SetFukidashi(TutorialFinger.Direction direction, string text, bool isNextButton, bool isArrow = false, Action callback = null)

@@ -67,7 +67,7 @@ public class UnionMapAnimation : MonoBehaviour
 		// error has no prefab name and yields null here.
 		SingletonBehaviour<ResourceMan>.i.GetUnionMapPrefab(GetIssuePrefabName(result), delegate(GameObject obj)
 		{
-			GameObject go = UnityEngine.Object.Instantiate(obj, _targetCanvas.transform) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(obj, _targetCanvas.transform);
 
             Animator anim = go.GetComponentInChildren<Animator>(true);
 			Button button = go.GetComponentInChildren<Button>(true);

@@ -101,8 +101,7 @@ public static class VGQuestDamagecalc
     public static float ChainBonus(float _chain)
     {
         // Each chain step adds 10%, so chain 5 gives 1.5.
-        float bonus = 1 + _chain * 0.1f;
-        return bonus;
+        return 1 + _chain * 0.1f;
     }
     //回数計算
     public static int GetHit(int _pAgl, int _eAgl)

@@ -218,8 +218,7 @@ namespace UnionBattleFront
             // Example: 20 entries give 2.0, page 2, and the next request is page 3; 25 entries
             // give 2.5, rounded up to page 3.
             float added = dicRankingDetail[currentType][currentTerm].lstRanking.Count / (float)GET_ITEM_SIZE;
-            int page = Mathf.CeilToInt(added);
-            return page;
+            return Mathf.CeilToInt(added);
         }
 
         /// <summary>

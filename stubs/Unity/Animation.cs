@@ -30,7 +30,7 @@ namespace UnityEngine
         /// <summary>The states of its clips (the default clip's at least).</summary>
         public System.Collections.IEnumerator GetEnumerator()
         {
-            AnimationState first = this[clip.name];
+            _ = this[clip.name]; // makes the default clip's state
             return new System.Collections.Generic.List<AnimationState>(m_States.Values).GetEnumerator();
         }
 

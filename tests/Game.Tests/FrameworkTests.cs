@@ -141,7 +141,7 @@ namespace Game.Tests
             // The finished expedition gets none; stamina below its maximum gets one.
             Assert.Equal(2, NotificationManager.Pending.Count);
             Assert.Contains(NotificationManager.Pending, p => p.Message.Contains("荒野") && p.Delay == TimeSpan.FromMinutes(10));
-            int minutes = (int)((Player.Instance.MaxStamina - Player.Instance.Stamina.Value) * 3 + 1);
+            int minutes = (Player.Instance.MaxStamina - Player.Instance.Stamina.Value) * 3 + 1;
             Assert.Contains(NotificationManager.Pending, p => p.Delay == TimeSpan.FromMinutes(minutes));
 
             Host.SetFocus(true);

@@ -54,7 +54,7 @@ namespace Game.Tests
             BattleResultData result = null;
             fx.Await(done => GameApi.RaidReward(info.id, info.raid_reward_id, r => { result = r; done(); }));
             Assert.Equal(coin + 500, ServerCoin());
-            Assert.Equal((ulong)Player.Instance.Coin.Value, ServerCoin());
+            Assert.Equal(Player.Instance.Coin.Value, ServerCoin());
             Assert.Equal(0, result.raidresult.raidData.hp);
             Assert.True(result.raidresult.helpers.Single(h => h.user.uid == Player.Instance.uid).damage >= 120);
             Assert.Equal(0, RaidQuestInfo().raid_reward_id);
