@@ -180,14 +180,14 @@ public class BazaarCoinSettingContents : MonoBehaviour
 		}
 
 		//上限で制御
-		if(this._price.Value >= 999999)
+		if(this._price.Value >= Def.Define.MAX_BAZAAR_PRICE)
 		{
-			this._price.Value = 999999;
+			this._price.Value = Def.Define.MAX_BAZAAR_PRICE;
 		}
 		//保持価格以下で制御
 		if(this._price.Value < this.parts._mParts.base_price)
 		{
-			// The floor is applied after the cap, so a base price above 999999 wins over the cap.
+			// The floor is applied after the cap, so a base price above MAX_BAZAAR_PRICE wins over the cap.
 			this._price.Value = this.parts._mParts.base_price;
 		}
     }

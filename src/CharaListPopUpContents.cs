@@ -73,7 +73,7 @@ public partial class NewCharaListPopUpContents
 		Setchara5 = 0;
 		var lGear = (TGear)Player.Instance.Gears[Gearindex].Clone();
 		lGear.AttachCharaEx = new Dictionary<int, TChara>();
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < Def.Define.MAX_CHARA; i++)
 		{
 			lGear.AttachCharaEx[i] = m_charaRootArry[i]._data;
 		}
@@ -438,14 +438,14 @@ public partial class NewCharaListPopUpContents
 	void OnEndEdit()
 	{
 		TGear lGear = Player.Instance.Gears[Gearindex];
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < Def.Define.MAX_CHARA; i++)
 		{
 			TChara lChara = m_charaRootArry[i]._data;
 			// 他のギアから乗り換えるクルーはそのギアから降ろす
 			if (lChara != null && lChara._AttachedGear != null && lChara._AttachedGear != lGear)
 			{
 				TGear lOther = lChara._AttachedGear;
-				for (int k = 0; k < 5; k++)
+				for (int k = 0; k < Def.Define.MAX_CHARA; k++)
 				{
 					if (lOther.GetAttachedChara(k) == lChara)
 					{
@@ -455,7 +455,7 @@ public partial class NewCharaListPopUpContents
 			}
 			lGear.SetAttachedChara(i, null);
 		}
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < Def.Define.MAX_CHARA; i++)
 		{
 			lGear.SetAttachedChara(i, m_charaRootArry[i]._data);
 		}

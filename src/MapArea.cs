@@ -428,9 +428,9 @@ public class MapArea : MonoBehaviour
     public void MoveGear(int quest_id, float aTime = 0.5f, System.Action onDone = null)
     {
         // 特殊ID対応
-        if (quest_id == 99999)
+        if (quest_id == Def.Define.ID_QUEST_DEMO)
         {
-            // 99999 is looked up as quest 1, while the original id still goes to MoveCamera.
+            // ID_QUEST_DEMO is looked up as quest 1, while the original id still goes to MoveCamera.
             currentSelectQuestId = 1;
         }
         else

@@ -31,7 +31,7 @@ public class ResultLast : MonoBehaviour
         }
         CharaWindowData[] datas = aData.update_chara.Select(x => new CharaWindowData { uid = x.CharaUid, info = x }).ToArray();
         charaWindow.SetChara(datas);
-        for (int i = 0; i < datas.Length && i < 5; i++)
+        for (int i = 0; i < datas.Length && i < Def.Define.MAX_CHARA; i++)
         {
             TChara chara = Player.Instance.Charas.Find(x => x.uId == datas[i].uid);
             if (chara == null || datas[i].info.lv == null)

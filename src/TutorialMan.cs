@@ -183,7 +183,7 @@ public class TutorialMan
 				//DemoQuestをそのままのタイミングで読み込むとリンクが無くなるので
 				WebViewManager.Show("https://www.game.example/app_questtutorial/", () =>
 				{
-					VGQuestTPSManager.StartDemoQuest(99999);
+					VGQuestTPSManager.StartDemoQuest(Def.Define.ID_QUEST_DEMO);
 					CommonUIMan.i.ShowHideHomeHeader(false);
 					VGQuestTPSManager.PushSceneToQuestTPS();
 				});

@@ -35,7 +35,7 @@ namespace Game.Tests
         /// </summary>
         void Assemble(int aGearId)
         {
-            var parts = Enumerable.Range(0, 7).Select(t => Player.Instance.Parts.First(p => p.Id == aGearId * 100 + t && !p._isEquipped).uId).ToList();
+            var parts = Enumerable.Range(0, Def.Define.MAX_PARTS).Select(t => Player.Instance.Parts.First(p => p.Id == aGearId * 100 + t && !p._isEquipped).uId).ToList();
             fx.Await(done => GameApi.GearAssemble(0, aGearId, parts, null, false, _ => done(), _ => done()));
         }
 
@@ -130,7 +130,7 @@ namespace Game.Tests
 
             TGear made = Player.Instance.Gears[1];
             Assert.Equal(105, made.Id);
-            Assert.Equal(Enumerable.Range(0, 7).Select(t => 10500 + t), made.AttachPartsEx.Values.Select(p => p.Id));
+            Assert.Equal(Enumerable.Range(0, Def.Define.MAX_PARTS).Select(t => 10500 + t), made.AttachPartsEx.Values.Select(p => p.Id));
             Assert.Equal(coin - 4995, Player.Instance.Coin.Value);
             Assert.False(m_gear105()._haveAllParts);
             lock (fx.Server.Lock)

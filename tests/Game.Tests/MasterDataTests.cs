@@ -80,7 +80,7 @@ namespace Game.Tests
             // The gear factory (Lv 2, effect 10/10000) takes 0.1% off the assembly price of 5000.
             m_gear guardian = m_gear.Instance.ById(105);
             Assert.Equal(4995, guardian._assemblyPriceIncludeDiscount);
-            Assert.Equal(7, Enumerable.Range(0, 7).Count(t => Player.Instance.HaveParts(105, t)));
+            Assert.Equal(Def.Define.MAX_PARTS, Enumerable.Range(0, Def.Define.MAX_PARTS).Count(t => Player.Instance.HaveParts(105, t)));
             Player.Instance.Coin.Value = 4995;
             Assert.True(guardian._canCreateGear);
             Player.Instance.Coin.Value = 4994;
