@@ -240,8 +240,8 @@ public class BuyPopUp : MonoBehaviour, IEnhancedScrollerDelegate
 				_txtReqName.text = chara.name.ToString();
                 // The held count is the number of owned characters with this id. FindAll returns
                 // an empty list when there are none, so "0" comes from Count.
-                List<TChara> tItm = Player.Instance.Charas.FindAll(x => x.Id == data.possession_id);
-                _txtReqHaveNum.text = tItm != null ? tItm.Count.ToString() : "0";
+                List<TChara> owned = Player.Instance.Charas.FindAll(x => x.Id == data.possession_id);
+                _txtReqHaveNum.text = owned != null ? owned.Count.ToString() : "0";
                 break;
             case Def.Enum.PossessionType.EventPoint:
                 break;

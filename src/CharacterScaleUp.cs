@@ -125,12 +125,12 @@ public class CharacterScaleUp : MonoBehaviour
         {
             // Half the swipe vector scaled by moveSpeed. Example: (20, 10) * 0.5 * 1.5 = (15,
             // 7.5).
-            float moumouX = gesture.swipeVector.x / 2 * moveSpeed;
-            float moumouY = gesture.swipeVector.y / 2 * moveSpeed;
+            float moveX = gesture.swipeVector.x / 2 * moveSpeed;
+            float moveY = gesture.swipeVector.y / 2 * moveSpeed;
 
             if (gesture.deltaPinch <= 0) //ピンチしてないときのみ
             {
-                transform.localPosition = new Vector3(transform.localPosition.x + moumouX, transform.localPosition.y + moumouY,
+                transform.localPosition = new Vector3(transform.localPosition.x + moveX, transform.localPosition.y + moveY,
                                                       transform.localPosition.z);
             }
         }

@@ -56,12 +56,12 @@ public class EffSeController : MonoBehaviour
 		}
 		// Checks and plays the registered instance for this name, which may be a different object
 		// from this one.
-		var wESC = _EffSeControllerDic[_Hash];
-		if (wESC._AS.isPlaying && !canOverlap)
+		var registered = _EffSeControllerDic[_Hash];
+		if (registered._AS.isPlaying && !canOverlap)
 		{
 			return;
 		}
-		wESC._AS.Play();
+		registered._AS.Play();
 	}
 	
 	void OnDestroy()

@@ -215,9 +215,9 @@ public class GearBattleMotion : AbstructGearBattleMotion {
 		var holder = disposable = new SingleAssignmentDisposable();
 		holder.Disposable = Observable.Interval(System.TimeSpan.FromSeconds(0.5))
 			.Subscribe(l => {
-				List<WheelRotate> gArr = gameObject.GetComponentsInChildrenList<WheelRotate>();
-				for(int i = 0;i < gArr.Count; i++){
-					gArr[i]._Speed = _speed;
+				List<WheelRotate> wheels = gameObject.GetComponentsInChildrenList<WheelRotate>();
+				for(int i = 0;i < wheels.Count; i++){
+					wheels[i]._Speed = _speed;
 				}
 				holder.Dispose();
 		}).AddTo(this);
@@ -226,15 +226,15 @@ public class GearBattleMotion : AbstructGearBattleMotion {
 	public void WheelRotate(float _speed = 0)
 	{
         // Immediate version of the call above. The default 0 stops the wheels.
-        List<WheelRotate> gArr = gameObject.GetComponentsInChildrenList<WheelRotate>();
-        gArr.ForEach(l => l._Speed = _speed);
+        List<WheelRotate> wheels = gameObject.GetComponentsInChildrenList<WheelRotate>();
+        wheels.ForEach(l => l._Speed = _speed);
 	}
 
 	public void GearWheelRotate(float _speed = 400f)
 	{
 		// Immediate version whose default, 400, matches the delayed one.
-		List<WheelRotate> gArr = gameObject.GetComponentsInChildrenList<WheelRotate>();
-		gArr.ForEach(l => l._Speed = _speed);
+		List<WheelRotate> wheels = gameObject.GetComponentsInChildrenList<WheelRotate>();
+		wheels.ForEach(l => l._Speed = _speed);
 	}
 	#endregion
 }

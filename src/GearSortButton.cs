@@ -383,12 +383,12 @@ public class GearSortButton : MonoBehaviour
 					// The comparer must return an int. Casting the float difference would turn a
 					// gap of 0.4 into 0 and treat the two items as equal, so only the sign is
 					// returned.
-					float num = b._specIncludeCharaAndHq - a._specIncludeCharaAndHq;
-					if (num > 0f)
+					float diff = b._specIncludeCharaAndHq - a._specIncludeCharaAndHq;
+					if (diff > 0f)
 					{
 						return 1;
 					}
-					if (num < 0f)
+					if (diff < 0f)
 					{
 						return -1;
 					}
@@ -472,12 +472,12 @@ public class GearSortButton : MonoBehaviour
 				{
 					// The difference is taken as a long and reduced to its sign, because casting a
 					// long to int can drop the high bits and flip the result.
-					long num5 = b.GearInfo.HPMax - a.GearInfo.HPMax;
-					if (num5 > 0)
+					long diff = b.GearInfo.HPMax - a.GearInfo.HPMax;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num5 < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}
@@ -485,12 +485,12 @@ public class GearSortButton : MonoBehaviour
 				}
 			case GearSortTypeGvgGear.Attack:
 				{
-					long num4 = b.GearInfo.Atk - a.GearInfo.Atk;
-					if (num4 > 0)
+					long diff = b.GearInfo.Atk - a.GearInfo.Atk;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num4 < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}
@@ -498,12 +498,12 @@ public class GearSortButton : MonoBehaviour
 				}
 			case GearSortTypeGvgGear.Defense:
 				{
-					long num3 = b.GearInfo.Def - a.GearInfo.Def;
-					if (num3 > 0)
+					long diff = b.GearInfo.Def - a.GearInfo.Def;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num3 < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}
@@ -511,12 +511,12 @@ public class GearSortButton : MonoBehaviour
 				}
 			case GearSortTypeGvgGear.Luck:
 				{
-					long num2 = b.GearInfo.Luck - a.GearInfo.Luck;
-					if (num2 > 0)
+					long diff = b.GearInfo.Luck - a.GearInfo.Luck;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num2 < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}
@@ -524,12 +524,12 @@ public class GearSortButton : MonoBehaviour
 				}
 			case GearSortTypeGvgGear.Mobility:
 				{
-					long num = b.GearInfo.Speed - a.GearInfo.Speed;
-					if (num > 0)
+					long diff = b.GearInfo.Speed - a.GearInfo.Speed;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}
@@ -537,12 +537,12 @@ public class GearSortButton : MonoBehaviour
 				}
 			case GearSortTypeGvgGear.Conversion:
 				{
-					long num6 = b.GearInfo.Torque - a.GearInfo.Torque;
-					if (num6 > 0)
+					long diff = b.GearInfo.Torque - a.GearInfo.Torque;
+					if (diff > 0)
 					{
 						return 1;
 					}
-					if (num6 < 0)
+					if (diff < 0)
 					{
 						return -1;
 					}

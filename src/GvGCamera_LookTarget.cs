@@ -17,14 +17,14 @@ public class GvGCamera_LookTarget : MonoBehaviour
 		/// <summary>
 		/// 上下関係無く移動
 		/// </summary>
-		/// <param name="obj1"></param>
-		/// <param name="obj2"></param>
-		private void Homing(Transform obj1, Transform obj2)
+		/// <param name="mover"></param>
+		/// <param name="target"></param>
+		private void Homing(Transform mover, Transform target)
 		{
-				float dis = Vector3.Distance(obj1.position, obj2.position);
+				float dis = Vector3.Distance(mover.position, target.position);
 				// The step is 3 × deltaTime of the remaining distance, so at 60 fps the marker
 				// closes about 5% per frame. It slows as it nears the target and never overshoots.
-				obj1.position = Vector3.MoveTowards(obj1.position, obj2.position, dis * Time.deltaTime * 3f);
+				mover.position = Vector3.MoveTowards(mover.position, target.position, dis * Time.deltaTime * 3f);
 		}
 
 		/// <summary>

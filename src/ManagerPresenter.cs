@@ -45,11 +45,11 @@ public class ManagerPresenter : SingletonBehaviour<ManagerPresenter>
         base.Awake();
        
         // メモリ不足はデフォで流すかな・・・
-        Application.LowMemoryCallback wMem = () =>
+        Application.LowMemoryCallback onLowMemory = () =>
         {
             Debug.LogError("メモリが不足しています。");
         };
-        Application.lowMemory += wMem;
+        Application.lowMemory += onLowMemory;
     }
 
     void OnApplicationQuit()

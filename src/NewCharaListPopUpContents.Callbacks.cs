@@ -267,13 +267,13 @@ public partial class NewCharaListPopUpContents : MonoBehaviour, IEnhancedScrolle
 
 					this.SelectCharaAuto(charaList);
 					//JumpToDataIndex
-					int num27 = this._TCharaList.FindIndex(j => j._isSelectedAsMergeFeed != 0);
+					int firstFeedIndex = this._TCharaList.FindIndex(j => j._isSelectedAsMergeFeed != 0);
 					if (this._TCharaList.Count > 25 && this._SortFilterInfoList[0]._Selected != 1)
 					{
 						// The index is divided by 5 to get a scroller row, treating five crew as
 						// one row. Example: index 27 gives row 5. The jump happens only with more
 						// than 25 crew and a sort selection other than 1.
-						this._Scroller.JumpToDataIndex(num27 / 5, EnhancedScroller.CellViewPositionEnum.After, true);
+						this._Scroller.JumpToDataIndex(firstFeedIndex / 5, EnhancedScroller.CellViewPositionEnum.After, true);
 					}
 				},
 				"いいえ",

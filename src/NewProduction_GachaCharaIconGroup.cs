@@ -324,7 +324,7 @@ public class NewProduction_GachaCharaIconGroup : ProductionBase
         for (int i = 0; i < viewCharaList.Count; i++)
         {
             // ・アイコン背景
-            int rPam = 1;
+            int rarity = 1;
             Sprite rityBackImage = m_manager.m_backImageSprites[0];
 
             ulong charauId = viewCharaList[i].Uid;
@@ -334,14 +334,14 @@ public class NewProduction_GachaCharaIconGroup : ProductionBase
             }
             if (chara != null)
             {
-                rPam = chara._mChara.rarity;
+                rarity = chara._mChara.rarity;
 
                 // Rarity r uses sprite r-1, so rarity 3 uses index 2. Rarity 1 or out-of-range
                 // values keep sprite 0. Rainbow is set only for rarity 5 or higher within range.
-                if ( 1 < rPam && rPam <= m_manager.m_backImageSprites.Length)
+                if ( 1 < rarity && rarity <= m_manager.m_backImageSprites.Length)
                 {
-                    rityBackImage = m_manager.m_backImageSprites[rPam - 1];
-                    if (rPam >= 5) {
+                    rityBackImage = m_manager.m_backImageSprites[rarity - 1];
+                    if (rarity >= 5) {
                         m_charaIcon[i].m_isRainbow = true;
                     }
                 }

@@ -302,24 +302,24 @@ public class PartsFactoryPopupContents : MonoBehaviour, IEnhancedScrollerDelegat
 	/// </summary>
 	private void UpdateCost()
 	{
-		double num;
+		double price;
 		if (!this._BtnRecipeArr[0]._button.enabled)
 		{
 			// The float product is rounded half away from zero before display, e.g. 1000 * 0.85
 			// gives 850.
-			num = Math.Round((double)(this._UISysMPartsRoot._data.creation_price * ((BASE_DISCOUNT_LATE - Player.Instance._gearCapcityFactory) / 10000f)), MidpointRounding.AwayFromZero);
+			price = Math.Round((double)(this._UISysMPartsRoot._data.creation_price * ((BASE_DISCOUNT_LATE - Player.Instance._gearCapcityFactory) / 10000f)), MidpointRounding.AwayFromZero);
 		}
 		else
 		{
-			num = Math.Round((double)(this._UISysMPartsRoot._data.composition_price * ((BASE_DISCOUNT_LATE - Player.Instance._gearCapcityFactory) / 10000f)), MidpointRounding.AwayFromZero);
+			price = Math.Round((double)(this._UISysMPartsRoot._data.composition_price * ((BASE_DISCOUNT_LATE - Player.Instance._gearCapcityFactory) / 10000f)), MidpointRounding.AwayFromZero);
 		}
 		// The cost text turns red when the cost exceeds the coins held. No other color is set
 		// here.
-		if ((ulong)num > Player.Instance.Coin.Value)
+		if ((ulong)price > Player.Instance.Coin.Value)
 		{
 			this._Cost.color = Color.red;
 		}
-		string text = num.ToString();
+		string text = price.ToString();
 		this._Cost.text = text;
 		this._HaveGold.text = Player.Instance.Coin.ToString() + " G";
 	}

@@ -63,32 +63,32 @@ public class RaidingCellVew : EnhancedScrollerCellView {
 				// quest leaves the mask as it was, and nothing here turns it off.
 				if (m_qu.unlock_quest_id1 != 0)
 				{
-					int QF1 = m_qu.unlock_quest_id1;
-					QuestInfo txtq1 = Player.Instance.QuestsInfos.Where(y => y.id == QF1).FirstOrDefault();
-					if (txtq1 != null && txtq1.is_cleared == false) {
+					int unlockId1 = m_qu.unlock_quest_id1;
+					QuestInfo unlockQuest1 = Player.Instance.QuestsInfos.Where(y => y.id == unlockId1).FirstOrDefault();
+					if (unlockQuest1 != null && unlockQuest1.is_cleared == false) {
 						if (m_qu.unlock_quest_id2 != 0)
 						{
-							int QF2 = m_qu.unlock_quest_id2;
-							QuestInfo txtq2 = Player.Instance.QuestsInfos.Where(y => y.id == QF2).FirstOrDefault();
-							if (txtq2 != null && txtq2.is_cleared == false)
+							int unlockId2 = m_qu.unlock_quest_id2;
+							QuestInfo unlockQuest2 = Player.Instance.QuestsInfos.Where(y => y.id == unlockId2).FirstOrDefault();
+							if (unlockQuest2 != null && unlockQuest2.is_cleared == false)
 							{
 								if (m_qu.unlock_quest_id3 != 0)
 								{
-									int QF3 = m_qu.unlock_quest_id3;
-									QuestInfo txtq3 = Player.Instance.QuestsInfos.Where(y => y.id == QF3).FirstOrDefault();
-									if (txtq3 != null && txtq3.is_cleared == false)
+									int unlockId3 = m_qu.unlock_quest_id3;
+									QuestInfo unlockQuest3 = Player.Instance.QuestsInfos.Where(y => y.id == unlockId3).FirstOrDefault();
+									if (unlockQuest3 != null && unlockQuest3.is_cleared == false)
 									{
 										if (m_qu.unlock_quest_id4 != 0)
 										{
-											int QF4 = m_qu.unlock_quest_id4;
-											QuestInfo txtq4 = Player.Instance.QuestsInfos.Where(y => y.id == QF4).FirstOrDefault();
-											if (txtq4 != null && txtq4.is_cleared == false)
+											int unlockId4 = m_qu.unlock_quest_id4;
+											QuestInfo unlockQuest4 = Player.Instance.QuestsInfos.Where(y => y.id == unlockId4).FirstOrDefault();
+											if (unlockQuest4 != null && unlockQuest4.is_cleared == false)
 											{
 												if (m_qu.unlock_quest_id5 != 0)
 												{
-													int QF5 = m_qu.unlock_quest_id5;
-													QuestInfo txtq5 = Player.Instance.QuestsInfos.Where(y => y.id == QF5).FirstOrDefault();
-													if (txtq5 != null && txtq5.is_cleared == false)
+													int unlockId5 = m_qu.unlock_quest_id5;
+													QuestInfo unlockQuest5 = Player.Instance.QuestsInfos.Where(y => y.id == unlockId5).FirstOrDefault();
+													if (unlockQuest5 != null && unlockQuest5.is_cleared == false)
 													{
 														QuestFlgMsk.gameObject.SetActive(true);
 													}

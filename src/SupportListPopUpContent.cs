@@ -74,15 +74,15 @@ public class SupportListPopUpContent : UserListPopUpContent {
 		this.QuestSupporters(() => {
 			this.m_selectUser = aSelectUser;
 
-			List<TUser> FrS = Player.Instance.FriendSupporters;
-			List<TUser> OtrS = Player.Instance.OtherSupporters;
+			List<TUser> friends = Player.Instance.FriendSupporters;
+			List<TUser> others = Player.Instance.OtherSupporters;
 
 			List<TUser> list = new List<TUser>();
-			foreach (TUser friend in FrS) {
+			foreach (TUser friend in friends) {
 				friend.IsFriend = true;
 				list.Add(friend);
 			}
-			list.AddRange(OtrS);
+			list.AddRange(others);
 
 
 

@@ -158,8 +158,8 @@ public class VGQuestBattlePanel : MonoBehaviour
         GridLayoutGroup grid = _parent.GetComponent<GridLayoutGroup>();
         // The horizontal gap shrinks as entries grow up to ten: 1 entry gives 50, 3 give 16 by
         // integer division, and 10 or more give 5.
-        int yKankaku = 50 / Mathf.Min(length, 10);
-        grid.spacing = new Vector2(yKankaku, grid.spacing.y);
+        int spacingX = 50 / Mathf.Min(length, 10);
+        grid.spacing = new Vector2(spacingX, grid.spacing.y);
 
         // Integer division adds one pixel of vertical padding per ten entries, so 25 entries give
         // 32.
@@ -176,8 +176,8 @@ public class VGQuestBattlePanel : MonoBehaviour
         }
 
         GridLayoutGroup grid = this._parent.GetComponent<GridLayoutGroup>();
-        int yKankaku = 50 / Mathf.Min(_viewrs.Count, 10);
-        grid.spacing = new Vector2(yKankaku, grid.spacing.y);
+        int spacingX = 50 / Mathf.Min(_viewrs.Count, 10);
+        grid.spacing = new Vector2(spacingX, grid.spacing.y);
 
         int padding = _viewrs.Count / 10 + 30;
         grid.padding.top = padding;

@@ -170,8 +170,8 @@ public static class VGQuestDamagecalc
         // 37% chance.
         float dif = ((_pLuck / (_pLuck + _eLuck)) - 0.5f) * 1.5f;
 
-        var iChari = (int)(dif * 100);
-        iChari = Mathf.Abs(iChari);
+        var critPercent = (int)(dif * 100);
+        critPercent = Mathf.Abs(critPercent);
         int num = Random.Range(0, 100);
 
         if (dif == 0)
@@ -181,7 +181,7 @@ public static class VGQuestDamagecalc
 
         if (dif > 0)
         {
-            if (num < iChari)
+            if (num < critPercent)
             {
                 Crit = true;
             }
