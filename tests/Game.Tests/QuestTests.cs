@@ -405,8 +405,10 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("m_btlskip"));
         }
 
-        [Fact]
-        public void TowerFloor_WithTooLittleStamina_IsRefused_WithEnough_AsksForItsItem_AndStarts()
+        /// <summary>
+        /// Opens the event tower's map for a player with 3 stamina and 5 of its keys; returns the map.
+        /// </summary>
+        MapView OpenTower()
         {
             lock (fx.Server.Lock)
             {
@@ -417,7 +419,13 @@ namespace Game.Tests
             SceneMan.Push("EventTowerMap", 1);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventTowerMap" && EventTowerMapScenePresenter.i != null, GameFixture.MaxSeconds));
             Host.RunFor(2f);
-            MapView view = Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
+            return Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
+        }
+
+        [Fact]
+        public void TowerFloor_WithTooLittleStamina_IsRefused_WithEnough_AsksForItsItem_AndStarts()
+        {
+            MapView view = OpenTower();
             Assert.Equal(0, view.CurrentMap);
             // The crew shown is the first gear's (index 0, where the gear arrows start).
             Assert.Same(Player.Instance.Gears[0].AttachCharaEx[0], EventTowerMapScenePresenter.i.m_charaRootArry[0]._data);
@@ -456,16 +464,7 @@ namespace Game.Tests
         [Fact]
         public void TowerFloor_ReopenedAfterAGearChange_StillChecksStamina_AndStarts()
         {
-            lock (fx.Server.Lock)
-            {
-                fx.Server.State.Template.user.stamina = 3;
-                fx.Server.State.Template.user.items[80300001] = 5;
-            }
-            StartLoggedIn();
-            SceneMan.Push("EventTowerMap", 1);
-            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "EventTowerMap" && EventTowerMapScenePresenter.i != null, GameFixture.MaxSeconds));
-            Host.RunFor(2f);
-            MapView view = Field<MapView>(EventTowerMapScenePresenter.i, "eventMap");
+            MapView view = OpenTower();
             Host.Click(view.GetComponentsInChildren<EventMapArea>().Single(a => a.transform.parent == Field<VerticalLayoutGroup>(view, "mapContent").transform).Mpm[0].gameObject);
             Host.RunFor(1f);
             // The garage's way back after a gear change reopens the floor's popup with the gear chosen there.
