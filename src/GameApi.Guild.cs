@@ -71,8 +71,7 @@ public partial class GameApi : GameApiBase {
 		GameApiBase.RequestWWWAtPost ("/api/guild/send_join_request", losPostData, (data) =>
 		{
 			// When approval is off, the join takes effect at once, so the guild is fetched again
-			// to fill the cache before aOnDone. If that lookup fails, the empty callback means
-			// neither aOnDone nor aOnError runs here.
+			// to fill the cache before aOnDone. If that lookup fails, aOnError runs.
 			if (!guild_detail.approval)//即時加入の場合
 			{
 				GameApi.GuildInfo(guild_detail.uid, guild => 
@@ -81,7 +80,7 @@ public partial class GameApi : GameApiBase {
 					Player.Instance.guild_uid = Player.Instance.Guild.uid;
 					aOnDone();
 				},
-				()=>{}
+				aOnError
 				);
 			}
 			else //審査必要の場合

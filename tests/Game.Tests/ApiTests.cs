@@ -137,6 +137,15 @@ namespace Game.Tests
             fx.Await(done => GameApi.GuildDonate((int)coin + 1, done, () => { donateFailed = true; done(); }));
             Assert.True(donateFailed);
             Assert.Equal(coin, Player.Instance.Coin.Value);
+
+            // A join without approval whose follow-up guild lookup fails ends in the error as well.
+            fx.Await(done => GameApi.GuildLeave(Player.Instance.guild_uid, done, done));
+            GameApi.TGuildDetail guild = null;
+            fx.Await(done => GameApi.GuildInfo(1, g => { guild = g; done(); }, done));
+            fx.Server.Route("/api/guild/info", (u, b) => throw new GameServerStandIn.ApiError(7003, "連合がありません"));
+            bool joinFailed = false;
+            fx.Await(done => GameApi.GuildSendJoinRequest(guild, done, () => { joinFailed = true; done(); }));
+            Assert.True(joinFailed);
         }
     }
 }
