@@ -72,7 +72,7 @@ public class GVGMapMan : MonoBehaviour
     public void Reload(Action onDone)
     {
         // The cycle is requested only after the possession list arrives, so OnUpdateState builds
-        // from the fresh _areas. onDone runs after the map is rebuilt.
+        // from the fresh _areas. onDone runs after the map is rebuilt, or when a request fails.
         GameApi.AreaPossession((list) =>
         {
             //占有行
@@ -83,8 +83,8 @@ public class GVGMapMan : MonoBehaviour
                 _cycleType = current;
                 OnUpdateState(_cycleType);
                 onDone?.Invoke();
-            });
-        });
+            }, onDone);
+        }, onDone);
     }
 
     public void SetDefaultMap()

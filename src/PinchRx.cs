@@ -3,18 +3,20 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 
-public class PinchRx
+public class PinchRx : IDisposable
 {
 	public Subject<float> OnLarge = new Subject<float>();
 	public Subject<float> OnSmall = new Subject<float>();
 	private float first;
 	private float now;
+	private IDisposable update;
 
 	public PinchRx()
 	{
 		// Runs only on frames with exactly two touches. Each move reports direction relative to
-		// the distance when the second touch began. The value sent is always 0.
-		Observable.EveryUpdate().Where(__ => Input.touchCount == 2).Subscribe(_ =>
+		// the distance when the second touch began. The value sent is always 0. It runs until
+		// Dispose.
+		update = Observable.EveryUpdate().Where(__ => Input.touchCount == 2).Subscribe(_ =>
 		{
 			if (Input.touches[1].phase == TouchPhase.Began)
 			{
@@ -35,5 +37,10 @@ public class PinchRx
 				}
 			}
 		});
+	}
+
+	public void Dispose()
+	{
+		update.Dispose();
 	}
 }

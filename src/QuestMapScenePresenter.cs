@@ -130,7 +130,7 @@ public class QuestMapScenePresenter : SceneBehaviour
         i = this;
 
         // ピンチで移動
-        PinchRx pinchObj = new PinchRx();
+        PinchRx pinchObj = new PinchRx().AddTo(this);
 
         pinchObj.OnLarge.Subscribe(_ =>
         {
@@ -240,7 +240,7 @@ public class QuestMapScenePresenter : SceneBehaviour
                                 // OnLoaded builds one GvG content per entry, indexing mapCells by
                                 // area_id - 1.
                                 _gvgMapMan._areas = x.ToArray();
-                            }, null);
+                            }, () => _LoadJobDone++);
 
                         _LoadJob++;
                         GameApi.GetGvGCycle(t =>
@@ -248,7 +248,7 @@ public class QuestMapScenePresenter : SceneBehaviour
                             _LoadJobDone++;
                             _gvgMapMan._cycleType = t;
                         },
-                        null);
+                        () => _LoadJobDone++);
                     }
                     break;
 

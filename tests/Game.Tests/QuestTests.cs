@@ -519,6 +519,12 @@ namespace Game.Tests
             Button issue = map._unionAnim._targetCanvas.GetComponentsInChildren<Button>().Single(b => b.name.StartsWith("anim_GvG_AreaDefense"));
             Host.Click(issue.gameObject);
             Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "UnionResult", 5f), "the result did not follow the issue");
+
+            // Failed area possession and cycle answers still let the GvG map finish loading.
+            fx.Server.Route("/api/gvg/area_possession", (u, b) => throw new GameServerStandIn.ApiError(1, "エラー"));
+            fx.Server.Route("/api/gvg/cycle", (u, b) => throw new GameServerStandIn.ApiError(1, "エラー"));
+            SceneMan.Push("QuestMap");
+            Assert.True(Host.RunUntil(() => SceneMan.i._currentSceneName == "QuestMap" && QuestMapScenePresenter.i != null && QuestMapScenePresenter.i._isLoadPreparationDone, GameFixture.MaxSeconds), "the GvG map did not load");
         }
     }
 }
