@@ -77,8 +77,9 @@ public static class VGQuestDamagecalc
     public static int Recovery(int con, int skillEffectValue,
         int attributeValue, int position, int supportClub, int gearLuck, int gearAgl, int gearConvert, int power, int cLv, int lv_correction)
     {
-        // Both divisions are integer, so power 2500 gives 2 + 0.
-        float attackLvup = power / 1000 + power / 100000 * cLv * lv_correction / 1000;
+        // Both divisions are integer, as in BulletCalc: power 2500 at level 10 with correction
+        // 100 gives 2 + 2.
+        float attackLvup = power / 1000 + power / 1000 * cLv * lv_correction / 1000;
         float attackPower = con * attackLvup / 375;
         float damageCalc = attackPower + (attackPower * (PlayerPrefs.GetFloat("LongSkilDM") * 0.01f) + 1);
         if (damageCalc < 0)

@@ -144,6 +144,8 @@ namespace Game.Tests
             Assert.Equal(118, VGQuestDamagecalc.BulletCalc(9000, 1, 100, 2, 1, 1, 1, 1, false, 30, 50, 10, 50, 10, 10000, 1, 100));
             Assert.Equal(12, VGQuestDamagecalc.BulletCalc(9000, 1, 100, 1, 1, 1, 1, 1, false, 3000, 50, 10, 50, 10, 10000, 1, 100));
             Assert.Equal(1, VGQuestDamagecalc.BulletCalc(10, 1, 100, 1, 1, 1, 1, 1, false, 900, 50, 10, 50, 10, 1000, 1, 0));
+            // Healing takes the level as the bullet does: constitution 750 at power 10000 heals 750 * 11 / 375 + 1.
+            Assert.Equal(23, VGQuestDamagecalc.Recovery(750, 100, 1, 1, 1, 10, 50, 10, 10000, 1, 100));
 
             Assert.Equal(1.5f, VGQuestDamagecalc.ChainBonus(5), 3);
             Assert.Equal(1, VGQuestDamagecalc.GetHit(50, 100));
