@@ -451,7 +451,7 @@ public class AssetBundleMan : SingletonBehaviour<AssetBundleMan>
     {
         get
         {
-            return "http://assets.contenthost.example/";
+            return "https://assets.contenthost.example/";
         }
     }
 
