@@ -13,11 +13,11 @@ public class PresentBoxCellView : EnhancedScrollerCellView
 	private Button _btnHoge;
 	
 	/// <summary>
-	/// Expects a PresentInfo; any other type makes the cast throw.
+	/// Expects a PresentBoxData; any other type makes the cast throw.
 	/// </summary>
 	public void SetData(object data)
 	{
-		PresentInfo info =(PresentInfo)data;
+		PresentBoxData info =(PresentBoxData)data;
 
 		Debug.Log("sdfsdfds");
 	}

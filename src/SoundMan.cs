@@ -626,7 +626,7 @@ public class SoundMan : SingletonBehaviour<SoundMan>
             _BgmChannel.Play();
         }
         else
-            PlayBgm(aBgmType);// ダウンロード後に再生
+            this.WaitForFrames(1, () => { if (_NowBgm == aBgmType) PlayBgm(aBgmType); });// ダウンロード後に再生
     }
 
     /// <summary>

@@ -120,8 +120,7 @@ public class VGQuestBattlePanelMan : MonoBehaviour
         for (int i = 0; i < enemyLength; i++)
         {
             VGQuestEnemyBase enemy = enemys[i];
-            // A null enemy leaves a null slot in datas, and SetInfos then throws when it reads
-            // that slot.
+            // A null enemy leaves a null slot in datas, which is dropped before SetInfos.
             if (enemy == null) continue;
             VGQuestPanelData data = new VGQuestPanelData();
             data.id = enemy._status.id;
@@ -132,7 +131,7 @@ public class VGQuestBattlePanelMan : MonoBehaviour
 			datas[i] = data;
         }
 
-        _enemyTeamPanel.SetInfos(datas);
+        _enemyTeamPanel.SetInfos(datas.Where(d => d != null).ToArray());
         _enemyTeamPanel.OnClickNode.Subscribe(x =>
         {
             // Panel indices start at 0, while _targetNum starts at 1.
